@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no behaviour, so attaching it has no effect.
+/// </summary>
+public class DebugFps : MonoBehaviour {
+}
