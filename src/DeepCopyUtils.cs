@@ -16,6 +16,9 @@
   {
  
    object result = null;
+
+   // Unity's runtime serialises null as null; .NET's BinaryFormatter throws on it.
+   if (target == null) return null;
  
  
   BinaryFormatter mF =new BinaryFormatter();

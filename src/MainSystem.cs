@@ -1,0 +1,57 @@
+using UnityEngine;
+using System;
+using System.Collections;
+
+/// <summary>
+/// 起動処理（"init" シーンに置かれ、起動時に1回だけ初期化する）
+/// 接続先は設定 GAME_SERVER_URL（末尾 "/"）で指定する
+/// </summary>
+public class MainSystem : SingletonMonoBehaviour<MainSystem>
+{
+	/// <summary>	接続先サーバー（設定 GAME_SERVER_URL）. </summary>
+	public static string SERVER_API_URL = ServerUrl();
+	/// <summary>	バナー等のリソース. </summary>
+	public static string RESOURCE_URL = SERVER_API_URL + "resource/";
+	/// <summary>	WebView で開くページ（Defs.WebViewURL より先に決まっていること）. </summary>
+	public static string WEBVIEW_URL = SERVER_API_URL + "webview/";
+	/// <summary>	アプリストア. </summary>
+	public static string APPLICATION_STORE_URL = SERVER_API_URL + "store/";
+
+	/// <summary>	セーブデータの保存先. </summary>
+	public static string SAVE_PATH { get { return Application.persistentDataPath + "/"; } }
+
+	/// <summary>	起動処理が終わったか. </summary>
+	public static bool Loaded { get; private set; }
+
+	static string ServerUrl()
+	{
+		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+		if (string.IsNullOrEmpty(url)) url = "http://127.0.0.1:8080/";
+		return url.EndsWith("/") ? url : url + "/";
+	}
+
+	protected override void initOnAwake()
+	{
+		Loaded = false;
+	}
+
+	/// <summary>
+	/// 解像度の変更（横幅、-1 で元に戻す）
+	/// </summary>
+	public static void SetResolution(int width)
+	{
+		if (defaultWidth == 0)
+		{
+			defaultWidth = Screen.width;
+			defaultHeight = Screen.height;
+		}
+		if (width < 0)
+		{
+			Screen.SetResolution(defaultWidth, defaultHeight, true);
+			return;
+		}
+		Screen.SetResolution(width, defaultHeight * width / defaultWidth, true);
+	}
+	static int defaultWidth;
+	static int defaultHeight;
+}

@@ -1,0 +1,679 @@
+// Stand-in for the game's server: the API methods the client calls, answered from the data files and a little in-memory state.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace StandInServer
+{
+    public partial class GameServer
+    {
+        const int MasterVersion = 1;
+
+        /// <summary>One registered player: identity and the state the client changes.</summary>
+        class User
+        {
+            public string Guid, Token, InheritCode;
+            public int ContactId, LastDollId, LastPartsId, BonusCount;
+            public JsonObject P; // user_param, as UserDataModel.UserParam
+            public JsonArray Dolls, Parts, Teams, Presents, Progress;
+            public readonly Dictionary<int, string> Boards = new Dictionary<int, string>();
+            public DateTime ApTime = DateTime.Now;
+            public DateTime? LastLogin, BonusDate;
+        }
+
+        class Req { public JsonObject P; public User U; }
+
+        readonly Dictionary<string, JsonArray> master = new Dictionary<string, JsonArray>();
+        readonly Dictionary<string, JsonObject> masterJson = new Dictionary<string, JsonObject>();
+        readonly Dictionary<string, User> users = new Dictionary<string, User>();
+        readonly Dictionary<string, Func<Req, JsonNode>> api;
+        readonly Random rng = new Random(1);
+        JsonObject userTemplate, town, shop;
+        JsonArray dollsTemplate, partsTemplate, teamsTemplate, presentsTemplate, progressTemplate, news, loginBonus, gachas;
+        int nextContactId = 100001;
+
+        // Methods the client sends without guid/token (APIManager: GetMaster, GetVersionInfo, DataMigration; Login sends an empty token).
+        static readonly HashSet<string> NoToken = new HashSet<string> { "get-version-info", "get-master", "login", "data-migration" };
+
+        void LoadData(string dir)
+        {
+            JsonNode Read(string name) => JsonNode.Parse(File.ReadAllText(Path.Combine(dir, name)));
+            foreach (string file in Directory.GetFiles(Path.Combine(dir, "master"), "*.json").OrderBy(f => f, StringComparer.Ordinal))
+            {
+                string table = Path.GetFileNameWithoutExtension(file);
+                var rows = (JsonArray)JsonNode.Parse(File.ReadAllText(file));
+                master[table] = rows;
+                string json = "{\"data\":" + rows.ToJsonString(Json) + "}";
+                masterJson[table] = new JsonObject { ["json"] = json, ["hash"] = Md5Hex(json) };
+            }
+            userTemplate = (JsonObject)Read("user.json");
+            dollsTemplate = (JsonArray)Read("dolls.json");
+            partsTemplate = (JsonArray)Read("parts.json");
+            teamsTemplate = (JsonArray)Read("teams.json");
+            presentsTemplate = (JsonArray)Read("presents.json");
+            progressTemplate = (JsonArray)Read("stage_progress.json");
+            news = (JsonArray)Read("news.json");
+            loginBonus = (JsonArray)Read("login_bonus.json");
+            gachas = (JsonArray)Read("gacha.json");
+            town = (JsonObject)Read("town.json");
+            shop = (JsonObject)Read("shop.json");
+        }
+
+        JsonObject Dispatch(string method, JsonObject p)
+        {
+            if (!api.TryGetValue(method, out var handler)) throw new ApiError(1007, "API not found: " + method);
+            User u = null;
+            if (!NoToken.Contains(method))
+            {
+                string guid = Str(p, "guid"), token = Str(p, "token");
+                if (guid == null || !users.TryGetValue(guid, out u) || u.Token == null || u.Token != token)
+                    throw new ApiError(1003, "トークンが無効になっています");
+            }
+            return handler(new Req { P = p, U = u }) as JsonObject ?? new JsonObject();
+        }
+
+        Dictionary<string, Func<Req, JsonNode>> BuildApi()
+        {
+            return new Dictionary<string, Func<Req, JsonNode>>
+            {
+                ["get-version-info"] = r => new JsonObject { ["status"] = 0 },
+                ["login"] = Login,
+                ["data-migration"] = Migrate,
+                ["get-master"] = GetMaster,
+                ["get-user-data"] = r => new JsonObject { ["user_param"] = UserParam(r.U), ["present_count"] = r.U.Presents.Count },
+                ["set-user-data"] = SetUserData,
+                ["set-tutorial-flag"] = r => { if (Int(r.P, "progress") != 0) r.U.P["tutorial_progress"] = Int(r.U.P, "tutorial_progress") | 1 << 7; return null; },
+                ["get-inherit-code"] = InheritCode,
+                ["get-doll-list"] = r => new JsonObject { ["dolls"] = r.U.Dolls.DeepClone() },
+                ["get-parts-list"] = r => new JsonObject { ["parts"] = r.U.Parts.DeepClone() },
+                ["get-team-list"] = r => new JsonObject { ["teams"] = r.U.Teams.DeepClone() },
+                ["set-team"] = SetTeam,
+                ["get-board-info"] = GetBoardInfo,
+                ["set-board-info"] = r => { Doll(r.U, Int(r.P, "doll_id"), true); r.U.Boards[Int(r.P, "doll_id")] = Str(r.P, "board_info"); return null; },
+                ["set-assistant"] = SetAssistant,
+                ["set-doll-state"] = r => { Flags(r.U.Dolls, Ints(r.P, "lock_doll_ids"), "lock_flag", 1); Flags(r.U.Dolls, Ints(r.P, "unlock_doll_ids"), "lock_flag", 0); Flags(r.U.Dolls, Ints(r.P, "new_doll_ids"), "new_flag", 0); return null; },
+                ["change-doll-state"] = r => { Flags(r.U.Dolls, Ints(r.P, "lock_doll_ids"), "lock_flag", -1); Flags(r.U.Dolls, Ints(r.P, "new_doll_ids"), "new_flag", 0); return null; },
+                ["change-parts-state"] = r => { Flags(r.U.Parts, Ints(r.P, "lock_parts_ids"), "lock_flag", -1); Flags(r.U.Parts, Ints(r.P, "new_parts_ids"), "new_flag", 0); return null; },
+                ["set-doll-bonus"] = SetDollBonus,
+                ["doll-limit-over"] = DollLimitOver,
+                ["sell-doll"] = SellDoll,
+                ["sell-parts"] = SellParts,
+                ["get-dictionary"] = r => new JsonObject { ["dictionary_doll_list"] = new JsonArray(r.U.Dolls.Select(d => Int(d, "doll_id")).Distinct().Select(i => (JsonNode)i).ToArray()), ["gacha_list"] = new JsonArray() },
+                ["get-gacha-list"] = r => new JsonObject { ["gacha_list"] = new JsonArray(gachas.Select(g => { var c = (JsonObject)g.DeepClone(); c.Remove("goods_type"); return (JsonNode)c; }).ToArray()) },
+                ["play-gacha"] = PlayGacha,
+                ["get-login-bonus"] = LoginBonus,
+                ["get-news-list"] = r => new JsonObject { ["news"] = news.DeepClone() },
+                ["get-present-list"] = r => new JsonObject { ["presents"] = new JsonArray(r.U.Presents.Skip(Math.Max(0, Int(r.P, "offset"))).Take(50).Select(x => x.DeepClone()).ToArray()) },
+                ["get-present"] = GetPresent,
+                ["get-present-all"] = r => { foreach (var x in r.U.Presents.ToList()) TakePresent(r.U, x); return new JsonObject { ["presents"] = new JsonArray() }; },
+                ["get-facility-info"] = r => new JsonObject { ["facility"] = Facilities() },
+                ["get-town-info"] = r => town.DeepClone(),
+                ["get-stage-progress"] = r => new JsonObject { ["progress_list"] = r.U.Progress.DeepClone() },
+                ["get-quest-list"] = r => new JsonObject { ["quest_list"] = new JsonArray() },
+                ["get-friend-request"] = r => new JsonObject { ["user_list"] = new JsonArray() },
+                ["get-event-banner"] = r => new JsonObject { ["event_banner_list"] = new JsonArray() },
+                ["get-eventpoint-reward"] = EventPoints,
+                ["change-eventpoint"] = EventPoints,
+                ["get-race-info"] = RaceInfo,
+                ["start-quest"] = r => { var st = Stage(Int(r.P, "stage_id")); SeenStage(r.U, Int(r.P, "stage_id")); return new JsonObject { ["scene_name"] = Str(st, "play_scene") ?? "" }; },
+                ["start-game"] = r => { SpendAp(r.U, Int(Stage(Int(r.P, "stage_id")), "ap")); SeenStage(r.U, Int(r.P, "stage_id")); return null; },
+                ["end-game"] = r => EndStage(r.U, Int(r.P, "stage_id"), Int(r.P, "game_result") == 1),
+                ["end-quest"] = r => EndStage(r.U, Int(r.P, "stage_id"), true),
+                ["recovery-ap"] = RecoveryAp,
+                ["expand-slot"] = ExpandSlot,
+                // Shop and payment: nothing is ever sold or paid here.
+                ["get-payment-shop-info"] = r => new JsonObject { ["shop_info"] = shop["shop_info"].DeepClone() },
+                ["get-payment-list"] = r => new JsonObject { ["pay_items"] = new JsonArray(), ["pay_limits"] = shop["pay_limits"].DeepClone(), ["monthly_charge"] = 0, ["banner_img"] = "", ["campaign_url"] = "" },
+                ["get-payment-info"] = r => new JsonObject { ["magic_stone_total"] = Int(r.U.P, "magic_stone"), ["magic_stone"] = 0, ["magic_stone_free"] = Int(r.U.P, "magic_stone") },
+                ["payment"] = r => throw new ApiError(1001, "この環境では購入できません。"),
+            };
+        }
+
+        // ---- account ----
+
+        JsonNode Login(Req r)
+        {
+            string guid = Str(r.P, "guid");
+            if (string.IsNullOrEmpty(guid) || !users.TryGetValue(guid, out User u))
+            {
+                // A first login (no guid) registers; a guid this server does not know is registered again under that guid.
+                string name = Str(r.P, "name");
+                u = NewUser(string.IsNullOrEmpty(guid) ? System.Guid.NewGuid().ToString("N") : guid, string.IsNullOrEmpty(name) ? "ユーザ" : name);
+            }
+            u.Token = System.Guid.NewGuid().ToString("N");
+            DateTime? previous = u.LastLogin;
+            u.LastLogin = DateTime.Now;
+            Add(u.P, "login_count", 1);
+            u.P["last_login_time"] = previous == null ? null : Time(previous.Value);
+            return new JsonObject { ["guid"] = u.Guid, ["token"] = u.Token, ["user_param"] = UserParam(u), ["contact_id"] = u.ContactId };
+        }
+
+        User NewUser(string guid, string name)
+        {
+            var u = new User { Guid = guid, ContactId = nextContactId++, P = (JsonObject)userTemplate.DeepClone() };
+            u.P["name"] = name;
+            u.Dolls = new JsonArray(dollsTemplate.Select(o => (JsonNode)MakeDoll((JsonObject)o)).ToArray());
+            u.Parts = new JsonArray(partsTemplate.Select(o => (JsonNode)MakeParts((JsonObject)o)).ToArray());
+            u.LastDollId = u.Dolls.Select(d => Int(d, "id")).DefaultIfEmpty().Max();
+            u.LastPartsId = u.Parts.Select(d => Int(d, "id")).DefaultIfEmpty().Max();
+            u.Teams = (JsonArray)teamsTemplate.DeepClone();
+            foreach (var t in u.Teams) { t["combination_flag"] ??= false; t["pair_name"] ??= ""; }
+            u.Presents = (JsonArray)presentsTemplate.DeepClone();
+            u.Progress = (JsonArray)progressTemplate.DeepClone();
+            users[guid] = u;
+            return u;
+        }
+
+        JsonNode Migrate(Req r)
+        {
+            int contact = Int(r.P, "contact_id");
+            string code = Str(r.P, "inherit_code");
+            User u = users.Values.FirstOrDefault(x => x.ContactId == contact && x.InheritCode != null && x.InheritCode == code);
+            if (u == null) throw new ApiError(1020002, "IDまたはパスワードが正しくありません。");
+            u.InheritCode = null;
+            u.P["inherit_code"] = null;
+            return new JsonObject { ["guid"] = u.Guid, ["contact_id"] = u.ContactId };
+        }
+
+        JsonNode InheritCode(Req r)
+        {
+            const string chars = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
+            r.U.InheritCode = new string(Enumerable.Range(0, 8).Select(_ => chars[rng.Next(chars.Length)]).ToArray());
+            r.U.P["inherit_code"] = r.U.InheritCode;
+            r.U.P["inherit_code_date"] = Time(DateTime.Now.AddDays(7));
+            return new JsonObject { ["inherit_code"] = r.U.InheritCode };
+        }
+
+        JsonNode SetUserData(Req r)
+        {
+            var p = r.U.P;
+            if (Str(r.P, "name") is string name && name.Length > 0) p["name"] = name;
+            foreach (string key in new[] { "tutorial_flag", "ingame_tutorial_flag", "ingame_tutorial_progress" })
+                if (r.P[key] != null) p[key] = Int(r.P, key);
+            return new JsonObject { ["dummy"] = "" };
+        }
+
+        /// <summary>user_param with AP recovered for the time passed (one AP per game config 4 seconds).</summary>
+        JsonObject UserParam(User u)
+        {
+            int seconds = Math.Max(1, (int)Config(4, 300)), ap = Int(u.P, "ap"), max = Int(u.P, "max_ap");
+            if (ap >= max) u.ApTime = DateTime.Now;
+            else
+            {
+                int n = (int)((DateTime.Now - u.ApTime).TotalSeconds / seconds);
+                if (n > 0)
+                {
+                    ap = Math.Min(max, ap + n);
+                    u.ApTime = ap >= max ? DateTime.Now : u.ApTime.AddSeconds(n * seconds);
+                    u.P["ap"] = ap;
+                }
+            }
+            u.P["ap_time"] = Time(u.ApTime);
+            return (JsonObject)u.P.DeepClone();
+        }
+
+        void SpendAp(User u, int cost)
+        {
+            UserParam(u);
+            if (cost <= 0) return;
+            if (Int(u.P, "ap") >= Int(u.P, "max_ap")) u.ApTime = DateTime.Now;
+            u.P["ap"] = Math.Max(0, Int(u.P, "ap") - cost);
+        }
+
+        // ---- master data ----
+
+        JsonNode GetMaster(Req r)
+        {
+            var names = r.P["names"] as JsonArray;
+            var o = new JsonObject { ["latest_version"] = MasterVersion };
+            foreach (var kv in masterJson)
+                if (names == null || names.Any(n => n?.ToString() == kv.Key)) o[kv.Key] = kv.Value.DeepClone();
+            return o;
+        }
+
+        JsonObject Mst(string table, string key, int id)
+        {
+            return master.TryGetValue(table, out var rows) ? rows.OfType<JsonObject>().FirstOrDefault(x => Int(x, key) == id) : null;
+        }
+
+        string MstName(string table, string key, int id, string field = "name") { return id == 0 ? "" : Str(Mst(table, key, id), field) ?? ""; }
+
+        double Config(int id, double fallback) { var c = Mst("mst_game_configs", "config_id", id); return c == null ? fallback : Num(c, "config_value"); }
+
+        JsonObject Stage(int id) { return Mst("mst_stage", "stage_id", id); }
+
+        // ---- dolls and parts ----
+
+        JsonObject MakeDoll(JsonObject own)
+        {
+            int did = Int(own, "doll_id");
+            var m = Mst("mst_doll", "doll_id", did) ?? throw new ApiError(1002, "unknown doll " + did);
+            var d = new JsonObject
+            {
+                ["id"] = Int(own, "id"), ["doll_id"] = did, ["name"] = Str(m, "basic_name"), ["basic_name"] = Str(m, "basic_name"),
+                ["variation_name"] = Str(m, "variation_name"), ["basic_num"] = Int(m, "basic_num"), ["variation_num"] = 0,
+                ["rarity"] = Int(m, "rarity"), ["type"] = Int(m, "type"), ["total"] = 0, ["hp"] = Int(m, "hp"), ["ability"] = Int(m, "ability"),
+            };
+            foreach (string s in new[] { "melee", "shot", "speed", "defence" })
+            {
+                d[s] = Int(own, s, Int(m, "base_" + s));
+                d["max_" + s] = Int(m, "max_" + s);
+            }
+            d["esp_id"] = Int(m, "esp");
+            d["esp_name"] = MstName("mst_esp", "esp_id", Int(m, "esp"));
+            d["esp_description"] = MstName("mst_esp", "esp_id", Int(m, "esp"), "description");
+            for (int i = 1; i <= 3; i++)
+            {
+                int a = Int(m, "ability0" + i);
+                d["ability_0" + i + "_id"] = a;
+                d["ability_0" + i + "_name"] = MstName("mst_ability", "ability_id", a);
+                d["ability_0" + i + "_description"] = MstName("mst_ability", "ability_id", a, "description");
+            }
+            d["mod_state"] = ""; // the client parses it as JSON unless it is "" or "[]"
+            foreach (string f in new[] { "lock_flag", "new_flag", "assistant_flag", "unsalable_flag", "limit_over_count", "limit_over_gauge" }) d[f] = Int(own, f);
+            Total(d);
+            return d;
+        }
+
+        static void Total(JsonObject d)
+        {
+            d["total"] = new[] { "hp", "ability", "melee", "shot", "speed", "defence" }.Sum(k => Int(d, k));
+        }
+
+        JsonObject MakeParts(JsonObject own)
+        {
+            int pid = Int(own, "parts_id");
+            var m = Mst("mst_parts", "parts_id", pid) ?? throw new ApiError(1002, "unknown parts " + pid);
+            var mod = Mst("mst_mod", "mod_id", Int(m, "mod_id"));
+            var p = new JsonObject
+            {
+                ["id"] = Int(own, "id"), ["parts_id"] = pid, ["name"] = Str(m, "name"), ["rarity"] = Int(m, "rarity"), ["type"] = Int(m, "type"),
+                ["total"] = 0, ["shape_type"] = Int(m, "shape_type"), ["level"] = Int(own, "level", 1), ["bonus_level"] = 0,
+                ["max_level"] = Int(m, "max_level"), ["exp"] = Int(own, "exp"),
+            };
+            foreach (string s in new[] { "hp", "ability", "melee", "shot", "speed", "defence" })
+            {
+                p[s] = Int(m, s);
+                p["max_" + s] = Int(m, "max_" + s);
+            }
+            p["max_stamina"] = 0;
+            p["mod_id"] = Int(m, "mod_id");
+            p["mod_type"] = Int(mod, "mod_type");
+            p["mod_name"] = Str(mod, "name") ?? "";
+            p["mod_description"] = Str(mod, "description") ?? "";
+            p["event_icon"] = Str(m, "event_icon") ?? "";
+            foreach (string f in new[] { "equip_flag", "used_id", "new_flag", "lock_flag" }) p[f] = Int(own, f);
+            p["addition_ids"] = Int(m, "addition_id") == 0 ? new JsonArray() : new JsonArray(Int(m, "addition_id"));
+            p["total"] = new[] { "hp", "ability", "melee", "shot", "speed", "defence" }.Sum(k => Int(p, k));
+            return p;
+        }
+
+        static JsonObject Find(JsonArray list, int id) { return list.OfType<JsonObject>().FirstOrDefault(x => Int(x, "id") == id); }
+
+        static JsonObject Doll(User u, int id, bool required)
+        {
+            var d = Find(u.Dolls, id);
+            if (d == null && required) throw new ApiError(1002, "no such doll " + id);
+            return d;
+        }
+
+        /// <summary>Sets a flag on the listed ids; value -1 toggles it (as the client's cache does for locks).</summary>
+        static void Flags(JsonArray list, List<int> ids, string flag, int value)
+        {
+            foreach (int id in ids)
+                if (Find(list, id) is JsonObject o) o[flag] = value < 0 ? 1 - Int(o, flag) : value;
+        }
+
+        void RemoveDoll(User u, int id)
+        {
+            if (Find(u.Dolls, id) is JsonObject d) u.Dolls.Remove(d);
+            foreach (var p in u.Parts.OfType<JsonObject>().Where(p => Int(p, "used_id") == id)) { p["used_id"] = 0; p["equip_flag"] = 0; }
+            foreach (var t in u.Teams.OfType<JsonObject>())
+                foreach (string k in new[] { "doll_id01", "doll_id02", "doll_id03" })
+                    if (Int(t, k) == id) t[k] = 0;
+            u.Boards.Remove(id);
+        }
+
+        /// <summary>Adds goods of a Defs.ProductType to the user (dolls, parts, stones, materials).</summary>
+        void Give(User u, int type, int id, int num)
+        {
+            switch (type)
+            {
+                case 1: for (int i = 0; i < Math.Max(1, num); i++) u.Dolls.Add(MakeDoll(new JsonObject { ["id"] = ++u.LastDollId, ["doll_id"] = id, ["new_flag"] = 1 })); break;
+                case 2: for (int i = 0; i < Math.Max(1, num); i++) u.Parts.Add(MakeParts(new JsonObject { ["id"] = ++u.LastPartsId, ["parts_id"] = id, ["new_flag"] = 1 })); break;
+                case 3: case 4: Add(u.P, "magic_stone", num); break;
+                case 10: case 11: case 12: case 13:
+                    string key = "material0" + (type - 9);
+                    u.P[key] = Math.Min(Int(u.P, key) + num, Int(u.P, "max_" + key, int.MaxValue));
+                    break;
+            }
+        }
+
+        /// <summary>Takes an in-game price (Defs.PayType: 1-4 materials, 7 stones); any other paid type is refused.</summary>
+        static void Pay(User u, int priceType, int price)
+        {
+            if (price <= 0) return;
+            string key = priceType == 7 ? "magic_stone" : priceType >= 1 && priceType <= 4 ? "material0" + priceType : null;
+            if (key == null) throw new ApiError(1001, "この支払い方法は利用できません。");
+            if (Int(u.P, key) < price) throw new ApiError(2030003, "必要な数が足りません。");
+            Add(u.P, key, -price);
+        }
+
+        JsonNode GetBoardInfo(Req r)
+        {
+            int id = Int(r.P, "doll_id");
+            var d = Doll(r.U, id, true);
+            var m = Mst("mst_doll", "doll_id", Int(d, "doll_id"));
+            var o = new JsonObject { ["board_info"] = r.U.Boards.TryGetValue(id, out string b) ? b : null };
+            foreach (string s in new[] { "hp", "ability", "melee", "shot", "speed", "defence" }) o["doll_" + s] = Int(d, s);
+            foreach (string s in new[] { "melee", "shot", "speed", "defence" }) o["base_doll_" + s] = Int(m, "base_" + s);
+            return o;
+        }
+
+        JsonNode SetAssistant(Req r)
+        {
+            var d = Doll(r.U, Int(r.P, "doll_id"), true);
+            foreach (var x in r.U.Dolls) x["assistant_flag"] = 0;
+            d["assistant_flag"] = 1;
+            d["lock_flag"] = 1;
+            r.U.P["assistant_doll_id"] = Int(d, "id");
+            return null;
+        }
+
+        JsonNode SetTeam(Req r)
+        {
+            r.U.P["main_team_no"] = Int(r.P, "main_team_no", Int(r.U.P, "main_team_no"));
+            if (r.P["teams"] is JsonArray teams)
+                foreach (var t in teams)
+                {
+                    var mine = r.U.Teams.OfType<JsonObject>().FirstOrDefault(x => Int(x, "team_no") == Int(t, "team_no"));
+                    if (mine == null) r.U.Teams.Add(mine = new JsonObject { ["team_no"] = Int(t, "team_no"), ["combination_flag"] = false, ["pair_name"] = "" });
+                    foreach (string k in new[] { "doll_id01", "doll_id02", "doll_id03", "team_param" }) mine[k] = Int(t, k);
+                }
+            return null;
+        }
+
+        JsonNode SetDollBonus(Req r)
+        {
+            var d = Doll(r.U, Int(r.P, "doll_id"), true);
+            var steps = master.TryGetValue("mst_doll_exp_table", out var t) ? t.OrderBy(x => Int(x, "param")).ToList() : new List<JsonNode>();
+            var o = new JsonObject();
+            foreach (string s in new[] { "melee", "shot", "speed", "defence" })
+            {
+                int pool = Int(r.U.P, "ex_" + s), value = Int(d, s), max = Int(d, "max_" + s);
+                for (int add = Int(r.P, "add_" + s); add > 0 && value < max; add--)
+                {
+                    int cost = Math.Max(1, steps.Where(x => value >= Int(x, "param")).Select(x => Int(x, "ex_bonus")).LastOrDefault());
+                    if (pool < cost) break;
+                    pool -= cost;
+                    value++;
+                }
+                r.U.P["ex_" + s] = pool;
+                d[s] = value;
+                o["ex_" + s] = pool;
+                o[s] = value;
+            }
+            Total(d);
+            return o;
+        }
+
+        JsonNode DollLimitOver(Req r)
+        {
+            var d = Doll(r.U, Int(r.P, "doll_id"), true);
+            int rarity = Int(d, "rarity"), gauge = Int(d, "limit_over_gauge"), count = Int(d, "limit_over_count");
+            int limit = Int(Mst("mst_limit_over_limit", "rarity", rarity), "limit", 5);
+            foreach (int mid in Ints(r.P, "material_doll_ids"))
+            {
+                var m = Doll(r.U, mid, false);
+                if (m == null || m == d) continue;
+                int mr = Int(m, "rarity");
+                var row = master.TryGetValue("mst_limit_over_gauge", out var g) ? g.FirstOrDefault(x => Int(x, "rarity") == rarity && Int(x, "material_rarity") == mr) : null;
+                gauge += Int(row, "gauge", 1000);
+                RemoveDoll(r.U, mid);
+            }
+            while (gauge >= 1000 && count < limit) { gauge -= 1000; count++; }
+            d["limit_over_count"] = count;
+            d["limit_over_gauge"] = count >= limit ? 0 : gauge;
+            return new JsonObject { ["data_doll"] = d.DeepClone() };
+        }
+
+        JsonNode SellDoll(Req r)
+        {
+            int n = 0, gain = 0;
+            foreach (int id in Ints(r.P, "doll_ids"))
+            {
+                var d = Doll(r.U, id, false);
+                if (d == null) continue;
+                if (Int(d, "assistant_flag") == 1) throw new ApiError(3020003, "サポート中のドールは売却できません。");
+                gain += 10 * Math.Max(1, Int(d, "rarity")) * (int)Config(200, 1);
+                RemoveDoll(r.U, id);
+                n++;
+            }
+            return ExGain(r.U, gain, "doll_num", n);
+        }
+
+        JsonNode SellParts(Req r)
+        {
+            int n = 0, gain = 0;
+            foreach (int id in Ints(r.P, "parts_ids"))
+            {
+                var p = Find(r.U.Parts, id);
+                if (p == null) continue;
+                var sell = Mst("mst_sell_base_value", "parts_shape_type", Int(p, "shape_type"));
+                gain += Int(sell, "base_value_rarity_0" + Math.Clamp(Int(p, "rarity"), 1, 4), 10) * (int)Config(201, 1);
+                r.U.Parts.Remove(p);
+                n++;
+            }
+            return ExGain(r.U, gain, "parts_num", n);
+        }
+
+        static JsonObject ExGain(User u, int gain, string countKey, int count)
+        {
+            var o = new JsonObject { [countKey] = count };
+            foreach (string s in new[] { "ex_melee", "ex_shot", "ex_speed", "ex_defence" }) { Add(u.P, s, gain); o[s] = Int(u.P, s); }
+            return o;
+        }
+
+        // ---- gacha, bonuses, presents ----
+
+        JsonNode PlayGacha(Req r)
+        {
+            var g = gachas.FirstOrDefault(x => Int(x, "gacha_id") == Int(r.P, "gacha_id")) ?? throw new ApiError(1002, "no such gacha");
+            var cat = (g["category"] as JsonArray)?.FirstOrDefault(x => Int(x, "category_id") == Int(r.P, "category_id")) ?? throw new ApiError(1002, "no such category");
+            var order = (cat["order"] as JsonArray)?.FirstOrDefault() ?? throw new ApiError(1002, "no order");
+            Pay(r.U, Int(order, "price_type"), Int(order, "price"));
+            int type = Int(g, "goods_type", 1);
+            var pool = master[type == 2 ? "mst_parts" : "mst_doll"];
+            var results = new JsonArray();
+            for (int i = 0; i < Math.Max(1, Int(order, "count")); i++)
+            {
+                int id = Int(pool[rng.Next(pool.Count)], type == 2 ? "parts_id" : "doll_id");
+                Give(r.U, type, id, 1);
+                results.Add(new JsonObject { ["goods_type"] = type, ["goods_id"] = id });
+            }
+            cat["today_count"] = Int(cat, "today_count") + 1;
+            return new JsonObject { ["results"] = results, ["junk"] = 1 + rng.Next(3), ["open_story"] = new JsonArray() };
+        }
+
+        JsonNode LoginBonus(Req r)
+        {
+            var u = r.U;
+            int obtain = 0;
+            if (loginBonus.Count > 0 && u.BonusDate != DateTime.Today)
+            {
+                var item = loginBonus[u.BonusCount % loginBonus.Count];
+                u.BonusCount++;
+                u.BonusDate = DateTime.Today;
+                obtain = Int(item, "bonus_item_id");
+                Give(u, Int(item, "goods_type"), Int(item, "goods_id"), Int(item, "num"));
+            }
+            int got = loginBonus.Count == 0 || u.BonusCount == 0 ? -1 : (u.BonusCount - 1) % loginBonus.Count;
+            var list = new JsonArray();
+            for (int i = 0; i < loginBonus.Count; i++)
+            {
+                var o = (JsonObject)loginBonus[i].DeepClone();
+                o["obtained_flag"] = i <= got ? 1 : 0;
+                list.Add(o);
+            }
+            return new JsonObject { ["bonus_item_list"] = list, ["obtain_bonus_id"] = obtain };
+        }
+
+        JsonNode GetPresent(Req r)
+        {
+            var p = r.U.Presents.FirstOrDefault(x => Int(x, "present_id") == Int(r.P, "present_id")) ?? throw new ApiError(4010090, "受け取れるプレゼントがありません。");
+            TakePresent(r.U, p);
+            return p;
+        }
+
+        void TakePresent(User u, JsonNode p)
+        {
+            u.Presents.Remove(p);
+            Give(u, Int(p, "present_type"), Int(p, "master_id"), Int(p, "number"));
+        }
+
+        JsonArray Facilities()
+        {
+            var list = new JsonArray();
+            foreach (var f in master.TryGetValue("mst_facility", out var rows) ? rows : new JsonArray())
+            {
+                var prod = Mst("mst_production", "production_id", Int(f, "production_id"));
+                list.Add(new JsonObject
+                {
+                    ["id"] = Int(f, "facility_id"), ["facility_id"] = Int(f, "facility_id"), ["name"] = Str(f, "name"), ["level"] = Int(prod, "level", 1),
+                    ["resource_type"] = Int(f, "resource_type"), ["production"] = Int(prod, "production"), ["max_production"] = Int(prod, "max_production"),
+                    ["upgrade_start_date"] = null, ["upgrade_end_date"] = null,
+                });
+            }
+            return list;
+        }
+
+        JsonNode EventPoints(Req r)
+        {
+            return new JsonObject
+            {
+                ["total_ep"] = 0, ["next_ep"] = 0, ["ep_type"] = 0, ["reward_list"] = new JsonArray(), ["use_ep"] = 0, ["change_list"] = new JsonArray(),
+                ["user_ranking_data"] = new JsonObject { ["user_id"] = r.U.ContactId, ["name"] = Str(r.U.P, "name"), ["doll_id"] = 0, ["rank"] = 0, ["total_ep"] = 0, ["eventpoint_id"] = Int(r.P, "ep_id") },
+                ["ranking_data"] = new JsonArray(),
+            };
+        }
+
+        // ---- quests and races ----
+
+        JsonNode RaceInfo(Req r)
+        {
+            var st = Stage(Int(r.P, "stage_id")) ?? throw new ApiError(1002, "no such stage");
+            var race = Mst("mst_race", "race_id", Int(st, "race_id")) ?? throw new ApiError(1002, "stage has no race");
+            string course = Str(race, "course_id") ?? "";
+            var o = new JsonObject
+            {
+                ["race_name"] = Str(race, "race_name"), ["course_id"] = int.TryParse(new string(course.Where(char.IsDigit).ToArray()), out int c) ? c : 0,
+                ["team_name"] = Str(race, "team_name"), ["user_name"] = Str(race, "user_name"), ["bgm"] = Str(race, "bgm"),
+                ["enemy_dolls"] = new JsonArray(new[] { 1, 2, 3 }.Select(i => Mst("mst_enemy_doll", "enemy_id", Int(race, "enemy_doll_" + i)))
+                    .Where(e => e != null && Int(e, "enemy_id") != 0).Select(e => e.DeepClone()).ToArray()),
+                ["campaign_title"] = "",
+            };
+            foreach (string k in new[] { "time_limit", "victory_terms_1", "victory_terms_2", "attribute1_flag", "attribute2_flag", "attribute3_flag", "rarity1_flag", "rarity2_flag", "rarity3_flag", "rarity4_flag" })
+                o[k] = Int(race, k);
+            return o;
+        }
+
+        JsonObject Progress(User u, int stageId, bool create)
+        {
+            var p = u.Progress.OfType<JsonObject>().FirstOrDefault(x => Int(x, "stage_id") == stageId);
+            if (p == null && create)
+                u.Progress.Add(p = new JsonObject { ["stage_id"] = stageId, ["new_flag"] = true, ["clear_flag"] = false, ["current_flag"] = false, ["mission1_flag"] = false, ["mission2_flag"] = false, ["mission3_flag"] = false });
+            return p;
+        }
+
+        void SeenStage(User u, int stageId)
+        {
+            if (Stage(stageId) != null) Progress(u, stageId, true)["new_flag"] = false;
+        }
+
+        /// <summary>end-game / end-quest: on a win the stage is cleared, the next one opens, rewards and commander exp are given.</summary>
+        JsonNode EndStage(User u, int stageId, bool win)
+        {
+            var st = Stage(stageId);
+            var p = u.P;
+            int beforeMaxAp = Int(p, "max_ap"), beforeSlot = Int(p, "parts_slot"), gainExp = 0;
+            bool rankUp = false;
+            var items = new JsonArray();
+            var firstReward = new JsonArray();
+            var opened = new JsonArray();
+            if (win && st != null)
+            {
+                var prog = Progress(u, stageId, true);
+                bool first = Int(prog, "clear_flag") == 0;
+                prog["clear_flag"] = true; prog["new_flag"] = false; prog["current_flag"] = false; prog["mission1_flag"] = true;
+                var next = master["mst_stage"].Where(x => Int(x, "type") == Int(st, "type") && Int(x, "stage_id") > stageId).OrderBy(x => Int(x, "stage_id")).FirstOrDefault();
+                if (next != null && Progress(u, Int(next, "stage_id"), false) == null)
+                {
+                    Progress(u, Int(next, "stage_id"), true)["current_flag"] = true;
+                    var story = Mst("mst_story", "story_id", Int(next, "story_id"));
+                    if (Int(next, "story_id") != Int(st, "story_id") && story != null)
+                        opened.Add(new JsonObject { ["event_type"] = Int(story, "type"), ["chapter"] = Int(story, "season"), ["episode"] = Int(story, "episode"), ["title"] = Str(story, "title") });
+                }
+                if (master.TryGetValue("mst_reward", out var rewards))
+                    foreach (var rw in rewards.Where(x => Int(x, "reward_id") == Int(st, "reward_id") && Int(st, "reward_id") != 0))
+                    {
+                        bool firstOnly = Int(rw, "first_flag") == 1;
+                        if (firstOnly && !first) continue;
+                        Give(u, Int(rw, "goods_type"), Int(rw, "goods_id"), Int(rw, "max_num"));
+                        (firstOnly ? firstReward : items).Add(new JsonObject { ["item_type"] = Int(rw, "goods_type"), ["item_id"] = Int(rw, "goods_id"), ["num"] = Int(rw, "max_num") });
+                    }
+                gainExp = Int(st, "user_exp");
+                Add(p, "exp", gainExp);
+                for (var next2 = Mst("mst_rankup_table", "rank", Int(p, "rank") + 1); next2 != null && Int(next2, "exp") > 0 && Int(p, "exp") >= Int(next2, "exp"); next2 = Mst("mst_rankup_table", "rank", Int(p, "rank") + 1))
+                {
+                    Add(p, "exp", -Int(next2, "exp"));
+                    p["rank"] = Int(next2, "rank");
+                    p["max_ap"] = Math.Max(Int(p, "max_ap"), Int(next2, "ap"));
+                    Add(p, "parts_slot", Int(next2, "parts_slot_ex"));
+                    p["ap"] = Math.Max(Int(p, "ap"), Int(p, "max_ap"));
+                    rankUp = true;
+                }
+            }
+            UserParam(u);
+            return new JsonObject
+            {
+                ["open_story"] = opened, ["item_list"] = items, ["first_reward"] = firstReward, ["parts_levelup_info"] = new JsonArray(),
+                ["rankup_reward_flag"] = false, ["material_01"] = Int(p, "material01"), ["material_02"] = Int(p, "material02"),
+                ["material_03"] = Int(p, "material03"), ["material_04"] = Int(p, "material04"), ["magic_stone"] = Int(p, "magic_stone"),
+                ["ap"] = Int(p, "ap"), ["before_max_ap"] = beforeMaxAp, ["after_max_ap"] = Int(p, "max_ap"),
+                ["before_parts_slot"] = beforeSlot, ["after_parts_slot"] = Int(p, "parts_slot"), ["rank"] = Int(p, "rank"),
+                ["rankup_flag"] = rankUp, ["exp"] = Int(p, "exp"), ["parts_exp"] = win ? Int(st, "parts_exp") : 0, ["obtain_user_exp"] = gainExp,
+                ["get_ep"] = 0, ["total_ep"] = 0, ["use_ep"] = 0, ["bonus_ep"] = 0, ["event_point_reward"] = new JsonArray(),
+            };
+        }
+
+        // ---- spending in-game stones (never real money) ----
+
+        JsonNode RecoveryAp(Req r)
+        {
+            var p = r.U.P;
+            UserParam(r.U);
+            int before = Int(p, "ap");
+            if (before >= Int(p, "max_ap")) throw new ApiError(2020001, "APは満タンです。");
+            Pay(r.U, 7, (int)Config(1, 5));
+            p["ap"] = Int(p, "max_ap");
+            r.U.ApTime = DateTime.Now;
+            return new JsonObject { ["before_recovery_ap"] = before, ["max_ap"] = Int(p, "max_ap"), ["magic_stone"] = Int(p, "magic_stone") };
+        }
+
+        JsonNode ExpandSlot(Req r)
+        {
+            var p = r.U.P;
+            bool dolls = Int(r.P, "extension") == 1;
+            string slot = dolls ? "doll_slot" : "parts_slot";
+            int before = Int(p, slot) + Int(p, slot + "_ex");
+            int cap = (int)Config(dolls ? 100 : 101, 999);
+            if (before >= cap) throw new ApiError(dolls ? 2030001 : 2030002, "これ以上拡張できません。");
+            Pay(r.U, 7, (int)Config(dolls ? 2 : 3, 10));
+            int add = Math.Min(cap - before, (int)Config(dolls ? 5 : 6, 5));
+            Add(p, slot + "_ex", add);
+            return new JsonObject { ["before_limit"] = before, ["current_limit"] = before + add, ["magic_stone"] = Int(p, "magic_stone") };
+        }
+    }
+}

@@ -1,0 +1,236 @@
+// Stand-in for Unity's Animator and legacy Animation: they hold the state played, its parameters and the time spent in it; no curve is evaluated and no transition runs by itself.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+
+	public class RuntimeAnimatorController : Object { }
+
+	public class AnimationClip : Object
+	{
+		/// <summary>Settable here, since clip data is not shipped.</summary>
+		public float length { get; set; } = 1f;
+		public WrapMode wrapMode { get; set; }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		internal string stateName;
+		internal float time;
+		internal float stateLength;
+		/// <summary>Matches the state's name, or a path ending in it ("Layer.State").</summary>
+		public bool IsName(string name)
+		{
+			if (stateName == null || name == null) return false;
+			return name == stateName || name.EndsWith("." + stateName);
+		}
+		public float normalizedTime { get { return stateLength > 0f ? time / stateLength : 0f; } }
+		public float length { get { return stateLength; } }
+	}
+
+	public abstract class StateMachineBehaviour : ScriptableObject
+	{
+		public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+	}
+
+	/// <summary>
+	/// The state is what Play or CrossFade last named (per layer); its time runs each frame while the component is enabled and active,
+	/// by Time.deltaTime (or unscaled time) times speed. The controller's clips are not shipped, so every state lasts DefaultStateLength seconds.
+	/// Parameters are stored and read back. Deactivating the object restarts the state and clears the parameters, as in Unity.
+	/// </summary>
+	public class Animator : Behaviour
+	{
+		/// <summary>How long a state lasts, in seconds, since the controller's clips are not here.</summary>
+		public static float DefaultStateLength = 1f;
+
+		class Layer { public string state; public float time; }
+		Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
+		Dictionary<string, object> parameters = new Dictionary<string, object>();
+		bool stopped;
+
+		public float speed { get; set; } = 1f;
+		public AnimatorUpdateMode updateMode { get; set; }
+		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+
+		Layer GetLayer(int index)
+		{
+			if (index < 0) index = 0;
+			if (!layers.TryGetValue(index, out var l)) layers[index] = l = new Layer();
+			return l;
+		}
+
+		public void Play(string stateName) { Play(stateName, -1, float.NegativeInfinity); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, float.NegativeInfinity); }
+		public void Play(string stateName, int layer, float normalizedTime)
+		{
+			if (stateName == null) return;
+			var l = GetLayer(layer);
+			string shortName = stateName.Substring(stateName.LastIndexOf('.') + 1);
+			if (float.IsNegativeInfinity(normalizedTime)) { if (l.state != shortName) l.time = 0f; }
+			else l.time = normalizedTime * DefaultStateLength;
+			l.state = shortName;
+			stopped = false;
+		}
+		public void CrossFade(string stateName, float transitionDuration) { CrossFade(stateName, transitionDuration, -1, float.NegativeInfinity); }
+		public void CrossFade(string stateName, float transitionDuration, int layer) { CrossFade(stateName, transitionDuration, layer, float.NegativeInfinity); }
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)
+		{
+			Play(stateName, layer, normalizedTime);
+		}
+		public void Stop() { stopped = true; }
+
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+		{
+			var l = GetLayer(layerIndex);
+			return new AnimatorStateInfo { stateName = l.state, time = l.time, stateLength = DefaultStateLength };
+		}
+
+		T GetParam<T>(string name) { return parameters.TryGetValue(name, out var v) && v is T t ? t : default(T); }
+		public void SetTrigger(string name) { parameters[name] = true; }
+		public void ResetTrigger(string name) { parameters.Remove(name); }
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public bool GetBool(string name) { return GetParam<bool>(name); }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public int GetInteger(string name) { return GetParam<int>(name); }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public float GetFloat(string name) { return GetParam<float>(name); }
+
+		// Called by the frame loop while the component is enabled and active.
+		void Update()
+		{
+			if (stopped) return;
+			float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
+			foreach (var l in layers.Values) if (l.state != null) l.time += dt;
+		}
+
+		internal override void OnDisabled()
+		{
+			if (gameObject.activeInHierarchy) return;
+			foreach (var l in layers.Values) l.time = 0f;
+			parameters.Clear();
+		}
+
+		internal override Component CloneComponent()
+		{
+			var c = (Animator)base.CloneComponent();
+			c.layers = layers.ToDictionary(p => p.Key, p => new Layer { state = p.Value.state, time = p.Value.time });
+			c.parameters = new Dictionary<string, object>(parameters);
+			return c;
+		}
+	}
+
+	public class AnimationState
+	{
+		internal bool playing;
+		internal AnimationState() { }
+		public string name { get; internal set; }
+		public AnimationClip clip { get; internal set; }
+		public float time { get; set; }
+		public float speed { get; set; } = 1f;
+		public float weight { get; set; }
+		public bool enabled { get { return playing; } set { playing = value; } }
+		public WrapMode wrapMode { get; set; }
+		public float length { get { return clip != null ? clip.length : Animator.DefaultStateLength; } }
+		public float normalizedTime
+		{
+			get { return length > 0f ? time / length : 0f; }
+			set { time = value * length; }
+		}
+	}
+
+	/// <summary>Legacy animation: clips are states that play for their length (or loop) as the frame loop runs; nothing is evaluated.</summary>
+	public class Animation : Behaviour
+	{
+		List<AnimationState> states = new List<AnimationState>();
+		List<string> queue = new List<string>();
+
+		public AnimationClip clip { get; set; }
+		public bool playAutomatically { get; set; } = true;
+		public WrapMode wrapMode { get; set; }
+
+		/// <summary>The state of the clip of that name; made on demand, since clips set in a prefab are not shipped.</summary>
+		public AnimationState this[string name]
+		{
+			get
+			{
+				if (name == null) return null;
+				var s = states.FirstOrDefault(x => x.name == name);
+				if (s == null) states.Add(s = new AnimationState { name = name, wrapMode = wrapMode });
+				return s;
+			}
+		}
+
+		public void AddClip(AnimationClip newClip, string newName)
+		{
+			var s = this[newName];
+			s.clip = newClip;
+			s.wrapMode = newClip.wrapMode;
+		}
+
+		public bool isPlaying { get { return states.Any(s => s.playing); } }
+		public bool IsPlaying(string name) { return states.Any(s => s.name == name && s.playing); }
+
+		public bool Play()
+		{
+			if (clip == null) return false;
+			var s = this[clip.name];
+			if (s.clip == null) s.clip = clip;
+			return Play(clip.name);
+		}
+		public bool Play(string animation)
+		{
+			var s = this[animation];
+			foreach (var o in states) if (o != s) { o.playing = false; o.time = 0f; }
+			s.playing = true;
+			s.weight = 1f;
+			queue.Clear();
+			return true;
+		}
+		/// <summary>Plays once what plays now has ended.</summary>
+		public AnimationState PlayQueued(string animation)
+		{
+			var s = this[animation];
+			if (!isPlaying) { Play(animation); return s; }
+			queue.Add(animation);
+			return s;
+		}
+		public void Stop() { foreach (var s in states) { s.playing = false; s.time = 0f; } queue.Clear(); }
+
+		// Called by the frame loop: the default clip plays when the component comes on, as in Unity.
+		void OnEnable() { if (playAutomatically) Play(); }
+
+		// Called by the frame loop while the component is enabled and active.
+		void Update()
+		{
+			bool ended = false;
+			foreach (var s in states.ToList())
+			{
+				if (!s.playing) continue;
+				s.time += Time.deltaTime * s.speed;
+				var wrap = s.wrapMode == WrapMode.Default ? wrapMode : s.wrapMode;
+				if (wrap == WrapMode.Loop || wrap == WrapMode.PingPong || wrap == WrapMode.ClampForever) continue;
+				if (s.time >= s.length) { s.playing = false; s.time = 0f; ended = true; }
+			}
+			if (ended && !isPlaying && queue.Count > 0)
+			{
+				var next = queue[0];
+				queue.RemoveAt(0);
+				var rest = queue.ToList();
+				Play(next);
+				queue.AddRange(rest);
+			}
+		}
+
+		internal override Component CloneComponent()
+		{
+			var c = (Animation)base.CloneComponent();
+			c.states = states.Select(s => new AnimationState { name = s.name, clip = s.clip, speed = s.speed, wrapMode = s.wrapMode }).ToList();
+			c.queue = new List<string>();
+			return c;
+		}
+	}
+}

@@ -1,0 +1,142 @@
+// Stand-in for Unity's Input, UnityEngine.Events and Resources: pointer state that a test or the host sets, events that call their listeners, and shipped resources or blank placeholders.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+
+	public struct Touch
+	{
+		public int fingerId { get; set; }
+		public Vector2 position { get; set; }
+		public Vector2 deltaPosition { get; set; }
+		public TouchPhase phase { get; set; }
+		public int tapCount { get; set; }
+	}
+
+	/// <summary>The pointer is whatever the host or a test last set; nothing reads a real device.</summary>
+	public static class Input
+	{
+		static readonly bool[] held = new bool[3];
+		static readonly int[] downFrame = { -1, -1, -1 };
+		static readonly int[] upFrame = { -1, -1, -1 };
+		public static Vector3 mousePosition { get; set; }
+		public static Vector2 mouseScrollDelta { get; set; }
+		public static Touch[] touches { get; set; } = new Touch[0];
+		public static int touchCount { get { return touches.Length; } }
+		public static Touch GetTouch(int index) { return touches[index]; }
+
+		/// <summary>Presses or releases a mouse button; the Down/Up queries answer true during the next frame.</summary>
+		public static void SetMouseButton(int button, bool down)
+		{
+			if (held[button] == down) return;
+			held[button] = down;
+			if (down) downFrame[button] = Time.frameCount + 1; else upFrame[button] = Time.frameCount + 1;
+		}
+		public static bool GetMouseButton(int button) { return held[button]; }
+		public static bool GetMouseButtonDown(int button) { return downFrame[button] == Time.frameCount; }
+		public static bool GetMouseButtonUp(int button) { return upFrame[button] == Time.frameCount; }
+		public static bool GetButton(string name) { return name == "Fire1" && GetMouseButton(0); }
+		public static bool GetButtonUp(string name) { return name == "Fire1" && GetMouseButtonUp(0); }
+	}
+
+	public static class Resources
+	{
+		/// <summary>Folders searched for shipped resources (a file named as the path with any extension).</summary>
+		public static readonly List<string> Roots = new List<string>();
+
+		internal static string FindFile(string path)
+		{
+			foreach (var root in Roots)
+			{
+				var dir = Path.GetDirectoryName(Path.Combine(root, path));
+				if (!Directory.Exists(dir)) continue;
+				foreach (var f in Directory.GetFiles(dir, Path.GetFileName(path) + ".*"))
+					if (!f.EndsWith(".meta")) return f;
+			}
+			return null;
+		}
+
+		public static Object Load(string path) { return Load(path, typeof(Object)); }
+		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+		public static Object Load(string path, Type type)
+		{
+			var file = FindFile(path);
+			var name = Path.GetFileName(path);
+			if (file != null && (type == typeof(TextAsset) || type == typeof(Object) && !file.EndsWith(".png")))
+				return new TextAsset(File.ReadAllBytes(file)) { name = name };
+			return Placeholder.Make(type, name);
+		}
+		public static ResourceRequest LoadAsync<T>(string path) where T : Object
+		{
+			return new ResourceRequest { asset = Load(path, typeof(T)), done = true };
+		}
+		public static void UnloadAsset(Object asset) { }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
+	}
+
+	public class ResourceRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+	}
+
+	public class TextAsset : Object
+	{
+		readonly byte[] data;
+		public TextAsset() : this(new byte[0]) { }
+		public TextAsset(string text) : this(System.Text.Encoding.UTF8.GetBytes(text)) { }
+		internal TextAsset(byte[] data) { this.data = data; }
+		public string text { get { return System.Text.Encoding.UTF8.GetString(data); } }
+		public byte[] bytes { get { return data; } }
+	}
+
+	/// <summary>Missing art is a blank placeholder; a ScriptableObject type gets a new instance; a prefab is not shipped, so none.</summary>
+	public static class Placeholder
+	{
+		public static Object Make(Type type, string name)
+		{
+			Object o = null;
+			if (type == typeof(Sprite) || type == typeof(Object)) o = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+			else if (type == typeof(Texture2D) || type == typeof(Texture)) o = new Texture2D(4, 4);
+			else if (type == typeof(AudioClip)) o = AudioClip.Create(name, 1, 1, 44100, false);
+			else if (type == typeof(Material)) o = new Material((Shader)null);
+			else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+			if (o != null) o.name = name;
+			return o;
+		}
+	}
+}
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	public abstract class UnityEventBase
+	{
+		public int GetPersistentEventCount() { return 0; }
+	}
+
+	[Serializable]
+	public class UnityEvent : UnityEventBase
+	{
+		readonly List<UnityAction> calls = new List<UnityAction>();
+		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void RemoveListener(UnityAction call) { calls.Remove(call); }
+		public void RemoveAllListeners() { calls.Clear(); }
+		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+	}
+
+	[Serializable]
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+		public void RemoveAllListeners() { calls.Clear(); }
+		public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+	}
+}
