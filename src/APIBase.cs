@@ -234,6 +234,14 @@ public abstract class APIBase
 			if(_is_connect_error) {
 				ReplyError(api, method, "404 ", ref errorReply);
 				ReplyErrorSub<REV_TYPE>(api, method, "404", ref errorReply, false, data, query_callback, failedCall);
+				lock(this) {
+					connect_cnt++;
+					connect_num--;
+					if( connect_num <= 0 ) {
+						connect_num = 0;
+						_is_connect = false;
+					}
+				}
 				yield break;
 			}
 
@@ -737,7 +745,7 @@ public abstract class APIBase
 	/// <returns>復号化済み文字列</returns>
 	private string Decrypt(string text, string iv)
 	{
-		return Decrypt(text, "", iv);
+		return Decrypt(text, "YOUR_16BYTE_KEY_", iv);
 	}
 
 	/// <summary>
@@ -860,7 +868,7 @@ public abstract class APIBase
 
 			string json = System.IO.File.ReadAllText(filePath);
 			
-			json = Decrypt (json, "");
+			json = Decrypt (json, "static_const_key");
 			
 			if (json.Length != 0)
 			{								

@@ -58,6 +58,7 @@ public class AdvSelect : MonoBehaviour {
 			_RightSelected [0].SetActive (false);
 			TextSelectA.text = param[0];
 			ButtonSelectA.gameObject.SetActive(true);
+			ButtonSelectA.onClick.RemoveAllListeners();
 			ButtonSelectA.onClick.AddListener(() => {
 				_LeftSelected [0].SetActive (true);
 				_RightSelected [0].SetActive (true);
@@ -78,6 +79,7 @@ public class AdvSelect : MonoBehaviour {
 			_RightSelected [1].SetActive (false);
 			TextSelectB.text = param[0];
 			ButtonSelectB.gameObject.SetActive(true);
+			ButtonSelectB.onClick.RemoveAllListeners();
 			ButtonSelectB.onClick.AddListener(() => {
 				_LeftSelected [1].SetActive (true);
 				_RightSelected [1].SetActive (true);
@@ -94,6 +96,7 @@ public class AdvSelect : MonoBehaviour {
 			_RightSelected [2].SetActive (false);
 			TextSelectC.text = param[0];
 			ButtonSelectC.gameObject.SetActive(true);
+			ButtonSelectC.onClick.RemoveAllListeners();
 			ButtonSelectC.onClick.AddListener(() => {
 				_LeftSelected [2].SetActive (true);
 				_RightSelected [2].SetActive (true);

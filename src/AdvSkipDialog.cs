@@ -15,6 +15,7 @@ public class AdvSkipDialog : MonoBehaviour {
 
 	// ダイアログを閉じる
 	public void HideDialog() {
+		CancelInvoke ("SkipAnimationFinish");
 		// Restores normal time before resuming tweens.
 		Time.timeScale = 1;
 		_compAdventurePartMenu.ResumeAllTween();

@@ -4649,7 +4649,7 @@ public class Adventure : MonoBehaviour {
 
             if (!is_created) {
 				// モデルを表示
-				GameObject CachePrefab = Instantiate(_charaObjects[file_name]);
+				GameObject CachePrefab = Instantiate(_charaObjects[ReplaceDollDirectStr(file_name)]);
                 CachePrefab.transform.SetParent(_charaDirects[(int)direct].transform);
                 CachePrefab.transform.localPosition = new Vector3(0, 0, 0);
                 CachePrefab.transform.localScale = new Vector3(1, 1, 1);

@@ -193,7 +193,7 @@ public class AnimBase : MonoBehaviour
         if (ani_name_str.Length > 0)
         {
             // NONE is not treated as a state name. It falls back to the default animation instead.
-            if(anim_state_name == Defs.AnimName.NONE)
+            if(anim_state_name == Defs.AnimName.None)
             {
                 ani_name_str = _defaultAnim.ToString();
             }
@@ -950,16 +950,19 @@ public class AnimBase : MonoBehaviour
     {
         EyeLaugh();
         LipLaughLoop();
+        DoEyeBlink();
     }
     public void TalkLaughSlowBlink()
     {
         EyeLaugh();
         LipLaughLoopSlow();
+        DoEyeBlink();
     }
     public void TalkLaughFastBlink()
     {
         EyeLaugh();
         LipLaughLoopFast();
+        DoEyeBlink();
     }
 
     public void TalkShy()

@@ -31,7 +31,7 @@ public class BroomController : MonoBehaviour
     {
         // バーナー
         IngameDefs.IngameEffectNo effNo;
-        effNo = pl == 0 ? IngameDefs.IngameEffectNo.Ef_BroomBurner_1P : IngameDefs.IngameEffectNo.Ef_BroomBurner_2P;
+        effNo = pl == 0 ? IngameDefs.IngameEffectNo.Ef_Broom1P : IngameDefs.IngameEffectNo.Ef_Broom2P;
         // The burner and trail are created outside the pool and parented to this transform, so
         // their lifetime follows the broom rather than the effect pool.
         ParticleEffect burner = IngameEffectManager.CreateEffectNoPool(

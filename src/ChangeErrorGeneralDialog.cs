@@ -1,4 +1,3 @@
-using XmlLoadCacheData;
 using UnityEngine;
 using UnityEngine.UI;
 

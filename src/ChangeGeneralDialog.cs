@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using XmlLoadCacheData;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;

@@ -1,4 +1,3 @@
-using MspEvent;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -298,6 +298,12 @@ public static class Defs
 		TIME_EVENT					= 5, // 任意表示イベント
 		ARENA						= 6, // アリーナ
 		TUTORIAL					= 7, // チュートリアル
+		// 旧版の名前 (QuestUnlockGeneralDialog の開放一覧では行を作らない種類)
+		FREE						= FREE_QUEST,
+		EVENT_FOR					= CONSTANT_EVENT,
+		EVENT						= TIME_EVENT,
+		EVENT_1						= 8, // 同じ switch に MAIN_STORY と並ぶので別の値
+		EVENT_2						= 9, // 同じ switch に SIDE_STORY と並ぶので別の値
 	}
 
 
@@ -332,6 +338,7 @@ public static class Defs
 	/// Numbers index the master tables and must follow the order the data loader expects.
 	/// </summary>
 	public enum MasterTableName : int {
+		None						= -1,
 		mst_doll					= 0,
 		mst_parts					= 1,
 		mst_parts_connector			= 2,
@@ -419,6 +426,8 @@ public static class Defs
 		PartsType	= 14,
 		PartsSize	= 15,
 		PartsLevel	= 16,
+		// 作成順（今は選べない。保存されていたら名前順に戻す）
+		Create		= 17,
 	}
 
 	/// <summary>
@@ -481,7 +490,8 @@ public static class Defs
 		Cute,
 		Exuberant,
 		Sexy,
-		Max
+		Max,
+		Pegasus,	// ファンネル(召喚ドール)の既定: どの性格でもない
 	}
 
 	/// <summary>
@@ -552,6 +562,23 @@ public static class Defs
 		AdventQuest		= 6,		// アドベントクエスト
 		CategoryQuest	= 7,		// カテゴリクエスト
 		EventQuest		= 9,		// イベント
+	}
+
+	/// <summary>
+	/// Stage sub types as the quest dialogs name them; numbered as QuestCategory, with LOTTERY on
+	/// the value QuestCategory leaves free.
+	/// </summary>
+	public enum NormalStageType : int{
+		NORMAL			= (int)QuestCategory.Buttle,	// 通常バトル
+		ADVENT_BOSS		= (int)QuestCategory.AdventQuest,	// アドベントボス(敵一覧なし)
+		LOTTERY			= 8,							// 報酬抽選(報酬一覧は確率)
+	}
+
+	/// <summary>
+	/// user_param.ingame_tutorial_flag: 0 until the in-game tutorial's flag is set.
+	/// </summary>
+	public enum TutorialFlag : int{
+		NOT_YET			= 0,
 	}
 
 	/// <summary>
@@ -892,6 +919,36 @@ public static class Defs
 		None = 0,
 		Chara,
 		Parts,
+	}
+
+	/// <summary>
+	/// ガチャ結果の種類（GachaResultData.Type）
+	/// </summary>
+	public enum GachaOrderType : int
+	{
+		DOLL	= 1,	// ドール
+		PARTS	= 2,	// パーツ
+	}
+
+	/// <summary>
+	/// ガチャ結果のレア度（演出の箱と星の出し分け）
+	/// </summary>
+	public enum ExchangeRarity : int
+	{
+		TYPE_ONE	= 1,
+		TYPE_TWO	= 2,
+		TYPE_THREE	= 3,	// 金
+		TYPE_FOUR	= 4,	// 虹
+	}
+
+	/// <summary>
+	/// ガチャの抽出タイプ（OrderData.discharge_type）。クレーン演出の背景は (値 - 1) * 3 から選ぶ
+	/// </summary>
+	public enum ExchangeType : int
+	{
+		GACHA_DOLL			= 1,	// ドール
+		GACHA_PARTS			= 2,	// パーツ
+		GACHA_DOLL_PARTS	= 3,	// ドールとパーツ
 	}
 
 	/// <summary>

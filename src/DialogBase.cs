@@ -225,7 +225,8 @@ public class DialogBase : MonoBehaviour {
         OpenDialogRoutine();
 	}
 
-    public void Open(bool unuseAnim = false)
+    // isCloseBackGroundEvent: 背景タップで閉じる処理はここには無いので、受け取るだけ
+    public void Open(bool unuseAnim = false, bool isCloseBackGroundEvent = true)
     {
         if(_isExecuting)
         {

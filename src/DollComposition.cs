@@ -162,9 +162,9 @@ public class DollComposition : MonoBehaviour
         if (maxBounus != null)
             this._limitOverMaxBounus = maxBounus.config_value;
 
-        // This selection-preserving filter is overwritten in Start by a second
-        // SetAfterFilterAction call.
-        this._dollListView.SetAfterFilterAction(() => this._afterFilter(), refreshNode: false);
+        // This selection-preserving filter stays: Start adds its second SetAfterFilterAction
+        // after it (isClear false), so both run.
+        this._dollListView.SetAfterFilterAction(() => this._afterFilter(), isClear: false);
     }
 
     /// <summary>

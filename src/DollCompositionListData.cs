@@ -38,7 +38,7 @@ public class DollCompositionListData : InfiniteItemMultiBase
 			ScrollNodeDoll component = item.GetComponent<ScrollNodeDoll>();
 			ScrollNodeDoll obj = component;
 			int? index = num3;
-			object dollData = item2;
+			UserDataModel.DollParam dollData = item2;
 			Sprite nodeIcon = _nodeListView.GetNodeIcon(item2.doll_id);
 			Defs.NodeListSortType sortType = _nodeListView.SortType;
 			obj.SetDollData(index, dollData, nodeIcon, true, true, sortType);

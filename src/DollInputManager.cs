@@ -1,4 +1,3 @@
-using page.parameter;
 using UnityEngine;
 using System;
 
@@ -36,14 +35,14 @@ public class DollInputManager : MonoBehaviour {
     public bool IsFlick { get; private set; }
 
     //フリック方向の取得
-    public bool IsUpFlick { get { return isFlickDir[(int)IngameDefs.Direction.UP]; } }
-    public bool IsDownFlick { get { return isFlickDir[(int)IngameDefs.Direction.DOWN]; } }
-    public bool IsLeftFlick { get { return isFlickDir[(int)IngameDefs.Direction.LEFT]; } }
-    public bool IsRightFlick { get { return isFlickDir[(int)IngameDefs.Direction.RIGHT]; } }
-    public bool IsUpLeftFlick { get { return isFlickDir[(int)IngameDefs.Direction.UPLEFT]; } }
-    public bool IsUpRightFlick { get { return isFlickDir[(int)IngameDefs.Direction.UPRIGHT]; } }
-    public bool IsDownLeftFlick { get { return isFlickDir[(int)IngameDefs.Direction.DOWNLEFT]; } }
-    public bool IsDownRightFlick { get { return isFlickDir[(int)IngameDefs.Direction.DOWNRIGHT]; } }
+    public bool IsUpFlick { get { return isFlickDir[(int)IngameDefs.Direction.Up]; } }
+    public bool IsDownFlick { get { return isFlickDir[(int)IngameDefs.Direction.Down]; } }
+    public bool IsLeftFlick { get { return isFlickDir[(int)IngameDefs.Direction.Left]; } }
+    public bool IsRightFlick { get { return isFlickDir[(int)IngameDefs.Direction.Right]; } }
+    public bool IsUpLeftFlick { get { return isFlickDir[(int)IngameDefs.Direction.UpLeft]; } }
+    public bool IsUpRightFlick { get { return isFlickDir[(int)IngameDefs.Direction.UpRight]; } }
+    public bool IsDownLeftFlick { get { return isFlickDir[(int)IngameDefs.Direction.DownLeft]; } }
+    public bool IsDownRightFlick { get { return isFlickDir[(int)IngameDefs.Direction.DownRight]; } }
 
     //指定方向のフリックを受け取る
     public bool IsFlickDir(IngameDefs.Direction dir)
@@ -70,9 +69,9 @@ public class DollInputManager : MonoBehaviour {
     private Vector3 touchLastPos;   //前フレームでのタッチ位置
     private float touchTimer;       //タッチ開始からのタイマー
     /// <summary>
-    /// Indexed by IngameDefs.Direction, so the array needs MAXNUM entries.
+    /// Indexed by IngameDefs.Direction, so the array needs Max entries.
     /// </summary>
-    private bool[] isFlickDir = new bool[(int)IngameDefs.Direction.MAXNUM];  //フリックの方向ごとの状態を記録
+    private bool[] isFlickDir = new bool[(int)IngameDefs.Direction.Max];  //フリックの方向ごとの状態を記録
 
     //フリック判定に使う変数
     //UIを貫通して反応してしまうので注意
@@ -86,7 +85,7 @@ public class DollInputManager : MonoBehaviour {
             IsFlick = true;
 
             //上を0度として右回りでどっち方向にフリックしたか計算
-            for (int i = (int)IngameDefs.Direction.UP; i < (int)IngameDefs.Direction.MAXNUM; i++)
+            for (int i = (int)IngameDefs.Direction.Up; i < (int)IngameDefs.Direction.Max; i++)
             {
                 // The first direction within 30 degrees wins, and the loop stops there. If no
                 // direction is close enough, IsFlick is true with no direction set.
@@ -147,7 +146,7 @@ public class DollInputManager : MonoBehaviour {
         IsFlick = false;
         // Nothing in this class ever sets IsLongTap true.
         IsLongTap = false;
-        for (int i = 0; i < (int)IngameDefs.Direction.MAXNUM; i++) { isFlickDir[i] = false; }
+        for (int i = 0; i < (int)IngameDefs.Direction.Max; i++) { isFlickDir[i] = false; }
 
         SlideVector = Vector3.zero;
         OffsetFromStart = Vector3.zero;

@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.Events;
-using MasterDataModel;
+using static MasterDataModel;
 using Component = UnityEngine.Component;
 
 /// Scroll初期化時にFilterによるソート条件の操作をしています。(データ設定後回し)
@@ -124,7 +124,7 @@ public class DollListView : NodeListView
     this.SetFilter(() => {
       // Types 1, 2 and 3 are dropped when their flag is off. Any other type always stays.
       if (SortedNodeList.Count > 0) {
-        var sortList = SortedNodeList as IEnumerable<NodeListView.INodeData>;
+        var sortList = SortedNodeList as IEnumerable<INodeData>;
 
         if (!_filterCondition.Heat)
           sortList = sortList.Where(w => ((UserDataModel.DollParam)w).type != 1);
@@ -161,17 +161,19 @@ public class DollListView : NodeListView
   }
 
   /// <summary>
-  /// Icons are fetched one after another and keyed by doll_id.
+  /// Icons are fetched one after another and keyed by doll_id; the view counts as initialised
+  /// once all are in.
   /// </summary>
   IEnumerator _loadDollIcons() {
     foreach (var icon in _nodeList) {
-      var iconDataList = MasterData.DollList.Where( w => w.doll_id == ((UserDataModel.DollParam)icon).doll_id ).ToList();
+      var iconDataList = ModelManager.MasterDataModel.GetDolls().Where( w => w.doll_id == ((UserDataModel.DollParam)icon).doll_id ).ToList();
       foreach (var iconData in iconDataList) {
-        yield return APIManager.Instance.GetDollIcon(iconData.file_id, res => {
-              _nodeIcons.Add(iconData.doll_id, res);
+        yield return LoadAssetBundleManager.Instance.LoadCharaIcon(iconData.doll_prefab, res => {
+              _nodeIcons[iconData.doll_id] = res;
         });
       }
     }
+    _initialized = true;
   }
 
   public override void SetUserConfig() {

@@ -370,22 +370,21 @@ public class DollPartsParam : MonoBehaviour {
 	private IEnumerator _loadDollIcons()
 	{
 		List<MasterDataModel.MstDoll> masterdolls = ModelManager.MasterDataModel.GetDolls();
-		UserDataModel.DollParam[] UserDolls = ModelManager.UserDataModel.GetDolls();
+		UserDataModel.DollParam[] UserDolls = ModelManager.UserDataModel.doll_params;
 		int nLoadCnt = 0;
 
 		for (int i = 0; i < UserDolls.Length; ++i)
 		{
 			UserDataModel.DollParam userdoll = UserDolls[i];
 			MasterDataModel.MstDoll masterdoll = masterdolls.Find( (MasterDataModel.MstDoll w) => w.doll_id == userdoll.doll_id);
-			if (masterdoll == null || masterdoll.icon_image == null)
+			if (masterdoll == null || masterdoll.doll_prefab == null)
 			{
 				continue;
 			}
 
-			yield return StartCoroutine(this.LoadImageFromURL (CDataManager.FormatUrl("BASE_URL") + "/" + masterdoll.icon_image, (Sprite res) => {
-				// Dictionary.Add throws on a repeated key, so two owned dolls sharing a doll_id
-				// end the loading at the second one.
-				_dollIcons.Add(userdoll.doll_id, res);
+			yield return StartCoroutine(LoadAssetBundleManager.Instance.LoadCharaIcon (masterdoll.doll_prefab, (Sprite res) => {
+				// Set by key, so two owned dolls sharing a doll_id keep one icon.
+				_dollIcons[userdoll.doll_id] = res;
 			}));
 
 			++nLoadCnt;

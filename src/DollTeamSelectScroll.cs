@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using Defs;
+using static Defs;
 
 /// <summary>
 /// Horizontal selector over five team pages, each _objectSize wide; index i sits at x = -i *

@@ -90,14 +90,14 @@ public class DollVoiceCtrl : MonoBehaviour
 		// リストからセリフパスを取得
 		var fileNameList = NDefine.DollFavoriteMap[dollIDstr].Voice_File;
 		
-		// Keys are built as PATH_VOICES/dollID/fileName, so item_params must use the same full
-		// path form or lookups in DoVoice miss.
+		// Files load from PATH_VOICES/dollID/fileName and are keyed by the file name, the form
+		// item_params use, so DoVoice finds them.
 		List<string>.Enumerator enumerator = fileNameList.GetEnumerator();
 		var filePath = NDefine.PATH_VOICES + "/" + dollIDstr + "/";
 		
 		//指定したパスにファイルが存在するか確認
         while (enumerator.MoveNext()){
-			var key = filePath + enumerator.Current;
+			var key = enumerator.Current;
 			var loadfile = Resources.LoadAsync<AudioClip>(filePath + enumerator.Current);
 			// Loads one file per frame step; the coroutine must run to completion before
 			// initialized becomes true.

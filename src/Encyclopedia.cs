@@ -1,8 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
-using MasterDataModel;
+using static MasterDataModel;
 
 public partial class Encyclopedia : MonoBehaviour
 {
@@ -120,6 +121,40 @@ public partial class Encyclopedia : MonoBehaviour
 	//------------------------
 	//共通メソッド
 	//------------------------
+	/// <summary>
+	/// 図鑑の情報を取得する(get-dictionary): 手に入れたことのあるドール、ガチャ一覧。
+	/// ドールはマスターの全ドールを ID 順に並べ、表示するレア度は保存されたもの(無ければ1)
+	/// </summary>
+	private IEnumerator Init()
+	{
+		SortRarity = PlayerPrefs.GetInt(EncyclopediaSortRarityKey, 1);
+		if (SortRarity < 1)
+		{
+			SortRarity = 1;
+		}
+
+		DictionaryResponse dictionary = null;
+		yield return ModelManager.SetCoroutine(APIManager.Instance.GetDictionary((DictionaryResponse res) =>
+		{
+			dictionary = res;
+		}));
+
+		_GetDolls = ModelManager.MasterDataModel.GetDolls().OrderBy(w => w.doll_id).ToList();
+		_DollIdList = new List<int>();
+		_GachaDataList = new List<MstDictionaryGachaData>();
+		if (dictionary != null)
+		{
+			if (dictionary.dictionary_doll_list != null)
+			{
+				_DollIdList.AddRange(dictionary.dictionary_doll_list);
+			}
+			if (dictionary.gacha_list != null)
+			{
+				_GachaDataList = dictionary.gacha_list.ToList();
+			}
+		}
+	}
+
 	private IEnumerator Start()
 	{
 		yield return StartCoroutine(Init());

@@ -1,5 +1,5 @@
 using System.Collections;
-using MasterDataModel;
+using static MasterDataModel;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;

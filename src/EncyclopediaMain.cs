@@ -82,6 +82,37 @@ public partial class EncyclopediaMain : MonoBehaviour
         StartCoroutine(DelayAnimation());
     }
 
+    /// <summary>
+    /// Makes one list icon per doll of Encyclopedia.GetDolls, in that order, and loads each doll's
+    /// face icon into _DollIcons by doll_id.
+    /// </summary>
+    private IEnumerator LoadDollIcons()
+    {
+        var icons = new Dictionary<string, Sprite>();
+        foreach (var mstDoll in Encyclopedia.GetDolls)
+        {
+            var item = Instantiate(ListDollTemplete);
+            item.transform.SetParent(ListScrollContent, false);
+            item.name = "" + mstDoll.doll_id;
+
+            var listDoll = item.GetComponent<EncyclopediaListDoll>();
+            listDoll.SetDollData(mstDoll, Encyclopedia.DollIdList.Contains(mstDoll.doll_id));
+            EncyclopediaListDoll.Add(listDoll);
+
+            // 同じプレハブのアイコンは一度だけ読み込む
+            var prefab = mstDoll.doll_prefab;
+            if (!icons.ContainsKey(prefab))
+            {
+                yield return StartCoroutine(LoadAssetBundleManager.Instance.LoadCharaIcon(prefab, res =>
+                {
+                    icons[prefab] = res;
+                }));
+            }
+
+            _DollIcons[mstDoll.doll_id] = icons[prefab];
+        }
+    }
+
     private void CreateDollPrefabs()
     {
         for (var cnt = 0; cnt < EncyclopediaListDoll.Count; cnt++)
@@ -121,9 +152,9 @@ public partial class EncyclopediaMain : MonoBehaviour
             eventIndexMax++;
         }
 
-        // With banners present, the current index starts at 1 rather than 0.
-        if (eventIndexMax > 0) eventIndex = 1;
-        EncyclopediaBanner[eventIndex].SetBannerList();
+        // With two or more banners, the current index starts at 1 rather than 0.
+        if (eventIndexMax > 1) eventIndex = 1;
+        if (eventIndexMax > 0) EncyclopediaBanner[eventIndex].SetBannerList();
         SetEventBannerPage(0);
     }
 

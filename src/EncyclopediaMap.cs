@@ -1,6 +1,6 @@
 using DollRelationMap;
 using NORVIRIX;
-using MasterDataModel;
+using static MasterDataModel;
 using System;
 using System.Collections;
 using System.Collections.Generic;

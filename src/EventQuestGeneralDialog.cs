@@ -141,11 +141,9 @@ public class EventQuestGeneralDialog : GeneralDialog
         }
         else if (dic2.Value._EventLocaleData.event_new_flag)
         {
-          // Unlike the branch above, these caches are written while the list is built, so the last
-          // such event listed is the one cached.
-          CacheManager.Instance.SetGroupCache("EventLocaleData", _EventLocaleDataTMP);
-          CacheManager.Instance.SetGroupCache("EventData", _EventLocaleDataTMP.event_data[0]);
           _EventQuestItem.button.onClick.AddListener(() => {
+            CacheManager.Instance.SetGroupCache("EventLocaleData", _EventLocaleDataTMP);
+            CacheManager.Instance.SetGroupCache("EventData", _EventLocaleDataTMP.event_data[0]);
             //ストーリー開始
             ModelManager.SetCoroutine(APIManager.Instance.StartQuest(
               (UserDataModel.StartQuestResponse res) => {

@@ -15,7 +15,7 @@ public class EventReward : Town
 	[SerializeField] InfiniteScroll _infiniteScroll;
 	[SerializeField] InfiniteScroll _infiniteScroll2;
 	[SerializeField] InfiniteScroll _infiniteScroll3;
-	[SerializeField] FixedScrollRect _ScrollRect;
+	[SerializeField] FixedScrollRectEx _ScrollRect;
 	[SerializeField] ScrollRect _ScrollRect2;
 	[SerializeField] ScrollRect _ScrolRect3;
 	[SerializeField] Image _Tab1;
@@ -723,7 +723,7 @@ public class EventReward : Town
 		var list = new List<MasterDataModel.MstDoll>();
 		for (int i = 0; _rankingData != null && i < _rankingData.Length; i++)
 		{
-			var doll = ModelManager.MasterDataModel.mstDoll.Find(w => w.doll_id == _rankingData[i].doll_id);
+			var doll = ModelManager.MasterDataModel.GetDolls().Find(w => w.doll_id == _rankingData[i].doll_id);
 			// Duplicates are skipped so the dictionary Add below never sees the same doll_id
 			// twice.
 			if (!list.Contains(doll))
@@ -734,7 +734,7 @@ public class EventReward : Town
 		// The player's own doll is added only when no ranked player already uses it.
 		if (list.Where(w => w.doll_id == _userRankingData.doll_id).Count() == 0)
 		{
-			var doll = ModelManager.MasterDataModel.mstDoll.Find(w => w.doll_id == _userRankingData.doll_id);
+			var doll = ModelManager.MasterDataModel.GetDolls().Find(w => w.doll_id == _userRankingData.doll_id);
 			list.Add(doll);
 		}
 
@@ -743,7 +743,7 @@ public class EventReward : Town
 			yield return StartCoroutine(
 				LoadAssetBundleManager.Instance.LoadPartsIcon(
 					"model/cutin",
-					doll.image_prefab,
+					doll.doll_prefab,
 					(Sprite res2) =>
 					{
 						// Add throws on an existing key, so this coroutine must run only once per

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using MasterDataModel;
+using static MasterDataModel;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
@@ -36,6 +36,7 @@ public class EventTransitionIcon : MonoBehaviour
     float BannerMovingValue = 5;
     float BannerDisPlayTime = 5f;
     float BannerFadeOutSpeed = 1;
+    float BannerMovedValue = 0;   // 上下移動で今かかっている量（トゥイーンは累計値を送ってくる）
 
     Vector3 HomeBannerTogePosition = new Vector3(-55f, -77f, 0f);
     Vector3 TownBannerTogePosition = new Vector3(129f, 10f, 0f);
@@ -58,9 +59,8 @@ public class EventTransitionIcon : MonoBehaviour
         }
         // Only entries with locale 2 are kept, and each later gets a prefab in this same order, so
         // BannerParam index and eventTransitionList index match while every texture load succeeds.
-        yield return APIManager.Instance.GetMasterData("event_banner", (req) =>
+        yield return APIManager.Instance.GetEventBanner((resEventBanner) =>
         {
-            var resEventBanner = JsonUtility.FromJson<MstEventBanner>(req.text);
             for (int i = 0; i < resEventBanner.event_banner_list.Length; i++)
             {
                 if (resEventBanner.event_banner_list[i].locale == 2)
@@ -73,7 +73,7 @@ public class EventTransitionIcon : MonoBehaviour
         {
             // Loads run one after another because of the yield, so banners are added in
             // master-data order.
-            yield return StartCoroutine(Utility.LoadTextureFromWebFromCache(data.banner_img, (texture) =>
+            yield return APIBase.LoadBannerTexture(data.banner_img, (texture) =>
             {
                 var eventBanner = new eventTransitionClass();
                 eventBanner.transitionObject = Instantiate(EventTransition);
@@ -157,7 +157,7 @@ public class EventTransitionIcon : MonoBehaviour
                     }
                 }
             }
-            ));
+            );
         }
     }
 
@@ -169,8 +169,8 @@ public class EventTransitionIcon : MonoBehaviour
     private bool CheckEventOpen()
     {
         var result = false;
-        // The array is always empty here, so this method always returns false.
-        var eventLocales = new UserDataModel.EventLocaleData[0];
+        // イベント区画（towninfo_params の 2 番）のイベント一覧
+        var eventLocales = ModelManager.UserDataModel.towninfo_params[2].event_list;
         if (eventLocales.Length <= 0)
         {
             return result;
@@ -298,8 +298,7 @@ public class EventTransitionIcon : MonoBehaviour
     public void CheckTownLayer()
     {
         CheckEventOpen();
-        // CheckEventOpen currently always returns false, so this branch always runs and the widget
-        // is always shown.
+        // No running event shows the widget on every layer; a running one shows it on layers 0 and 1 only.
         if (!CheckEventOpen())
         {
             gameObject.SetActive(true);
@@ -459,9 +458,8 @@ public class EventTransitionIcon : MonoBehaviour
         // tmp2 is computed but never assigned back, so only the banner itself moves, not the
         // balloon tail.
         var tmp = eventTransitionList[animationCount].transitionObject.transform.localPosition;
-        // value is the tween's current total, not a step, so the banner drifts by the running sum
-        // each frame rather than ending exactly 5 units up.
-        tmp.y += value;
+        // value is the tween's current total, so only the change since the last frame is applied.
+        tmp.y += value - BannerMovedValue; BannerMovedValue = value;
         var tmp2 = eventTransitionList[animationCount].ballonFlame.transform.localPosition;
         tmp2.y += value;
         eventTransitionList[animationCount].transitionObject.transform.localPosition = tmp;
@@ -470,8 +468,8 @@ public class EventTransitionIcon : MonoBehaviour
     void MoveDownAnimation()
     {
         iTween.ValueTo(gameObject, iTween.Hash(
-                  "from", 0f,
-                  "to", BannerMovingValue,
+                  "from", BannerMovingValue,
+                  "to", 0f,
                   "time", BannerMoveSpeed,
                   "onupdate", "BannerMoveDown",
                   "oncomplete", "WaitTime",
@@ -482,7 +480,7 @@ public class EventTransitionIcon : MonoBehaviour
     void BannerMoveDown(float value)
     {
         var tmp = eventTransitionList[animationCount].transitionObject.transform.localPosition;
-        tmp.y -= value;
+        tmp.y += value - BannerMovedValue; BannerMovedValue = value;
         var tmp2 = eventTransitionList[animationCount].ballonFlame.transform.localPosition;
         tmp2.y -= value;
         eventTransitionList[animationCount].transitionObject.transform.localPosition = tmp;

@@ -265,6 +265,25 @@ public class Gacha : MonoBehaviour
         return _resourceIcons[(int)type - 1];
     }
 
+    /// <summary>
+    /// Display name of a pay type for the confirm and lack-of-resource dialogs.
+    /// </summary>
+    public static string GetResourceName(Defs.PayType type)
+    {
+        switch(type)
+        {
+            case Defs.PayType.MATERIAL01: return Defs.NAME_MATERIAL01;
+            case Defs.PayType.MATERIAL02: return Defs.NAME_MATERIAL02;
+            case Defs.PayType.MATERIAL03: return Defs.NAME_MATERIAL03;
+            case Defs.PayType.MATERIAL04: return Defs.NAME_MATERIAL04;
+            case Defs.PayType.MONEY: return "ガールズ";
+            case Defs.PayType.TICKET: return "ギフト券";
+            case Defs.PayType.REALMONEY:
+            case Defs.PayType.STONE: return Defs.NAME_STONE;
+        }
+        return Defs.NAME_MATERIAL;
+    }
+
     public int GetNumberOfResources(Defs.PayType type)
     {
         switch(type)

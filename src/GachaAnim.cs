@@ -120,8 +120,8 @@ public class GachaAnim : MonoBehaviour
             _imageGachaStageBg2.sprite = _gachaStageBgs[index];
         }
         
-        // Only DISCHARGE_DOLL shows the doll props. Every other type shows the parts props.
-        if(type==(int)Defs.DischargeType.DISCHARGE_DOLL)
+        // Only GACHA_DOLL shows the doll props. Every other type shows the parts props.
+        if(type==(int)Defs.ExchangeType.GACHA_DOLL)
         {
 	        if (_dollItems != null)
 	        {

@@ -1,8 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using MasterDataModel;
-using ParameterWindowHeadder;
+using static MasterDataModel;
 
 /// <summary>
 /// Popup that shows the stats of one doll or one part. The same widgets serve both kinds, so

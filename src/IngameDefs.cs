@@ -58,6 +58,8 @@ public class IngameDefs
         Win,
         Lose,
         Gain,
+        Wrestle = Tie,  // 並走中(格闘の間合い)
+        Battle = Tie,
     }
 
 	///<summary>
@@ -200,6 +202,7 @@ public class IngameDefs
     public enum AttributeCompatibility
     {
         Even,           // 互角
+        Normal = Even,
         Advantage,      // 有利
         Disadvantage,   // 不利
     }
@@ -332,6 +335,7 @@ public class IngameDefs
     public enum PsychicTarget
     {
         MySelf,       // 自分
+        Self = MySelf,
         MyTeam,       // 自分以外の味方
         Enemy,        // 敵単体
         EnemyTeam,    // 敵チーム
@@ -407,6 +411,7 @@ public class IngameDefs
 	public enum ShieldTypes
 	{
 		Width = 0,
+		None = Width,
 		Height,		
 		Full,
 	}
@@ -732,7 +737,8 @@ public class IngameDefs
         /// reserved slot. Add new effects by renaming a reserved entry, not by inserting one, so
         /// that later values keep their numbers.
         /// </summary>
-        Max
+        Max,
+        Num = Max
     }
 	/// <summary>
 	/// エフェクト生成先別
@@ -980,6 +986,7 @@ public class IngameDefs
     public enum TutorialStartTrig
     {
         Time,
+        TimeCheck = Time,
         DamagePlayer,
         DamageEnemy,
         FrontRearView,
@@ -1024,6 +1031,11 @@ public class IngameDefs
 	/// </summary>
 	public const int MaxTeam = 2;
 	public const int MaxTeamMember = 3;
+
+	/// <summary>チーム番号</summary>
+	public enum Team { Player = 0, CPU = 1, Length }
+	/// <summary>チュートリアルで指すメンバー番号</summary>
+	public enum MemberNoTbl { Player = 0, CPU = 1 }
 
     /// <summary>
     /// 横のルート範囲

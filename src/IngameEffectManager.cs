@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using DG.Tweening;
 
 /// <summary>
 /// エフェクトマネージャー
@@ -277,8 +276,8 @@ public class IngameEffectManager : IngameSingletonBase<IngameEffectManager>
 		public void PrepareObjectPool(SO_IngameEffect.EffectSetting set, int normalNum, int heatNum, int pulseNum, int shockWaveNum)
 		{
 			setting = set;
-			usedObjectPool = new List<ParticleEffect>[(int)Defs.Attribute.Num];
-			unusedObjectPool = new List<ParticleEffect>[(int)Defs.Attribute.Num];
+			usedObjectPool = new List<ParticleEffect>[(int)Defs.Attribute.Max];
+			unusedObjectPool = new List<ParticleEffect>[(int)Defs.Attribute.Max];
 
 			CreateObjectsForPool(Defs.Attribute.None, normalNum);
 			CreateObjectsForPool(Defs.Attribute.Heat, heatNum);

@@ -1,7 +1,5 @@
 using UnityEngine;
-using LibPin;
 using System.Collections.Generic;
-using CRIWARE;
 
 /// <summary>
 /// Tracks only the first touch and classifies it as tap, drag, or flick, publishing a drag vector
@@ -182,8 +180,7 @@ public class IngameInputManager : IngameSingletonBase<IngameInputManager>
         // earlier timestamp.
         InputBuffer _gl_recur = InputRingBuffer[InputRIngBufferPointer];
 
-        // Starts at 1, so entry 0 is only picked when it is the current pointer entry.
-        for (int i = 1; i < InputRingbufferLength; i++)
+        for (int i = 0; i < InputRingbufferLength; i++)
         {
             InputBuffer _gl = InputRingBuffer[i];
 
@@ -259,7 +256,7 @@ public class IngameInputManager : IngameSingletonBase<IngameInputManager>
             return false;
         }
         // 縦方向判定
-        if (ScreenEdgeMarginPixels.x > _position.y || ScreenEdgeMarginPixels.w < _position.y)
+        if (ScreenEdgeMarginPixels.z > _position.y || ScreenEdgeMarginPixels.w < _position.y)
         {
             return false;
         }

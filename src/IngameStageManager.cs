@@ -463,7 +463,7 @@ public class IngameStageManager : IngameSingletonBase<IngameStageManager>
 			GameObject tmpObj = GameObject.Instantiate( GoalObject ) as GameObject;
 			tmpObj.transform.SetParent( this.gameObject.transform );
 			tmpObj.transform.position = this.routeList[ this.routeList.Length - 1 ].Position;
-			tmpObj.transform.rotation = this.PartsListCourse[ this.PartsListCourse.Length - 1 ].transform.FindChild( "EndPoint" ).rotation;
+			tmpObj.transform.rotation = PartsListCourse[ PartsListCourse.Length - 1 ].transform.FindChild( "EndPoint" ).rotation;
 			tmpObj.transform.localScale = Vector3.one;
 		}
 	}

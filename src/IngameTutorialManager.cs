@@ -260,9 +260,10 @@ public class IngameTutorialManager : IngameSingletonBase<IngameTutorialManager>
 	/// チュートリアルを始められる条件を見る
 	/// 外部からはこれを呼ぶ
 	/// </summary>
-	public static void TutorialStartCheck(IngameDefs.TutorialStartTrig trig, float delay = 0.0f, int attackIndex = 0)
+	public static bool TutorialStartCheck(IngameDefs.TutorialStartTrig trig, float delay = 0.0f, int attackIndex = 0)
 	{
 		Instance.TutorialStartCheckInternal(trig, delay , attackIndex);
+		return Instance.isTutorialPause || Instance.tutorialReserve;	// チュートリアル中(予約含む)か
 	}
 
 	private void Update()

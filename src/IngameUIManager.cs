@@ -604,7 +604,7 @@ public class IngameUIManager : IngameSingletonBase<IngameUIManager>
     /// フェードアウト
     /// </summary>
     /// <param name="time">再生時間</param>
-    public void SetFadeOut(float time)
+    public void SetFadeOut(float time = 0.0f)
     {
         if (time <= 0.0f)
         {
@@ -660,7 +660,7 @@ public class IngameUIManager : IngameSingletonBase<IngameUIManager>
     /// 全UI要素をフェードアウトさせる
     /// </summary>
     /// <param name="time">再生時間</param>
-    public void FadeOutAllUI(float time)
+    public void FadeOutAllUI(float time = 0.3f)
     {
         iTweenUtil.ValueToFloat(this.gameObject, MyTeamRectTransform.anchoredPosition.x, 300.0f, time, iTween.EaseType.linear, "UpdateFadeMyTeamPosX", iTween.LoopType.none);
         iTweenUtil.ValueToFloat(this.gameObject, TopRightAnchorRectTransform.anchoredPosition.y, 300.0f, time, iTween.EaseType.linear, "UpdateFadeTopRightAnchorPosY", iTween.LoopType.none);

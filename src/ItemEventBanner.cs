@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using UnityEngine.Assertions;
 
 public class ItemEventBanner : InfiniteItemBase
 {

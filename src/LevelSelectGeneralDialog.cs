@@ -48,14 +48,14 @@ public class LevelSelectGeneralDialog : GeneralDialog
 		{
 			// Only plain event quests in the town map release the header and the executing state
 			// when the dialog closes.
-			if(_town._CurrentEventLocaleData.ep_type == Defs.EpisodeType.NONE)
+			if(_town._CurrentEventLocaleData.ep_type == (int)Defs.EPType.UNKNOWN)
 			{
-				if(_town._CurrentEventLocaleData.event_type == Defs.ProductType.EVENT_QUEST)
+				if(_town._CurrentEventLocaleData.event_type == (int)Defs.GameType.CONSTANT_EVENT)
 				{
 					SetHeaderMove(false);
 					SetExecuting(false);
 				}
-				else if(_town._CurrentEventLocaleData.event_type == Defs.ProductType.EVENT_QUEST_EX)
+				else if(_town._CurrentEventLocaleData.event_type == (int)Defs.GameType.TIME_EVENT)
 				{
 					SetHeaderMove(false);
 					SetExecuting(false);
@@ -138,7 +138,7 @@ public class LevelSelectGeneralDialog : GeneralDialog
 				MasterDataModel.MstGameConfigs tutorialStage =  ModelManager.MasterDataModel.GetGameConfig(Defs.GameConfigsId.TUTORIAL_STAGE_ID_6);
 				// The stage ids are compared as strings, so both values are turned into text
 				// first.
-				string name = tutorialStage.config_value + "";
+				string name = (int)tutorialStage.config_value + "";
 				string stageId = my_event_data.stage_id + "";
 				// 新タウンだったら
 				if(name == stageId)
@@ -149,7 +149,7 @@ public class LevelSelectGeneralDialog : GeneralDialog
 							UIManager.Instance.setVisibleConnectingScreen(false);
 
 							// フロント的に新タウンの情報を切り替える
-							 event_locale.event_type = Defs.ProductType.TUTORIAL;
+							 event_locale.event_type = (int)Defs.GameType.TUTORIAL;
 							// キャッシュにセット
 							SingletonMonoBehaviour<CacheManager>.Instance.SetGroupCache("EventLocaleData", event_locale);
 							SingletonMonoBehaviour<CacheManager>.Instance.SetGroupCache("EventData", event_locale.event_data[0]);

@@ -335,7 +335,12 @@ public class LoadAssetBundleManager : SingletonMonoBehaviour<LoadAssetBundleMana
 		yield return StartCoroutine(LoadObjectAsync<Sprite> ("parts_icon1", partsName, callback, auto_unload));
 	}
 	
-	public string LoadPartsAssetName( MasterDataModel.MstParts mst, Defs.PartsType partsType, Defs.PartsSizeType size, bool is_gacha = false )
+	public IEnumerator LoadPartsIcon( string assetBundleName, string assetName, Action<Sprite> callback, bool auto_unload = true)
+	{
+		yield return StartCoroutine(LoadObjectAsync<Sprite> (assetBundleName, assetName, callback, auto_unload));
+	}
+	
+	public string LoadPartsAssetName( MasterDataModel.MstParts mst, Defs.PartsType partsType, Defs.PartsSizeType size, bool isThumb = false )
 	{
 		string partsAssetName = String.Empty;
 		
@@ -354,7 +359,7 @@ public class LoadAssetBundleManager : SingletonMonoBehaviour<LoadAssetBundleMana
 				partsAssetName = "pa"+String.Format("{0:D2}",(int)partsType)+"_"+String.Format("{0:D2}",(int)size);
 			}
 			
-			if(is_gacha)
+			if(isThumb)
 			{
 				//ガチャ用のアイコンがあるとき
 				partsAssetName = partsAssetName.Replace("icon_pa2","gacha_pa2");
@@ -381,9 +386,9 @@ public class LoadAssetBundleManager : SingletonMonoBehaviour<LoadAssetBundleMana
 	}
 	
 	// Sprite
-	public IEnumerator LoadSprite( string assetBundleName, string assetName, Action<Sprite> callback, bool auto_unload = true)
+	public IEnumerator LoadSprite( string assetBundleName, string assetName, Action<Sprite> callback, bool isAuto = true)
 	{
-		yield return StartCoroutine(LoadObjectAsync<Sprite> (assetBundleName, assetName, callback, auto_unload));
+		yield return StartCoroutine(LoadObjectAsync<Sprite> (assetBundleName, assetName, callback, isAuto));
 	}
 	
 	public void UnLoadSprite( string name )
@@ -391,9 +396,25 @@ public class LoadAssetBundleManager : SingletonMonoBehaviour<LoadAssetBundleMana
 		AssetBundleManager.UnloadAssetBundle( name );
 	}
 	
-	public IEnumerator LoadTexture( string assetBundleName, string assetName, Action<Texture> callback, bool auto_unload = true)
+	// adv (ADVの演出で使う画像。背景はコミュ画面と同じadv_bg1)
+	public IEnumerator LoadItemImage( string assetName, Action<Sprite> callback, bool auto_unload = true)
 	{
-		yield return StartCoroutine(LoadObjectAsync<Texture> (assetBundleName, assetName, callback, auto_unload));
+		yield return StartCoroutine(LoadObjectAsync<Sprite> ("adv_item1", assetName, callback, auto_unload));
+	}
+	
+	public IEnumerator LoadCharaImage( string assetName, Action<Sprite> callback, bool auto_unload = true)
+	{
+		yield return StartCoroutine(LoadObjectAsync<Sprite> ("adv_chara1", assetName, callback, auto_unload));
+	}
+	
+	public IEnumerator LoadBgImage( string assetName, Action<Sprite> callback, bool auto_unload = true)
+	{
+		yield return StartCoroutine(LoadObjectAsync<Sprite> ("adv_bg1", assetName, callback, auto_unload));
+	}
+	
+	public IEnumerator LoadTexture( string assetBundleName, string assetName, Action<Texture> callback, bool isAuto = true)
+	{
+		yield return StartCoroutine(LoadObjectAsync<Texture> (assetBundleName, assetName, callback, isAuto));
 	}
 	
 	public void UnLoadTexture( string name )
@@ -466,9 +487,9 @@ public class LoadAssetBundleManager : SingletonMonoBehaviour<LoadAssetBundleMana
 	}
 	
 	//サウンドエンジンが直で読めるものを指定するとき(フォルダ名/ファイル名)」で指定
-	public IEnumerator LoadAudioClip( string assetBundleName, string assetName, Action<AudioClip> callback, bool auto_unload = true)
+	public IEnumerator LoadAudioClip( string assetBundleName, string assetName, Action<AudioClip> callback, bool isAuto = true)
 	{
-		yield return StartCoroutine(LoadObjectAsync<AudioClip> (assetBundleName, assetName, callback, auto_unload));
+		yield return StartCoroutine(LoadObjectAsync<AudioClip> (assetBundleName, assetName, callback, isAuto));
 	}
 	
 	public void UnLoadAudioClip( string assetBundleName )
@@ -487,7 +508,7 @@ public class LoadAssetBundleManager : SingletonMonoBehaviour<LoadAssetBundleMana
 		AssetBundleManager.UnloadAssetBundle( assetBundleName );
 	}
 	
-	public Coroutine LoadScene( string sceneName, bool isAdditive, Action callback)
+	public Coroutine LoadScene( string sceneName, bool isAdditive, Action callback = null)
 	{
 	  return StartCoroutine(LoadSceneAsync(sceneName, isAdditive, callback));
 	}

@@ -36,6 +36,52 @@ public class MainSystem : SingletonMonoBehaviour<MainSystem>
 	}
 
 	/// <summary>
+	/// 起動：モデルの用意、保存済みユーザーの読み込み、バージョン確認
+	/// </summary>
+	IEnumerator Start()
+	{
+		if (ModelManager.Instance == null)
+		{
+			new GameObject("ModelManager").AddComponent<ModelManager>();
+		}
+
+		// 保存済みの guid を読む（無ければ Boot で新規登録）
+		APIManager.Instance.LoadUserId();
+
+		bool checkedVersion = false;
+		yield return ModelManager.SetCoroutine(APIManager.Instance.GetVersionInfo((MasterDataModel.VersionInfoParam info) => {
+			checkedVersion = true;
+		}));
+
+		// アップデート・メンテナンス時はダイアログのまま先へ進まない
+		if (checkedVersion)
+		{
+			Loaded = true;
+		}
+	}
+
+	/// <summary>
+	/// get-version-info がアップデート(1005)・メンテナンス(1008)を返した時の処理
+	/// </summary>
+	public void ServerInfoSet()
+	{
+		int status = 0;
+		if (APIBase.statusDic != null && APIBase.statusDic.ContainsKey("status"))
+		{
+			status = Convert.ToInt32(APIBase.statusDic["status"]);
+		}
+
+		if (status == 1005)
+		{
+			SystemDialog.Instance.OpenAppUpdate();
+		}
+		else if (status == 1008)
+		{
+			SystemDialog.Instance.OpenMainteNance();
+		}
+	}
+
+	/// <summary>
 	/// 解像度の変更（横幅、-1 で元に戻す）
 	/// </summary>
 	public static void SetResolution(int width)

@@ -1149,6 +1149,14 @@ public class DictionaryResponse
     }
 
     /// <summary>
+    /// ドールマスター情報を一覧で取得する
+    /// </summary>
+    public List<MstDoll> GetDolls()
+    {
+        return new List<MstDoll>(mst_doll.Values);
+    }
+
+    /// <summary>
     /// ストーリー情報を返します
     /// </summary>
     /// <returns></returns>

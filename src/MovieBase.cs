@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MovieBase : MonoBehaviour {
 	
-	protected void PlayMovie(string movieName, bool cancelEnable)
+	protected void PlayMovie(string movieName, bool cancelEnable = true)
 	{
 		Debug.Log("==SKD PlayMovie 1111");
 		// With cancelEnable a tap skips the movie; otherwise no controls are shown and it cannot

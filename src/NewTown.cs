@@ -241,8 +241,8 @@ public class NewTown : MonoBehaviour {
 
 		//まず全部のTownItemを消す
 
-		foreach (Transform item in _TownItems.transform) {
-			Destroy (item.gameObject);
+		foreach (Transform child in _TownItems.transform) {
+			Destroy (child.gameObject);
 		};
 
 		//生成！

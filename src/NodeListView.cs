@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using MasterDataModel;
+using static MasterDataModel;
 
 //共通
 public class NodeListView : MonoBehaviour

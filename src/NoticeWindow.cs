@@ -95,7 +95,7 @@ public class NoticeWindow : AutoSequenceWindow
 		// Forced to zero because a tap can end the loop while the window is still partly visible.
 		Group.alpha = 0.0f;
 
-		NextEvent();
+		NextEvent.Invoke();
 
 		this.gameObject.SetActive( false );
 	}

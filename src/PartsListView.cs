@@ -2,14 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Parts;
-using TorvatraCommons;
-using UI.Common;
-using UI.Common.Filter;
-using UI.Dialog;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using Util;
 
 public class PartsListView : NodeListView
 {
@@ -424,22 +418,19 @@ public class PartsListView : NodeListView
         {
             var partsParam = (UserDataModel.PartsParam)node;
 
-            var mstParts = ModelManager.MasterDataModel.mst_parts
-                .Where(w => w.parts_id == partsParam.parts_id)
+            var mstParts = new List<MasterDataModel.MstParts> { ModelManager.MasterDataModel.GetParts(partsParam.parts_id) }
+                .Where(w => w != null)
                 .ToList();
 
             foreach(var _mstParts in mstParts)
             {
-                var trader = new Trader();
-
                 requestCount++;
 
-                APIManager.Instance.StartCoroutine(trader.Create(ResourcePath.PartsIcon(_mstParts.parts_id), ResourceType.Texture2D, res =>
+                ModelManager.SetCoroutine(LoadAssetBundleManager.Instance.LoadPartsIcon(_mstParts, (Defs.PartsType)_mstParts.type, (Defs.PartsSizeType)_mstParts.shape_type, res =>
                 {
-                    // Dictionary.Add throws on a duplicate key, so a second owned part with the
-                    // same parts_id, or any parts_id already in _nodeIcons from an earlier Load,
-                    // raises here.
-                    _nodeIcons.Add(_mstParts.parts_id, res);
+                    // Set by key, so a second owned part with the same parts_id, or a parts_id
+                    // already in _nodeIcons from an earlier Load, replaces the icon.
+                    _nodeIcons[_mstParts.parts_id] = res;
                     loadedCount++;
                 }));
 
@@ -463,7 +454,7 @@ public class PartsListView : NodeListView
     {
         base.SetUserConfig();
         // An unset saved sort type falls back to Name, which is also the reset default.
-        if(_sortType == Defs.NodeListSortType.Unknown)
+        if(_sortType == Defs.NodeListSortType.None)
         {
             _sortType = Defs.NodeListSortType.Name;
         }

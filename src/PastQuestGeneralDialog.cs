@@ -87,7 +87,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 		{
 			int quest_season = i + 1;
 
-			UserDataModel.TownInfo info = _town.PrevQuest.GetStoryLayerInfo(quest_season, (int)TownBuilder.ContentType.QUEST, false);
+			UserDataModel.TownInfo info = _town.PrevQuest.GetStoryLayerInfo(quest_season, (int)TownInfoCreater.StoryType.Main, false);
 			oldQuestItem = Instantiate(_OldQuestItem) as OldQuestItem;
 			oldQuestItem.transform.localScale = Vector3.one;
             oldQuestItem.transform.localPosition = Vector3.zero;
@@ -110,8 +110,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 
 
 	/// <summary>
-	/// Despite the season_no argument, the loop below walks every season from 1 to
-	/// GetNumSeasenInfo(). season_no is used only for the title and for reading local_data_list.
+	/// Lists the cleared main-story quests of season season_no, one button each.
 	/// </summary>
 	public void ShowQuestSeasonDetail(int season_no)
 	{
@@ -128,7 +127,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 
         OldQuestItem oldQuestItem;
 
-		UserDataModel.TownInfo season_info = _town.PrevQuest.GetStoryLayerInfo(season_no, (int)TownBuilder.ContentType.QUEST, false);
+		UserDataModel.TownInfo season_info = _town.PrevQuest.GetStoryLayerInfo(season_no, (int)TownInfoCreater.StoryType.Main, false);
 		int count_free_quest_progress = season_info.local_data_list.Length;
 		if (count_free_quest_progress > free_quest_max0)
 			count_free_quest_progress = free_quest_max0;
@@ -144,7 +143,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 		list_max = 0;
 
 		int count_insert_quest_layer = _town.GetNumSeasenInfo();
-		for(int i = 0;i < count_insert_quest_layer;i++){
+		for(int i = season_no - 1;i < season_no && i < count_insert_quest_layer;i++){
 			// Fetches every Main-story fragment for season i+1. The null and UNKNOWN arguments are
 			// passed unchanged.
 			List<UserDataModel.QuestData> season_all = _town.PrevQuest.GetSeasonFragments( TownInfoCreater.StoryType.Main, (i+1), null, Defs.QuestCategory.UNKNOWN, true, null, null);

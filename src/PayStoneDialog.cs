@@ -1,10 +1,8 @@
 using UnityEngine;
 using UnityEngine.Events;
 using System.Collections.Generic;
-using Util;
-using MasterDataModel;
-using GameDefine;
-using UserDataModel;
+using static MasterDataModel;
+using static UserDataModel;
 
 /// <summary>
 /// PayStoneDialog.cs

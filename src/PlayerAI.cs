@@ -1,8 +1,6 @@
 ////usingの呪文
-using Defs;                     //enum定義
-using DG.Tweening;              //DOTWEEN
-using FieldDefs;                //enum定義
-using IngameDefs;               //enum定義
+using static Defs;                   //enum定義
+using static IngameDefs;             //enum定義
 using System.Collections;       // コルーチンを使う場合に必要
 using System.Collections.Generic;// Listを使う場合に必要
 using System.Linq;               //.linqを使う場合に必要

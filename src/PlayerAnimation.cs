@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using IngameDefs;
+using static IngameDefs;
 using UnityEngine;
 using UnityEngine.Events;
 public class PlayerAnimation : PlayerComponentBase {

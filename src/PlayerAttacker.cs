@@ -953,12 +953,12 @@ public class PlayerAttacker
 									{
 										_fannelAttackManager.IsEnableManualDodge = true;
 									}
-									_fannelAttackManager.fannelBullets[i].fannelBulletLaunched = true;
+									_fannelAttackManager.fannelBullets[k].fannelBulletLaunched = true;
 								}
 								
 							}
 							
-							for(int k=0;i<_fannelAttackManager.fannelBullets.Length;i++){
+							for(int k=0;k<_fannelAttackManager.fannelBullets.Length;k++){
 								if(_fannelAttackManager.fannelBullets[k].fannelBulletGenerated &&
 								   _fannelAttackManager.fannelBullets[k].fannelBulletLaunched &&
 								   ! _fannelAttackManager.fannelBullets[k].fannelBullets.gameObject.activeInHierarchy)

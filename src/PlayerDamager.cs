@@ -156,7 +156,7 @@ public class PlayerDamager : PlayerComponentBase
     {
         if(shakeType != IngameDefs.CameraShakeType.None)
         {
-            if(IngameSingletonBase<IngameCameraManager>.Instance.CurrentCameraType == IngameCameraManager.CameraTypes.Player)
+            if(IngameSingletonBase<IngameCameraManager>.Instance.CurrentCameraType == IngameCameraManager.GameCamera.Player)
                 IngameSingletonBase<IngameCameraManager>.Instance.PlayerCamera.SetShake(shakeType);
         }
     }
@@ -941,7 +941,7 @@ public class PlayerDamager : PlayerComponentBase
             PlayerStatus status;
             foreach (var enemySet in param)
             {
-                if (enemySet.Target == SO_ActionParamBase.EnemyStatusSet.StatusSetTarget.Attacker)
+                if (enemySet.Target == SO_ActionParamBase.Target.Player)
                 {
                     // Attacker-targeted ailments need a non-null attacker.
                     status = attacker.GetComponent<PlayerStatus>();

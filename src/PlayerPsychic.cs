@@ -648,7 +648,7 @@ public class PlayerPsychic : PlayerComponentBase
 
 				case IngameDefs.PsychicType.WeakenCounter:
 					{
-						this.SetStatusAilments(IngameDefs.StatusAilments.WeakenBarrier, setting);
+						this.SetStatusAilments(IngameDefs.StatusAilments.WeakenCounter, setting);
 					}
 					break;
 
@@ -691,7 +691,7 @@ public class PlayerPsychic : PlayerComponentBase
 
 				case IngameDefs.PsychicType.ForbidCounter:
 					{
-						this.SetStatusAilments(IngameDefs.StatusAilments.ForbidBarrier, setting);
+						this.SetStatusAilments(IngameDefs.StatusAilments.ForbidCounter, setting);
 					}
 					break;
 

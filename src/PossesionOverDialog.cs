@@ -1,9 +1,7 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Util;
-using MasterDataModel;
-using GameDefine;
-using UserDataModel;
+using static MasterDataModel;
+using static UserDataModel;
 
 /// <summary>
 /// Possesion over dialog.

@@ -104,7 +104,7 @@ public class PrepareBattle : MonoBehaviour
 
         // Without cached event data the screen has no stage to show, so it leaves for RootMenu and
         // skips the button wiring below.
-        _eventData = (UserDataModel.EventData)CacheManager.Instance.GetGroupCache("EventData");
+        _eventData = (UserDataModel.EventData)CacheManager.Instance.GetGroupCache("EventData", false);
         if (_eventData == null)
         {
             Debug.LogError("キャッシュデータ[MasterDataModel.EventData]がありません。");
@@ -125,10 +125,10 @@ public class PrepareBattle : MonoBehaviour
                 this._changeTeamDialog.Set
                     (
                     title: "チーム選択",
-                    message: string.Empty,
-                    yesButton: "決定",
-                    noButton: "チーム編成",
-                    yesAction: () =>
+                    text: string.Empty,
+                    positiveBtnText: "決定",
+                    negativeButtonText: "チーム編成",
+                    positiveAction: () =>
                     {
                         if (this._selectScroll != null)
                         {
@@ -144,7 +144,7 @@ public class PrepareBattle : MonoBehaviour
                         }
                         this._changeTeamDialog.Close();
                     },
-                    noAction: () =>
+                    negativeAction: () =>
                     {
                         // Records this scene so the team edit screen can come back here.
                         UIManager.Instance.commonHeader.ReserveBackScene(GetType().Name);
@@ -316,9 +316,6 @@ public class PrepareBattle : MonoBehaviour
                 this._selectedTeam = teams.Value;
                 this._selectScroll.SetObjectIndex(teams.Index);
             }
-            // The voice lookup reads _nonEntryDollIds, but here it runs before SetMyTeamInfo fills
-            // that list, so members that cannot enter are not excluded on this first load.
-            yield return StartCoroutine(_setBattleStartVoice());
         }
         else
         {
@@ -328,8 +325,10 @@ public class PrepareBattle : MonoBehaviour
             yield break;
         }
 
-        // The loading screen closes only after both teams are drawn.
+        // The loading screen closes only after both teams are drawn. The voice lookup reads
+        // _nonEntryDollIds, so it runs after SetMyTeamInfo fills that list.
         SetMyTeamInfo();
+        yield return StartCoroutine(_setBattleStartVoice());
         SetEnemyTeamInfo();
         SceneChangeManager.Instance.EndNowLoading();
     }
@@ -341,7 +340,7 @@ public class PrepareBattle : MonoBehaviour
         foreach (var userDoll in userDolls)
         {
             // User dolls without a master record are skipped, so they get no icon.
-            var doll = ModelManager.MasterDataModel.GetDoll()
+            var doll = ModelManager.MasterDataModel.GetDolls()
                 .FirstOrDefault(w => w.doll_id == userDoll.doll_id);
             if (doll != null)
             {
@@ -352,12 +351,11 @@ public class PrepareBattle : MonoBehaviour
         // アイコン取得
         foreach (var doll in list)
         {
-            yield return StartCoroutine(SingletonMonoBehaviour<LoadAssetBundleManager>.Instance.LoadSprite("gui/icon/" + doll.img_icon, "icon_output_each_" + doll.limit + "_s", (res) =>
+            yield return StartCoroutine(SingletonMonoBehaviour<LoadAssetBundleManager>.Instance.LoadCharaIcon(doll.doll_prefab, (res) =>
             {
-                // Dictionary.Add throws on a repeated key. Two user dolls sharing a doll_id would
-                // load the same icon twice and hit this.
-                this._dollIcons.Add(doll.doll_id, res);
-            }, true, true));
+                // Set by key, so two user dolls sharing a doll_id keep one icon.
+                this._dollIcons[doll.doll_id] = res;
+            }, true));
         }
 
         // 敵ドールのアイコン取得
@@ -365,12 +363,11 @@ public class PrepareBattle : MonoBehaviour
         foreach (var doll in enemyDolls)
         {
             yield return
-                StartCoroutine(SingletonMonoBehaviour<LoadAssetBundleManager>.Instance.LoadSprite(
-                    "gui/icon/" + doll.img_icon,
-                    "icon_output_each_" + doll.limit + "_s", (res) =>
+                StartCoroutine(SingletonMonoBehaviour<LoadAssetBundleManager>.Instance.LoadCharaIcon(
+                    doll.doll_prefab, (res) =>
                     {
                         this._enemyDollIcons.Add(doll.enemy_id, res);
-                    }, true, true));
+                    }, true));
         }
     }
 

@@ -1,8 +1,6 @@
 using UnityEngine;
-using Util;
-using UserDataModel;
-using GameDefine;
-using MasterDataModel;
+using static UserDataModel;
+using static MasterDataModel;
 using UnityEngine.UI;
 
 public class PurchaseConfirmDialog : GeneralDialog

@@ -3,7 +3,7 @@ using UnityEngine.UI;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using MasterDataModel;
+using static MasterDataModel;
 
 /// <summary>
 /// Store dialog for buying coins: age check, then a parental-consent prompt for limited tiers, then
@@ -298,7 +298,7 @@ public class PurchaseDialog : GeneralDialog
 		HideAllButton();
 		_buttonAge[0].transform.parent.gameObject.SetActive(false);
 
-		Set("購入できません", "今月の課金できる上限を超えています\n\n今月の課金額 ： " + ModelManager.MasterDataModel.payment_list_param.monthly_charge.ToString() + "円" + limitCharge + " > " + _itemData.price + " + " + ModelManager.MasterDataModel.payment_list_param.monthly_charge,
+		Set("購入できません", "今月の課金できる上限を超えています\n\n今月の課金額 ： " + ModelManager.MasterDataModel.payment_list_param.monthly_charge.ToString() + "円",
 			"OK", string.Empty,
 			()=>
 			{

@@ -144,7 +144,9 @@ public class PuzzleMenu : UIBase
 	{
 		setOK,
 		setNG,
-		setDust
+		setDust,
+		OK_AREA = setOK,
+		CORRECT = setOK
 	};
 
 	public enum PuzzleState
@@ -818,6 +820,9 @@ public class PuzzleMenu : UIBase
 		// Bonus state is re-evaluated only after all automatic placements are done.
 		checkBonusArea ();
         ClearNowSelect();
+        saveCompleteParts (false);
+        dispScrollViewStatus ();
+        update_puzzleStatus ();
         update_ButtonLinkNum ();
 	}
 
@@ -2235,7 +2240,7 @@ public class PuzzleMenu : UIBase
 	}
 
 
-	public GameObject createGameObjectNewParts( int nID, bool isEffect)
+	public GameObject createGameObjectNewParts( int nID, bool isEffect = false)
     {
 		SO_PartsBaseParam so_parts = getParts (nID);
 		partsSortListInfo ctrl = this.getNode (so_parts.id, nID);
@@ -2444,7 +2449,7 @@ public class PuzzleMenu : UIBase
 		if (pzMenu.folder_temp.transform.childCount > 0) {
 			int childCount = pzMenu.folder_temp.transform.childCount;
 			for (int i = 0; i < childCount; ++i) {
-				Transform chk = pzMenu.folder_temp.transform.GetChild(0);
+				Transform chk = pzMenu.folder_temp.transform.GetChild(i);
 				if (chk.gameObject != myObj) {
 					PartsStatusInfo ptInfo = chk.gameObject.GetComponent<PartsStatusInfo> ();
 					if (ptInfo.getPartsStatus () == PartsStatusInfo.ptState.error) {
@@ -3282,7 +3287,7 @@ public class PuzzleMenu : UIBase
         }
     }
 
-    public void initSortItems ( int sortID )
+    public void initSortItems ( int sortID = 0 )
 	{
 		m_sortID = sortID;
 

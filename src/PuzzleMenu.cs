@@ -1,6 +1,5 @@
 using UnityEngine;
 using uTools;
-using GiuKit;
 
 /// <summary>
 /// A pairing of a parameter value with the index of the base it belongs to.

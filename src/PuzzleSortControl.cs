@@ -2,7 +2,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using MasterDataTable;
-using AssemblyPartsSelect;
 
 /// <summary>
 /// Filters the owned parts through pickupIndexList and sorts that index list; the underlying parts
@@ -285,8 +284,7 @@ public class PuzzleSortControl : MenuSortControl
 //----------------ピックアップ関数群
 	public void _pickup_type(int type_id,bool bset)
 	{
-		// type_id 0 sets every type flag; -1 is not treated as "all" here, so _pickup_type(-1,
-		// false) only matches a type id of -1.
+		// type_id 0 sets every type flag.
 		if(type_id == 0) {
 			for( int i = 0; i<m_typeIsDispList.Count;i++ ) {
 					m_typeIsDispList[i] = bset;
@@ -334,7 +332,7 @@ public class PuzzleSortControl : MenuSortControl
 		_pickup_shape(2,_filterCondition.PartsSize3);
 		_pickup_shape(4,_filterCondition.PartsSize4);
 		
-		_pickup_type(-1,false);
+		_pickup_type(0,false);
 		_pickup_type(1,_filterCondition.Battery);
 		_pickup_type(2,_filterCondition.Cpu);
 		_pickup_type(3,_filterCondition.Memory);
@@ -350,7 +348,7 @@ public class PuzzleSortControl : MenuSortControl
 		_pickup_shape(3,dict["shape03"]);
 		_pickup_shape(4,dict["shape04"]);
 
-		_pickup_type(-1,false);
+		_pickup_type(0,false);
 		_pickup_type(1,dict["type01"]);
 		_pickup_type(2,dict["type02"]);
 		_pickup_type(3,dict["type03"]);

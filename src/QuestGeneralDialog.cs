@@ -387,7 +387,7 @@ public class QuestGeneralDialog : GeneralDialog
 				
 				RewardItem rewardItem = rewardItemObj.GetComponent<RewardItem>();
 				
-				if (reward.reward_type == (int)Defs.RewardType.EVENT_ITEM)
+				if (reward.reward_type == (int)Defs.ProductType.EP)
 				{
 					rewardItem._status.text = string.Empty;
 				}

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MasterDataModel;
+using static MasterDataModel;
 
 public class RankingListItem : InfiniteItemBase 
 {

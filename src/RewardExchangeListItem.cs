@@ -2,9 +2,7 @@ using System;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
-using XUPorterJSON;
 using GlobalDefine;
-using Network;
 
 /// <summary>
 /// Row of the point-exchange list; recycled by the scroll view, so UpdateItem must fully reset any

@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using XUPorterJSON;
 using GlobalDefine;
-using Network;
 
 /// <summary>
 /// Row of the point-threshold reward list; recycled by the scroll view like the exchange row.

@@ -675,6 +675,7 @@ public class SO_ActionParamWrestle : SO_ActionParamBase {
 			param.MultipleHit=_HitParameters[i].MultipleHit	;
 			param.HitInterval=_HitParameters[i].HitInterval	;
        		param.KnockBack=_HitParameters[i].KnockBack;
+       		param.KnockBackDec=_HitParameters[i].KnockBackDec;
             param.HitEffect=_HitParameters[i].HitEffect	;
 			param.EffectSettings=_HitParameters[i].EffectSettings;
 			param.TrailStartTime=_HitParameters[i].TrailStartTime;

@@ -17,6 +17,7 @@ public class SO_FacialAnim: ScriptableObject {
 	public enum EyeShapeMethod: int
 	{
 		None,                   // なし
+		NONE = None,
 		EyeLaugh,               // 笑い目
         EyeAnger,               // 怒り目
         EyeCry,                 // 泣き目
@@ -28,6 +29,7 @@ public class SO_FacialAnim: ScriptableObject {
 	public enum PupilShapeMethod: int
 	{
 		None,					// なし
+		NONE = None,
 		PupilUp,				// 上見る
 		PupilUnder,				// 下見る
 		PupilLeft,				// 左見る
@@ -41,6 +43,7 @@ public class SO_FacialAnim: ScriptableObject {
 		/// the end.
 		/// </summary>
 		None = 0,		        //  0、なし
+		NONE = None,
 		LipSurprise,		    //  1、口びっくり
 		LipSurpriseLoop,		//  2、口びっくり・ループAnime用
 		LipSurpriseLoopSlow,	//  3、口びっくり・ループ遅め

@@ -142,6 +142,18 @@ public class SO_PartsBaseParam : ScriptableObject {
     public int i_type;
 
     /// <summary>
+    /// i_type の値（Defs.PartsType と同じ番号）
+    /// </summary>
+    public enum PartsType
+    {
+        PARTS_TYPE_CORE = 1,        // 電池
+        PARTS_TYPE_EXTENSION = 2,   // CPU
+        PARTS_TYPE_WRESTLE = 4,     // 格闘MOD
+        PARTS_TYPE_SHOOT = 5,       // 射撃MOD
+        PARTS_TYPE_DEFENCE = 6,     // 防御MOD
+    }
+
+    /// <summary>
     /// 売却値段
     /// </summary>
     public int i_Price;

@@ -45,6 +45,16 @@ public class SceneChangeManager : SingletonMonoBehaviour<SceneChangeManager>
         Out, // 現れる
     }
 
+    public static class SceneType
+    {
+        public const string Adv = "adv";
+        public const string TownMap = "town_map";
+    }
+
+    public const string TITLE_SCENE = "TitleMenu";
+    public const string RESULT_SCENE = "StageResult";
+    public const string EVENT_LOCALE_CACHE_KEY = "EventLocaleData";
+
     public string		m_next_scene_name = string.Empty;
     public string		m_prev_scene_name = string.Empty;
     public int			m_force_index     = -1;
@@ -297,7 +307,7 @@ public class SceneChangeManager : SingletonMonoBehaviour<SceneChangeManager>
         get { return SingletonMonoBehaviour<SceneChangeManager>.Instance._SceneChanging; }
         private set { SingletonMonoBehaviour<SceneChangeManager>.Instance._SceneChanging = value; }
     }
-    public void startChangeScene( string scene_name, LoadingType loadingType = LoadingType.Image, bool isLoadingWait = false, bool isSoundStop = true)
+    public void startChangeScene( string scene_name, LoadingType loadingType = LoadingType.Image, bool isLoadingWait = false, bool isSoundStop = true, bool isSameChangeScene = false, bool isCanSkipDispSceneLoadView = false, bool pushStack = false)
     {
 
         // Requests made while a switch is running are ignored, not queued.
@@ -394,7 +404,7 @@ public class SceneChangeManager : SingletonMonoBehaviour<SceneChangeManager>
         imageLoadingBg.color = color;
     }
     
-    public Coroutine EndNowLoading(LoadingType _type, Color _endColor = default(Color), float _delay = 0.0f)
+    public Coroutine EndNowLoading(LoadingType _type = LoadingType.Default, Color _endColor = default(Color), float _delay = 0.0f)
     {
         // default(Color) is transparent black, so it cannot be requested directly. It is replaced
         // by transparent gray.

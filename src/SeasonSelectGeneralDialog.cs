@@ -50,7 +50,7 @@ public class SeasonSelectGeneralDialog : GeneralDialog
 			oldQuestCount++; //シーズン 数
 			int quest_season = i + 1;
 
-			UserDataModel.TownInfo info = _town.PrevQuest.GetStoryLayerInfo(quest_season, (int)TownBuilder.ContentType.QUEST, false);
+			UserDataModel.TownInfo info = _town.PrevQuest.GetStoryLayerInfo(quest_season, (int)TownInfoCreater.StoryType.Main, false);
 			
 			seasonListItem = Instantiate(_SeasonListItem) as SeasonListItem;
 			seasonListItem.transform.localScale = Vector3.one;
@@ -75,8 +75,8 @@ public class SeasonSelectGeneralDialog : GeneralDialog
 		seasonListItem.transform.localPosition = Vector3.zero;
 		seasonListItem.transform.SetParent(_OldQuests.transform, false);
 		
-		// The free-quest row passes QuestLayer.FREE where the other rows pass a season number.
-		seasonListItem.SetQuestSeason((int)QuestLayer.FREE);
+		// The free-quest row passes LayerType.Free where the other rows pass a season number.
+		seasonListItem.SetQuestSeason((int)TownInfoCreater.LayerType.Free);
 
 		//フリークエストフレーム
 		seasonListItem.quest_button.onClick.AddListener(() => {

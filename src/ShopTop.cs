@@ -96,14 +96,15 @@ public class ShopTop : MonoBehaviour {
 		sTmpMsg = "Gマッチを開始しますか？";
 		
 		// ダイアログを表示
-		m_Dlg_ChangeScene.GetComponent<UIGeneralDialogControl>().OpenGeneralDialog(
-			(int)UIGeneralDialogControl.DialogKind.YESNO,
+		GeneralDialog dialog = m_Dlg_ChangeScene.GetComponent<GeneralDialog>();
+		dialog.Set(
 			"Gマッチ",
 			sTmpMsg,
-			(int pressButton) => {
+			() => {
 				// ウインドウが消失する都合により、コールバックで処理を指定する。
 				// Yes
-				if (pressButton == (int)UIGeneralDialogControl.PressButton.YES) {
+				dialog.Close();
+				{
 					
 					// Chapter, section and story must be set before calcDollRaceParam, which runs
 					// before the scene change starts.
@@ -114,10 +115,12 @@ public class ShopTop : MonoBehaviour {
 					// ゲーム開始
 					SingletonMonoBehaviour<SceneChangeManager>.Instance.startChangeScene("inGame", SceneChangeManager.LoadingType.Image, false, true);
 				}
-				else { // NO
-					
-				}
+			},
+			() => { // NO
+				dialog.Close();
 		});
+		dialog.ShowYesNoButton();
+		dialog.Open(false);
 	}
 
 	public void ShowShopInfo() {

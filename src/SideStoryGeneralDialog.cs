@@ -198,7 +198,7 @@ public class SideStoryGeneralDialog : FragmentQuestGeneralDialog
                 // size acts as the running index into prefabIds and attlibIds; it must go up once
                 // per story at the end of each loop pass.
                 _town.SetSprite(CurrentOldQuestItem.transform.Find("Button/chara_icon").GetComponent<Image>(),
-                prefabIds[size], null, CRIInfoCharaIcon.BgType.NONE);
+                prefabIds[size], null, (int)Defs.BgType.None);
 
                 //属性アイコンを付ける処理
                 //キャラアイコン：アイコン付与前にキャラの画像を固定とするための案 

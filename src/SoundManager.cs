@@ -427,10 +427,11 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Ten passes with start 0 to 9 and interval 10 together cover every index of the SE list. The
     /// callback receives _totalPercent * 0.5 three times, for example 40 when _totalPercent is 80.
-    /// A null callback throws at the first call.
+    /// A null callback (BootLoad's default) reports to nobody.
     /// </summary>
     IEnumerator LoadBootAssetBundles(System.Action<int> callback, int _totalPercent)
     {
+        if (callback == null) { callback = (int _) => { }; }
         float divSE = 0.5f;
         int _SEinterval = 10;
         
@@ -633,6 +634,14 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
+    /// The form with a named isLoop: the flag before it is the duplication flag.
+    /// </summary>
+    public static void PlaySE(SeNo seNo, float _pan, float _pitch, bool _duplicationFlag, bool isLoop)
+    {
+        PlaySE((int)seNo, _pan, _pitch, isLoop, _duplicationFlag, 1);
+    }
+
+    /// <summary>
     /// The id is queued before the table lookup, so an id that is not loaded still blocks further
     /// calls with that id for the rest of the frame.
     /// </summary>
@@ -765,7 +774,7 @@ public class SoundManager : MonoBehaviour
         }
     }
 
-    public static void PlayVoice(int _channel, AudioClip _clip, float _volume)
+    public static void PlayVoice(int _channel, AudioClip _clip, float _volume = 1)
     {
         if (isSEOn == false)
         {

@@ -129,6 +129,8 @@ public partial class StageResult : MonoBehaviour
     private UserDataModel.EventPointRewardData[] _eventReward = new UserDataModel.EventPointRewardData[4];
     private bool skip_flag;
     private bool nowPointFlag = true;
+    private Coroutine _stageRewardsCoroutine;
+    private Coroutine _firstClearRewardsCoroutine;
 
     private Color _rankUpFontColor
     {
@@ -286,6 +288,31 @@ public partial class StageResult : MonoBehaviour
         ChangeResult();
     }
 
+    /// <summary>
+    /// クリアチームのドールアイコン取得 (keyed by the master doll_id, as the result items read them)
+    /// </summary>
+    IEnumerator _loadDollIcons()
+    {
+        int[] userDollIds = { _clearTeam.doll_id01, _clearTeam.doll_id02, _clearTeam.doll_id03 };
+        foreach (int userDollId in userDollIds)
+        {
+            var userDoll = ModelManager.UserDataModel.doll_params.FirstOrDefault(w => w.id == userDollId);
+            if (userDoll == null || _dollIcons.ContainsKey(userDoll.doll_id))
+            {
+                continue;
+            }
+            var doll = ModelManager.MasterDataModel.GetDolls().FirstOrDefault(w => w.doll_id == userDoll.doll_id);
+            if (doll == null)
+            {
+                continue;
+            }
+            yield return StartCoroutine(SingletonMonoBehaviour<LoadAssetBundleManager>.Instance.LoadCharaIcon(doll.doll_prefab, (res) =>
+            {
+                this._dollIcons[doll.doll_id] = res;
+            }, true));
+        }
+    }
+
     void _errorExit(string str = "")
     {
         Debug.LogError(str);
@@ -397,8 +424,8 @@ public partial class StageResult : MonoBehaviour
                     }
                     else
                     {
-                        StopCoroutine(ShowStageRewards(null));
-                        StopCoroutine(ShowFirstClearRewards());
+                        if (_stageRewardsCoroutine != null) StopCoroutine(_stageRewardsCoroutine);
+                        if (_firstClearRewardsCoroutine != null) StopCoroutine(_firstClearRewardsCoroutine);
 
                         SkipShowStageRewards();
                         SkipShowFirstClearRewards();
@@ -430,7 +457,7 @@ public partial class StageResult : MonoBehaviour
 
         // Fills one slot per returned item, up to the number of slots; extra items beyond
         // currentRewardItem.Length are not shown.
-        var rewardCount = apiResponse.item_list.Length;
+        var rewardCount = apiResponse.item_list != null ? apiResponse.item_list.Length : 0;
 
         for (var i = 0; i < currentRewardItem.Length; ++i)
         {
@@ -749,7 +776,7 @@ public partial class StageResult : MonoBehaviour
 
     public void StartShowStageRewards()
     {
-        StartCoroutine(ShowStageRewards());
+        _stageRewardsCoroutine = StartCoroutine(ShowStageRewards());
     }
     /// <summary>
     /// アイテム画像表示
@@ -758,7 +785,7 @@ public partial class StageResult : MonoBehaviour
     private IEnumerator ShowStageRewards(Action finish = null)
     {
 
-        var rewardCount = apiResponse.item_list.Length;
+        var rewardCount = apiResponse.item_list != null ? apiResponse.item_list.Length : 0;
 
         for (var i = 0; i < currentRewardItem.Length; ++i)
         {
@@ -797,7 +824,7 @@ public partial class StageResult : MonoBehaviour
 
     public void StartShowFirstClearRewards()
     {
-        StartCoroutine(ShowFirstClearRewards());
+        _firstClearRewardsCoroutine = StartCoroutine(ShowFirstClearRewards());
     }
     /// <summary>
     /// 初回クリアボーナスアイテム画像表示
@@ -1179,19 +1206,20 @@ public partial class StageResult : MonoBehaviour
         NextButton.SetActive(true);
     }
 
-    void UpdateScoreDisplay(int ep)
+    // iTween sends the tweened value as a float, so these take a float and show it as an int.
+    void UpdateScoreDisplay(float ep)
     {
-        _obtainEventPointCount.text = ep + "pt";
+        _obtainEventPointCount.text = (int)ep + "pt";
     }
 
-    void UpdatePossession(int ep)
+    void UpdatePossession(float ep)
     {
-        _possessionEventPointCount.text = ep + "pt";
+        _possessionEventPointCount.text = (int)ep + "pt";
     }
 
-    void UpdateNum(int ep)
+    void UpdateNum(float ep)
     {
-        _sumEventPointCount.text = ep + "pt";
+        _sumEventPointCount.text = (int)ep + "pt";
 
         // Rewards are assumed to be ordered by ascending threshold; each update adds at most one
         // reward window and event_itemNo walks forward, so a null entry or the end of the array

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using AMP.MessageSystem;
 
 public class StartupSceneLoaderScript : MonoBehaviour {
 

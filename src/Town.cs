@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
 using LitJson;
-using Defs;
+using static Defs;
 
 public partial class Town : MonoBehaviour
 {
@@ -1732,6 +1732,161 @@ public partial class Town : MonoBehaviour
                 // used.
                 rare.sprite = rares[rarity];
             }
+        }
+    }
+
+    CharaIconLoader _IconInstance;
+
+    /// <summary>
+    /// キャラアイコンの読み込み。読み込んだアイコンは _Chara_Icons に入る
+    /// </summary>
+    public CharaIconLoader IconInstance
+    {
+        get
+        {
+            if (_IconInstance == null)
+            {
+                _IconInstance = new CharaIconLoader(_Chara_Icons);
+            }
+            return _IconInstance;
+        }
+    }
+
+    /// <summary>
+    /// タウンで使う画像を読み込む(背景、イベントのバナー、イベントのキャラアイコン)
+    /// </summary>
+    IEnumerator LoadCharaIcons(Action finish)
+    {
+        // 背景: 市街地マスターの画像と各レイヤーの map_img
+        _TownBGList.Clear();
+        foreach (var town in ModelManager.MasterDataModel.GetTown().Values)
+        {
+            _TownBGList.Add(town.file);
+        }
+        foreach (var layer in town_info)
+        {
+            _TownBGList.Add(layer.map_img);
+        }
+        foreach (string file in _TownBGList.Distinct())
+        {
+            if (string.IsNullOrEmpty(file) || _Town_BGs.ContainsKey(file))
+            {
+                continue;
+            }
+            yield return StartCoroutine(LoadAssetBundleManager.Instance.LoadSprite("town/map", file, (Sprite res) =>
+            {
+                _Town_BGs[file] = res;
+            }));
+        }
+
+        // キャラのアイコン: 各イベントのドールと、タウンが代わりに使うドール
+        var prefabs = new List<string>();
+        foreach (int doll_id in new int[] { yuni_id, anna_id })
+        {
+            var doll = ModelManager.MasterDataModel.GetDoll(doll_id);
+            if (doll != null)
+            {
+                prefabs.Add(doll.doll_prefab);
+            }
+        }
+        foreach (var layer in town_info)
+        {
+            foreach (var l in layer.event_list)
+            {
+                prefabs.Add(l.doll_prefab);
+            }
+        }
+        yield return StartCoroutine(LoadIcons(prefabs));
+
+        // イベントのバナー
+        foreach (var layer in town_info)
+        {
+            foreach (var l in layer.event_list)
+            {
+                string banner = l.banner_img;
+                if (string.IsNullOrEmpty(banner) || _Town_Banners.ContainsKey(banner))
+                {
+                    continue;
+                }
+                yield return APIBase.LoadBannerTexture(banner, (Texture2D texture) =>
+                {
+                    if (texture != null)
+                    {
+                        _Town_Banners[banner] = Sprite.Create(texture, new Rect(0f, 0f, texture.width, texture.height), Vector2.zero);
+                    }
+                });
+            }
+        }
+
+        if (finish != null)
+        {
+            finish();
+        }
+    }
+
+    /// <summary>
+    /// ストーリーレイヤーのアイコンを読み込む(フラグメントと挑戦中のサイドストーリー)
+    /// </summary>
+    IEnumerator LoadFragmentCharaIcons(UserDataModel.TownLocaleData[] local_data_list, Action finish)
+    {
+        var prefabs = new List<string>();
+        foreach (var l in local_data_list)
+        {
+            prefabs.Add(l.icon_id);
+        }
+        int side_stage_id = ModelManager.UserDataModel.current_sidestory_stage_id;
+        if (PrevQuest != null && PrevQuest.Stages.ContainsKey(side_stage_id))
+        {
+            prefabs.Add(PrevQuest.GetStageIDtoPrefabname(side_stage_id));
+        }
+        yield return StartCoroutine(LoadIcons(prefabs));
+
+        if (finish != null)
+        {
+            finish();
+        }
+    }
+
+    /// <summary>
+    /// クエストの敵のアイコンを読み込む
+    /// </summary>
+    public IEnumerator LoadQuestCharaIcons(UserDataModel.EventData[] event_data, Action finish)
+    {
+        var prefabs = new List<string>();
+        foreach (var e in event_data)
+        {
+            if (e.opponent_list == null)
+            {
+                continue;
+            }
+            foreach (var opponent in e.opponent_list)
+            {
+                prefabs.Add(opponent.doll_prefab);
+            }
+        }
+        yield return StartCoroutine(LoadIcons(prefabs));
+
+        if (finish != null)
+        {
+            finish();
+        }
+    }
+
+    /// <summary>
+    /// まだ読み込んでいないアイコンを一つずつ読み込む
+    /// </summary>
+    IEnumerator LoadIcons(List<string> prefabs)
+    {
+        foreach (string name in prefabs.Distinct())
+        {
+            if (string.IsNullOrEmpty(name) || _Chara_Icons.ContainsKey(name))
+            {
+                continue;
+            }
+            yield return IconInstance.LoadSprite(name, (Sprite res) =>
+            {
+                _Chara_Icons[name] = res;
+            }, true);
         }
     }
 

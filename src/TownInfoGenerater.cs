@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using UserDataModel;
+using static UserDataModel;
 
 /// <summary>
 /// Builds map locations, story lists and quest details from master data; the story and stage tables

@@ -83,17 +83,17 @@ public class TownItem : MonoBehaviour
 	/// </summary>
 	public void SetIcon(UserDataModel.EventLocaleData event_locale = null, int townIndex = 0) {
 		// 難易度があれば
-		if(event_locale.event_type == Defs.ProductType.EVENT && event_locale.difficulty > 0) {
+		if(event_locale.event_type == (int)Defs.GameType.FREE_QUEST && event_locale.difficulty > 0) {
 			// difficulty is 1-based and must be no larger than levels.Length.
 			levels[event_locale.difficulty - 1].SetActive(true);
 		}
 		// イベントクエストとカジノだったらレア差分なし
-		if(event_locale.event_type == Defs.ProductType.EVENT_QUEST ||
-			event_locale.event_type == Defs.ProductType.EVENT_QUEST_EX) {
+		if(event_locale.event_type == (int)Defs.GameType.CONSTANT_EVENT ||
+			event_locale.event_type == (int)Defs.GameType.TIME_EVENT) {
 			// Event quests always use rarity 4 for the frame, and tutorials use 1 with no frame.
 			_town.SetSprite(chara_icon, event_locale.doll_prefab, rare_bg, 4);
 			this.town_icon.transform.localPosition = new Vector3(0.0f, 17.0f, 0.0f);
-		} else if(event_locale.event_type == Defs.ProductType.TUTORIAL) {
+		} else if(event_locale.event_type == (int)Defs.GameType.TUTORIAL) {
 			rare_bg.sprite = _town._TutorialIconFrame;
 			_town.SetSprite(chara_icon, event_locale.doll_prefab, null, 1);
 			this.town_icon.transform.localPosition = new Vector3(0.0f, 17.0f, 0.0f);
@@ -101,7 +101,7 @@ public class TownItem : MonoBehaviour
 			_town.SetSprite(chara_icon, event_locale.doll_prefab, rare_bg, event_locale.rarity);
 		}
 		// メインストーリー
-		if(event_locale.event_type == Defs.ProductType.MAIN) {
+		if(event_locale.event_type == (int)Defs.GameType.MAIN_STORY) {
 			if(event_locale.new_flag) {
 				// オープンエフェクトアクション
 				OpenEffectAction();
@@ -110,7 +110,7 @@ public class TownItem : MonoBehaviour
 				this.town_icon.sprite = _town.MainStoryIcons[0];
 			}
 		// サイドストーリー
-		} else if(event_locale.event_type == Defs.ProductType.SIDE) {
+		} else if(event_locale.event_type == (int)Defs.GameType.SIDE_STORY) {
 			if(event_locale.sub_type == 2) {
 				// ミニゲーム
 				this.town_icon.sprite = _town.SideStoryIcons[1];
@@ -118,12 +118,12 @@ public class TownItem : MonoBehaviour
 				this.town_icon.sprite = _town.SideStoryIcons[0];
 			}
 		// フリークエスト
-		} else if(event_locale.event_type == Defs.ProductType.EVENT) {
+		} else if(event_locale.event_type == (int)Defs.GameType.FREE_QUEST) {
 			this.town_icon.sprite = _town.FreeQuestIcons[0];
 			if(event_locale.new_flag) {
 				this.new_icon.SetActive(true);
 			}
-		} else if(event_locale.event_type == Defs.ProductType.EVENT_QUEST || event_locale.event_type == Defs.ProductType.EVENT_QUEST_EX) {
+		} else if(event_locale.event_type == (int)Defs.GameType.CONSTANT_EVENT || event_locale.event_type == (int)Defs.GameType.TIME_EVENT) {
 			if(event_locale.sub_type == 3) {
 				this.town_icon.sprite = _town.EventQuestIcons[0];
 				if(event_locale.new_flag) {
@@ -143,7 +143,7 @@ public class TownItem : MonoBehaviour
 			// The locked icon copies the current icon, so it matches whichever sub type was
 			// picked.
 			this.locked_town_icon.sprite = this.town_icon.sprite;
-		} else if(event_locale.event_type == Defs.ProductType.TUTORIAL) {
+		} else if(event_locale.event_type == (int)Defs.GameType.TUTORIAL) {
 			this.town_icon.sprite = _town.MainStoryIcons[2];
 		}
 		this.gameObject.SetActive(true);
@@ -156,11 +156,11 @@ public class TownItem : MonoBehaviour
 	public void SetTownIcon(UserDataModel.TownLocaleData event_locale = null) {
 		int difficulty = 1;
 		// difficulty is fixed at 1 here, so free quests always show the first level marker.
-		if(event_locale.event_type == Defs.ProductType.EVENT && difficulty > 0) {
+		if(event_locale.event_type == (int)Defs.GameType.FREE_QUEST && difficulty > 0) {
 			levels[difficulty - 1].SetActive(true);
 		}
 		// イベントとクエストのイベントはロックしない
-		if(event_locale.event_type == Defs.ProductType.MAIN) {
+		if(event_locale.event_type == (int)Defs.GameType.MAIN_STORY) {
 			if(!event_locale.current_flag) {
 				bool isLock = false;
 				// isLock is false, so a main story that is not current gets a disabled button and
@@ -175,15 +175,15 @@ public class TownItem : MonoBehaviour
 			}
 		}
 
-		if(event_locale.event_type == Defs.ProductType.EVENT_QUEST || event_locale.event_type == Defs.ProductType.EVENT_QUEST_EX) {
-		} else if(event_locale.event_type == Defs.ProductType.TUTORIAL) {
+		if(event_locale.event_type == (int)Defs.GameType.CONSTANT_EVENT || event_locale.event_type == (int)Defs.GameType.TIME_EVENT) {
+		} else if(event_locale.event_type == (int)Defs.GameType.TUTORIAL) {
 			rare_bg.sprite = _town._TutorialIconFrame;
 			_town.SetSprite(chara_icon, event_locale.icon_id, null, 1);
 		} else {
 			// icon_id is expected to be "name_N" with N a number; rarity is N+1. With no icon_id
 			// the rarity is 1 and no sprite is set.
 			int event_locale_rarity = event_locale.icon_id != null ? this.GetRarity(event_locale.icon_id) : 1;
-			if(event_locale.event_type == Defs.ProductType.SIDE) {
+			if(event_locale.event_type == (int)Defs.GameType.SIDE_STORY) {
 				// Side stories always use frame rarity 4, whatever the icon says.
 				event_locale_rarity = 4;
 			}
@@ -193,7 +193,7 @@ public class TownItem : MonoBehaviour
 			}
 		}
 		// メインストーリー
-		if(event_locale.event_type == Defs.ProductType.MAIN) {
+		if(event_locale.event_type == (int)Defs.GameType.MAIN_STORY) {
 			if(event_locale.new_flag) {
 				this.OpenEffectAction();
 			}
@@ -203,7 +203,7 @@ public class TownItem : MonoBehaviour
 				this.town_icon.sprite = _town.MainStoryIcons[0];
 			}
 		// サイドストーリー
-		} else if(event_locale.event_type == Defs.ProductType.SIDE) {
+		} else if(event_locale.event_type == (int)Defs.GameType.SIDE_STORY) {
 			// Side stories and event quests need at least one entry in quest_data.
 			if(event_locale.quest_data[0].sub_type == 2) {
 				// ミニゲーム
@@ -213,9 +213,9 @@ public class TownItem : MonoBehaviour
 			}
 			this.town_icon.transform.localPosition = new Vector3(0.0f, 17.0f, 0.0f);
 		// フリークエスト
-		} else if(event_locale.event_type == Defs.ProductType.EVENT) {
+		} else if(event_locale.event_type == (int)Defs.GameType.FREE_QUEST) {
 			this.town_icon.sprite = _town.FreeQuestIcons[0];
-		} else if(event_locale.event_type == Defs.ProductType.EVENT_QUEST || event_locale.event_type == Defs.ProductType.EVENT_QUEST_EX) {
+		} else if(event_locale.event_type == (int)Defs.GameType.CONSTANT_EVENT || event_locale.event_type == (int)Defs.GameType.TIME_EVENT) {
 			if(event_locale.quest_data[0].sub_type == 3) {
 				this.town_icon.sprite = _town.EventQuestIcons[0];
 				if(event_locale.new_flag) {
@@ -233,7 +233,7 @@ public class TownItem : MonoBehaviour
 				}
 			}
 			this.locked_town_icon.sprite = this.town_icon.sprite;
-		} else if(event_locale.event_type == Defs.ProductType.TUTORIAL) {
+		} else if(event_locale.event_type == (int)Defs.GameType.TUTORIAL) {
 			this.town_icon.sprite = _town.MainStoryIcons[2];
 		}
 		this.gameObject.SetActive(true);

@@ -139,7 +139,12 @@ public class TutorialManager {
 
 		SECOND			=1<<7,
 
-		COMPLETE		=1<<8
+		COMPLETE		=1<<8,
+
+		// フッターのStep1〜3（Step4はSECOND）
+		GACHA			=START,
+		PUZZLE			=PARTS_EQUIP,
+		INGAME			=IN_GAME
 	}
 
 

@@ -1211,7 +1211,7 @@ public class UserDataModel : APIBase
 		/// <summary>
 		/// Defaults to None until the server reply sets an icon type.
 		/// </summary>
-		public Defs.ProductType icon_type = Defs.ProductType.None;
+		public Defs.ProductType icon_type = Defs.ProductType.NONE;
 		public string icon_id = null;
 		public int icon_locale = 0;
 		public DateTime? start_date = null;

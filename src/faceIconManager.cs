@@ -70,7 +70,7 @@ public class faceIconManager : MonoBehaviour
 		int loadedCount = 0;
 		foreach (string faceName in faceReadTables)
 		{	
-			yield return StartCoroutine( this.LoadImageFromURL(CDataManager.FormatUrl("PARTS_SPRITE_URL") + faceName + ".png", 
+			yield return StartCoroutine( LoadAssetBundleManager.Instance.LoadCharaIcon(faceName, 
 				(Sprite res) => 
 			{
 				// A reloaded name replaces its entry, so a name queued twice keeps the last image.

@@ -1,9 +1,8 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MasterDataModel;
-using APIParameter;
-using UserDataModel;
+using static MasterDataModel;
+using static UserDataModel;
 using System;
 
 public class inGameController : IngameSingletonBase<inGameController>
@@ -367,6 +366,9 @@ public class inGameController : IngameSingletonBase<inGameController>
         if (ModelManager.UserDataModel.team_params != null)
         {
             teammembers = new int[] { ModelManager.UserDataModel.team_params[teamindex].doll_id01, ModelManager.UserDataModel.team_params[teamindex].doll_id02, ModelManager.UserDataModel.team_params[teamindex].doll_id03 };
+            // The slots SetUpGameSetting left out are dropped too, so member i meets its own doll.
+            List<int> nonEntry = IsTutorial || !CacheManager.Instance ? null : CacheManager.Instance.GetGroupCache("NonEntryDollIds", false) as List<int>;
+            if (nonEntry != null) teammembers = Array.FindAll(teammembers, id => id > 0 && !nonEntry.Contains(id));
         }
 
         //自チーム
@@ -383,8 +385,7 @@ public class inGameController : IngameSingletonBase<inGameController>
             ActorPlayer pl = IngameSingletonBase<ActorManager>.Instance.CreatePlayer(0, member, IngameStageManager.RoutePointList[0].Position + isF_to_S, IngameStageManager.RoutePointList[0].DirNext);
             if (teammembers != null)
             {
-                // teammembers has three entries, indexed by member position. That only lines up
-                // when no doll was left out while building the team in SetUpGameSetting.
+                // teammembers is indexed by member position.
                 ApplyPartsToMod(teammembers[i], member, pl);
             }
             pl.Move.MoveTargetOffset = startOffset;
@@ -761,10 +762,8 @@ public class inGameController : IngameSingletonBase<inGameController>
                 {
                     ControlGameState();
 
-                    // This test allows a LimitTime of exactly 0, unlike the start check, so with
-                    // no limit the timer counts into the negatives right away and triggers Lose on
-                    // the first game frame.
-                    if (LimitTime >= 0.0f)
+                    // A LimitTime of zero or less means no time limit, as in the start check.
+                    if (LimitTime > 0.0f)
                     {
                         //ゲーム時間
                         GameTimer -= Time.deltaTime;

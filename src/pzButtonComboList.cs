@@ -111,7 +111,7 @@ public class pzButtonComboList : MonoBehaviour
 						this.NumDigit0Mirage.color = Fade.Lerp(Color.white, clearWhite, _f, Easing.Linear);
 						this.NumDigit0Mirage.rectTransform.sizeDelta = Fade.Lerp(this.MirageInitSizeDelta, this.MirageInitSizeDelta*this.MirageScaleUpMultiply, _f, Easing.Linear);
 					},
-					this.MirageDispTime, isUseUnscaledTime: true
+					this.MirageDispTime, _isUnscaledTime: true
 				)
 			);
 			this.NumDigit0Mirage.enabled = false;
@@ -141,7 +141,7 @@ public class pzButtonComboList : MonoBehaviour
 						this.NumDigit01Mirage.rectTransform.sizeDelta = Fade.Lerp(this.MirageInitSizeDelta, this.MirageInitSizeDelta*this.MirageScaleUpMultiply, _f, Easing.Linear);
 						this.NumDigit01Mirage.rectTransform.localPosition = Fade.Lerp(initPos01, targetPos01, _f, Easing.Linear);
 					},
-					this.MirageDispTime, isUseUnscaledTime: true
+					this.MirageDispTime, _isUnscaledTime: true
 				)
 			);
 		}

@@ -75,19 +75,20 @@ public class pzIconImageManager : MonoBehaviour
 
 			//データが済んでいるかはcount未満かで判断をする
 			if ( count < cacheDataTables.Count ) {
+				count++;
 				yield return null;
 			} else {
 				//キャッシュなし
-				if (!cacheDataTables.ContainsKey (trgAssetName)) {
+				if (!cacheDataTables.ContainsKey (name)) {
 					//もしもnameからtrgAssetNameに切り替えると、名前被りが原因で描画バグが発生する
-					cacheDataTables [trgAssetName] = new pzIconData (name);
+					cacheDataTables [name] = new pzIconData (name);
 
 					//取得予約
-					yield return ModelManager.SetCoroutine (APIManager.Instance.getIconAsset (
-						trgAssetName,
+					yield return ModelManager.SetCoroutine (LoadAssetBundleManager.Instance.LoadSprite (
+						AssetBundleName, name,
 						(res) => {
-							cacheDataTables [trgAssetName] = new pzIconData (name);
-							cacheDataTables [trgAssetName].iconImg = res;
+							cacheDataTables [name] = new pzIconData (name);
+							cacheDataTables [name].iconImg = res;
 							count++;
 						}));
 				}

@@ -268,8 +268,8 @@ public class pzSortDialog : GeneralDialog
 
 
 		// 再ソートする
-        this.RootSortControl._func_Sort();
         this.RootSortControl._pickup_exec();
+        this.RootSortControl._func_Sort();
 	}
 
 

@@ -11,7 +11,7 @@ namespace DollRelationMap
 
         /// <summary>
         /// The gauge stays at 0 until Encyclopedia is initialized, and it fills only in the
-        /// EncyclopediaLoad state.
+        /// Loading state.
         /// </summary>
         private IEnumerator Start()
         {
@@ -21,7 +21,7 @@ namespace DollRelationMap
                 yield return null;
             }
 
-            if (Encyclopedia.CurrentState != Encyclopedia.DisplayStates.EncyclopediaLoad) yield break;
+            if (Encyclopedia.CurrentState != Encyclopedia.DisplayStates.Loading) yield break;
 
             while (LoadingGaugeImage.fillAmount < 1)
             {

@@ -75,6 +75,13 @@ namespace UnityEngine
 			l.state = shortName;
 			stopped = false;
 		}
+		/// <summary>States are known here by name only, so a hash names the layer's current state (Unity's meaning of hash 0), whose time is set.</summary>
+		public void Play(int stateNameHash, int layer, float normalizedTime)
+		{
+			var l = GetLayer(layer);
+			if (!float.IsNegativeInfinity(normalizedTime)) l.time = normalizedTime * DefaultStateLength;
+			stopped = false;
+		}
 		public void CrossFade(string stateName, float transitionDuration) { CrossFade(stateName, transitionDuration, -1, float.NegativeInfinity); }
 		public void CrossFade(string stateName, float transitionDuration, int layer) { CrossFade(stateName, transitionDuration, layer, float.NegativeInfinity); }
 		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime)

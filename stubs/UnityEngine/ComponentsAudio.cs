@@ -1,11 +1,10 @@
 // Stand-in for Unity's AudioSource and AudioListener: they hold their state and keep the play position by the clock; nothing is heard.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
 	/// <summary>
-	/// Playing starts at Play and ends at Stop or Pause, or, for a clip that does not loop, once its length has passed
+	/// Playing starts at Play and ends at Stop, Pause or disabling, or, for a clip that does not loop, once its length has passed
 	/// (real time, scaled by pitch, as audio runs regardless of Time.timeScale). PlayOneShot plays alongside.
 	/// </summary>
 	public class AudioSource : Behaviour
@@ -90,6 +89,8 @@ namespace UnityEngine
 			startPos = pausedPos; startClock = Clock;
 			paused = false; playing = true;
 		}
+		// A disabled or deactivated source falls silent, as in Unity.
+		internal override void OnDisabled() { Stop(); }
 	}
 
 	public class AudioListener : Behaviour { }

@@ -44,8 +44,8 @@ namespace UnityEngine
 
 	public static class Resources
 	{
-		/// <summary>Folders searched for shipped resources (a file named as the path with any extension).</summary>
-		public static readonly List<string> Roots = new List<string>();
+		/// <summary>Folders searched for shipped resources (a file named as the path with any extension); the program's Resources folder by default.</summary>
+		public static readonly List<string> Roots = new List<string> { Path.Combine(AppContext.BaseDirectory, "Resources") };
 
 		internal static string FindFile(string path)
 		{

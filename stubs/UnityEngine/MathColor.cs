@@ -72,4 +72,34 @@ namespace UnityEngine
         public override string ToString() =>
             string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
     }
+
+    public static class ColorUtility
+    {
+        static readonly System.Collections.Generic.Dictionary<string, Color> named = new System.Collections.Generic.Dictionary<string, Color>
+        {
+            { "red", Color.red }, { "green", Color.green }, { "blue", Color.blue }, { "white", Color.white }, { "black", Color.black },
+            { "yellow", Color.yellow }, { "cyan", Color.cyan }, { "magenta", Color.magenta }, { "gray", Color.gray }, { "grey", Color.grey }, { "clear", Color.clear },
+        };
+
+        // "#RGB", "#RRGGBB", "#RGBA", "#RRGGBBAA" or a colour name.
+        public static bool TryParseHtmlString(string htmlString, out Color color)
+        {
+            color = new Color(0f, 0f, 0f, 1f);
+            if (string.IsNullOrEmpty(htmlString)) return false;
+            if (htmlString[0] != '#') return named.TryGetValue(htmlString.ToLowerInvariant(), out color);
+            string hex = htmlString.Substring(1);
+            if (hex.Length == 3 || hex.Length == 4)
+            {
+                var sb = new System.Text.StringBuilder();
+                foreach (char ch in hex) sb.Append(ch).Append(ch);
+                hex = sb.ToString();
+            }
+            if (hex.Length != 6 && hex.Length != 8) return false;
+            uint v;
+            if (!uint.TryParse(hex, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out v)) return false;
+            if (hex.Length == 6) v = (v << 8) | 0xFF;
+            color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+            return true;
+        }
+    }
 }

@@ -15,10 +15,13 @@ namespace UnityEngine
 		static int nextId;
 		int id = ++nextId;
 		internal bool destroyed;
+		internal void NewId() { id = ++nextId; }
 		internal bool destroyPending;
 		string objName = "";
 
-		public string name { get { return objName; } set { objName = value ?? ""; } }
+		public string name { get { return GetName(); } set { SetName(value ?? ""); } }
+		internal virtual string GetName() { return objName; }
+		internal virtual void SetName(string value) { objName = value; }
 		public HideFlags hideFlags { get; set; }
 		public int GetInstanceID() { return id; }
 
@@ -191,8 +194,9 @@ namespace UnityEngine
 					var rt = new RectTransform();
 					rt.CopyFrom(tr);
 					components[components.IndexOf(tr)] = rt;
-					tr = rt;
 					rt.Attach(this);
+					rt.TakeOver(tr);
+					tr = rt;
 				}
 				return tr;
 			}
@@ -376,7 +380,10 @@ namespace UnityEngine
 	public class Component : Object
 	{
 		GameObject go;
-		internal void Attach(GameObject owner) { go = owner; name = owner.name; }
+		internal void Attach(GameObject owner) { go = owner; }
+		// A component's name is its GameObject's.
+		internal override string GetName() { return go == null ? base.GetName() : go.name; }
+		internal override void SetName(string value) { if (go == null) base.SetName(value); else go.name = value; }
 		public GameObject gameObject { get { return go; } }
 		public Transform transform { get { return go == null ? null : go.transform; } }
 		public string tag { get { return go.tag; } set { go.tag = value; } }
@@ -400,7 +407,7 @@ namespace UnityEngine
 			c.ResetClone();
 			return c;
 		}
-		internal virtual void ResetClone() { destroyed = false; destroyPending = false; }
+		internal virtual void ResetClone() { destroyed = false; destroyPending = false; NewId(); }
 		internal override void DestroyNow()
 		{
 			if (destroyed) return;

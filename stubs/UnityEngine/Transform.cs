@@ -45,6 +45,16 @@ namespace UnityEngine
 			if (!wasActive && nowActive) gameObject.RunAwakeTree();
 		}
 
+		// A RectTransform replacing this Transform takes its place among the siblings and its children.
+		internal void TakeOver(Transform old)
+		{
+			var p = old.parentTr;
+			if (p != null) { p.children[p.children.IndexOf(old)] = this; parentTr = p; }
+			foreach (var c in old.children) { c.parentTr = this; children.Add(c); }
+			old.children.Clear();
+			old.parentTr = null;
+		}
+
 		public Transform root { get { var t = this; while (t.parentTr != null) t = t.parentTr; return t; } }
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }

@@ -1,0 +1,7 @@
+//*******************************
+//マスタデータのバージョン情報（d_master に保存）
+//*******************************
+public class MasterDataInfo
+{
+	public int version;
+}

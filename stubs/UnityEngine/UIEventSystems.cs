@@ -1,0 +1,292 @@
+// Stand-in for Unity's UnityEngine.EventSystems: event data, the handler interfaces, ExecuteEvents, EventTrigger and an EventSystem that tracks the selection; events come from tests or the host, nothing reads a device.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.EventSystems
+{
+	public abstract class UIBehaviour : MonoBehaviour
+	{
+		protected virtual void Awake() { }
+		protected virtual void OnEnable() { }
+		protected virtual void Start() { }
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
+		public virtual bool IsActive() { return isActiveAndEnabled; }
+		public bool IsDestroyed() { return this == null; }
+	}
+
+	public interface IEventSystemHandler { }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IInitializePotentialDragHandler : IEventSystemHandler { void OnInitializePotentialDrag(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
+	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
+	public interface ISelectHandler : IEventSystemHandler { void OnSelect(BaseEventData eventData); }
+	public interface IDeselectHandler : IEventSystemHandler { void OnDeselect(BaseEventData eventData); }
+
+	public abstract class AbstractEventData
+	{
+		protected bool m_Used;
+		public virtual bool used { get { return m_Used; } }
+		public virtual void Use() { m_Used = true; }
+		public virtual void Reset() { m_Used = false; }
+	}
+
+	public class BaseEventData : AbstractEventData
+	{
+		readonly EventSystem system;
+		public BaseEventData(EventSystem eventSystem) { system = eventSystem; }
+		public GameObject selectedObject
+		{
+			get { return system == null ? null : system.currentSelectedGameObject; }
+			set { if (system != null) system.SetSelectedGameObject(value, this); }
+		}
+	}
+
+	public struct RaycastResult
+	{
+		public GameObject gameObject;
+		public float distance;
+		public int depth;
+		public int index;
+		public Vector3 worldPosition;
+		public Vector2 screenPosition;
+		public bool isValid { get { return gameObject != null; } }
+	}
+
+	/// <summary>A pointer event: where, which button, and which objects it entered, pressed and dragged.</summary>
+	public class PointerEventData : BaseEventData
+	{
+		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
+
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+
+		public GameObject pointerEnter { get; set; }
+		GameObject press;
+		public GameObject lastPress { get; private set; }
+		public GameObject pointerPress
+		{
+			get { return press; }
+			set { if (press != value) { lastPress = press; press = value; } }
+		}
+		public GameObject rawPointerPress { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public RaycastResult pointerCurrentRaycast { get; set; }
+		public RaycastResult pointerPressRaycast { get; set; }
+		public List<GameObject> hovered = new List<GameObject>();
+		public bool eligibleForClick { get; set; }
+		public int pointerId { get; set; } = -1;
+		public Vector2 position { get; set; }
+		public Vector2 delta { get; set; }
+		public Vector2 pressPosition { get; set; }
+		public float clickTime { get; set; }
+		public int clickCount { get; set; }
+		public Vector2 scrollDelta { get; set; }
+		public bool useDragThreshold { get; set; } = true;
+		public bool dragging { get; set; }
+		public InputButton button { get; set; }
+		/// <summary>The camera of the canvas the pointer is over; null for a screen-space overlay canvas.</summary>
+		public Camera enterEventCamera { get; set; }
+		/// <summary>The camera of the canvas the press began on; null for a screen-space overlay canvas.</summary>
+		public Camera pressEventCamera { get; set; }
+	}
+
+	public static class ExecuteEvents
+	{
+		public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
+
+		public static T ValidateEventData<T>(BaseEventData data) where T : class
+		{
+			var t = data as T;
+			if (t == null) throw new ArgumentException("Invalid type: " + data.GetType() + " passed to event expecting " + typeof(T));
+			return t;
+		}
+
+		public static EventFunction<IPointerEnterHandler> pointerEnterHandler { get; } = (h, d) => h.OnPointerEnter(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerExitHandler> pointerExitHandler { get; } = (h, d) => h.OnPointerExit(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, d) => h.OnPointerDown(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerUpHandler> pointerUpHandler { get; } = (h, d) => h.OnPointerUp(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, d) => h.OnPointerClick(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IInitializePotentialDragHandler> initializePotentialDrag { get; } = (h, d) => h.OnInitializePotentialDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<IScrollHandler> scrollHandler { get; } = (h, d) => h.OnScroll(ValidateEventData<PointerEventData>(d));
+		public static EventFunction<ISelectHandler> selectHandler { get; } = (h, d) => h.OnSelect(d);
+		public static EventFunction<IDeselectHandler> deselectHandler { get; } = (h, d) => h.OnDeselect(d);
+
+		// The handlers on the object that receive events: components of type T that are enabled, on an active object.
+		static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
+		{
+			var list = new List<T>();
+			if (go == null || !go.activeInHierarchy) return list;
+			foreach (var c in go.GetComponents<Component>())
+			{
+				if (!(c is T)) continue;
+				var b = c as Behaviour;
+				if (b != null && !b.isActiveAndEnabled) continue;
+				list.Add((T)(object)c);
+			}
+			return list;
+		}
+
+		/// <summary>Calls the handler on each enabled component of the target that implements T; true when there was one.</summary>
+		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
+		{
+			var handlers = Handlers<T>(target);
+			foreach (var h in handlers)
+			{
+				try { functor(h, eventData); }
+				catch (Exception e) { EngineLoop.ReportException(e, h.GetType().Name + " handling " + typeof(T).Name); }
+			}
+			return handlers.Count > 0;
+		}
+
+		/// <summary>Sends the event to the first object from root upwards that handles it; returns that object or null.</summary>
+		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
+		{
+			for (var t = root == null ? null : root.transform; t != null; t = t.parent)
+			{
+				if (Execute(t.gameObject, eventData, callbackFunction)) return t.gameObject;
+			}
+			return null;
+		}
+
+		public static bool CanHandleEvent<T>(GameObject go) where T : IEventSystemHandler { return Handlers<T>(go).Count > 0; }
+
+		public static GameObject GetEventHandler<T>(GameObject root) where T : IEventSystemHandler
+		{
+			for (var t = root == null ? null : root.transform; t != null; t = t.parent)
+				if (CanHandleEvent<T>(t.gameObject)) return t.gameObject;
+			return null;
+		}
+	}
+
+	/// <summary>The scene's event system: the current one, the selected object, and which UI graphic lies under a screen point.</summary>
+	public class EventSystem : UIBehaviour
+	{
+		static readonly List<EventSystem> systems = new List<EventSystem>();
+		public static EventSystem current
+		{
+			get { return systems.Count > 0 ? systems[0] : null; }
+			set { if (systems.Remove(value)) systems.Insert(0, value); }
+		}
+
+		GameObject selected;
+		bool selecting;
+
+		public GameObject currentSelectedGameObject { get { return selected; } }
+		public bool alreadySelecting { get { return selecting; } }
+
+		protected override void OnEnable() { systems.Add(this); }
+		protected override void OnDisable() { systems.Remove(this); }
+
+		public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }
+		public void SetSelectedGameObject(GameObject selected, BaseEventData pointer)
+		{
+			if (selecting) { EngineLoop.Report("Attempting to select " + selected + " while already selecting an object."); return; }
+			selecting = true;
+			try
+			{
+				if (selected == this.selected) return;
+				ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.deselectHandler);
+				this.selected = selected;
+				ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.selectHandler);
+			}
+			finally { selecting = false; }
+		}
+
+		/// <summary>UI graphics that take raycasts under the event's screen position, topmost first (later in the hierarchy and higher canvas sortingOrder on top).</summary>
+		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
+		{
+			raycastResults.Clear();
+			var hits = new List<KeyValuePair<UI.Graphic, int>>();
+			int order = 0;
+			foreach (var root in GameObject.All.Where(g => !g.destroyed && g.transform.parent == null).ToList())
+				foreach (var g in root.GetComponentsInChildren<UI.Graphic>())
+				{
+					order++;
+					if (!g.raycastTarget || !g.isActiveAndEnabled || g.canvas == null || !UI.Graphic.BlocksRaycasts(g)) continue;
+					if (g.canvas.GetComponent<UI.GraphicRaycaster>() == null) continue;
+					var cam = g.canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : g.canvas.worldCamera;
+					if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam)) continue;
+					hits.Add(new KeyValuePair<UI.Graphic, int>(g, order + g.canvas.sortingOrder * 100000));
+				}
+			int i = 0;
+			foreach (var h in hits.OrderByDescending(h => h.Value))
+				raycastResults.Add(new RaycastResult { gameObject = h.Key.gameObject, depth = h.Value, index = i++, screenPosition = eventData.position, worldPosition = eventData.position });
+		}
+
+		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+		/// <summary>Whether the pointer (the mouse, or the touch with that finger id) is over a UI graphic that takes raycasts.</summary>
+		public bool IsPointerOverGameObject(int pointerId)
+		{
+			Vector2 pos = Input.mousePosition;
+			if (pointerId >= 0)
+			{
+				var touch = Input.touches.Where(t => t.fingerId == pointerId).ToList();
+				if (touch.Count == 0) return false;
+				pos = touch[0].position;
+			}
+			var results = new List<RaycastResult>();
+			RaycastAll(new PointerEventData(this) { position = pos }, results);
+			return results.Count > 0;
+		}
+	}
+
+	public enum EventTriggerType
+	{
+		PointerEnter = 0, PointerExit = 1, PointerDown = 2, PointerUp = 3, PointerClick = 4, Drag = 5, Drop = 6, Scroll = 7,
+		UpdateSelected = 8, Select = 9, Deselect = 10, Move = 11, InitializePotentialDrag = 12, BeginDrag = 13, EndDrag = 14, Submit = 15, Cancel = 16
+	}
+
+	/// <summary>Receives every pointer event on its object and calls the callbacks of the entries registered for that event type.</summary>
+	public class EventTrigger : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler, IPointerDownHandler, IPointerUpHandler, IPointerClickHandler,
+		IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IDropHandler, IScrollHandler, ISelectHandler, IDeselectHandler
+	{
+		[Serializable] public class TriggerEvent : UnityEvent<BaseEventData> { }
+
+		[Serializable]
+		public class Entry
+		{
+			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+
+		[SerializeField] List<Entry> m_Delegates;
+		public List<Entry> triggers
+		{
+			get { if (m_Delegates == null) m_Delegates = new List<Entry>(); return m_Delegates; }
+			set { m_Delegates = value; }
+		}
+
+		void Fire(EventTriggerType id, BaseEventData eventData)
+		{
+			foreach (var e in triggers.ToList())
+				if (e.eventID == id && e.callback != null) e.callback.Invoke(eventData);
+		}
+
+		public virtual void OnPointerEnter(PointerEventData eventData) { Fire(EventTriggerType.PointerEnter, eventData); }
+		public virtual void OnPointerExit(PointerEventData eventData) { Fire(EventTriggerType.PointerExit, eventData); }
+		public virtual void OnPointerDown(PointerEventData eventData) { Fire(EventTriggerType.PointerDown, eventData); }
+		public virtual void OnPointerUp(PointerEventData eventData) { Fire(EventTriggerType.PointerUp, eventData); }
+		public virtual void OnPointerClick(PointerEventData eventData) { Fire(EventTriggerType.PointerClick, eventData); }
+		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { Fire(EventTriggerType.InitializePotentialDrag, eventData); }
+		public virtual void OnBeginDrag(PointerEventData eventData) { Fire(EventTriggerType.BeginDrag, eventData); }
+		public virtual void OnDrag(PointerEventData eventData) { Fire(EventTriggerType.Drag, eventData); }
+		public virtual void OnEndDrag(PointerEventData eventData) { Fire(EventTriggerType.EndDrag, eventData); }
+		public virtual void OnDrop(PointerEventData eventData) { Fire(EventTriggerType.Drop, eventData); }
+		public virtual void OnScroll(PointerEventData eventData) { Fire(EventTriggerType.Scroll, eventData); }
+		public virtual void OnSelect(BaseEventData eventData) { Fire(EventTriggerType.Select, eventData); }
+		public virtual void OnDeselect(BaseEventData eventData) { Fire(EventTriggerType.Deselect, eventData); }
+	}
+}

@@ -1,0 +1,290 @@
+// Stand-in for Unity's UI canvas and graphics (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, text enums, Graphic, Image, RawImage, Text, GraphicRaycaster): they hold colour, sprite, text and settings; nothing is drawn.
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public enum HorizontalWrapMode { Wrap, Overflow }
+	public enum VerticalWrapMode { Truncate, Overflow }
+
+	/// <summary>The root of a UI tree; it holds how and in what order it would draw.</summary>
+	public sealed class Canvas : Behaviour
+	{
+		public RenderMode renderMode { get; set; }
+		public Camera worldCamera { get; set; }
+		public bool overrideSorting { get; set; }
+		public int sortingOrder { get; set; }
+		public string sortingLayerName { get; set; } = "Default";
+		public float scaleFactor { get; set; } = 1f;
+	}
+
+	/// <summary>Fades and gates a UI subtree: its alpha, whether it takes input and blocks raycasts.</summary>
+	public sealed class CanvasGroup : Behaviour
+	{
+		float groupAlpha = 1f;
+		public float alpha { get { return groupAlpha; } set { groupAlpha = Mathf.Clamp01(value); } }
+		public bool interactable { get; set; } = true;
+		public bool blocksRaycasts { get; set; } = true;
+		public bool ignoreParentGroups { get; set; }
+	}
+
+	/// <summary>What a graphic hands to the renderer: here only its colour and alpha multipliers.</summary>
+	public sealed class CanvasRenderer : Component
+	{
+		Color tint = Color.white;
+		public void SetColor(Color color) { tint = color; }
+		public Color GetColor() { return tint; }
+		public void SetAlpha(float alpha) { tint.a = alpha; }
+		public float GetAlpha() { return tint.a; }
+	}
+
+	/// <summary>Screen and rectangle conversions: with no camera (a screen-space overlay canvas) screen pixels are world units; with one, its projection is used.</summary>
+	public static class RectTransformUtility
+	{
+		/// <summary>Where the ray through the screen point meets the rectangle's plane; false when it misses (or lies behind the camera).</summary>
+		public static bool ScreenPointToWorldPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector3 worldPoint)
+		{
+			worldPoint = Vector3.zero;
+			if (rect == null) return false;
+			Vector3 origin, dir;
+			if (cam == null) { origin = new Vector3(screenPoint.x, screenPoint.y, -100f); dir = Vector3.forward; }
+			else
+			{
+				origin = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 0f));
+				dir = cam.ScreenToWorldPoint(new Vector3(screenPoint.x, screenPoint.y, 1f)) - origin;
+			}
+			Vector3 normal = rect.rotation * Vector3.back;
+			float denom = Vector3.Dot(dir, normal);
+			if (Mathf.Abs(denom) < 1e-6f) return false;
+			float t = Vector3.Dot(rect.position - origin, normal) / denom;
+			if (cam != null && t < 0f) return false;
+			worldPoint = origin + dir * t;
+			return true;
+		}
+
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+		{
+			localPoint = Vector2.zero;
+			Vector3 world;
+			if (!ScreenPointToWorldPointInRectangle(rect, screenPoint, cam, out world)) return false;
+			localPoint = rect.InverseTransformPoint(world);
+			return true;
+		}
+
+		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
+		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
+		{
+			Vector2 local;
+			if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local)) return false;
+			var r = rect.rect;
+			return local.x >= r.x && local.x <= r.x + r.width && local.y >= r.y && local.y <= r.y + r.height;
+		}
+	}
+}
+
+namespace UnityEngine.UI
+{
+	static class UIRect
+	{
+		/// <summary>The object's RectTransform; a plain Transform is replaced by one in the same place of the hierarchy, as Unity does for UI components.</summary>
+		public static RectTransform Ensure(GameObject go)
+		{
+			return go.transform as RectTransform ?? go.AddComponent<RectTransform>();
+		}
+	}
+
+	/// <summary>Something a canvas would draw: colour, material, raycast target. It holds them; nothing is drawn.</summary>
+	public abstract class Graphic : UIBehaviour
+	{
+		static Material defaultUI;
+		static Texture2D white;
+		[SerializeField] protected Material m_Material;
+		[SerializeField] Color m_Color = Color.white;
+		[SerializeField] bool m_RaycastTarget = true;
+
+		public static Material defaultGraphicMaterial
+		{
+			get { if (defaultUI == null) defaultUI = new Material(Shader.Find("UI/Default")) { name = "Default UI Material" }; return defaultUI; }
+		}
+		internal static Texture2D whiteTexture
+		{
+			get { if (white == null) white = new Texture2D(4, 4) { name = "UnityWhite" }; return white; }
+		}
+
+		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
+		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
+		public virtual Material defaultMaterial { get { return defaultGraphicMaterial; } }
+		public virtual Material material { get { return m_Material != null ? m_Material : defaultMaterial; } set { m_Material = value; } }
+		public virtual Texture mainTexture { get { return whiteTexture; } }
+
+		public RectTransform rectTransform { get { return UIRect.Ensure(gameObject); } }
+		/// <summary>The nearest enabled canvas above (or on) this object.</summary>
+		public Canvas canvas
+		{
+			get { return gameObject.GetComponentsInParent<Canvas>().FirstOrDefault(c => c.isActiveAndEnabled); }
+		}
+		public CanvasRenderer canvasRenderer
+		{
+			get { return GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>(); }
+		}
+
+		protected override void Awake() { UIRect.Ensure(gameObject); }
+
+		public virtual void SetNativeSize() { }
+
+		// A CanvasGroup above with blocksRaycasts off hides the graphic from raycasts (up to a group that ignores its parents).
+		internal static bool BlocksRaycasts(Graphic g)
+		{
+			for (var t = g.transform; t != null; t = t.parent)
+			{
+				var group = t.GetComponent<CanvasGroup>();
+				if (group == null || !group.enabled) continue;
+				if (!group.blocksRaycasts) return false;
+				if (group.ignoreParentGroups) break;
+			}
+			return true;
+		}
+	}
+
+	public abstract class MaskableGraphic : Graphic
+	{
+		[SerializeField] bool m_Maskable = true;
+		public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
+	}
+
+	/// <summary>A sprite with its drawing settings (fill, type, aspect).</summary>
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+
+		[SerializeField] Sprite m_Sprite;
+		Sprite m_OverrideSprite;
+		[SerializeField] Type m_Type = Type.Simple;
+		[SerializeField] bool m_PreserveAspect;
+		[SerializeField] bool m_FillCenter = true;
+		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
+		[SerializeField] float m_FillAmount = 1f;
+		[SerializeField] bool m_FillClockwise = true;
+		[SerializeField] int m_FillOrigin;
+
+		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
+		/// <summary>Shown instead of sprite while set; reads as the sprite shown.</summary>
+		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
+		public Type type { get { return m_Type; } set { m_Type = value; } }
+		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
+		public bool fillCenter { get { return m_FillCenter; } set { m_FillCenter = value; } }
+		public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; } }
+		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
+		public bool fillClockwise { get { return m_FillClockwise; } set { m_FillClockwise = value; } }
+		public int fillOrigin { get { return m_FillOrigin; } set { m_FillOrigin = value; } }
+		public override Texture mainTexture
+		{
+			get { var s = overrideSprite; return s != null ? s.texture : whiteTexture; }
+		}
+		/// <summary>Sizes the rectangle to the shown sprite's pixel size.</summary>
+		public override void SetNativeSize()
+		{
+			var s = overrideSprite;
+			if (s == null) return;
+			var rt = rectTransform;
+			rt.anchorMax = rt.anchorMin;
+			rt.sizeDelta = new Vector2(s.rect.width, s.rect.height);
+		}
+	}
+
+	/// <summary>A texture shown through a UV rectangle.</summary>
+	public class RawImage : MaskableGraphic
+	{
+		[SerializeField] Texture m_Texture;
+		[SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
+		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
+		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
+		public override Texture mainTexture { get { return m_Texture != null ? m_Texture : whiteTexture; } }
+		public override void SetNativeSize()
+		{
+			var tex = mainTexture;
+			if (tex == null) return;
+			var rt = rectTransform;
+			rt.anchorMax = rt.anchorMin;
+			rt.sizeDelta = new Vector2(tex.width * uvRect.width, tex.height * uvRect.height);
+		}
+	}
+
+	/// <summary>A label: its string and font settings; preferred sizes are measured plainly (half an em for ASCII, one em for other characters, fontSize × lineSpacing a line).</summary>
+	public class Text : MaskableGraphic
+	{
+		static readonly Regex richTag = new Regex("</?(b|i|color|size|material|quad)(=[^>]*)?( [^>]*)?>");
+
+		[SerializeField] Font m_Font;
+		[SerializeField] protected string m_Text = "";
+		[SerializeField] int m_FontSize = 14;
+		[SerializeField] FontStyle m_FontStyle = FontStyle.Normal;
+		[SerializeField] float m_LineSpacing = 1f;
+		[SerializeField] bool m_RichText = true;
+		[SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
+		[SerializeField] bool m_BestFit;
+		[SerializeField] int m_MinSize = 10;
+		[SerializeField] int m_MaxSize = 40;
+		[SerializeField] HorizontalWrapMode m_HorizontalOverflow = HorizontalWrapMode.Wrap;
+		[SerializeField] VerticalWrapMode m_VerticalOverflow = VerticalWrapMode.Truncate;
+
+		/// <summary>Never null: setting null or "" gives "".</summary>
+		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
+		public Font font { get { return m_Font; } set { m_Font = value; } }
+		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
+		public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
+		public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
+		public bool supportRichText { get { return m_RichText; } set { m_RichText = value; } }
+		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
+		public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; } }
+		public int resizeTextMinSize { get { return m_MinSize; } set { m_MinSize = value; } }
+		public int resizeTextMaxSize { get { return m_MaxSize; } set { m_MaxSize = value; } }
+		public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { m_HorizontalOverflow = value; } }
+		public VerticalWrapMode verticalOverflow { get { return m_VerticalOverflow; } set { m_VerticalOverflow = value; } }
+
+		string Shown { get { return supportRichText ? richTag.Replace(m_Text, "") : m_Text; } }
+		float CharWidth(char c) { return (c < 128 ? 0.5f : 1f) * fontSize; }
+		float LineWidth(string line) { float w = 0f; foreach (var c in line) w += CharWidth(c); return w; }
+
+		/// <summary>The width of the widest line, unwrapped.</summary>
+		public virtual float preferredWidth
+		{
+			get { return m_Text.Length == 0 ? 0f : Shown.Split('\n').Max(l => LineWidth(l)); }
+		}
+		/// <summary>Lines (wrapped at the rectangle's width when horizontalOverflow is Wrap) × fontSize × lineSpacing.</summary>
+		public virtual float preferredHeight
+		{
+			get
+			{
+				if (m_Text.Length == 0) return 0f;
+				float limit = horizontalOverflow == HorizontalWrapMode.Wrap ? rectTransform.rect.width : float.MaxValue;
+				int lines = 0;
+				foreach (var line in Shown.Split('\n'))
+				{
+					lines++;
+					float w = 0f;
+					foreach (var c in line)
+					{
+						float cw = CharWidth(c);
+						if (w > 0f && w + cw > limit) { lines++; w = 0f; }
+						w += cw;
+					}
+				}
+				return lines * fontSize * lineSpacing;
+			}
+		}
+	}
+
+	/// <summary>Lets the EventSystem find the graphics of its canvas under the pointer.</summary>
+	public class GraphicRaycaster : UIBehaviour
+	{
+		public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
+		public bool ignoreReversedGraphics { get; set; } = true;
+		public BlockingObjects blockingObjects { get; set; }
+	}
+}
