@@ -1837,7 +1837,11 @@ public partial class Town : MonoBehaviour
         int side_stage_id = ModelManager.UserDataModel.current_sidestory_stage_id;
         if (PrevQuest != null && PrevQuest.Stages.ContainsKey(side_stage_id))
         {
-            prefabs.Add(PrevQuest.GetStageIDtoPrefabname(side_stage_id));
+            var doll = ModelManager.MasterDataModel.GetDoll(PrevQuest.Stages[side_stage_id].doll_id);
+            if (doll != null)
+            {
+                prefabs.Add(doll.doll_prefab);
+            }
         }
         yield return StartCoroutine(LoadIcons(prefabs));
 
