@@ -63,13 +63,13 @@ public class FragmentQuestGeneralDialog : PastQuestGeneralDialog
     OldQuestItem _OldQuestItemTmp;
     int nLength = 0;
     // Remembered so that changetFilter can rebuild the same fragment.
-    List<UserDataModel.QuestData> episodeDetailData = _town.PrevQuest.GetSeasonFragments( TownInfoCreater.StoryType.Main, _season, _fragment, Defs.QuestCategory.UNKNOWN, true, true, true );
+    List<UserDataModel.QuestData> episodeDetailData = _town.PrevQuest.GetSeasonFragments( TownInfoCreater.StoryType.Main, _season, _fragment, Defs.QuestCategory.UNKNOWN );
     int next_story_progress = 0;
     foreach( UserDataModel.QuestData _qd in episodeDetailData )
     {
-      // sub_type 1 is battle and 2 is story; a quest is listed only if the toggle for its type is
-      // on.
-      if ( ToggleBattle.isOn && _qd.sub_type == 1 || ToggleAdventure.isOn && _qd.sub_type == 2 ) {
+      // Quests reached (cleared, new or current) are listed; sub_type 1 is battle and 2 is story,
+      // and a quest is listed only if the toggle for its type is on.
+      if ( ( _qd.clear_flag || _qd.new_flag || _qd.current_flag ) && ( ToggleBattle.isOn && _qd.sub_type == 1 || ToggleAdventure.isOn && _qd.sub_type == 2 ) ) {
         _OldQuestItemTmp = Instantiate(this._OldQuestItem);
         _OldQuestItemTmp.transform.localScale = Vector3.one;
         _OldQuestItemTmp.transform.localPosition = Vector3.zero;

@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 
 /// <summary>
-/// 起動処理（"init" シーンに置かれ、起動時に1回だけ初期化する）
+/// 起動処理（"init" シーンに置かれ、起動時と "init" へ戻るたびに初期化する）
 /// 接続先は設定 GAME_SERVER_URL（末尾 "/"）で指定する
 /// </summary>
 public class MainSystem : SingletonMonoBehaviour<MainSystem>
@@ -28,6 +28,14 @@ public class MainSystem : SingletonMonoBehaviour<MainSystem>
 		string url = Environment.GetEnvironmentVariable("GAME_SERVER_URL");
 		if (string.IsNullOrEmpty(url)) url = "http://127.0.0.1:8080/";
 		return url.EndsWith("/") ? url : url + "/";
+	}
+
+	/// <summary>
+	/// "init" と共に消えるので、エラーでタイトル（"init"）へ戻るたびに起動処理（バージョン確認）をやり直す
+	/// </summary>
+	public MainSystem()
+	{
+		m_DontDestroyFlag = false;
 	}
 
 	protected override void initOnAwake()

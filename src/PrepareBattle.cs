@@ -366,7 +366,8 @@ public class PrepareBattle : MonoBehaviour
                 StartCoroutine(SingletonMonoBehaviour<LoadAssetBundleManager>.Instance.LoadCharaIcon(
                     doll.doll_prefab, (res) =>
                     {
-                        this._enemyDollIcons.Add(doll.enemy_id, res);
+                        // Set by key, so a race with two of the same enemy doll keeps one icon.
+                        this._enemyDollIcons[doll.enemy_id] = res;
                     }, true));
         }
     }

@@ -3145,6 +3145,8 @@ public class PuzzleMenu : UIBase
 	//ユーザーデータモデルにドールを記録
     private void SetUserDataModelDoll()
     {
+        // 表示と同じく、リンク倍率とエリアボーナスを反映してから集計する
+        checkLinkBonus();
         SO_DollBoardParams tmpdoll = GlobalGameData.getNowSelectDoll();
 
         MenuTextInfo txtPtInfo = TextPartsInfo.GetComponent<MenuTextInfo>();

@@ -21,6 +21,8 @@ namespace StandInServer
             public readonly Dictionary<int, string> Boards = new Dictionary<int, string>();
             public DateTime ApTime = DateTime.Now;
             public DateTime? LastLogin, BonusDate;
+            public int UsedEp; // event points spent on exchanges
+            public readonly Dictionary<int, int> EpChanges = new Dictionary<int, int>(); // change_id → times exchanged
         }
 
         class Req { public JsonObject P; public User U; }
@@ -30,8 +32,8 @@ namespace StandInServer
         readonly Dictionary<string, User> users = new Dictionary<string, User>();
         readonly Dictionary<string, Func<Req, JsonNode>> api;
         readonly Random rng = new Random(1);
-        JsonObject userTemplate, town, shop;
-        JsonArray dollsTemplate, partsTemplate, teamsTemplate, presentsTemplate, progressTemplate, news, loginBonus, gachas;
+        JsonObject userTemplate, town, shop, eventPoints;
+        JsonArray dollsTemplate, partsTemplate, teamsTemplate, presentsTemplate, progressTemplate, news, loginBonus, gachas, eventBanners;
         int nextContactId = 100001;
 
         // Methods the client sends without guid/token (APIManager: GetMaster, GetVersionInfo, DataMigration; Login sends an empty token).
@@ -57,8 +59,10 @@ namespace StandInServer
             news = (JsonArray)Read("news.json");
             loginBonus = (JsonArray)Read("login_bonus.json");
             gachas = (JsonArray)Read("gacha.json");
+            eventBanners = (JsonArray)Read("event_banner.json");
             town = (JsonObject)Read("town.json");
             shop = (JsonObject)Read("shop.json");
+            eventPoints = (JsonObject)Read("event_points.json");
         }
 
         JsonObject Dispatch(string method, JsonObject p)
@@ -91,7 +95,7 @@ namespace StandInServer
                 ["get-team-list"] = r => new JsonObject { ["teams"] = r.U.Teams.DeepClone() },
                 ["set-team"] = SetTeam,
                 ["get-board-info"] = GetBoardInfo,
-                ["set-board-info"] = r => { Doll(r.U, Int(r.P, "doll_id"), true); r.U.Boards[Int(r.P, "doll_id")] = Str(r.P, "board_info"); return null; },
+                ["set-board-info"] = SetBoardInfo,
                 ["set-assistant"] = SetAssistant,
                 ["set-doll-state"] = r => { Flags(r.U.Dolls, Ints(r.P, "lock_doll_ids"), "lock_flag", 1); Flags(r.U.Dolls, Ints(r.P, "unlock_doll_ids"), "lock_flag", 0); Flags(r.U.Dolls, Ints(r.P, "new_doll_ids"), "new_flag", 0); return null; },
                 ["change-doll-state"] = r => { Flags(r.U.Dolls, Ints(r.P, "lock_doll_ids"), "lock_flag", -1); Flags(r.U.Dolls, Ints(r.P, "new_doll_ids"), "new_flag", 0); return null; },
@@ -105,17 +109,18 @@ namespace StandInServer
                 ["play-gacha"] = PlayGacha,
                 ["get-login-bonus"] = LoginBonus,
                 ["get-news-list"] = r => new JsonObject { ["news"] = news.DeepClone() },
-                ["get-present-list"] = r => new JsonObject { ["presents"] = new JsonArray(r.U.Presents.Skip(Math.Max(0, Int(r.P, "offset"))).Take(50).Select(x => x.DeepClone()).ToArray()) },
+                // offset is the 1-based index of the first present (PresentMenu asks 1, 11, 21, ...); a page holds 10.
+                ["get-present-list"] = r => new JsonObject { ["presents"] = new JsonArray(r.U.Presents.Skip(Math.Max(0, Int(r.P, "offset") - 1)).Take(10).Select(x => x.DeepClone()).ToArray()) },
                 ["get-present"] = GetPresent,
                 ["get-present-all"] = r => { foreach (var x in r.U.Presents.ToList()) TakePresent(r.U, x); return new JsonObject { ["presents"] = new JsonArray() }; },
                 ["get-facility-info"] = r => new JsonObject { ["facility"] = Facilities() },
                 ["get-town-info"] = r => town.DeepClone(),
                 ["get-stage-progress"] = r => new JsonObject { ["progress_list"] = r.U.Progress.DeepClone() },
-                ["get-quest-list"] = r => new JsonObject { ["quest_list"] = new JsonArray() },
+                ["get-quest-list"] = QuestList,
                 ["get-friend-request"] = r => new JsonObject { ["user_list"] = new JsonArray() },
-                ["get-event-banner"] = r => new JsonObject { ["event_banner_list"] = new JsonArray() },
+                ["get-event-banner"] = r => new JsonObject { ["event_banner_list"] = eventBanners.DeepClone() },
                 ["get-eventpoint-reward"] = EventPoints,
-                ["change-eventpoint"] = EventPoints,
+                ["change-eventpoint"] = ChangeEventPoints,
                 ["get-race-info"] = RaceInfo,
                 ["start-quest"] = r => { var st = Stage(Int(r.P, "stage_id")); SeenStage(r.U, Int(r.P, "stage_id")); return new JsonObject { ["scene_name"] = Str(st, "play_scene") ?? "" }; },
                 ["start-game"] = r => { SpendAp(r.U, Int(Stage(Int(r.P, "stage_id")), "ap")); SeenStage(r.U, Int(r.P, "stage_id")); return null; },
@@ -125,7 +130,7 @@ namespace StandInServer
                 ["expand-slot"] = ExpandSlot,
                 // Shop and payment: nothing is ever sold or paid here.
                 ["get-payment-shop-info"] = r => new JsonObject { ["shop_info"] = shop["shop_info"].DeepClone() },
-                ["get-payment-list"] = r => new JsonObject { ["pay_items"] = new JsonArray(), ["pay_limits"] = shop["pay_limits"].DeepClone(), ["monthly_charge"] = 0, ["banner_img"] = "", ["campaign_url"] = "" },
+                ["get-payment-list"] = r => new JsonObject { ["pay_items"] = shop["pay_items"].DeepClone(), ["pay_limits"] = shop["pay_limits"].DeepClone(), ["monthly_charge"] = 0, ["banner_img"] = "", ["campaign_url"] = "" },
                 ["get-payment-info"] = r => new JsonObject { ["magic_stone_total"] = Int(r.U.P, "magic_stone"), ["magic_stone"] = 0, ["magic_stone_free"] = Int(r.U.P, "magic_stone") },
                 ["payment"] = r => throw new ApiError(1001, "この環境では購入できません。"),
             };
@@ -372,6 +377,22 @@ namespace StandInServer
             return o;
         }
 
+        /// <summary>Keeps the doll's board; the parts on it are equipped on the doll, those it held before and left off are freed.</summary>
+        JsonNode SetBoardInfo(Req r)
+        {
+            int id = Int(r.P, "doll_id");
+            Doll(r.U, id, true);
+            string board = Str(r.P, "board_info");
+            r.U.Boards[id] = board;
+            var placed = new HashSet<int>();
+            if (!string.IsNullOrEmpty(board) && JsonNode.Parse(board)?["partsList"] is JsonArray list)
+                foreach (var o in list.OfType<JsonObject>()) placed.Add(Int(o, "i_PartsID"));
+            foreach (var p in r.U.Parts.OfType<JsonObject>())
+                if (placed.Contains(Int(p, "id"))) { p["used_id"] = id; p["equip_flag"] = 1; }
+                else if (Int(p, "used_id") == id) { p["used_id"] = 0; p["equip_flag"] = 0; }
+            return null;
+        }
+
         JsonNode SetAssistant(Req r)
         {
             var d = Doll(r.U, Int(r.P, "doll_id"), true);
@@ -430,12 +451,22 @@ namespace StandInServer
                 if (m == null || m == d) continue;
                 int mr = Int(m, "rarity");
                 var row = master.TryGetValue("mst_limit_over_gauge", out var g) ? g.FirstOrDefault(x => Int(x, "rarity") == rarity && Int(x, "material_rarity") == mr) : null;
-                gauge += Int(row, "gauge", 1000);
+                gauge += Int(row, "gauge", 1000) * (Int(m, "limit_over_count") + 1); // a limit-broken material counts once more per break
                 RemoveDoll(r.U, mid);
             }
-            while (gauge >= 1000 && count < limit) { gauge -= 1000; count++; }
+            // The gauge accumulates (a break per 1000, up to the rarity's limit), as the client reads it.
+            gauge = Math.Min(gauge, limit * 1000);
+            var md = Mst("mst_doll", "doll_id", Int(d, "doll_id"));
+            for (; count < gauge / 1000; count++)
+                // Each limit break raises a stat by a share (config 51) and its cap by a share (config 52) of the doll's base cap, as the client previews.
+                foreach (string s in new[] { "melee", "shot", "speed", "defence" })
+                {
+                    d[s] = Int(d, s) + (int)Math.Floor(Int(md, "max_" + s) * Config(51, 0));
+                    d["max_" + s] = Int(d, "max_" + s) + (int)Math.Floor(Int(md, "max_" + s) * Config(52, 0));
+                }
+            Total(d);
             d["limit_over_count"] = count;
-            d["limit_over_gauge"] = count >= limit ? 0 : gauge;
+            d["limit_over_gauge"] = gauge;
             return new JsonObject { ["data_doll"] = d.DeepClone() };
         }
 
@@ -494,7 +525,8 @@ namespace StandInServer
                 results.Add(new JsonObject { ["goods_type"] = type, ["goods_id"] = id });
             }
             cat["today_count"] = Int(cat, "today_count") + 1;
-            return new JsonObject { ["results"] = results, ["junk"] = 1 + rng.Next(3), ["open_story"] = new JsonArray() };
+            // junk picks one of the three stage backgrounds of the discharge type (GachaAnim: 0 to 2).
+            return new JsonObject { ["results"] = results, ["junk"] = rng.Next(3), ["open_story"] = new JsonArray() };
         }
 
         JsonNode LoginBonus(Req r)
@@ -549,14 +581,36 @@ namespace StandInServer
             return list;
         }
 
+        /// <summary>get-eventpoint-reward: the event's points (event_points.json), less what the player has exchanged, the milestones, the exchanges with the times used, the ranking.</summary>
         JsonNode EventPoints(Req r)
         {
+            int total = Int(eventPoints, "total_ep");
+            var changes = (JsonArray)eventPoints["change_list"].DeepClone();
+            foreach (var c in changes) c["change_count"] = r.U.EpChanges.TryGetValue(Int(c, "change_id"), out int n) ? n : 0;
+            var assistant = r.U.Dolls.FirstOrDefault(d => Int(d, "assistant_flag") == 1) ?? r.U.Dolls.FirstOrDefault();
+            var ranking = (JsonArray)eventPoints["ranking_data"].DeepClone();
+            foreach (var x in ranking) x["eventpoint_id"] = Int(r.P, "ep_id");
             return new JsonObject
             {
-                ["total_ep"] = 0, ["next_ep"] = 0, ["ep_type"] = 0, ["reward_list"] = new JsonArray(), ["use_ep"] = 0, ["change_list"] = new JsonArray(),
-                ["user_ranking_data"] = new JsonObject { ["user_id"] = r.U.ContactId, ["name"] = Str(r.U.P, "name"), ["doll_id"] = 0, ["rank"] = 0, ["total_ep"] = 0, ["eventpoint_id"] = Int(r.P, "ep_id") },
-                ["ranking_data"] = new JsonArray(),
+                ["total_ep"] = total, ["next_ep"] = Int(eventPoints, "next_ep"), ["ep_type"] = Int(eventPoints, "ep_type"), ["reward_list"] = eventPoints["reward_list"].DeepClone(),
+                ["use_ep"] = total - r.U.UsedEp, ["change_list"] = changes,
+                ["user_ranking_data"] = new JsonObject { ["user_id"] = r.U.ContactId, ["name"] = Str(r.U.P, "name"), ["doll_id"] = Int(assistant, "doll_id"), ["rank"] = ranking.Count + 1, ["total_ep"] = total, ["eventpoint_id"] = Int(r.P, "ep_id") },
+                ["ranking_data"] = ranking,
             };
+        }
+
+        /// <summary>change-eventpoint: spends the exchange's points and gives its items, within its limit (0: none).</summary>
+        JsonNode ChangeEventPoints(Req r)
+        {
+            int id = Int(r.P, "change_id");
+            var c = eventPoints["change_list"].AsArray().FirstOrDefault(x => Int(x, "change_id") == id) ?? throw new ApiError(1002, "no such exchange");
+            int used = r.U.EpChanges.TryGetValue(id, out int n) ? n : 0;
+            if (Int(eventPoints, "total_ep") - r.U.UsedEp < Int(c, "change_ep")) throw new ApiError(2090001, "ポイントが不足しています。");
+            if (Int(c, "change_limit") > 0 && used >= Int(c, "change_limit")) throw new ApiError(2090002, "交換できる回数を超えています。");
+            r.U.UsedEp += Int(c, "change_ep");
+            r.U.EpChanges[id] = used + 1;
+            foreach (var item in c["item_list"].AsArray()) Give(r.U, Int(item, "item_type"), Int(item, "item_id"), Int(item, "num"));
+            return EventPoints(r);
         }
 
         // ---- quests and races ----
@@ -572,11 +626,26 @@ namespace StandInServer
                 ["team_name"] = Str(race, "team_name"), ["user_name"] = Str(race, "user_name"), ["bgm"] = Str(race, "bgm"),
                 ["enemy_dolls"] = new JsonArray(new[] { 1, 2, 3 }.Select(i => Mst("mst_enemy_doll", "enemy_id", Int(race, "enemy_doll_" + i)))
                     .Where(e => e != null && Int(e, "enemy_id") != 0).Select(e => e.DeepClone()).ToArray()),
-                ["campaign_title"] = "",
+                ["campaign_title"] = null, // no campaign: the client halves AP when a title is set
             };
             foreach (string k in new[] { "time_limit", "victory_terms_1", "victory_terms_2", "attribute1_flag", "attribute2_flag", "attribute3_flag", "rarity1_flag", "rarity2_flag", "rarity3_flag", "rarity4_flag" })
                 o[k] = Int(race, k);
             return o;
+        }
+
+        /// <summary>get-quest-list: the free quests of levels min_level..max_level that the player has reached (free_quest_progress), each run on the free-quest stage.</summary>
+        JsonNode QuestList(Req r)
+        {
+            var st = master["mst_stage"].FirstOrDefault(x => Int(x, "type") == 3);
+            var list = new JsonArray();
+            int last = Math.Min(Int(r.P, "max_level"), Int(r.U.P, "free_quest_progress"));
+            for (int level = Math.Max(1, Int(r.P, "min_level")); st != null && level <= last; level++)
+                list.Add(new JsonObject
+                {
+                    ["no"] = level, ["title"] = Str(st, "name") + " Lv" + level, ["ap_cost"] = Int(st, "ap"), ["difficulty_name"] = "",
+                    ["clear_flag"] = level < Int(r.U.P, "free_quest_progress"), ["stage_id"] = Int(st, "stage_id"),
+                });
+            return new JsonObject { ["quest_list"] = list };
         }
 
         JsonObject Progress(User u, int stageId, bool create)

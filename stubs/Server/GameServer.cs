@@ -27,6 +27,7 @@ namespace StandInServer
         static readonly byte[] Key = Encoding.UTF8.GetBytes("YOUR_16BYTE_KEY_");
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
 
+        static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
         readonly object gate = new object();
         HttpListener listener;
         Thread thread;
@@ -97,6 +98,16 @@ namespace StandInServer
         void Handle(HttpListenerContext ctx)
         {
             string path = ctx.Request.Url.AbsolutePath;
+            if (path.StartsWith("/resource/banner/") && path.EndsWith(".png"))
+            {
+                // Banner images (APIBase.LoadBannerTexture): every banner is one blank pixel.
+                ctx.Response.StatusCode = 200;
+                ctx.Response.ContentType = "image/png";
+                ctx.Response.ContentLength64 = BlankPng.Length;
+                ctx.Response.OutputStream.Write(BlankPng, 0, BlankPng.Length);
+                ctx.Response.Close();
+                return;
+            }
             if (!path.StartsWith("/api/"))
             {
                 ctx.Response.StatusCode = 404;

@@ -231,10 +231,13 @@ namespace UnityEngine
 		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
 	}
 
-	/// <summary>A bundle is a folder on this machine: an asset is the file named as the asset (any extension) where one is shipped, else a blank placeholder.</summary>
+	/// <summary>A bundle is a folder on this machine: an asset is an object shipped under its name (Shipped), else the file named as the asset (any extension) where one is shipped, else a blank placeholder.</summary>
 	public class AssetBundle : Object
 	{
 		string folder;
+
+		/// <summary>Assets shipped as objects rather than files (a prefab or a filled ScriptableObject the host or a test builds), by "bundle name/asset name"; LoadAsset returns them uninstantiated, as Unity returns a bundle's asset.</summary>
+		public static readonly Dictionary<string, Object> Shipped = new Dictionary<string, Object>();
 
 		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { folder = path, name = Path.GetFileName(path ?? "") }; }
 		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
@@ -252,6 +255,9 @@ namespace UnityEngine
 		public T LoadAsset<T>(string asset) where T : Object { return LoadAsset(asset, typeof(T)) as T; }
 		public Object LoadAsset(string asset, Type type)
 		{
+			string path = ((folder ?? "") + "/" + asset).Replace('\\', '/');
+			foreach (var shipped in Shipped)
+				if (shipped.Value && type.IsInstanceOfType(shipped.Value) && (path == shipped.Key || path.EndsWith("/" + shipped.Key))) return shipped.Value;
 			var file = FindFile(asset);
 			var n = Path.GetFileNameWithoutExtension(asset ?? "");
 			if (file != null && (type == typeof(TextAsset) || type == typeof(Object) && !IsImage(file)))

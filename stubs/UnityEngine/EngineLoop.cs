@@ -254,6 +254,8 @@ namespace UnityEngine
 			GameObject.All.Clear();
 			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); delayedDestroys.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
 			Exceptions.Clear();
+			Resources.Shipped.Clear();
+			AssetBundle.Shipped.Clear();
 			Time.Reset();
 			SceneManagement.SceneManager.ResetScenes();
 		}

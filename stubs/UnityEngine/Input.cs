@@ -46,6 +46,8 @@ namespace UnityEngine
 	{
 		/// <summary>Folders searched for shipped resources (a file named as the path with any extension); the program's Resources folder by default.</summary>
 		public static readonly List<string> Roots = new List<string> { Path.Combine(AppContext.BaseDirectory, "Resources") };
+		/// <summary>Assets shipped as objects rather than files (a prefab the host or a test builds), by path; Load returns them uninstantiated, as Unity returns a prefab.</summary>
+		public static readonly Dictionary<string, Object> Shipped = new Dictionary<string, Object>();
 
 		internal static string FindFile(string path)
 		{
@@ -63,6 +65,8 @@ namespace UnityEngine
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
+			Object shipped;
+			if (Shipped.TryGetValue(path, out shipped) && shipped && type.IsInstanceOfType(shipped)) return shipped;
 			var file = FindFile(path);
 			var name = Path.GetFileName(path);
 			if (file != null && (type == typeof(TextAsset) || type == typeof(Object) && !file.EndsWith(".png")))

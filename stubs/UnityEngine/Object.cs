@@ -200,6 +200,8 @@ namespace UnityEngine
 				}
 				return tr;
 			}
+			// A UI graphic requires a RectTransform, which Unity adds with it.
+			if (typeof(UI.Graphic).IsAssignableFrom(type)) AddComponent(typeof(RectTransform));
 			var c = (Component)Activator.CreateInstance(type, true);
 			Serialization.FillDefaults(c);
 			c.Attach(this);

@@ -1,0 +1,826 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using static UserDataModel;
+
+namespace Game.Tests
+{
+	public class BattleTests : GameTest
+	{
+		static readonly Assembly GameCode = typeof(inGameController).Assembly;
+
+		// ---- objects the scene and the bundles hold ----
+
+		/// <summary>Kept, inactive holder: what is under it is a prefab (it never runs; a clone does).</summary>
+		static GameObject prefabs;
+
+		static GameObject Prefab(string name, params Type[] components)
+		{
+			if (prefabs == null || !prefabs)
+			{
+				prefabs = new GameObject("Prefabs");
+				prefabs.SetActive(false);
+				UnityEngine.Object.DontDestroyOnLoad(prefabs);
+			}
+			var go = new GameObject(name);
+			go.AddComponent<RectTransform>();
+			go.transform.SetParent(prefabs.transform, false);
+			foreach (var t in components) go.AddComponent(t);
+			return go;
+		}
+
+		static GameObject WiredPrefab(string name, params Type[] components)
+		{
+			var go = Prefab(name, components);
+			Wire(go);
+			return go;
+		}
+
+		static GameObject Child(GameObject parent, string path, params Type[] components)
+		{
+			GameObject node = parent;
+			foreach (var name in path.Split('/'))
+			{
+				var t = node.transform.Find(name);
+				if (t == null)
+				{
+					var go = new GameObject(name);
+					go.AddComponent<RectTransform>();
+					go.transform.SetParent(node.transform, false);
+					t = go.transform;
+				}
+				node = t.gameObject;
+			}
+			foreach (var type in components) if (node.GetComponent(type) == null) node.AddComponent(type);
+			return node;
+		}
+
+		static void Set(object target, string field, object value)
+		{
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(target, value); return; }
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
+		static object GetProp(object target, string name)
+		{
+			return target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+		}
+
+		static T Get<T>(object target, string field)
+		{
+			for (var t = target.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return (T)f.GetValue(target);
+			}
+			throw new MissingFieldException(target.GetType().Name, field);
+		}
+
+		/// <summary>
+		/// Fills the unset serialised references of every game script under root as its scene or prefab holds them:
+		/// a game script from the same tree (else a new child holding one), a blank child for engine objects,
+		/// six elements for an empty array of components or settings (ten sprites).
+		/// </summary>
+		static void Wire(GameObject root)
+		{
+			var queue = new Queue<Component>(root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Assembly == GameCode));
+			while (queue.Count > 0)
+			{
+				var c = queue.Dequeue();
+				for (var t = c.GetType(); t != null && t.Assembly == GameCode; t = t.BaseType)
+					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+						var ft = f.FieldType;
+						if (f.IsPublic && ft.Assembly == GameCode && f.GetCustomAttribute<SerializeField>() == null) continue;
+						if (ft.IsArray && (typeof(Component).IsAssignableFrom(ft.GetElementType()) || ft.GetElementType() == typeof(Sprite)))
+						{
+							var arr = f.GetValue(c) as Array;
+							if (arr != null && arr.Length > 0) continue;
+							var fill = Array.CreateInstance(ft.GetElementType(), ft.GetElementType() == typeof(Sprite) ? 10 : 6);
+							for (int i = 0; i < fill.Length; i++) fill.SetValue(Make(c.gameObject, f.Name + i, ft.GetElementType(), root, queue, false), i);
+							f.SetValue(c, fill);
+							continue;
+						}
+						if (ft.IsArray && ft.GetElementType().IsClass && ft.GetElementType().IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && ft.GetElementType() != typeof(string))
+						{
+							var arr = f.GetValue(c) as Array;
+							if (arr != null && arr.Length > 0) continue;
+							var fill = Array.CreateInstance(ft.GetElementType(), 6);
+							for (int i = 0; i < fill.Length; i++) fill.SetValue(Value(ft.GetElementType()), i);
+							f.SetValue(c, fill);
+							continue;
+						}
+						if (f.GetValue(c) as UnityEngine.Object != null) continue;
+						var v = Make(c.gameObject, f.Name, ft, root, queue, true);
+						if (v != null) f.SetValue(c, v);
+					}
+			}
+		}
+
+		static object Make(GameObject owner, string name, Type ft, GameObject root, Queue<Component> queue, bool share)
+		{
+			if (ft == typeof(GameObject)) return Child(owner, name);
+			if (ft == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+			if (ft == typeof(Transform) || ft == typeof(RectTransform)) return Child(owner, name).transform;
+			if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) return null;
+			if (share && ft.Assembly == GameCode)
+			{
+				var found = root.GetComponentInChildren(ft, true);
+				if (found != null) return found;
+			}
+			var comp = Child(owner, name).AddComponent(ft);
+			if (ft.Assembly == GameCode) queue.Enqueue(comp);
+			return comp;
+		}
+
+		// ---- entering a race as the program does ----
+
+		/// <summary>
+		/// A returning player at the menu picks stage 10000102 (race 1: course01, one enemy doll) with team 1, as PrepareBattle does:
+		/// the stage cached, start-game sent (for a tutorial inGame sends it), then the "inGame" scene loaded.
+		/// </summary>
+		void EnterBattle(int timeLimit, bool tutorial = false)
+		{
+			StartUntilScene("Boot");
+			string guid = null;
+			ModelManager.SetCoroutine(APIManager.Instance.Login("バトル", r => guid = r.guid));
+			RunUntil(() => guid != null);
+			EngineLoop.Reset();
+			StartUntilScene("RootMenu");
+			EngineLoop.RunFrames(100);
+			EngineLoop.Exceptions.Clear();
+
+			SceneManager.SceneLoader = (name, mode) => { if (name == "inGame") BuildInGame(); else Host.Scenes.Load(name); };
+			ShipBattleAssets();
+			ModelManager.MasterDataModel.GetRace(1).time_limit = timeLimit;
+			// the battle tutorial is entered as Adventure does: the progress saved with set-user-data first
+			ModelManager.UserDataModel.user_param.ingame_tutorial_progress = tutorial ? 1 : 7;
+			bool saved = false;
+			ModelManager.SetCoroutine(APIManager.Instance.setUserData(ModelManager.UserDataModel.user_param, r => saved = true));
+			RunUntil(() => saved);
+			var stage = new EventData { stage_id = 10000102, title = "第1章 はじめてのレース" };
+			CacheManager.Instance.SetGroupCache("EventData", stage);
+			CacheManager.Instance.SetGroupCache("EventLocaleData", new EventLocaleData { event_type = tutorial ? 7 : 1, sub_type = 1, event_data = new[] { stage } });
+			CacheManager.Instance.SetGroupCache("SelectedTeamIndex", 0);
+			CacheManager.Instance.SetGroupCache("NonEntryDollIds", new List<int>());
+			served = Server.Served.Count;
+			if (!tutorial)
+			{
+				bool started = false;
+				ModelManager.SetCoroutine(APIManager.Instance.StartGame(10000102, 1, new List<int> { 1, 2, 3 }, r => started = true));
+				RunUntil(() => started);
+			}
+			SceneChangeManager.Instance.startChangeScene("inGame", SceneChangeManager.LoadingType.Image, true, false);
+		}
+
+		int served;
+		List<string> Calls { get { return Server.Served.Skip(served).ToList(); } }
+
+		static string Scene { get { return SceneManager.GetActiveScene().name; } }
+
+		static string State
+		{
+			get { return inGameController.Instance == null ? "" : GetProp(inGameController.Instance, "CurrentState").ToString(); }
+		}
+
+		/// <summary>Runs 20 fps frames (the race's own timers run on them) until the condition holds; a tap skips each intro and ending direction.</summary>
+		static void RunBattle(Func<bool> condition, int maxFrames = 1500)
+		{
+			for (int i = 0; i < maxFrames && !condition(); i++)
+			{
+				if (State == "EndDirection") Input.SetMouseButton(0, !Input.GetMouseButton(0));
+				else Input.SetMouseButton(0, false);
+				EngineLoop.Frame(0.05f);
+				System.Threading.Thread.Sleep(1);
+				if (Scene != "inGame") EngineLoop.Exceptions.Clear();
+				Assert.Empty(EngineLoop.Exceptions);
+			}
+			Assert.True(condition(), "condition not met in state " + State + " of scene " + Scene);
+		}
+
+		static void Tap()
+		{
+			Input.SetMouseButton(0, true);
+			EngineLoop.Frame(0.05f);
+			Input.SetMouseButton(0, false);
+			EngineLoop.Frame(0.05f);
+		}
+
+		// ---- the race ----
+
+		[Fact]
+		public void ARaceSetUpFromTheTeamAndStageIsWonByAPsychicBlastThenEndGameAndTheResult()
+		{
+			EnterBattle(180);
+			Assert.Contains("start-game", Calls);
+
+			RunBattle(() => State == "Game");
+			var me = ActorManager.Instance.GetActivePlayer(0);
+			var enemy = ActorManager.Instance.GetActivePlayer(1);
+			Assert.Equal(3, ActorManager.Instance.GetTeam(0).MemberCount);
+			Assert.Equal(1, ActorManager.Instance.GetTeam(1).MemberCount);
+			Assert.Equal(1000, me.Status.MaxHP);
+			Assert.Equal(800, enemy.Status.MaxHP);
+			Assert.Equal(180f, inGameController.Instance.LimitTime);
+
+			RunBattle(() => me.Move.Progress > 0.2f);
+			Assert.InRange(enemy.Move.Progress, 0.1f, 0.3f);
+			Assert.True(me.transform.position.z > 30f, "the racer moves along the route (+z)");
+			Assert.InRange(inGameController.Instance.GameTimer, 170f, 179.5f);
+
+			me.Status.CurrentPsychicPower = me.Status.MaxPsychicPower;
+			var icon = IngameUIManager.Instance.GetPlayerTeamIconController().GetIconController(0);
+			icon.PointerDown();
+			icon.PointerUp();
+			Assert.True(inGameController.Instance.ReservedPsychic);
+			Assert.Equal(0f, me.Status.CurrentPsychicPower);
+
+			RunBattle(() => !enemy.Status.IsAlive);
+			Assert.Equal(0, enemy.Status.CurrentHP);
+			Assert.Equal(1000, me.Status.CurrentHP);
+
+			RunBattle(() => Scene == SceneChangeManager.RESULT_SCENE && Calls.Contains("end-game"));
+			Assert.DoesNotContain("end-quest", Calls);
+		}
+
+		[Fact]
+		public void ARaceWithoutATimeLimitRunsToTheGoalWhichLosesUnderTheDestroyRule()
+		{
+			EnterBattle(0);
+			RunBattle(() => State == "Game");
+			Assert.False(Get<IngameTimeText>(IngameUIManager.Instance, "TimeText").gameObject.activeSelf);
+			var me = ActorManager.Instance.GetActivePlayer(0);
+
+			RunBattle(() => inGameController.Instance.IsDecideWinner);
+			Assert.True(me.Move.IsGoal, "no time-out with a limit of 0");
+
+			RunBattle(() => Scene == "town_map");
+			Assert.Contains("end-game", Calls);
+		}
+
+		[Fact]
+		public void ARaceLostOnTimeSendsEndGameAndGoesToTheTown()
+		{
+			EnterBattle(2);
+			RunBattle(() => State == "Game");
+			RunBattle(() => State != "Game");
+			Assert.InRange(inGameController.Instance.GameTimerFromStart, 1.9f, 2.2f);
+			Assert.False(inGameController.Instance.IsDecideWinner);
+			Assert.True(ActorManager.Instance.GetActivePlayer(0).Move.Progress < 0.5f);
+
+			RunBattle(() => Scene == "town_map");
+			Assert.Contains("end-game", Calls);
+		}
+
+		// ---- the screen ----
+
+		[Fact]
+		public void TheHudFollowsTheRaceAndTheTutorialStepAdvancesOnATap()
+		{
+			EnterBattle(62, tutorial: true);
+			RunBattle(() => State == "Game");
+			Assert.Equal("start-game", Calls.First(c => c == "start-game" || c == "end-game"));
+			var ui = IngameUIManager.Instance;
+			var me = ActorManager.Instance.GetActivePlayer(0);
+			var enemy = ActorManager.Instance.GetActivePlayer(1);
+
+			// the tutorial's first step: at 0.5 s the race pauses, the message shows, changing members is forbidden
+			RunBattle(() => PauseManager.IsGamePause);
+			Assert.True(IngameTutorialManager.IsForbid(0, IngameDefs.TutorialActionFlag.ForbidChange));
+			Assert.False(IngameTutorialManager.IsForbid(0, IngameDefs.TutorialActionFlag.ForbidPsychic));
+			var window = Get<IngameTutorialMessageWindow>(ui.TutorialUI, "_messageWindow");
+			EngineLoop.Frame(0.05f);
+			Assert.True(window.gameObject.activeSelf);
+			float paused = inGameController.Instance.GameTimer;
+			Tap();
+			Assert.Equal("はじめのメッセージ", Get<UnityEngine.UI.Text>(window, "_messageText").text);
+			Assert.True(PauseManager.IsGamePause);
+			Assert.Equal(paused, inGameController.Instance.GameTimer);
+			Tap();
+			Assert.False(PauseManager.IsGamePause);
+			Assert.False(window.gameObject.activeSelf);
+
+			// time text
+			EngineLoop.Frame(0.05f);
+			var time = Get<IngameTimeText>(ui, "TimeText");
+			int left = (int)inGameController.Instance.GameTimer;
+			Assert.Equal((left / 60).ToString("00"), Get<UnityEngine.UI.Text>(time, "MinutesText").text);
+			Assert.Equal((left % 60).ToString("00"), Get<UnityEngine.UI.Text>(time, "SecondText").text);
+
+			// HP gauge of the active member's icon
+			me.Damager.AddPsychicDamage(enemy, 250);
+			EngineLoop.Frame(0.05f);
+			var hp = Get<IngamePlayerHpGauge>(ui.GetPlayerTeamIconController().GetIconController(0), "HpGauge");
+			Assert.Equal(me.Status.CurrentHPRate, hp.HpRate);
+			Assert.True(hp.HpRate < 1f);
+
+			// cool-time gauge of the active member's wrestle action
+			var gauge = Get<IngameCoolTimeGauge[]>(ui, "CoolTimeGauge").Last();
+			Assert.True(gauge.gameObject.activeSelf);
+			Assert.Equal("ブレード", Get<UnityEngine.UI.Text>(gauge, "_textName").text);
+			me.Status.SetWrestleCoolTime(0, 1.0f);
+			EngineLoop.Frame(0.05f);
+			Assert.True(Get<GameObject>(gauge, "_gaugeRoot").activeSelf);
+			Assert.False(Get<GameObject>(gauge, "_textRoot").activeSelf);
+			RunBattle(() => !me.Status.IsWrestleCooling(0));
+			EngineLoop.Frame(0.05f);
+			Assert.False(Get<GameObject>(gauge, "_gaugeRoot").activeSelf);
+			Assert.True(Get<GameObject>(gauge, "_textRoot").activeSelf);
+
+			// the last-minute warning
+			var warning = Get<GameObject>(ui, "TimeLimitWarningObj").GetComponent<IngameTimeLimitWarning>();
+			Assert.False(Get<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
+			RunBattle(() => inGameController.Instance.GameTimer < 59.9f);
+			EngineLoop.Frame(0.05f);
+			Assert.True(Get<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
+		}
+
+		// ---- the rules the race rests on ----
+
+		/// <summary>The race's parameters as IngameParam.Initialize caches them: damage curve 0..100 (rate 0.01), fix value 100, combo +100 per hit capped at 50.</summary>
+		static SO_PsychicParamList Rules(params SO_PsychicParam[] psychics)
+		{
+			var ingame = MakeComponent<IngameParam>("IngameParam");
+			var calc = Asset<SO_IngameCalculateParam>();
+			calc.DamageParam.param1 = 0f; calc.DamageParam.param2 = 100f; calc.DamageParam.param3 = 0.01f; calc.DamageParam.fixValue1 = 100f;
+			calc.ComboParam.param1 = 0f; calc.ComboParam.param2 = 100f; calc.ComboParam.param3 = 1f; calc.ComboParam.power = 1f; calc.ComboParam.max = 50f;
+			var list = Asset<SO_PsychicParamList>();
+			Set(list, "_psychicArray", psychics);
+			list.Prepare();
+			Set(ingame, "calculateParam", calc);
+			Set(ingame, "psychicParam", list);
+			return list;
+		}
+
+		/// <summary>A racer as its prefab holds it (status, psychic) in a team, kept inactive so only the rule under test runs.</summary>
+		static ActorPlayer Racer(int team, Defs.Attribute attribute, float defense = 50f, int psychic = 0)
+		{
+			var go = new GameObject("Racer");
+			go.SetActive(false);
+			var actor = go.AddComponent<ActorPlayer>();
+			Set(actor, "_status", go.AddComponent<PlayerStatus>());
+			Set(actor, "_psychic", go.AddComponent<PlayerPsychic>());
+			var teamObject = new GameObject("Team");
+			teamObject.SetActive(false);
+			actor.MyTeam = teamObject.AddComponent<IngameTeam>();
+			actor.MyTeam.TeamIndex = team;
+			var setting = (SO_IngameSetting.PlayerSetting)Value(typeof(SO_IngameSetting.PlayerSetting));
+			setting.SetAttribute(attribute);
+			setting.SetDefensePower(defense);
+			setting.SetMaxHP(1000);
+			setting.SetDurability(50f);
+			setting.SetPsychic(psychic);
+			actor.Psychic.Prepare(psychic, attribute);
+			actor.Status.SetStatus(setting);
+			return actor;
+		}
+
+		static int Damage(float bullet, float attack, Defs.Attribute atr, ActorPlayer attacker, ActorPlayer damager, out bool weak, out bool resist)
+		{
+			bool critical;
+			return IngameParam.CalculateDamage(bullet, attack, 1f, atr, attacker, damager, null, null, out weak, out resist, out critical);
+		}
+
+		[Fact]
+		public void DamageFollowsAttributeCompatibilityDefenceComboResistsAndItsBounds()
+		{
+			Rules();
+			var attacker = Racer(1, Defs.Attribute.Heat);
+			bool weak, resist;
+
+			// attack 150 - defence 50 = 100 on the curve: 100 * (1 - e^-1) = 63.2, so (100 + 63.2) x rate
+			Assert.Equal(163, Damage(100, 150, Defs.Attribute.Heat, attacker, Racer(0, Defs.Attribute.Heat), out weak, out resist));
+			Assert.False(weak || resist);
+			Assert.Equal(212, Damage(100, 150, Defs.Attribute.Heat, attacker, Racer(0, Defs.Attribute.Blow), out weak, out resist));
+			Assert.True(weak);
+			Assert.Equal(81, Damage(100, 150, Defs.Attribute.Heat, attacker, Racer(0, Defs.Attribute.Pulse), out weak, out resist));
+			Assert.True(resist);
+			Assert.Equal(IngameDefs.AttributeCompatibility.Advantage, IngameDefs.CheckAttributeCompatibility(Defs.Attribute.Blow, Defs.Attribute.Pulse));
+			Assert.Equal(IngameDefs.AttributeCompatibility.Advantage, IngameDefs.CheckAttributeCompatibility(Defs.Attribute.Pulse, Defs.Attribute.Heat));
+			Assert.Equal(IngameDefs.AttributeCompatibility.Even, IngameDefs.CheckAttributeCompatibility(Defs.Attribute.None, Defs.Attribute.Heat));
+
+			// a heat resist of 0.4 takes 40% off heat hits only
+			var resisting = Racer(0, Defs.Attribute.Heat);
+			resisting.Status.Ailments.SetStatusAilment(IngameDefs.StatusAilments.ResistHeat, 5f, 0.4f);
+			Assert.Equal(97, Damage(100, 150, Defs.Attribute.Heat, attacker, resisting, out weak, out resist));
+			Assert.Equal(163, Damage(100, 150, Defs.Attribute.None, attacker, resisting, out weak, out resist));
+
+			// from the second hit of a chain the combo bonus (capped at 50) adds to the attack: 150 on the curve
+			attacker.MyTeam.AddCombo();
+			attacker.MyTeam.AddCombo();
+			Assert.Equal(177, Damage(100, 150, Defs.Attribute.Heat, attacker, Racer(0, Defs.Attribute.Heat), out weak, out resist));
+
+			// a defence above the attack gives no damage, a huge hit stops at 9999
+			Assert.Equal(0, Damage(100, 150, Defs.Attribute.Heat, attacker, Racer(0, Defs.Attribute.Heat, defense: 1000f), out weak, out resist));
+			Assert.Equal(9999, Damage(100000, 150, Defs.Attribute.Heat, attacker, Racer(0, Defs.Attribute.Heat), out weak, out resist));
+		}
+
+		[Fact]
+		public void StatusAilmentsLastTheirTimeCombineAndAreCancelledByKind()
+		{
+			Rules();
+			var racer = Racer(0, Defs.Attribute.Heat);
+			var ailments = racer.Status.Ailments;
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.ReinforceWrestle, 2f, 0.3f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.WeakenAll, 1f, 0.1f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.WeakenDodge, 1f, 2f);
+			Assert.Equal(0.2f, ailments.GetWrestleRate(), 4);
+			Assert.Equal(0f, ailments.GetDodgeRate());
+			Assert.Equal(0.9f, ailments.GetBarrierRate(), 4);
+
+			EngineLoop.Frame(1.0f);
+			ailments.Update();
+			Assert.Equal(0.3f, ailments.GetWrestleRate(), 4);
+			Assert.False(ailments.CheckStatusAilments(IngameDefs.StatusAilments.WeakenAll));
+			ailments.Pause(true);
+			EngineLoop.Frame(1.0f);
+			ailments.Update();
+			Assert.True(ailments.CheckStatusAilments(IngameDefs.StatusAilments.ReinforceWrestle));
+			ailments.Pause(false);
+			ailments.Update();
+			Assert.False(ailments.CheckStatusAilments(IngameDefs.StatusAilments.ReinforceWrestle));
+
+			// regeneration heals its value once each whole second while it lasts (2.5 s: twice)
+			racer.Status.AddDamage(500, null);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.Regenerate, 2.5f, 10f);
+			for (int i = 0; i < 8; i++) { EngineLoop.Frame(0.5f); ailments.Update(); }
+			Assert.Equal(520, racer.Status.CurrentHP);
+
+			// cancelling the enemy's buffs leaves its debuffs, cancelling one's own debuffs leaves the buffs
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.ReinforceShooting, 5f, 0.5f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.Invincible, 5f, 1f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.WeakenShooting, 5f, 0.2f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.ForbidMemberChange, 5f, 1f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.CancelPlayerDebaff, 0f, 0f);
+			Assert.Equal(0.5f, ailments.GetShootingRate(), 4);
+			Assert.False(ailments.CheckStatusAilments(IngameDefs.StatusAilments.ForbidMemberChange));
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.WeakenShooting, 5f, 0.2f);
+			ailments.SetStatusAilment(IngameDefs.StatusAilments.CancelEnemyBaff, 0f, 0f);
+			Assert.Equal(-0.2f, ailments.GetShootingRate(), 4);
+			Assert.False(racer.Status.IsInvincible);
+		}
+
+		[Fact]
+		public void PlayerStatusHealsDurabilityFasterOnTheBenchCoolsDownAndBoundsHpAndPsychicPower()
+		{
+			var charge = Asset<SO_PsychicParam>();
+			Set(charge, "_id", 5);
+			Set(charge, "_maxPsychicPower", 100f);
+			Set(charge, "_initialPsychicPower", 30f);
+			var list = Rules(charge);
+			var calc = IngameParam.CalculateParam;
+			var status = Racer(0, Defs.Attribute.Heat, psychic: 5).Status;
+
+			Assert.Equal(30f, status.CurrentPsychicPower);
+			status.CurrentPsychicPower = 150f;
+			Assert.Equal(100f, status.CurrentPsychicPower);
+			Assert.Equal(1f, status.CurrentPsychicPowerRate);
+			status.CurrentPsychicPower = -5f;
+			Assert.Equal(0f, status.CurrentPsychicPowerRate);
+
+			// durability: 1/s racing, 2/s on the bench, never above the maximum
+			status.CurrentDurability = 10f;
+			EngineLoop.Frame(1.0f);
+			status.UpdateAlways(true);
+			Assert.Equal(10f + calc.DurabilityHealSpeed, status.CurrentDurability, 3);
+			status.UpdateAlways(false);
+			Assert.Equal(10f + calc.DurabilityHealSpeed + calc.DurabilityHealSpeedRest, status.CurrentDurability, 3);
+			EngineLoop.Frame(100f);
+			status.UpdateAlways(false);
+			Assert.Equal(50f, status.CurrentDurability);
+
+			// cool times tick down, twice as fast under a reduction of 1.0
+			status.SetWrestleCoolTime(0, 2f);
+			status.SetShootingCoolTime(1, 2f);
+			status.Ailments.SetStatusAilment(IngameDefs.StatusAilments.ReduceWrestleCoolTime, 10f, 1f);
+			EngineLoop.Frame(0.5f);
+			status.UpdateAlways(true);
+			Assert.Equal(1f, status.GetWrestleCoolTime(0), 3);
+			Assert.Equal(1.5f, status.GetShootingCoolTime(1), 3);
+			Assert.False(status.IsShootingCooling(0));
+
+			// HP stays within 0..max; a downed racer no longer recovers durability
+			status.AddDamage(5000, null);
+			Assert.Equal(0, status.CurrentHP);
+			Assert.False(status.IsAlive);
+			status.CurrentDurability = 0f;
+			status.UpdateAlways(false);
+			Assert.Equal(0f, status.CurrentDurability);
+			status.HealDamage(5000);
+			Assert.Equal(1000, status.CurrentHP);
+		}
+
+		[Fact]
+		public void MathUtilAnglesTurnForwardOntoTheDirection()
+		{
+			Assert.Equal(90f, MathUtil.CalcYAxisRotation(Vector3.right), 3);
+			Assert.Equal(-45f, MathUtil.CalcXAxisRotation(new Vector3(0, 1, 1)), 3);
+			foreach (var v in new[] { new Vector3(0, 0, 5), new Vector3(3, 0, -4), new Vector3(-1, 2, 2), new Vector3(2, -1, 0.5f) })
+			{
+				Vector3 along = Quaternion.Euler(MathUtil.CalcXAxisRotation(v), MathUtil.CalcYAxisRotation(v), 0) * Vector3.forward;
+				Assert.True((along - v.normalized).magnitude < 1e-4f, "Euler(x, y) points along " + v);
+				along = MathUtil.LookRotationOnYAxis(v) * MathUtil.LookRotationOnXAxis(v) * Vector3.forward;
+				Assert.True((along - v.normalized).magnitude < 1e-4f, "Y then X rotation points along " + v);
+			}
+		}
+
+		[Fact]
+		public void CounterPsychicsApplyTheCounterAilmentsNotTheBarrierOnes()
+		{
+			var psychic = Asset<SO_PsychicParam>();
+			Set(psychic, "_id", 7);
+			var settings = new[] { IngameDefs.PsychicType.WeakenCounter, IngameDefs.PsychicType.ForbidCounter }.Select(type =>
+			{
+				var e = (SO_PsychicParam.PsychicEffectSetting)Value(typeof(SO_PsychicParam.PsychicEffectSetting));
+				Set(e, "_target", IngameDefs.PsychicTarget.MySelf);
+				Set(e, "_type", type);
+				Set(e, "_effectTime", 3f);
+				Set(e, "_effectValue", 0.5f);
+				Set(e, "_particleNo", IngameDefs.IngameEffectNo.None);
+				return e;
+			}).ToArray();
+			Set(psychic, "_effectSettings", settings);
+			Rules(psychic);
+			var racer = Racer(0, Defs.Attribute.Heat, psychic: 7);
+
+			racer.Psychic.UsePsychic();
+
+			var ailments = racer.Status.Ailments;
+			Assert.True(ailments.CheckStatusAilments(IngameDefs.StatusAilments.WeakenCounter));
+			Assert.True(ailments.CheckStatusAilments(IngameDefs.StatusAilments.ForbidCounter));
+			Assert.False(ailments.CheckStatusAilments(IngameDefs.StatusAilments.WeakenBarrier));
+			Assert.False(ailments.CheckStatusAilments(IngameDefs.StatusAilments.ForbidBarrier));
+			Assert.Equal(0.5f, ailments.GetCounterRate(), 4);
+			Assert.Equal(1f, ailments.GetBarrierRate(), 4);
+		}
+
+		[Fact]
+		public void AWrestleActionsCopyKeepsEveryHitValueIncludingKnockBackDecay()
+		{
+			var wrestle = Asset<SO_ActionParamWrestle>();
+			var hit = new ActionParamWrestleHitParameter { Attack = 120f, KnockBack = 6f, KnockBackDec = 3f };
+			wrestle._HitParameters = new List<ActionParamWrestleHitParameter> { hit };
+
+			var copy = (SO_ActionParamWrestle)wrestle.DeepCopy();
+
+			var copied = copy._HitParameters.Single();
+			Assert.NotSame(hit, copied);
+			Assert.Equal(120f, copied.Attack);
+			Assert.Equal(6f, copied.KnockBack);
+			Assert.Equal(3f, copied.KnockBackDec);
+		}
+
+		static void BuildInGame()
+		{
+			var root = new GameObject("inGame");
+			root.SetActive(false);
+			Child(root, "Controller", typeof(inGameController), typeof(IngameDirectionController));
+			Child(root, "ActorManager", typeof(ActorManager), typeof(ActorLateUpdater));
+			Child(root, "ResourceManager", typeof(IngameResourceManager));
+			Child(root, "StageManager", typeof(IngameStageManager));
+			Child(root, "EffectManager", typeof(IngameEffectManager));
+			Child(root, "BulletManager", typeof(BulletManager));
+			Child(root, "PauseManager", typeof(PauseManager));
+			Child(root, "InputManager", typeof(IngameInputManager));
+			Child(root, "TutorialManager", typeof(IngameTutorialManager));
+			Child(root, "VoiceManager", typeof(IngameVoiceManager));
+			Child(root, "Param", typeof(IngameParam));
+			Child(root, "Cameras", typeof(IngameCameraManager));
+			Child(root, "Cameras/UICamera", typeof(Camera), typeof(IngameCameraBase));
+			Child(root, "Cameras/PlayerCamera", typeof(Camera), typeof(IngamePlayerCamera));
+			Child(root, "Cameras/FixedCamera", typeof(Camera), typeof(IngameFixedCamera));
+			Child(root, "Cameras/DirectionCamera", typeof(Camera), typeof(Animator), typeof(IngameAnimationCamera));
+			var cams = root.transform.Find("Cameras").GetComponent<IngameCameraManager>();
+			Set(cams, "_uiCamera", root.transform.Find("Cameras/UICamera").GetComponent<IngameCameraBase>());
+			var ui = Child(root, "UI", typeof(Canvas), typeof(IngameUIManager));
+			Child(ui, "psychicInst", typeof(CanvasGroup), typeof(Animator));
+			Child(ui, "psychicInst/Chara", typeof(UnityEngine.UI.Image));
+			Child(ui, "psychicInst/Circle/Title", typeof(UnityEngine.UI.Text));
+			Child(ui, "psychicInst/Circle/Inst", typeof(UnityEngine.UI.Text));
+			Child(ui, "Cutin", typeof(Animator));
+			Child(ui, "Cutin/Chara", typeof(UnityEngine.UI.Image));
+			Child(ui, "Cutin/SkillName", typeof(UnityEngine.UI.Text));
+			var warning = Child(ui, "TimeLimitWarningObj", typeof(IngameTimeLimitWarning));
+			Set(warning.GetComponent<IngameTimeLimitWarning>(), "ToTheEndThreshold", 10);
+			Set(warning.GetComponent<IngameTimeLimitWarning>(), "OnceTimeThreshold", new[] { 60, 30 });
+			Set(warning.GetComponent<IngameTimeLimitWarning>(), "ViewTime", 1.0f);
+			Set(warning.GetComponent<IngameTimeLimitWarning>(), "FadeSpeed", 0.3f);
+			Set(ui.GetComponent<IngameUIManager>(), "TimeLimitWarningObj", warning);
+			Child(ui, "PauseDialog", typeof(GeneralDialog));
+			foreach (var d in DialogTree.Split('|'))
+			{
+				var parts = d.Split(':');
+				Child(ui, "PauseDialog/" + parts[0], parts.Length > 1 ? new[] { UiType(parts[1]) } : new Type[0]);
+			}
+			Wire(root);
+			var bullets = root.transform.Find("BulletManager").GetComponent<BulletManager>();
+			Set(bullets, "_wrestleBullet", WiredPrefab("WrestleBullet", typeof(WrestleBullet)));
+			Set(bullets, "_shootingBullet", WiredPrefab("ShootingBullet", typeof(ShootingBullet)));
+			Set(bullets, "_explosionBullet", WiredPrefab("ExplosionBullet", typeof(ExplosionBullet)));
+			var uim = ui.GetComponent<IngameUIManager>();
+			// the warning's count-down digits
+			var digits = Get<GraphicsText>(warning.GetComponent<IngameTimeLimitWarning>(), "TimeGraphicsText");
+			var charType = typeof(GraphicsText).GetField("CharData", BindingFlags.Instance | BindingFlags.NonPublic).FieldType.GetElementType();
+			var chars = Array.CreateInstance(charType, 10);
+			for (int d = 0; d < 10; d++)
+			{
+				var cd = Value(charType);
+				Set(cd, "_Character", (char)('0' + d));
+				Set(cd, "_CharacterSprite", Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f)));
+				chars.SetValue(cd, d);
+			}
+			Set(digits, "CharData", chars);
+			var gauge = Prefab("SkillGauge");
+			Child(gauge, "SpecialGurge_Mask/SpecialGurge");
+			var icon = WiredPrefab("Icon", typeof(IngameIconController));
+			Set(icon.GetComponent<IngameIconController>(), "SkillGaugePrefab", gauge);
+			Set(Get<IngamePlayerTeamIconController>(uim, "PlayerTeam"), "_iconPrefab", icon);
+			Set(uim, "DamagePopup", WiredPrefab("DamagePopup", typeof(IngameDamagePopup)));
+			Set(uim, "TextPopup", WiredPrefab("TextPopup", typeof(IngameTextPopup)));
+			foreach (var cam in new[] { "PlayerCamera", "FixedCamera", "DirectionCamera" }) root.transform.Find("Cameras/" + cam).gameObject.SetActive(false);
+			root.SetActive(true);
+		}
+
+		const string DialogTree = "RootDialog/BackGround/ImageBlackBack:Image|RootDialog/BackGround/ImageClearBack:Image|RootDialog/Dialog/TextBox/ImageTitle:Image"
+			+ "|RootDialog/Dialog/TextBox/ImageTitle/TextTitle:Text|RootDialog/Dialog/TextBox/TextScrollView:ScrollRect|RootDialog/Dialog/TextBox/TextScrollView/ScrollbarVertical|RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text:Text"
+			+ "|RootDialog/Dialog/ButtonClose:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text"
+			+ "|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text|RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button|RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text";
+
+		static Type UiType(string name) { return typeof(UnityEngine.UI.Image).Assembly.GetTypes().First(t => t.Name == name); }
+
+		/// <summary>A new asset with Unity's serialised defaults, its unset ScriptableObject references new assets too.</summary>
+		static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
+		static ScriptableObject Asset(Type type)
+		{
+			var so = ScriptableObject.CreateInstance(type);
+			for (var t = type; t != null && t.Assembly == GameCode; t = t.BaseType)
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (typeof(ScriptableObject).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract && f.GetValue(so) as UnityEngine.Object == null)
+						f.SetValue(so, Asset(f.FieldType));
+			return so;
+		}
+
+		/// <summary>A new serialised value as Unity fills one: nested serialisable classes made, arrays and lists empty.</summary>
+		static object Value(Type type, int depth = 0)
+		{
+			if (type == typeof(string)) return "";
+			if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+			var v = Activator.CreateInstance(type, true);
+			if (depth > 5 || type.IsPrimitive || type.IsEnum) return v;
+			foreach (var f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+				if (f.GetValue(v) == null && !typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType)
+					&& (f.FieldType == typeof(string) || f.FieldType.IsArray || f.FieldType.IsGenericType || f.FieldType.IsSerializable && f.FieldType.IsClass))
+					f.SetValue(v, Value(f.FieldType, depth + 1));
+			return v;
+		}
+
+		static T[] One<T>() { return new[] { (T)Value(typeof(T)) }; }
+
+		static void Ship(string bundle, string asset, UnityEngine.Object obj) { AssetBundle.Shipped[bundle + "/" + asset] = obj; }
+
+		const string Course = "<StageLayoutData><stageFolder>st01</stageFolder><courseLength>0</courseLength><cyclic>false</cyclic><partsList>"
+			+ "<StagePartsData><prefabName>st01_straight</prefabName><role>Start</role></StagePartsData>"
+			+ "<StagePartsData><prefabName>st01_straight</prefabName><role>Goal</role></StagePartsData>"
+			+ "</partsList><objectList /></StageLayoutData>";
+
+		static SO_IngameParam param;
+
+		static void ShipBattleAssets()
+		{
+			param = Asset<SO_IngameParam>();
+			var psychics = new[] { Asset<SO_PsychicParam>(), Asset<SO_PsychicParam>() };
+			Set(psychics[1], "_id", 1);
+			foreach (var p in psychics) Set(p, "_maxPsychicPower", 100f);
+			var blast = (SO_PsychicParam.PsychicEffectSetting)Value(typeof(SO_PsychicParam.PsychicEffectSetting));
+			Set(blast, "_target", IngameDefs.PsychicTarget.Enemy);
+			Set(blast, "_type", IngameDefs.PsychicType.DamageHP);
+			Set(blast, "_effectValue", 5000f);
+			Set(blast, "_particleNo", IngameDefs.IngameEffectNo.None);
+			Set(psychics[1], "_effectSettings", new[] { blast });
+			Set(param.PsychicParam, "_psychicArray", psychics);
+			var blade = Asset<SO_ActionParamWrestle>();
+			Set(blade, "_id", 1);
+			Set(blade, "_actionName", "ブレード");
+			Set(blade, "_coolTime", 3f);
+			Set(param.ActionParam, "_wrestleArray", new[] { blade });
+			Set(param.AISetting.AttackAISettings, "_enemyAttackAISettings", One<SO_AISetting.AttackAITypeSetting>());
+			Set(param.AISetting.MoveAISettings, "_enemyMoveAISettings", One<SO_AISetting.MoveAITypeSetting>());
+			Set(param.AISetting.ChangeAISettings, "_enemyChangeAITypeSetting", One<SO_AISetting.ChangeAITypeSetting>());
+			Ship("ingame/param/ingame_param", "ingame_param", param);
+
+			var effects = Asset<SO_IngameEffectResource>();
+			var vs = Prefab("VSDirection", typeof(Animator), typeof(IngameVersusDirectionController));
+			foreach (var image in new[] { "PlayerImageObj", "EnemyImageObj", "PlayerImageObjBr", "EnemyImageObjBr" }) Child(vs, image, typeof(UnityEngine.UI.Image));
+			Wire(vs);
+			Set(effects, "_vsDirection", vs);
+			Set(effects, "_winOrLoseDirection", WiredPrefab("WinOrLoseDirection", typeof(Animator), typeof(IngameWinOrLoseDirectionController)));
+			Set(effects, "_countDownDirection", WiredPrefab("CountDownDirection", typeof(Animator), typeof(IngameCountDownDirection)));
+			var world = Prefab("DirectionWorld", typeof(Animator), typeof(DirectionWorld));
+			Child(world, "CameraObj", typeof(Camera), typeof(Animator));
+			Wire(world);
+			Set(effects, "_directionWorld", world);
+			var effect = Prefab("Effect", typeof(ParticleSystem));
+			var settings = new List<SO_IngameEffect.EffectSetting>();
+			for (int i = 0; i < (int)IngameDefs.IngameEffectNo.Num; i++)
+			{
+				var setting = new SO_IngameEffect.EffectSetting();
+				Set(setting, "_efNo", (IngameDefs.IngameEffectNo)i);
+				Set(setting, "_poolNum", 1);
+				Set(setting, "_normalEffect", effect);
+				settings.Add(setting);
+			}
+			Set(effects.IngameEffect, "_settings", settings.ToArray());
+			Ship("ingame/effect/effect_resource", "effect_resource", effects);
+
+			Ship("ingame/stage/stagelayout", "course01", new TextAsset(Course));
+			var stage = Asset<StageDataHolder>();
+			Set(stage, "_skyboxMaterial", new Material((Shader)null));
+			Set(stage, "_goalObject", Prefab("Goal"));
+			Ship("ingame/stage/st01", "st01_data", stage);
+			var part = Prefab("st01_straight", typeof(StageParts));
+			var points = new List<RoutePoint>();
+			for (int i = 0; i < 3; i++)
+			{
+				var pt = Child(part, "Path/Point" + i, typeof(RoutePoint));
+				pt.transform.localPosition = new Vector3(0, 0, 50 * i);
+				points.Add(pt.GetComponent<RoutePoint>());
+			}
+			Child(part, "EndPoint").transform.localPosition = new Vector3(0, 0, 100);
+			Set(part.GetComponent<StageParts>(), "routePoint", points);
+			Set(part.GetComponent<StageParts>(), "_routeLength", 100f);
+			Wire(part);
+			Ship("ingame/stage/st01", "st01_straight", part);
+
+			var common = Asset<PlayerCommonDataHolder>();
+			Set(common, "_playerAnimation", new RuntimeAnimatorController());
+			common.FaceAnimSetting.animSettings = Enum.GetValues(typeof(IngameDefs.FacialAnim)).Cast<IngameDefs.FacialAnim>()
+				.Select(a => new SO_FaceAnim.AnimSetting { anim = a, shapeName = new string[0] }).ToArray();
+			Set(common, "_enemySymbol", WiredPrefab("EnemySymbol", typeof(IngameEnemySymbol)));
+			Ship("ingame/chara/character_common", "character_common", common);
+			foreach (var ch in new[] { "ch0001_00", "ch0002_01", "ch0003_00" })
+			{
+				var data = Asset<PlayerDataHolder>();
+				Set(data, "_actorObject", ActorPrefab(ch));
+				Set(data, "_modelTexture", new Texture2D(4, 4));
+				Set(data, "_cutInTexture", new Texture2D(4, 4));
+				Set(data, "_cutInAlphaTexture", new Texture2D(4, 4));
+				Ship("ingame/chara/" + ch, ch, data);
+			}
+			var tutorial = Asset<SO_TutorialData>();
+			var member = (SO_IngameSetting.PlayerSetting)Value(typeof(SO_IngameSetting.PlayerSetting));
+			member.SetCharaID(1);
+			member.SetDollMasterID(1001);
+			member.SetRarity(2);
+			member.SetAttribute(Defs.Attribute.Heat);
+			member.SetMaxHP(1000);
+			member.SetSpeed(100);
+			member.SetDurability(50);
+			member.SetPsychic(1);
+			member.SetWrestleAttack(new[] { new SO_IngameSetting.ModSetting(1, 1) });
+			var team = Get<SO_TeamSetting>(tutorial, "_battle1Team").Settings;
+			team.SetMemberNum(1);
+			team.SetMembers(new[] { member });
+			var step = (SO_TutorialEventData.TutorialEventData)Value(typeof(SO_TutorialEventData.TutorialEventData));
+			Set(step.TrigData, "_trig", IngameDefs.TutorialStartTrig.Time);
+			Set(step.TrigData, "_trigTime", 0.5f);
+			Set(step.TrigData, "_playerForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidChange, IngameDefs.TutorialActionFlag.ForbidAttack });
+			Set(step.TrigData, "_enemyForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidAll });
+			var message = (SO_TutorialEventData.TutorialMessageData)Value(typeof(SO_TutorialEventData.TutorialMessageData));
+			Set(message, "_trig", IngameDefs.TutorialProgressTrig.Tap);
+			Set(message, "_message", "はじめのメッセージ");
+			Set(step, "_messageData", new[] { message });
+			var later = (SO_TutorialEventData.TutorialEventData)Value(typeof(SO_TutorialEventData.TutorialEventData));
+			Set(later.TrigData, "_trig", IngameDefs.TutorialStartTrig.End);
+			Set(tutorial.Battle1Event, "_eventData", new[] { step, later });
+			Ship("ingame/tutorial/tutorial_data", "tutorial_data", tutorial);
+
+			Ship("ingame/broom/broom00", "broom00", WiredPrefab("broom00", typeof(MeshRenderer), typeof(BroomController)));
+		}
+
+		static GameObject ActorPrefab(string name)
+		{
+			var actor = Prefab(name, typeof(ActorPlayer), typeof(PlayerMove), typeof(PlayerAnimation), typeof(Animator), typeof(PlayerAttacker), typeof(PlayerDamager),
+				typeof(FaceAnimation), typeof(PlayerStatus), typeof(PlayerAI), typeof(PlayerAbility), typeof(PlayerPsychic));
+			var model = Child(actor, "Model", typeof(Animator));
+			var player = actor.GetComponent<ActorPlayer>();
+			Set(player, "_modelRoot", model.transform);
+			Set(player, "_bodyRenderer", Child(model, "Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
+			Set(player, "_faceRenderer", Child(model, "Face", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
+			Set(player, "broomAttachTrans", Child(model, "Hips/Spine/BroomAttach").transform);
+			Set(actor.GetComponent<PlayerAnimation>(), "_animation", model.GetComponent<Animator>());
+			Wire(actor);
+			actor.GetComponent<ActorPlayer>().FaceRenderer.sharedMesh = new Mesh();
+			actor.GetComponent<ActorPlayer>().BodyRenderer.sharedMesh = new Mesh();
+			return actor;
+		}
+	}
+}

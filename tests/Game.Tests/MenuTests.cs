@@ -1,0 +1,843 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>Home, notices, presents, options, shop and purchase, stone spending and gacha, driven as the program joins them.</summary>
+	public class MenuTests : GameTest
+	{
+		readonly string resourceUrl = MainSystem.RESOURCE_URL, webviewUrl = MainSystem.WEBVIEW_URL;
+
+		public MenuTests()
+		{
+			// Banners and web pages come from the same stand-in server as the API.
+			MainSystem.RESOURCE_URL = Server.BaseUrl + "resource/";
+			MainSystem.WEBVIEW_URL = Server.BaseUrl + "webview/";
+			// What the scene files hold that the host cannot say: sprite lists, materials and prefabs in inspector fields.
+			SceneManager.SceneLoader = (name, mode) => { Host.Scenes.Load(name); Inspector(name); };
+			// A fresh player (a new process): no tap yet (the clock starts again at 0 with each test), no login bonus asked this session.
+			typeof(EventSystemUtil).GetField("_lastTapTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, float.MinValue);
+			typeof(Communication).GetField("_checkLoginBonus", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+		}
+
+		public override void Dispose()
+		{
+			MainSystem.RESOURCE_URL = resourceUrl;
+			MainSystem.WEBVIEW_URL = webviewUrl;
+			base.Dispose();
+		}
+
+		// ---------------------------------------------------------------- jobs
+
+		[Fact]
+		public void HomeAsksItsServerMethodsAndShowsHeaderFooterBannersAndLoginBonus()
+		{
+			int served = GoHome();
+			var comm = UnityEngine.Object.FindObjectOfType<Communication>();
+			var banners = UnityEngine.Object.FindObjectOfType<EventBannerList>();
+			RunUntil(() => banners.bannerInfo.Count == 2);
+
+			Assert.Superset(new HashSet<string>(HomeCalls), new HashSet<string>(Calls(served)));
+			Assert.Equal(P.name, Find<Text>("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/UserName").text);
+			Assert.Equal("AP:" + P.ap.ToString("D2") + "/" + P.max_ap.ToString("D2"), Find<Text>("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText/Ap").text);
+			Assert.Equal(P.magic_stone.ToString(), Find<Text>("Common/UI/CommonHeader/Center/Materials/Right/crystal/sozaiNum").text);
+			Assert.True(UIManager.Instance.isNeedHeaderScene && UIManager.Instance.isNeedFooterScene && UIManager.Instance.isNeedOptionScene);
+			var footer = UIManager.Instance.commonFooter.transform;
+			Assert.True(footer.Find("Buttons/Home").gameObject.activeSelf);
+			Assert.False(footer.Find("Buttons/Shop").gameObject.activeSelf);
+			// A new player has unread notices and presents.
+			Assert.True(((GameObject)Get(UIManager.Instance.optionManager, "_messageBadge")).activeSelf);
+			Assert.True(((GameObject)Get(UIManager.Instance.optionManager, "_presentBadge")).activeSelf);
+			// Today's bonus (the first of the list for a new player) is shown.
+			Assert.True(Opened(comm.GetComponentInChildren<LoginBonusDialog>()));
+			Assert.Equal(1, Calls(served).Count(c => c == "get-login-bonus"));
+
+			// Two banners of locale 1: rows "0" and "1" in a looping scroll, the first one's link opens in the web view;
+			// after five seconds the carousel moves on to the second and lights its index.
+			var rows = Rows<ItemEventBanner>(banners.transform);
+			Assert.Contains(rows, r => r.name == "0");
+			Assert.Contains(rows, r => r.name == "1");
+			rows.First(r => r.name == "0").GetComponent<Button>().onClick.Invoke();
+			Assert.StartsWith(MainSystem.WEBVIEW_URL + "news_event_01.html?", WebViewUrl());
+			var index = (List<GameObject>)Get(banners, "IndexList");
+			Assert.True(index[0].activeSelf && !index[1].activeSelf);
+			Frames(6 * 60);
+			Assert.True(!index[0].activeSelf && index[1].activeSelf);
+
+			// Coming home again the same day asks no second bonus.
+			served = Server.Served.Count;
+			SceneChangeManager.Instance.startChangeScene("RootMenu");
+			RunUntil(() => !SceneChangeManager.SceneChanging && Calls(served).Contains("get-user-data"));
+			Frames(30);
+			Assert.DoesNotContain("get-login-bonus", Calls(served));
+			Assert.False(Opened(UnityEngine.Object.FindObjectOfType<Communication>().GetComponentInChildren<LoginBonusDialog>()));
+		}
+
+		[Fact]
+		public void NoticesListTheNewsAndKeepWhatWasRead()
+		{
+			GoHome();
+			RunUntil(() => ModelManager.UserDataModel.news_data != null);
+			var menu = MakeNoticeMenu();
+			Frames(2);
+
+			var rows = Rows<NoticeInfoListItem>(menu.transform);
+			Assert.Equal(new[] { "0", "1" }, rows.Select(r => r.name));
+			Assert.Equal("サービス開始のお知らせ", Child<Text>(rows[0], "_titleText").text);
+			Assert.Equal("2024/4/1", Child<Text>(rows[0], "_dateText").text);
+			Assert.True(Child<Image>(rows[1], "_unreadIcon").gameObject.activeSelf);
+
+			rows[1].OnClick();
+			Assert.StartsWith(MainSystem.WEBVIEW_URL + "news_002.html?", WebViewUrl());
+			Assert.False(Child<Image>(rows[1], "_unreadIcon").gameObject.activeSelf);
+
+			// The read mark is kept on the device: a new run reads it back and only notice 1 stays unread.
+			EngineLoop.Reset();
+			StartUntilScene("RootMenu");
+			Assert.True(ModelManager.UserDataModel.IsNewsBrowsed(2));
+			Assert.False(ModelManager.UserDataModel.IsNewsBrowsed(1));
+		}
+
+		[Fact]
+		public void PresentsAreListedByPagesAndReceivedOneAndAll()
+		{
+			GoHome();
+			var menu = MakePresentMenu();
+			int served = Server.Served.Count;
+			RunUntil(() => Presents(menu) == 10);
+			Assert.Equal("ようこそ！", Child<Text>(Rows<PresentInfoListItem>(menu.transform)[0], "_titleText").text);
+
+			// One present: 10 chips. The list now fits the screen, so its last row asks for the next page,
+			// which starts one earlier now that one present is gone.
+			int stones = ModelManager.UserDataModel.user_param.magic_stone;
+			Rows<PresentInfoListItem>(menu.transform)[0].OnClick();
+			var detail = menu.GetComponentInChildren<PresentDetailDialog>(true);
+			Assert.True(Opened(detail));
+			detail.OnClick_ButtonOk();
+			RunUntil(() => Presents(menu) == 11);
+			Assert.True(Opened(menu.GetComponentInChildren<PresentResultDialog>(true)));
+			Assert.Equal(new[] { "get-present-list", "get-present", "get-present-list" }, Calls(served).Where(c => c.StartsWith("get-present")));
+			Assert.Equal(stones + 10, ModelManager.UserDataModel.user_param.magic_stone);
+			Assert.Equal(Enumerable.Range(2, 11), ((UserDataModel.PresentParam[])Get(menu, "_presentData")).Select(x => x.present_id));
+			menu.GetComponentInChildren<PresentResultDialog>(true).OnClick_ButtonClose();
+
+			// All the rest: the parts among them join the user's parts, the screws the user's materials; the list empties.
+			int parts = ModelManager.UserDataModel.parts_params.Length;
+			int material = ModelManager.UserDataModel.user_param.material01;
+			Tap(); menu.OnClick_AcceptButton();
+			Tap(); menu.GetComponentInChildren<PresentAcceptAllDialog>(true).OnClick_ButtonYes();
+			RunUntil(() => ModelManager.UserDataModel.parts_params.Length == parts + 1 && ModelManager.UserDataModel.user_param.material01 == material + 100 + 9 * 10);
+			Assert.Contains("get-present-all", Calls(served));
+			Assert.Equal(0, ModelManager.UserDataModel.present_count);
+			Assert.Empty(Rows<PresentInfoListItem>(menu.transform));
+			Assert.True(((GameObject)Get(menu, "_noPresentsText")).activeSelf);
+			Assert.True(Opened(menu.GetComponentInChildren<PresentResultDialog>(true)));
+		}
+
+		[Fact]
+		public void ASettingIsSavedAndReadBack()
+		{
+			GoHome();
+			var setting = MakeSettingMenu();
+			Frames(2);
+			Assert.Equal(0.8f, setting.SliderBGM.value);
+			setting.SliderBGM.value = 0.3f;
+			setting.ChangedBGM();
+			setting.ChangedPush(setting.Toggle.Find("Off").gameObject);
+
+			EngineLoop.Reset();
+			PlayerPrefsReload();
+			StartUntilScene("RootMenu");
+			setting = MakeSettingMenu();
+			Frames(2);
+			Assert.Equal(0.3f, setting.SliderBGM.value);
+			Assert.Equal("<color=white>OFF</color>", setting.Toggle.Find("Off/OffText").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void AnUnderAgePlayerNeedsConsentAndIsRefusedOverTheMonthlyLimit()
+		{
+			GoHome();
+			var dialog = OpenPurchase();
+			Assert.Equal("0さい～15さい\n(1ヶ月5000円まで)", AgeText(dialog, 0));
+			Assert.Equal("16歳～19歳\n(1ヶ月10000円まで)", AgeText(dialog, 1));
+			Assert.Equal("20歳以上\n(上限無し)", AgeText(dialog, 2));
+
+			// A limited tier asks for parental consent; without it nothing is listed.
+			AgeButton(dialog, 0).onClick.Invoke();
+			Assert.Equal("保護者の承認確認", Title(dialog));
+			No(dialog);
+			Assert.Equal("購入できません", Title(dialog));
+			Assert.Empty(Rows<ItemPurchaseInfo>(dialog.transform));
+			Ok(dialog);
+			Assert.False(Opened(dialog));
+
+			// With consent, 9800 yen is over the 5000 yen a month of under 16: the item is disabled and buying it is refused.
+			Tap(); UnityEngine.Object.FindObjectOfType<ShopPayStone>().OpenPurchase();
+			RunUntil(() => Title(dialog) == "年齢確認");
+			Assert.True(Opened(dialog));
+			AgeButton(dialog, 0).onClick.Invoke();
+			Yes(dialog);
+			var items = RunUntilRows(dialog);
+			var expensive = items.First(i => i.itemData.price == 9800);
+			Assert.False(expensive.GetComponent<Button>().interactable);
+			Assert.True(items.First(i => i.itemData.price == 120).GetComponent<Button>().interactable);
+			dialog.OnClickedItem(expensive.gameObject);
+			dialog.OnClickedPurchaseButton();
+			Frames(5);
+			Assert.Equal("購入できません", Title(dialog));
+			Assert.StartsWith("今月の課金できる上限を超えています", Text(dialog));
+			Assert.Empty(Prime31.GoogleIAB.purchaseRequests.Skip(requests));
+		}
+
+		[Fact]
+		public void BillingLeavesAPurchaseUnpaidAndAddsNoStones()
+		{
+			int served = GoHome();
+			int stones = ModelManager.UserDataModel.user_param.magic_stone;
+			var dialog = OpenPurchase();
+			Assert.Contains("get-payment-shop-info", Calls(served));
+			AgeButton(dialog, 2).onClick.Invoke();
+			var items = RunUntilRows(dialog);
+			Assert.All(items, i => Assert.True(i.GetComponent<Button>().interactable));
+			dialog.OnClickedItem(items.First(i => i.itemData.price == 120).gameObject);
+			dialog.OnClickedPurchaseButton();
+			RunUntil(() => SystemDialogTitle() == "購入キャンセル");
+
+			Assert.Equal(new[] { "chip_010" }, Prime31.GoogleIAB.purchaseRequests.Skip(requests));
+			Assert.DoesNotContain("payment", Calls(served));
+			Assert.Equal(stones, ModelManager.UserDataModel.user_param.magic_stone);
+		}
+
+		[Fact]
+		public void APurchaseOverTheChipCapIsRefusedBeforeBilling()
+		{
+			GoHome();
+			var dialog = OpenPurchase();
+			AgeButton(dialog, 2).onClick.Invoke();
+			var items = RunUntilRows(dialog);
+			// The cap is game config 102 (99999 chips); 10 more would pass it.
+			ModelManager.UserDataModel.user_param.magic_stone = 99990;
+			dialog.OnClickedItem(items.First(i => i.itemData.price == 120).gameObject);
+			dialog.OnClickedPurchaseButton();
+			Assert.Equal("購入できません", Title(dialog));
+			Assert.StartsWith("所持上限を超えてしまうため", Text(dialog));
+			Frames(5);
+			Assert.Empty(Prime31.GoogleIAB.purchaseRequests.Skip(requests));
+		}
+
+		[Fact]
+		public void StonesRecoverApAndExpandTheDollSlots()
+		{
+			GoHome();
+			SpendAp(10000102);
+			var pay = UIManager.Instance.dialogPayStone;
+			int served = Server.Served.Count;
+			int stones = ModelManager.UserDataModel.user_param.magic_stone;
+
+			Tap(); UIManager.Instance.commonHeader.OnClickRecoveryApButton();
+			Assert.Equal("AP回復", Title(pay));
+			Assert.True(Opened(pay));
+			Yes(pay);
+			RunUntil(() => Title(pay) == "購入完了");
+			Assert.Equal(new[] { "recovery-ap" }, Calls(served));
+			Assert.Equal(P.max_ap, P.ap);
+			Assert.Equal(stones - 5, P.magic_stone);
+			Assert.Equal("AP:" + P.max_ap.ToString("D2") + "/" + P.max_ap.ToString("D2"), Find<Text>("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText/Ap").text);
+			Ok(pay);
+			Assert.False(Opened(pay));
+
+			// Over the doll capacity the possession dialog offers the slot purchase.
+			var over = UIManager.Instance.dialogPossesionOver;
+			Assert.True(over.CheckPossesion(PossesionOverDialog.CheckType.Chara, P.doll_slot + 1));
+			over.OnCharaPossession();
+			Assert.Equal("ドール所持枠拡張", Title(pay));
+			Assert.True(Opened(pay));
+			Yes(pay);
+			RunUntil(() => Title(pay) == "購入完了");
+			Assert.Equal(new[] { "recovery-ap", "expand-slot" }, Calls(served));
+			Assert.Equal(5, P.doll_slot_ex);
+			Assert.Equal(stones - 15, P.magic_stone);
+			Assert.False(over.CheckPossesion(PossesionOverDialog.CheckType.Chara, P.doll_slot + 1));
+		}
+
+		[Fact]
+		public void StonesAreNotSpentOnFullApShortChipsOrSlotsAtTheCap()
+		{
+			GoHome();
+			var pay = UIManager.Instance.dialogPayStone;
+			int served = Server.Served.Count;
+
+			// AP is full.
+			Tap(); UIManager.Instance.commonHeader.OnClickRecoveryApButton();
+			Assert.True(Opened(pay));
+			Yes(pay);
+			Assert.Equal("AP上限", Title(pay));
+			Close(pay);
+			Assert.False(Opened(pay));
+
+			// 10 chips are needed for parts slots: with 9 the chip shop is offered instead.
+			P.magic_stone = 9;
+			pay.OpenPartsPossession();
+			Assert.True(Opened(pay));
+			Yes(pay);
+			Assert.Equal("チップ不足", Title(pay));
+			Ok(pay);
+			RunUntil(() => Title(UIManager.Instance.dialogPurchase) == "年齢確認");
+
+			// The bought doll slots are at the cap (game config 100).
+			P.magic_stone = 50;
+			P.doll_slot_ex = 200;
+			pay.OpenCharaPossession();
+			RunUntil(() => Title(pay) == "ドール所持枠拡張");
+			Yes(pay);
+			Assert.Equal("所持枠上限", Title(pay));
+
+			Frames(30);
+			Assert.DoesNotContain("recovery-ap", Calls(served));
+			Assert.DoesNotContain("expand-slot", Calls(served));
+
+			// The server refuses what the client let through (its AP is full): the system dialog shows its message and nothing is spent.
+			P.doll_slot_ex = 0;
+			P.ap = 1;
+			Close(pay);
+			Assert.False(Opened(pay));
+			pay.OpenApRecover();
+			Assert.True(Opened(pay));
+			Yes(pay);
+			RunUntil(() => Text(UnityEngine.Object.FindObjectOfType<SystemDialog>()) == "APは満タンです。");
+			Assert.Equal(50, P.magic_stone);
+			Assert.NotEqual("購入完了", Title(pay));
+		}
+
+		[Fact]
+		public void ApCostsAreCheckedAgainstApAndItsMaximumAndApComesBackWithTime()
+		{
+			GoHome();
+			SpendAp(10000102);
+			var over = UIManager.Instance.dialogPossesionOver;
+			int ap = P.ap;
+			bool ran = false;
+
+			// More than the maximum can never be paid; more than held offers the chip recovery; as much as held goes ahead.
+			over.CheckApCostOver(P.max_ap + 1, "バトル", () => ran = true);
+			Assert.Equal("バトルに参加できません", Title(over));
+			Assert.True(Opened(over));
+			Ok(over);
+			Assert.False(Opened(over));
+			over.CheckApCostOver(ap + 1, "バトル", () => ran = true);
+			Assert.Equal("AP不足", Title(over));
+			Assert.True(Opened(over));
+			Yes(over);
+			Assert.Equal("AP回復", Title(UIManager.Instance.dialogPayStone));
+			Assert.False(ran);
+			over.CheckApCostOver(ap, "バトル", () => ran = true);
+			Assert.True(ran);
+
+			// Ten minutes away (300 seconds an AP): the header adds two and counts down to the third.
+			P.ap_time = DateTime.Now.AddSeconds(-610);
+			Frames(90);
+			Assert.Equal(ap + 2, P.ap);
+			Assert.Equal("AP:" + (ap + 2).ToString("D2") + "/" + P.max_ap.ToString("D2"), Find<Text>("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText/Ap").text);
+			Assert.Matches("^回復まで 04:[45][0-9]$", Find<Text>("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText/Recover").text);
+
+			// Long enough for all of it: AP stops at the maximum and the countdown goes.
+			P.ap_time = DateTime.Now.AddHours(-5);
+			Frames(60);
+			Assert.Equal(P.max_ap, P.ap);
+			Assert.False(GameObject.Find("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText").transform.Find("Recover").gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void AGachaIsPlayedThroughTheCraneToTheResults()
+		{
+			GoHome();
+			var gacha = OpenGacha();
+			int stones = ModelManager.UserDataModel.user_param.magic_stone;
+			int dolls = ModelManager.UserDataModel.doll_params.Length;
+			int served = Server.Served.Count;
+
+			// Ten dolls for 45 chips.
+			var button = GachaButtonFor(1, 2);
+			Assert.Equal("45", Child<Text>(button, "_textPrice").text);
+			Assert.Equal("10回", Child<Text>(button, "_textNumber").text);
+			Tap(); button.OnClick();
+			var confirm = gacha._gachaConfirmDialog;
+			Assert.True(Opened(confirm));
+			Tap(); confirm.OnClick_ButtonYes();
+			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnim");
+
+			Assert.Equal("play-gacha", Calls(served).First());
+			Assert.Equal(stones - 45, ModelManager.UserDataModel.user_param.magic_stone);
+			var data = UnityEngine.Object.FindObjectOfType<PlayGachaResultData>();
+			Assert.Equal(10, data.results.Length);
+			for (int i = 0; i < 10; i++)
+			{
+				var mst = ModelManager.MasterDataModel.GetDoll(data.playGachaReponse.results[i].goods_id);
+				Assert.Equal(1, data.results[i].Type);
+				Assert.Equal(mst.rarity, data.results[i].Rarity);
+				Assert.Equal(string.IsNullOrEmpty(mst.variation_name) ? mst.basic_name : mst.variation_name + " " + mst.basic_name, data.results[i].Name);
+			}
+			RunUntil(() => ModelManager.UserDataModel.doll_params.Length == dolls + 10);
+
+			// The crane shows the doll stage the server's junk level picks (stone crane, doll props); two taps go on to the reveal.
+			var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
+			Frames(2);
+			Assert.Same(((Sprite[])Get(anim, "_gachaStageBgs"))[data.playGachaReponse.junk], ((Image)Get(anim, "_imageGachaStageFront")).sprite);
+			Assert.Same(((Sprite[])Get(anim, "_craneImages"))[1], ((Image)Get(anim, "ImageCraneBody")).sprite);
+			Assert.True(((GameObject[])Get(anim, "_dollItems"))[0].activeSelf);
+			Assert.False(((GameObject[])Get(anim, "_partsItems"))[0].activeSelf);
+			anim.OnScreenTouch();
+			anim.OnScreenTouch();
+			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnimResult");
+
+			// Each tap reveals the next doll in a box of its rarity (blue up to 2, gold 3, rainbow 4); after the tenth the results screen follows.
+			var result = UnityEngine.Object.FindObjectOfType<GachaAnimResult>();
+			var boxes = (Sprite[])Get(result, "_boxes");
+			Frames(2);
+			for (int i = 0; i < 10; i++)
+			{
+				int rarity = data.results[i].Rarity;
+				Assert.Equal(data.results[i].Name, ((Text)Get(result, "_name")).text);
+				Assert.Same(boxes[rarity == 4 ? 2 : rarity == 3 ? 1 : 0], ((Image)Get(result, "_box")).sprite);
+				result.OnScreenTouch();
+			}
+			RunUntil(() => SceneManager.GetActiveScene().name == "GachaResult");
+		}
+
+		[Fact]
+		public void APartsGachaShowsThePartsStageAndParts()
+		{
+			GoHome();
+			OpenGacha();
+			int screws = ModelManager.UserDataModel.user_param.material01;
+
+			Tap(); GachaButtonFor(2, 3).OnClick();
+			Tap(); UnityEngine.Object.FindObjectOfType<Gacha>()._gachaConfirmDialog.OnClick_ButtonYes();
+			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnim");
+
+			Assert.Equal(screws - 100, ModelManager.UserDataModel.user_param.material01);
+			var data = UnityEngine.Object.FindObjectOfType<PlayGachaResultData>();
+			var got = ModelManager.MasterDataModel.GetParts(data.playGachaReponse.results.Single().goods_id);
+			Assert.Equal(2, data.results.Single().Type);
+			Assert.Equal(got.name, data.results.Single().Name);
+			Assert.NotNull(data.results.Single().Sprite);
+
+			// Screws: the plain crane, the parts stage (the second three backgrounds) and the parts props.
+			var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
+			Frames(2);
+			Assert.Same(((Sprite[])Get(anim, "_gachaStageBgs"))[3 + data.playGachaReponse.junk], ((Image)Get(anim, "_imageGachaStageFront")).sprite);
+			Assert.Same(((Sprite[])Get(anim, "_craneImages"))[0], ((Image)Get(anim, "ImageCraneBody")).sprite);
+			Assert.False(((GameObject[])Get(anim, "_dollItems"))[0].activeSelf);
+			Assert.True(((GameObject[])Get(anim, "_partsItems"))[0].activeSelf);
+
+			// Skip goes straight to the results.
+			anim.OnSkipTouch();
+			RunUntil(() => SceneManager.GetActiveScene().name == "GachaResult");
+		}
+
+		[Fact]
+		public void AGachaWithoutEnoughResourcesOrRoomIsNotPlayed()
+		{
+			GoHome();
+			var gacha = OpenGacha();
+			int served = Server.Served.Count;
+
+			// Ten dolls cost 45 chips: 44 are not enough.
+			P.magic_stone = 44;
+			Tap(); GachaButtonFor(1, 2).OnClick();
+			Assert.True(Opened(gacha._gachaLackOfResourceDialog));
+			Assert.Equal("チップ不足", Title(gacha._gachaLackOfResourceDialog));
+			Assert.False(Opened(gacha._gachaConfirmDialog));
+			gacha._gachaLackOfResourceDialog.OnClick_ButtonOk();
+			Assert.False(Opened(gacha._gachaLackOfResourceDialog));
+
+			// Parts cost 100 screws: 99 are not enough.
+			P.material01 = 99;
+			Tap(); GachaButtonFor(2, 3).OnClick();
+			Assert.True(Opened(gacha._gachaLackOfResourceDialog));
+			Assert.Equal("ネジ不足", Title(gacha._gachaLackOfResourceDialog));
+			gacha._gachaLackOfResourceDialog.OnClick_ButtonOk();
+			Assert.False(Opened(gacha._gachaLackOfResourceDialog));
+
+			// Ten more dolls than the slots hold: the possession dialog, not the confirmation.
+			P.magic_stone = 45;
+			P.doll_slot = ModelManager.UserDataModel.doll_params.Length + 9;
+			Tap(); GachaButtonFor(1, 2).OnClick();
+			Assert.True(Opened(UIManager.Instance.dialogPossesionOver));
+			Assert.Equal("所持上限", Title(UIManager.Instance.dialogPossesionOver));
+			Assert.False(Opened(gacha._gachaConfirmDialog));
+			UIManager.Instance.dialogPossesionOver.ClosePossesionOver();
+			Assert.False(Opened(UIManager.Instance.dialogPossesionOver));
+
+			// Exactly the price and exactly the slots left are enough.
+			P.doll_slot = ModelManager.UserDataModel.doll_params.Length + 10;
+			Tap(); GachaButtonFor(1, 2).OnClick();
+			Assert.True(Opened(gacha._gachaConfirmDialog));
+			Frames(30);
+			Assert.DoesNotContain("play-gacha", Calls(served));
+		}
+
+		// ---------------------------------------------------------------- the player, screens and taps
+
+		static int requests;
+		static UserDataModel.UserParam P { get { return ModelManager.UserDataModel.user_param; } }
+		static readonly string[] HomeCalls = { "get-login-bonus", "get-doll-list", "get-parts-list", "get-news-list", "get-user-data", "get-event-banner" };
+
+		/// <summary>A new player registers, then starts again and reaches home; returns the count of requests served before home.</summary>
+		int GoHome()
+		{
+			StartUntilScene("Boot");
+			string guid = null;
+			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
+			RunUntil(() => guid != null);
+			EngineLoop.Reset();
+			int served = Server.Served.Count;
+			StartUntilScene("RootMenu");
+			// Home has settled: the scene change is over and the home talk has asked for its badges.
+			RunUntil(() => !SceneChangeManager.SceneChanging && HomeCalls.All(Calls(served).Contains));
+			Frames(30);
+			requests = Prime31.GoogleIAB.purchaseRequests.Count;
+			return served;
+		}
+
+		static List<string> Calls(int from) { lock (Server.Served) return Server.Served.Skip(from).ToList(); }
+
+		/// <summary>Runs frames, giving the server time to answer.</summary>
+		static void Frames(int n) { for (int i = 0; i < n; i++) { EngineLoop.Frame(); System.Threading.Thread.Sleep(1); } }
+
+		/// <summary>Lets time pass as between two taps (the program ignores taps that come too close).</summary>
+		static void Tap() { Frames(60); }
+
+		static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
+
+		static T Child<T>(Component c, string path) where T : Component { return c.transform.Find(path).GetComponent<T>(); }
+
+		static List<T> Rows<T>(Transform root) where T : Component
+		{
+			return root.GetComponentsInChildren<T>().Where(r => r.name != "RectItemBase").OrderBy(r => r.name).ToList();
+		}
+
+		static object Get(object o, string field)
+		{
+			for (var t = o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return f.GetValue(o);
+			}
+			throw new MissingFieldException(o.GetType().Name, field);
+		}
+
+		static void Set(object o, string field, object value)
+		{
+			for (var t = o.GetType(); t != null; t = t.BaseType)
+			{
+				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) { f.SetValue(o, value); return; }
+			}
+			throw new MissingFieldException(o.GetType().Name, field);
+		}
+
+		/// <summary>Whether the dialog is open once its open or close animation has ended.</summary>
+		static bool Opened(DialogBase d)
+		{
+			RunUntil(() => !d.IsExecuting);
+			return d.IsOpen;
+		}
+
+		static string Title(DialogBase d) { return d.transform.Find("RootDialog/Dialog/TextBox/ImageTitle/TextTitle").GetComponent<Text>().text; }
+
+		static void Yes(DialogBase d) { d.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonYes").GetComponent<Button>().onClick.Invoke(); }
+
+		static void No(DialogBase d) { d.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonNo").GetComponent<Button>().onClick.Invoke(); }
+
+		static void Close(DialogBase d) { d.transform.Find("RootDialog/Dialog/ButtonClose").GetComponent<Button>().onClick.Invoke(); }
+
+		static string Text(DialogBase d) { return d.transform.Find("RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text; }
+
+		static int Presents(PresentMenu menu) { var a = (Array)Get(menu, "_presentData"); return a == null ? -1 : a.Length; }
+
+		static void Ok(DialogBase d) { d.transform.Find("RootDialog/Dialog/ButtonBox/Ok/ButtonOk").GetComponent<Button>().onClick.Invoke(); }
+
+		static string SystemDialogTitle() { return Title(UnityEngine.Object.FindObjectOfType<SystemDialog>()); }
+
+		static string WebViewUrl()
+		{
+			var view = UnityEngine.Object.FindObjectsOfType<UniWebView>().LastOrDefault();
+			return view == null ? null : view.url;
+		}
+
+		static void PlayerPrefsReload()
+		{
+			typeof(PlayerPrefs).GetMethod("Reload", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
+		}
+
+		/// <summary>Makes objects under a parent from "path:Script,Script" lines (as the host's scene content).</summary>
+		static GameObject Make(Transform parent, params string[] lines)
+		{
+			GameObject last = null;
+			foreach (var line in lines)
+			{
+				string[] parts = line.Split(':');
+				var node = parent;
+				foreach (var name in parts[0].Split('/'))
+				{
+					var next = node == null ? null : node.Find(name);
+					if (next == null)
+					{
+						var go = new GameObject(name);
+						go.AddComponent<RectTransform>();
+						go.transform.SetParent(node, false);
+						next = go.transform;
+					}
+					node = next;
+				}
+				if (parts.Length > 1)
+					foreach (var type in parts[1].Split(','))
+					{
+						var t = typeof(MainSystem).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetTypes().First(x => x.Name == type);
+						if (node.GetComponent(t) == null) node.gameObject.AddComponent(t);
+					}
+				last = node.gameObject;
+			}
+			return last;
+		}
+
+		static Sprite[] Sprites(string prefix, int n)
+		{
+			return Enumerable.Range(0, n).Select(i => { var s = Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero); s.name = prefix + i; return s; }).ToArray();
+		}
+
+		/// <summary>A screen built off the scene, then switched on as a whole (so every Awake finds its children).</summary>
+		static GameObject Screen(string name, params string[] lines)
+		{
+			var root = new GameObject(name);
+			root.AddComponent<RectTransform>();
+			root.SetActive(false);
+			Make(root.transform, lines);
+			return root;
+		}
+
+		// ---- notices, presents, settings: the screens the test puts on the home scene
+
+		static NoticeMenu MakeNoticeMenu()
+		{
+			var root = Screen("NoticeMenu", "Scroll:InfiniteScroll", "Scroll/RectItemBase:NoticeInfoListItem,Button",
+				"Scroll/RectItemBase/_messageIcon:Image", "Scroll/RectItemBase/_dateText:Text", "Scroll/RectItemBase/_titleText:Text", "Scroll/RectItemBase/_unreadIcon:Image");
+			var menu = root.AddComponent<NoticeMenu>();
+			var scroll = root.transform.Find("Scroll").GetComponent<InfiniteScroll>();
+			var row = scroll.transform.Find("RectItemBase").GetComponent<NoticeInfoListItem>();
+			scroll.RectItemBase = row.GetComponent<RectTransform>();
+			Set(menu, "_infiniteScroll", scroll);
+			Set(row, "_notice", menu);
+			foreach (var f in new[] { "_messageIcon", "_dateText", "_titleText", "_unreadIcon" }) Set(row, f, row.transform.Find(f).GetComponent(f.EndsWith("Text") ? typeof(Text) : typeof(Image)));
+			Set(row, "_iconSprites", Sprites("news", 3));
+			root.SetActive(true);
+			return menu;
+		}
+
+		static PresentMenu MakePresentMenu()
+		{
+			var root = Screen("PresentMenu", "Scroll:InfiniteScroll", "Scroll/RectItemBase:PresentInfoListItem,Button",
+				"Scroll/RectItemBase/_presentIcon:Image", "Scroll/RectItemBase/_dateText:Text", "Scroll/RectItemBase/_titleText:Text",
+				"_scrollBar", "_noticeText", "_noPresentsText", "_acceptButton:Button",
+				"_presentDetailDialog:PresentDetailDialog", "_presentAcceptAllDialog:PresentAcceptAllDialog", "_presentResultDialog:PresentResultDialog", "_presentWarningDialog:PresentWarningDialog");
+			foreach (var d in new[] { "_presentDetailDialog", "_presentAcceptAllDialog", "_presentResultDialog", "_presentWarningDialog" }) DialogTree(root.transform.Find(d));
+			var menu = root.AddComponent<PresentMenu>();
+			var scroll = root.transform.Find("Scroll").GetComponent<InfiniteScroll>();
+			var row = scroll.transform.Find("RectItemBase").GetComponent<PresentInfoListItem>();
+			scroll.RectItemBase = row.GetComponent<RectTransform>();
+			row.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 100);
+			Set(menu, "_infiniteScroll", scroll);
+			foreach (var f in new[] { "_scrollBar", "_noticeText", "_noPresentsText" }) Set(menu, f, root.transform.Find(f).gameObject);
+			Set(menu, "_acceptButton", root.transform.Find("_acceptButton").GetComponent<Button>());
+			Set(menu, "_presentDetailDialog", root.GetComponentInChildren<PresentDetailDialog>(true));
+			Set(menu, "_presentAcceptAllDialog", root.GetComponentInChildren<PresentAcceptAllDialog>(true));
+			Set(menu, "_presentResultDialog", root.GetComponentInChildren<PresentResultDialog>(true));
+			Set(menu, "_presentWarningDialog", root.GetComponentInChildren<PresentWarningDialog>(true));
+			Set(root.GetComponentInChildren<PresentDetailDialog>(true), "_presentMenu", menu);
+			Set(root.GetComponentInChildren<PresentAcceptAllDialog>(true), "_presentMenu", menu);
+			Set(row, "_presentMenu", menu);
+			Set(row, "_presentIcon", row.transform.Find("_presentIcon").GetComponent<Image>());
+			Set(row, "_dateText", row.transform.Find("_dateText").GetComponent<Text>());
+			Set(row, "_titleText", row.transform.Find("_titleText").GetComponent<Text>());
+			Set(row, "_icons", Sprites("present", 4));
+			root.SetActive(true);
+			return menu;
+		}
+
+		/// <summary>The tree every dialog looks up (as the host's "{dialog}").</summary>
+		static void DialogTree(Transform dialog)
+		{
+			Make(dialog, "RootDialog/BackGround/ImageBlackBack:Image", "RootDialog/BackGround/ImageClearBack:Image", "RootDialog/Dialog/TextBox/ImageTitle:Image",
+				"RootDialog/Dialog/TextBox/ImageTitle/TextTitle:Text", "RootDialog/Dialog/TextBox/TextScrollView:ScrollRect", "RootDialog/Dialog/TextBox/TextScrollView/ScrollbarVertical",
+				"RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text:Text", "RootDialog/Dialog/ButtonClose:Button", "RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button",
+				"RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text", "RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button", "RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text",
+				"RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button", "RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text");
+		}
+
+		static SettingMenu MakeSettingMenu()
+		{
+			var root = Screen("SettingMenu", "SliderBGM:Slider", "SliderEffect:Slider", "SliderVoice:Slider",
+				"Toggle/On:Image", "Toggle/On/OnText:Text", "Toggle/Off:Image", "Toggle/Off/OffText:Text");
+			var menu = root.AddComponent<SettingMenu>();
+			menu.SliderBGM = root.transform.Find("SliderBGM").GetComponent<Slider>();
+			menu.SliderEffect = root.transform.Find("SliderEffect").GetComponent<Slider>();
+			menu.SliderVoice = root.transform.Find("SliderVoice").GetComponent<Slider>();
+			menu.Toggle = root.transform.Find("Toggle").GetComponent<RectTransform>();
+			root.SetActive(true);
+			return menu;
+		}
+
+		// ---- purchase
+
+		/// <summary>Goes to the chip shop and taps its chips, as the player does, and waits for the age buttons.</summary>
+		static PurchaseDialog OpenPurchase()
+		{
+			SceneChangeManager.Instance.startChangeScene("ShopPayStone");
+			RunUntil(() => SceneManager.GetActiveScene().name == "ShopPayStone" && !SceneChangeManager.SceneChanging);
+			var dialog = UIManager.Instance.dialogPurchase;
+			Tap(); UnityEngine.Object.FindObjectOfType<ShopPayStone>().OpenPurchase();
+			RunUntil(() => Title(dialog) == "年齢確認");
+			Assert.True(Opened(dialog));
+			return dialog;
+		}
+
+		static Button AgeButton(PurchaseDialog d, int i) { return d.transform.Find("RootDialog/Dialog/ButtonBox/Age/ButtonAge" + i).GetComponent<Button>(); }
+
+		static string AgeText(PurchaseDialog d, int i) { return AgeButton(d, i).transform.Find("Text").GetComponent<Text>().text; }
+
+		static List<ItemPurchaseInfo> RunUntilRows(PurchaseDialog d)
+		{
+			RunUntil(() => Rows<ItemPurchaseInfo>(d.transform).Count > 0);
+			return Rows<ItemPurchaseInfo>(d.transform);
+		}
+
+		static GameObject Prefabs()
+		{
+			var holder = GameObject.Find("TestPrefabs");
+			if (holder == null)
+			{
+				holder = new GameObject("TestPrefabs");
+				holder.SetActive(false);
+				// Prefabs are assets: they outlive scene changes.
+				UnityEngine.Object.DontDestroyOnLoad(holder);
+			}
+			return holder;
+		}
+
+		static GameObject PurchaseItemListPrefab()
+		{
+			const string list = "DialogItemList/RootDialog/Dialog/List/";
+			const string row = list + "InfinitScrollHorizontal/ScrollMask/Scroll Content/RectItemBase";
+			var prefab = Make(Prefabs().transform, "PurchaseItemList");
+			Make(prefab.transform, list + "ButtonClose:Button", list + "ButtonNotation", list + "ButtonSettlement", list + "NoPurchaseMessage", list + "InfinitScrollHorizontal/Scrollbar",
+				list + "InfinitScrollHorizontal/ScrollMask/Scroll Content:InfiniteScroll", row + ":ItemPurchaseInfo,Button",
+				row + "/ImageBackGround/TextItemTitle:Text", row + "/ImageBackGround/ImageBanner:Image", row + "/ImageBackGround/PriceInfo/Num/TextNum:Text",
+				row + "/ImageBackGround/PriceInfo/Price/TextPrice:Text", row + "/ImageBackGround/MaskDisable");
+			var scroll = prefab.transform.Find(list + "InfinitScrollHorizontal/ScrollMask/Scroll Content").GetComponent<InfiniteScroll>();
+			scroll.RectItemBase = prefab.transform.Find(row).GetComponent<RectTransform>();
+			scroll.direction = InfiniteScroll.Direction.Horizontal;
+			Set(prefab.transform.Find(row).GetComponent<ItemPurchaseInfo>(), "_stoneImageList", Sprites("shop_stone_0", 6));
+			return prefab;
+		}
+
+		static GameObject PurchaseConfirmPrefab()
+		{
+			var prefab = Make(Prefabs().transform, "PurchaseConfirmPanel:PurchaseConfirmPanel");
+			for (int i = 0; i < 5; i++)
+				Make(prefab.transform, "ItemInfo/Item/Item" + i + "/ImageIcon:Image", "ItemInfo/Item/Item" + i + "/TextItemName:Text", "ItemInfo/Item/Item" + i + "/ImageItemNumBg/TextItemNum:Text");
+			foreach (var s in new[] { "Now", "Pay" })
+				Make(prefab.transform, "PriceInfo/" + s + "/ImageItemNumBg/ImageIcon:Image", "PriceInfo/" + s + "/ImageItemNumBg/TextNum:Text");
+			Set(prefab.GetComponent<PurchaseConfirmPanel>(), "ProductIcons", Sprites("product", 16));
+			Set(prefab.GetComponent<PurchaseConfirmPanel>(), "PayIcons", Sprites("pay", 8));
+			return prefab;
+		}
+
+		// ---- AP
+
+		/// <summary>Spends AP on a stage (start-game), then reads the user data back as the program does after a race.</summary>
+		static void SpendAp(int stageId)
+		{
+			bool started = false, read = false;
+			ModelManager.SetCoroutine(APIManager.Instance.StartGame(stageId, 1, new List<int> { 1, 2, 3 }, r => started = true));
+			RunUntil(() => started);
+			ModelManager.SetCoroutine(APIManager.Instance.GetUserData(false, r => read = true));
+			RunUntil(() => read);
+			Assert.True(ModelManager.UserDataModel.user_param.ap < ModelManager.UserDataModel.user_param.max_ap);
+		}
+
+		// ---- gacha
+
+		static Gacha OpenGacha()
+		{
+			SceneChangeManager.Instance.startChangeScene("Gacha");
+			RunUntil(() => SceneManager.GetActiveScene().name == "Gacha");
+			var gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
+			RunUntil(() => Rows<ItemGachaInfo>(gacha._infiniteScroll.transform).Count == 2 && gacha._gachaList.GetComponent<CanvasGroup>().interactable);
+			return gacha;
+		}
+
+		static GachaButton GachaButtonFor(int gachaId, int categoryId)
+		{
+			foreach (var row in Rows<ItemGachaInfo>(UnityEngine.Object.FindObjectOfType<Gacha>()._infiniteScroll.transform))
+				foreach (var b in row.GetComponentsInChildren<GachaButton>())
+				{
+					var g = (MasterDataModel.MstGachaData)Get(b, "_gachaData");
+					var c = (MasterDataModel.GachaCategory)Get(b, "_gachaCategory");
+					if (g != null && c != null && g.gacha_id == gachaId && c.category_id == categoryId) return b;
+				}
+			throw new InvalidOperationException("no button for gacha " + gachaId + " category " + categoryId);
+		}
+
+		/// <summary>Sets the inspector values of a scene just loaded that the host's scene content cannot hold (before the scene's Start runs).</summary>
+		static void Inspector(string scene)
+		{
+			switch (scene)
+			{
+				case "RootMenu":
+					// The banner carousel runs sideways, one banner 600 wide; an index icon's light starts off.
+					var bannerList = UnityEngine.Object.FindObjectOfType<EventBannerList>();
+					((GameObject)Get(bannerList, "_IndexBase")).transform.Find("ImageOn").gameObject.SetActive(false);
+					var bannerScroll = bannerList.GetComponentInChildren<InfiniteScroll>();
+					bannerScroll.direction = InfiniteScroll.Direction.Horizontal;
+					bannerScroll.RectItemBase.sizeDelta = new Vector2(600, 200);
+					break;
+				case "common":
+					// The chip shop's item list and confirmation panel are prefabs in the purchase dialog's inspector.
+					var purchase = UnityEngine.Object.FindObjectOfType<PurchaseDialog>();
+					Set(purchase, "_purchaseItemListPrefab", PurchaseItemListPrefab());
+					Set(purchase, "_purchaseConfirmPrefab", PurchaseConfirmPrefab());
+					break;
+				case "Gacha":
+					var gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
+					Set(gacha, "_resourceIcons", Sprites("resource", 7));
+					Set(gacha, "playGachaResultDataPrefab", Make(Prefabs().transform, "PlayGachaResultData:PlayGachaResultData"));
+					var row = gacha._infiniteScroll.RectItemBase.GetComponent<ItemGachaInfo>();
+					Set(row, "_gachaButtons", row.GetComponentsInChildren<GachaButton>());
+					break;
+				case "GachaAnim":
+					var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
+					Set(anim, "_craneImages", Sprites("crane", 2));
+					Set(anim, "_craneArmImages", Sprites("arm", 2));
+					Set(anim, "_gachaStageBgs", Sprites("stage", 6));
+					Set(anim, "_dollItems", new[] { Make(anim.transform, "DollItem") });
+					Set(anim, "_partsItems", new[] { Make(anim.transform, "PartsItem") });
+					break;
+				case "GachaAnimResult":
+					var result = UnityEngine.Object.FindObjectOfType<GachaAnimResult>();
+					Set(result, "_boxes", Sprites("box", 6));
+					Set(result, "_separateMaterial", new Material(Shader.Find("UI/Default")));
+					Set(result, "_images", new[] { Make(result.transform, "Image0:Image").GetComponent<Image>(), Make(result.transform, "Image1:Image").GetComponent<Image>() });
+					Set(result, "_stars", Enumerable.Range(0, 7).Select(i => Make(result.transform, "Star" + i)).ToArray());
+					break;
+			}
+		}
+	}
+}

@@ -1,0 +1,403 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PuzzleTests : GameTest
+	{
+		public PuzzleTests() { SceneManager.sceneLoaded += OnSceneLoaded; }
+
+		public override void Dispose()
+		{
+			SceneManager.sceneLoaded -= OnSceneLoaded;
+			base.Dispose();
+		}
+
+		static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
+		{
+			if (scene.name == "PuzzleMenu") SetSceneValues(GameObject.Find("PuzzleMenu").GetComponent<PuzzleMenu>());
+		}
+
+		/// <summary>A returning player at RootMenu (as BootTests), with the part prefabs shipped.</summary>
+		void Login()
+		{
+			StartUntilScene("Boot");
+			string guid = null;
+			ModelManager.SetCoroutine(APIManager.Instance.Login("パズル", r => guid = r.guid));
+			RunUntil(() => guid != null);
+			EngineLoop.Reset();
+			StartUntilScene("RootMenu");
+			RunUntil(() => !SceneChangeManager.SceneChanging);
+			ShipPartPrefabs();
+		}
+
+		/// <summary>Opens the assembly screen for a doll (user doll id) as DollList does, and waits until its board and list are up.</summary>
+		static PuzzleMenu Open(int dollId)
+		{
+			GlobalGameData.ConvertUserDataModel();
+			GlobalGameData.setNowSelectDollID(dollId);
+			SceneChangeManager.Instance.startChangeScene("PuzzleMenu", SceneChangeManager.LoadingType.Image);
+			RunUntil(() => SceneManager.GetActiveScene().name == "PuzzleMenu" && !SceneChangeManager.SceneChanging);
+			EngineLoop.Exceptions.Clear(); // what the screen before left behind is its own
+			var menu = GameObject.Find("PuzzleMenu").GetComponent<PuzzleMenu>();
+			RunUntil(() => menu.isInitial());
+			EngineLoop.Frame();
+			return menu;
+		}
+
+		/// <summary>What the scene holds besides its objects and values: references to the screen's root (above the scripts), its sprite
+		/// sets (blank), the stat bullet held as a prefab (inactive, as it is no scene object).</summary>
+		static void SetSceneValues(PuzzleMenu menu)
+		{
+			var root = menu.gameObject;
+			WireRoot(menu.getMotherBoard().GetComponent<MotherBoardInfo2>(), "RootObj", root);
+			WireRoot(root.GetComponentInChildren<pzInfinitItemMulti>(), "rootMenu", root);
+			WireRoot(root.GetComponentInChildren<SkillEffecter>(), "rootMenu", root);
+			WireRoot(root.GetComponentInChildren<pzButtonAutoControl>(), "rootMenu", root);
+			WireRoot(root.GetComponentInChildren<pzAutoSetupDialog>(), "rootMenu", root);
+			root.GetComponentInChildren<PartsBullet>().gameObject.SetActive(false);
+			var blank = Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
+			foreach (var c in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
+				for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					{
+						if (f.FieldType == typeof(Sprite[]) && ((Sprite[])f.GetValue(c) ?? new Sprite[0]).Length == 0) f.SetValue(c, blank.ToArray());
+						if (f.FieldType == typeof(List<Sprite>) && ((List<Sprite>)f.GetValue(c) ?? new List<Sprite>()).Count == 0) f.SetValue(c, blank.ToList());
+					}
+		}
+
+		/// <summary>Points a script's reference at the screen's root in place of the blank object the host gave it.</summary>
+		static void WireRoot(Component c, string field, GameObject root)
+		{
+			var f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(c));
+			f.SetValue(c, root);
+		}
+
+		static void Wire(Component c, string field, object value)
+		{
+			c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
+		}
+
+		/// <summary>The part prefabs the screen loads from Resources (not shipped as files), as the code uses them: a part with its
+		/// images, tweens and connector holder, and the link effect it spawns. Held under an inactive root, as an asset is outside the scene.</summary>
+		static void ShipPartPrefabs()
+		{
+			var assets = new GameObject("Prefabs");
+			assets.SetActive(false);
+			UnityEngine.Object.DontDestroyOnLoad(assets);
+			var effect = Make(assets.transform, "pzConnectEffect:PartsConnectEffectResource", "Target:Image", "Target2:Image");
+			Wire(effect.GetComponent<PartsConnectEffectResource>(), "_PartsConnectSpriteTarget", effect.transform.Find("Target").GetComponent<Image>());
+			Wire(effect.GetComponent<PartsConnectEffectResource>(), "_PartsConnectSpriteTarget2", effect.transform.Find("Target2").GetComponent<Image>());
+			foreach (var path in new[] { "Prefabs/Puzzle/pzParts", "Prefabs/Puzzle/pzPartsConnect" })
+			{
+				var part = Make(assets.transform, path.Substring(path.LastIndexOf('/') + 1) + ":Image,Button,PartsStatusInfo,DragParts,EventParts",
+					"parts:uTweenColor", "parts/Image00:Image", "parts/ImageEvent:Image", "floating/Image_a00:Image", "electric:uTweenColor", "electric/Image_a00:Image",
+					"selecting:uTweenColor", "selecting/Image_a00:Image", "partsRare/ImageRare:Image", "Connecting");
+				var info = part.GetComponent<PartsStatusInfo>();
+				info.Connecting = part.transform.Find("Connecting");
+				info.ConnectingEffectS = info.ConnectingEffectM1 = info.ConnectingEffectM2 = info.ConnectingEffectL = effect;
+				Resources.Shipped[path] = part;
+			}
+		}
+
+		/// <summary>An object under a parent from lines "path:Script,Script" (the first line is the object itself), as the host lays out a scene.</summary>
+		static GameObject Make(Transform parent, params string[] lines)
+		{
+			GameObject root = null;
+			foreach (var line in lines)
+			{
+				var parts = line.Split(':');
+				Transform node = root == null ? parent : root.transform;
+				foreach (var name in parts[0].Split('/'))
+				{
+					var next = node.Find(name);
+					if (next == null)
+					{
+						var go = new GameObject(name);
+						go.AddComponent<RectTransform>();
+						go.transform.SetParent(node, false);
+						next = go.transform;
+					}
+					node = next;
+				}
+				if (root == null) root = node.gameObject;
+				if (parts.Length > 1)
+					foreach (var type in parts[1].Split(','))
+						node.gameObject.AddComponent(typeof(PuzzleMenu).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == type)
+							?? typeof(uTools.uTweenColor).Assembly.GetTypes().First(t => t.Name == type));
+			}
+			return root;
+		}
+
+		/// <summary>No exception on this screen; what the home screen's loads left running throw after it is left is their own.</summary>
+		static void AssertNoFaults()
+		{
+			string[] home = { "Communication", "Adventure", "LoginBonusDialog", "EventBannerList", "ItemEventBanner", "RootMenu" };
+			Assert.Empty(EngineLoop.Exceptions.Where(e => !home.Any(h => e.ToString().Contains("at " + h + "."))));
+		}
+
+		/// <summary>Taps the list row of a user part, as the player does; the part goes on the board's centre.</summary>
+		static GameObject TapRow(PuzzleMenu menu, int userPartsId)
+		{
+			menu.GetComponentsInChildren<pzN2_SoloController>().First(r => r.so_partsParam != null && r.so_partsParam.id == userPartsId).OnClickItemButton();
+			EngineLoop.Frame();
+			return Placed(menu, userPartsId);
+		}
+
+		static GameObject Placed(PuzzleMenu menu, int userPartsId)
+		{
+			return menu.GetComponentsInChildren<PartsStatusInfo>().Select(p => p.gameObject).FirstOrDefault(p => p.GetComponent<PartsStatusInfo>().so_PartsParam.id == userPartsId);
+		}
+
+		/// <summary>Drags a part on the board to a cell (49-index) and drops it there.</summary>
+		static void Drag(GameObject part, int cell)
+		{
+			Drag(part, new Vector3((cell % 7 - 3) * 64, (3 - cell / 7) * 64, 0));
+		}
+
+		/// <summary>The pointer goes down on the part, moves to the point (the screen is the board's plane, centred on it) and lets go.</summary>
+		static void Drag(GameObject part, Vector3 to)
+		{
+			var ev = new PointerEventData(EventSystem.current) { position = part.transform.position };
+			ExecuteEvents.Execute(part, ev, ExecuteEvents.beginDragHandler);
+			ev.position = to;
+			ExecuteEvents.Execute(part, ev, ExecuteEvents.dragHandler);
+			ExecuteEvents.Execute(part, ev, ExecuteEvents.endDragHandler);
+			EngineLoop.Frame();
+		}
+
+		static Dictionary<int, int> Board()
+		{
+			return GlobalGameData.getNowSelectDoll().PartsOnBoard.ToDictionary(p => p.i_PartsID, p => p.i_SetID);
+		}
+
+		static void Click(GameObject button)
+		{
+			button.GetComponent<Button>().onClick.Invoke();
+			EngineLoop.Frame();
+		}
+
+		[Fact]
+		public void AssemblingADollPlacesLinksAndSavesPartsAndUpdatesTheDoll()
+		{
+			Login();
+			var menu = Open(2);
+			var before = ModelManager.UserDataModel.GetDollByUserDollId(2);
+			int melee = before.melee, shot = before.shot;
+
+			var rifle = TapRow(menu, 5);                  // ライフルM: M vertical, connector to the left of its centre
+			Assert.Equal(24, rifle.GetComponent<PartsStatusInfo>().setMBID);
+			Drag(rifle, 25);
+			var blade = TapRow(menu, 4);                  // ブレードL: L, connector to the right of its centre, over the melee bonus cell 16
+			var assembly = menu.GetPartsAssembly();
+
+			Assert.Equal(new Dictionary<int, int> { { 5, 25 }, { 4, 24 } }, Board());
+			Assert.Equal(2, assembly.iLinkCountMax);
+			Assert.Equal(1.1f, rifle.GetComponent<PartsStatusInfo>().linkRate, 3);
+			Assert.Equal(1.1f, blade.GetComponent<PartsStatusInfo>().linkRate, 3);
+			Assert.Equal(2, blade.GetComponent<PartsStatusInfo>().addLv);
+			Assert.Equal(2, GlobalGameData.SearchNowListParts(4).i_usedID);
+
+			int served = Server.Served.Count;
+			menu.pushFinishButton();
+			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
+			var doll = ModelManager.UserDataModel.GetDollByUserDollId(2);
+			// blade: (30 + (60 - 30) * 2 / 19) * 1.1 = 36, rifle: 25 * 1.1 = 27
+			Assert.Equal(new[] { melee + 36, shot + 27 }, new[] { doll.melee, doll.shot });
+			Assert.Equal(2, ModelManager.UserDataModel.GetPartsByUserPartsId(5).used_id);
+
+			string board = null;
+			ModelManager.SetCoroutine(APIManager.Instance.GetBoardInfo(2, r => board = r.board_info));
+			RunUntil(() => board != null);
+			var saved = LitJson.JsonMapper.ToObject<BoardInfo>(board);
+			Assert.Equal(new[] { 12, 13 }, saved.partsList.Select(p => p.i_SetID).OrderBy(i => i));
+			AssertNoFaults();
+		}
+
+		[Fact]
+		public void ADropOnATakenOrBlockedCellIsRefusedOneOffTheBoardRemovesThePartAndDollRestrictionsApply()
+		{
+			Login();
+			var menu = Open(2);
+			var rifle = TapRow(menu, 5);
+			Drag(rifle, 25);
+			var blade = TapRow(menu, 4);
+			var alert = menu.GetComponentInChildren<PuzzleDollMessageControl>().m_DollMessageDlg.transform.Find("AlertMsg").GetComponent<Text>();
+
+			Drag(blade, 25);                              // onto the rifle
+			Assert.Same(menu.folder_temp.transform, blade.transform.parent);
+			Assert.Equal(PartsStatusInfo.ptState.error, blade.GetComponent<PartsStatusInfo>().getPartsStatus());
+			Assert.Equal("パーツを配置出来ません", alert.text);
+			Drag(blade, 0);                               // the blocked corner; the nearest board cell 8 leaves the L's top row off the board
+			Assert.Same(menu.folder_temp.transform, blade.transform.parent);
+			Assert.Equal(new[] { 5 }, menu.folder_comp.GetComponentsInChildren<PartsStatusInfo>().Select(p => p.so_PartsParam.id));
+
+			Drag(blade, new Vector3(0, 400, 0));          // past the board: into the bin
+			Assert.Null(Placed(menu, 4));
+			Assert.Equal(new Dictionary<int, int> { { 5, 25 } }, Board());
+			Assert.False(menu.getNode(4, menu.searchNodeIndex(4)).isCreated);
+			Assert.Equal(0, GlobalGameData.SearchNowListParts(4).i_usedID);
+
+			// Parts limited to a doll (series, id, least rarity, type; -1 is none), against the doll ベル: series 0, id 1002, rarity 3, type 2.
+			Assert.True(PartsAssembly.CheckParts(-1, -1, -1, -1));
+			Assert.True(PartsAssembly.CheckParts(0, 1002, 3, 2));
+			Assert.True(PartsAssembly.CheckParts(-1, -1, 2, -1));
+			Assert.False(PartsAssembly.CheckParts(5, -1, -1, -1));
+			Assert.False(PartsAssembly.CheckParts(-1, 1001, -1, -1));
+			Assert.False(PartsAssembly.CheckParts(-1, -1, 4, -1));
+			Assert.False(PartsAssembly.CheckParts(-1, -1, -1, 1));
+			AssertNoFaults();
+		}
+
+		[Fact]
+		public void LeavingWithoutSavingPutsBackThePartsTheDollHadAndFreesTheNewOnes()
+		{
+			Login();
+			var menu = Open(2);
+			TapRow(menu, 4);
+			int served = Server.Served.Count;
+			menu.pushFinishButton();
+			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
+
+			menu = Open(2);
+			menu.setAllOutButton();                       // the blade off
+			TapRow(menu, 5);                              // the rifle on
+			Assert.Equal(new[] { 0, 2 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).used_id));
+
+			served = Server.Served.Count;
+			menu.pushBackButton(true);
+			var dialog = menu.GetComponent<PartsDataLists>().m_Dialog;
+			Assert.Equal("組み立てを保存します。\n現在の状態を保存します。よろしいですか？", dialog.transform.Find("RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text);
+			Click(dialog.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonNo").gameObject);
+
+			Assert.Equal(new[] { 2, 0 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).used_id));
+			Assert.Equal(new[] { 1, 0 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).equip_flag));
+			Assert.Equal(new[] { 2, 0 }, new[] { 4, 5 }.Select(id => GlobalGameData.SearchNowListParts(id).i_usedID));
+			AssertNoFaults();
+			RunUntil(() => SceneManager.GetActiveScene().name == "DollList");
+			Assert.DoesNotContain("set-board-info", Server.Served.Skip(served));
+		}
+
+		[Fact]
+		public void ASavedBoardLoadsBackAndAutoSetupFillsAnotherDollByStyleWithFreeParts()
+		{
+			Login();
+			var menu = Open(1);
+			Drag(TapRow(menu, 1), 10);                    // バッテリーS to cell 10 (server cell 2)
+			int served = Server.Served.Count;
+			menu.pushFinishButton();
+			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
+
+			menu = Open(1);
+			Assert.Equal(new Dictionary<int, int> { { 1, 10 } }, Board());
+			Assert.Equal(10, Placed(menu, 1).GetComponent<PartsStatusInfo>().setMBID);
+
+			menu = Open(2);
+			Assert.Equal(1, GlobalGameData.SearchNowListParts(1).i_usedID);
+			var dialog = menu.GetComponentInChildren<pzAutoSetupDialog>(true);
+			menu.GetComponentInChildren<pzButtonAutoControl>().openAutoSetupDialog();
+			dialog.OnClickAutoSetup(dialog.transform.Find("Styles/Shot").gameObject);
+			Click(dialog.transform.Find("RootDialog/Dialog/ButtonBox/Ok/ButtonOk").gameObject);
+			Assert.Equal(GlobalGameData.NodeListAutoType.Shot, GlobalGameData.AutoType);
+			var shot = Board();
+
+			menu.setAllOutButton();
+			GlobalGameData.AutoType = GlobalGameData.NodeListAutoType.Melee;
+			menu.pushTestAutoSetup();
+			var melee = Board();
+			// Each style places its types in its own order, each part at the first cell it fits (parts: 2 CPU, 3 memory, 4 blade, 5 rifle);
+			// the battery on doll 1 is left out. With Melee the blade takes the bonus cell 16 and links with the rifle beside it.
+			Assert.Equal(new Dictionary<int, int> { { 5, 15 }, { 4, 17 }, { 2, 18 }, { 3, 22 } }, shot);
+			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 5, 17 }, { 2, 18 }, { 3, 22 } }, melee);
+			Assert.Equal(2, menu.GetPartsAssembly().iLinkCountMax);
+			Assert.Equal(2, Placed(menu, 4).GetComponent<PartsStatusInfo>().addLv);
+			AssertNoFaults();
+		}
+
+		[Fact]
+		public void BoardIndicesMapTheServersInnerFiveByFiveOntoTheSevenBySevenBoard()
+		{
+			for (int i = 0; i < 25; i++)
+			{
+				int x = 0, y = 0;
+				GlobalUtility.convID2xyID(i, ref x, ref y);
+				int cell = GlobalUtility.ConvBoardIndex25to49(i);
+				Assert.Equal((y + 1) * 7 + x + 1, cell);
+				Assert.Equal(i, GlobalUtility.ConvBoardIndex49to25(cell));
+			}
+			Assert.Equal(new[] { 8, 12, 24, 36, 40 }, new[] { 0, 4, 12, 20, 24 }.Select(GlobalUtility.ConvBoardIndex25to49));
+			Assert.All(new[] { 0, 6, 7, 13, 35, 42, 48, -1, 49 }, c => Assert.Equal(-1, GlobalUtility.ConvBoardIndex49to25(c)));
+			Assert.All(new[] { -1, 25 }, i => Assert.Equal(-1, GlobalUtility.ConvBoardIndex25to49(i)));
+		}
+
+		[Fact]
+		public void TheBoardShapeAndBonusAreasComeFromTheMasterAndBonusesRaiseThePartByLevels()
+		{
+			string[] board = { "0000000", "0111110", "0111110", "0111110", "0111110", "0111110", "0000000" };
+			Assert.Equal(board, GlobalUtility.ConvStringToMBLayout(string.Join(",", board)));
+			Assert.Equal(board, GlobalUtility.ConvStringToMBLayout(string.Concat(board)));
+			Assert.Equal(board, GlobalUtility.ConvStringToMBLayout("11111\n11111\n11111\n11111\n11111"));
+			Assert.Empty(GlobalUtility.ConvStringToMBLayout(""));
+			Assert.Empty(GlobalUtility.ConvStringToMBLayout("0101"));
+			Assert.Equal(new[] { (6, 13), (18, 2) }, GlobalUtility.ConvStringToBonusArea("6:13,18:2").Select(b => (b.layoutID, b.typeID)));
+			Assert.Empty(GlobalUtility.ConvStringToBonusArea(""));
+
+			// Bonus types come in fours per part type (battery, CPU, memory, melee, shot, defence), adding levels 1 to 4 (icons 2 to 5).
+			Assert.Equal(new[] { 1, 1, 2, 4, 6, -1, -1 }, new[] { 1, 4, 5, 13, 24, 0, 25 }.Select(GlobalUtility.ConvBonusTypeIDtoIconIndexID));
+			Assert.Equal(new[] { 2, 5, 2, 2, 5, -1, -1 }, new[] { 1, 4, 5, 13, 24, 0, 25 }.Select(GlobalUtility.ConvBonusPlusIDtoIconIndexID));
+			// A cell holds 1 when free, else the code of the part type on it (battery 4, melee 7, shot 8).
+			Assert.True(GlobalUtility.isAreaBonus(7, 13));
+			Assert.True(GlobalUtility.isAreaBonus(4, 2));
+			Assert.False(GlobalUtility.isAreaBonus(8, 13));
+			Assert.False(GlobalUtility.isAreaBonus(1, 13));
+			Assert.False(GlobalUtility.isAreaBonus(7, 0));
+
+			Login();
+			GlobalGameData.ConvertUserDataModel();
+			var doll = GlobalGameData.SearchBaseDollParam(2);
+			Assert.Equal(board, doll.MBLayout);
+			Assert.Equal(new[] { (16, 13), (32, 2) }, doll.MBBonusList.Select(b => (b.layoutID, b.typeID)));
+
+			// ブレードL, level 1 of 20: melee 30 to 60, so a level adds 30 / 19.
+			var blade = GlobalGameData.SearchNowListParts(4);
+			GlobalUtility.updateAreaBonusParts(ref blade, 13);
+			Assert.Equal(33, blade.melee);
+			GlobalUtility.updateComboBonusParts(ref blade, 1.25f, 4);
+			Assert.Equal(new[] { 45, 45 }, new[] { blade.melee, blade.total });
+			GlobalUtility.updateAreaBonusParts(ref blade, -1);
+			Assert.Equal(new[] { 30, 30 }, new[] { blade.melee, blade.total });
+		}
+
+		[Fact]
+		public void CombosTakeTheirRaisesInPercentFromTheGameConfigAndTheDialogShowsThem()
+		{
+			float large = GlobalUtility.skillcombo_up_tbl[24];
+			GlobalUtility.setComboOffset(GlobalUtility.ConvStringToComboDict("# rates\nDUAL_COMBO_RATE=12\n22,7.5\nLARGE_COMBO_RATE\tx\n"));
+			Assert.All(Enumerable.Range(0, 12), i => Assert.Equal(12f, GlobalUtility.skillcombo_up_tbl[i]));
+			Assert.Equal(7.5f, GlobalUtility.skillcombo_up_tbl[22]);
+			Assert.Equal(large, GlobalUtility.skillcombo_up_tbl[24]);
+			Assert.Equal("トリプルコンボ", GlobalUtility.getSkillString(12));
+			Assert.Equal("ラージコンボ", GlobalUtility.getSkillString(24));
+
+			Login();
+			GlobalUtility.setComboOffsetFromGameConfig();
+			Assert.Equal(new[] { 10f, 10f, 25f, 25f, 5f, 10f, 20f, 30f, 5f, 10f, 20f },
+				new[] { 0, 11, 12, 17, 18, 19, 20, 21, 22, 23, 24 }.Select(i => GlobalUtility.skillcombo_up_tbl[i]));
+
+			var lists = MakeComponent<PartsDataLists>("Lists");
+			lists.m_ComboDialogIconImageList.AddRange(Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)));
+			var item = Make(lists.transform, "Item", "iconImage:Image", "ComboText:Text", "DetailText:Text");
+			var row = lists.setComboDialogItem(item, 2);
+			Assert.Equal("トリプルコンボ", row.transform.Find("ComboText").GetComponent<Text>().text);
+			Assert.Equal("同種Ｓ,Ｍ,Ｌパーツ装備で\n能力値25.0%アップ", row.transform.Find("DetailText").GetComponent<Text>().text);
+		}
+	}
+}
