@@ -430,7 +430,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AChapterListsItsQuestsByKindAndACleardStoryIsReplayedWithoutItsDialog()
+		public void AChapterListsItsQuestsByKindAndAClearedStoryIsReplayedWithoutItsDialog()
 		{
 			GoHome();
 			var town = OpenTown();
@@ -648,13 +648,13 @@ namespace Game.Tests
 					define.Dolls = new List<DollRelationMap.DollDefine> { new DollRelationMap.DollDefine { BasicID = 0, displayName = "工房のドール", profileText = "工房で目覚めたドールたち。" } };
 					define.Relations = new List<DollRelationMap.DollRelationDefine>();
 					SetField(UnityEngine.Object.FindObjectOfType<Encyclopedia>(), "_RelationMapDefine", define);
-					// Each doll's story model and its talk, as their bundles hold them.
 					// The talk system as the home screen leaves it, with the assistant's talk read (its lists are read before the doll's own talk arrives).
 					if (UnityEngine.Object.FindObjectOfType<DramaSystem>() == null)
 					{
 						new GameObject("DramaSystem").AddComponent<DramaSystem>();
 						DramaSystem.LoadScript(new TextAsset("<Dramascript><ScriptOrders></ScriptOrders></Dramascript>"));
 					}
+					// Each doll's story model, talk and art, as their bundles hold them.
 					foreach (var doll in ModelManager.MasterDataModel.GetDolls())
 					{
 						var model = new GameObject(doll.doll_prefab.Substring(0, 6) + "_adv");
