@@ -59,29 +59,9 @@ namespace Game.Tests
 			return node;
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
-		}
-
 		static object GetProp(object target, string name)
 		{
 			return target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		static T Get<T>(object target, string field)
-		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(target);
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
 		}
 
 		/// <summary>
@@ -257,7 +237,7 @@ namespace Game.Tests
 		{
 			EnterBattle(0);
 			RunBattle(() => State == "Game");
-			Assert.False(Get<IngameTimeText>(IngameUIManager.Instance, "TimeText").gameObject.activeSelf);
+			Assert.False(GetField<IngameTimeText>(IngameUIManager.Instance, "TimeText").gameObject.activeSelf);
 			var me = ActorManager.Instance.GetActivePlayer(0);
 
 			RunBattle(() => inGameController.Instance.IsDecideWinner);
@@ -297,12 +277,12 @@ namespace Game.Tests
 			RunBattle(() => PauseManager.IsGamePause);
 			Assert.True(IngameTutorialManager.IsForbid(0, IngameDefs.TutorialActionFlag.ForbidChange));
 			Assert.False(IngameTutorialManager.IsForbid(0, IngameDefs.TutorialActionFlag.ForbidPsychic));
-			var window = Get<IngameTutorialMessageWindow>(ui.TutorialUI, "_messageWindow");
+			var window = GetField<IngameTutorialMessageWindow>(ui.TutorialUI, "_messageWindow");
 			EngineLoop.Frame(0.05f);
 			Assert.True(window.gameObject.activeSelf);
 			float paused = inGameController.Instance.GameTimer;
 			Tap();
-			Assert.Equal("はじめのメッセージ", Get<UnityEngine.UI.Text>(window, "_messageText").text);
+			Assert.Equal("はじめのメッセージ", GetField<UnityEngine.UI.Text>(window, "_messageText").text);
 			Assert.True(PauseManager.IsGamePause);
 			Assert.Equal(paused, inGameController.Instance.GameTimer);
 			Tap();
@@ -311,37 +291,37 @@ namespace Game.Tests
 
 			// time text
 			EngineLoop.Frame(0.05f);
-			var time = Get<IngameTimeText>(ui, "TimeText");
+			var time = GetField<IngameTimeText>(ui, "TimeText");
 			int left = (int)inGameController.Instance.GameTimer;
-			Assert.Equal((left / 60).ToString("00"), Get<UnityEngine.UI.Text>(time, "MinutesText").text);
-			Assert.Equal((left % 60).ToString("00"), Get<UnityEngine.UI.Text>(time, "SecondText").text);
+			Assert.Equal((left / 60).ToString("00"), GetField<UnityEngine.UI.Text>(time, "MinutesText").text);
+			Assert.Equal((left % 60).ToString("00"), GetField<UnityEngine.UI.Text>(time, "SecondText").text);
 
 			// HP gauge of the active member's icon
 			me.Damager.AddPsychicDamage(enemy, 250);
 			EngineLoop.Frame(0.05f);
-			var hp = Get<IngamePlayerHpGauge>(ui.GetPlayerTeamIconController().GetIconController(0), "HpGauge");
+			var hp = GetField<IngamePlayerHpGauge>(ui.GetPlayerTeamIconController().GetIconController(0), "HpGauge");
 			Assert.Equal(me.Status.CurrentHPRate, hp.HpRate);
 			Assert.True(hp.HpRate < 1f);
 
 			// cool-time gauge of the active member's wrestle action
-			var gauge = Get<IngameCoolTimeGauge[]>(ui, "CoolTimeGauge").Last();
+			var gauge = GetField<IngameCoolTimeGauge[]>(ui, "CoolTimeGauge").Last();
 			Assert.True(gauge.gameObject.activeSelf);
-			Assert.Equal("ブレード", Get<UnityEngine.UI.Text>(gauge, "_textName").text);
+			Assert.Equal("ブレード", GetField<UnityEngine.UI.Text>(gauge, "_textName").text);
 			me.Status.SetWrestleCoolTime(0, 1.0f);
 			EngineLoop.Frame(0.05f);
-			Assert.True(Get<GameObject>(gauge, "_gaugeRoot").activeSelf);
-			Assert.False(Get<GameObject>(gauge, "_textRoot").activeSelf);
+			Assert.True(GetField<GameObject>(gauge, "_gaugeRoot").activeSelf);
+			Assert.False(GetField<GameObject>(gauge, "_textRoot").activeSelf);
 			RunBattle(() => !me.Status.IsWrestleCooling(0));
 			EngineLoop.Frame(0.05f);
-			Assert.False(Get<GameObject>(gauge, "_gaugeRoot").activeSelf);
-			Assert.True(Get<GameObject>(gauge, "_textRoot").activeSelf);
+			Assert.False(GetField<GameObject>(gauge, "_gaugeRoot").activeSelf);
+			Assert.True(GetField<GameObject>(gauge, "_textRoot").activeSelf);
 
 			// the last-minute warning
-			var warning = Get<GameObject>(ui, "TimeLimitWarningObj").GetComponent<IngameTimeLimitWarning>();
-			Assert.False(Get<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
+			var warning = GetField<GameObject>(ui, "TimeLimitWarningObj").GetComponent<IngameTimeLimitWarning>();
+			Assert.False(GetField<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
 			RunBattle(() => inGameController.Instance.GameTimer < 59.9f);
 			EngineLoop.Frame(0.05f);
-			Assert.True(Get<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
+			Assert.True(GetField<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
 		}
 
 		// ---- the rules the race rests on ----
@@ -354,10 +334,10 @@ namespace Game.Tests
 			calc.DamageParam.param1 = 0f; calc.DamageParam.param2 = 100f; calc.DamageParam.param3 = 0.01f; calc.DamageParam.fixValue1 = 100f;
 			calc.ComboParam.param1 = 0f; calc.ComboParam.param2 = 100f; calc.ComboParam.param3 = 1f; calc.ComboParam.power = 1f; calc.ComboParam.max = 50f;
 			var list = Asset<SO_PsychicParamList>();
-			Set(list, "_psychicArray", psychics);
+			SetField(list, "_psychicArray", psychics);
 			list.Prepare();
-			Set(ingame, "calculateParam", calc);
-			Set(ingame, "psychicParam", list);
+			SetField(ingame, "calculateParam", calc);
+			SetField(ingame, "psychicParam", list);
 			return list;
 		}
 
@@ -367,8 +347,8 @@ namespace Game.Tests
 			var go = new GameObject("Racer");
 			go.SetActive(false);
 			var actor = go.AddComponent<ActorPlayer>();
-			Set(actor, "_status", go.AddComponent<PlayerStatus>());
-			Set(actor, "_psychic", go.AddComponent<PlayerPsychic>());
+			SetField(actor, "_status", go.AddComponent<PlayerStatus>());
+			SetField(actor, "_psychic", go.AddComponent<PlayerPsychic>());
 			var teamObject = new GameObject("Team");
 			teamObject.SetActive(false);
 			actor.MyTeam = teamObject.AddComponent<IngameTeam>();
@@ -473,9 +453,9 @@ namespace Game.Tests
 		public void PlayerStatusHealsDurabilityFasterOnTheBenchCoolsDownAndBoundsHpAndPsychicPower()
 		{
 			var charge = Asset<SO_PsychicParam>();
-			Set(charge, "_id", 5);
-			Set(charge, "_maxPsychicPower", 100f);
-			Set(charge, "_initialPsychicPower", 30f);
+			SetField(charge, "_id", 5);
+			SetField(charge, "_maxPsychicPower", 100f);
+			SetField(charge, "_initialPsychicPower", 30f);
 			var list = Rules(charge);
 			var calc = IngameParam.CalculateParam;
 			var status = Racer(0, Defs.Attribute.Heat, psychic: 5).Status;
@@ -537,18 +517,18 @@ namespace Game.Tests
 		public void CounterPsychicsApplyTheCounterAilmentsNotTheBarrierOnes()
 		{
 			var psychic = Asset<SO_PsychicParam>();
-			Set(psychic, "_id", 7);
+			SetField(psychic, "_id", 7);
 			var settings = new[] { IngameDefs.PsychicType.WeakenCounter, IngameDefs.PsychicType.ForbidCounter }.Select(type =>
 			{
 				var e = (SO_PsychicParam.PsychicEffectSetting)Value(typeof(SO_PsychicParam.PsychicEffectSetting));
-				Set(e, "_target", IngameDefs.PsychicTarget.MySelf);
-				Set(e, "_type", type);
-				Set(e, "_effectTime", 3f);
-				Set(e, "_effectValue", 0.5f);
-				Set(e, "_particleNo", IngameDefs.IngameEffectNo.None);
+				SetField(e, "_target", IngameDefs.PsychicTarget.MySelf);
+				SetField(e, "_type", type);
+				SetField(e, "_effectTime", 3f);
+				SetField(e, "_effectValue", 0.5f);
+				SetField(e, "_particleNo", IngameDefs.IngameEffectNo.None);
 				return e;
 			}).ToArray();
-			Set(psychic, "_effectSettings", settings);
+			SetField(psychic, "_effectSettings", settings);
 			Rules(psychic);
 			var racer = Racer(0, Defs.Attribute.Heat, psychic: 7);
 
@@ -600,7 +580,7 @@ namespace Game.Tests
 			Child(root, "Cameras/FixedCamera", typeof(Camera), typeof(IngameFixedCamera));
 			Child(root, "Cameras/DirectionCamera", typeof(Camera), typeof(Animator), typeof(IngameAnimationCamera));
 			var cams = root.transform.Find("Cameras").GetComponent<IngameCameraManager>();
-			Set(cams, "_uiCamera", root.transform.Find("Cameras/UICamera").GetComponent<IngameCameraBase>());
+			SetField(cams, "_uiCamera", root.transform.Find("Cameras/UICamera").GetComponent<IngameCameraBase>());
 			var ui = Child(root, "UI", typeof(Canvas), typeof(IngameUIManager));
 			Child(ui, "psychicInst", typeof(CanvasGroup), typeof(Animator));
 			Child(ui, "psychicInst/Chara", typeof(UnityEngine.UI.Image));
@@ -610,11 +590,11 @@ namespace Game.Tests
 			Child(ui, "Cutin/Chara", typeof(UnityEngine.UI.Image));
 			Child(ui, "Cutin/SkillName", typeof(UnityEngine.UI.Text));
 			var warning = Child(ui, "TimeLimitWarningObj", typeof(IngameTimeLimitWarning));
-			Set(warning.GetComponent<IngameTimeLimitWarning>(), "ToTheEndThreshold", 10);
-			Set(warning.GetComponent<IngameTimeLimitWarning>(), "OnceTimeThreshold", new[] { 60, 30 });
-			Set(warning.GetComponent<IngameTimeLimitWarning>(), "ViewTime", 1.0f);
-			Set(warning.GetComponent<IngameTimeLimitWarning>(), "FadeSpeed", 0.3f);
-			Set(ui.GetComponent<IngameUIManager>(), "TimeLimitWarningObj", warning);
+			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "ToTheEndThreshold", 10);
+			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "OnceTimeThreshold", new[] { 60, 30 });
+			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "ViewTime", 1.0f);
+			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "FadeSpeed", 0.3f);
+			SetField(ui.GetComponent<IngameUIManager>(), "TimeLimitWarningObj", warning);
 			Child(ui, "PauseDialog", typeof(GeneralDialog));
 			foreach (var d in DialogTree.Split('|'))
 			{
@@ -623,29 +603,29 @@ namespace Game.Tests
 			}
 			Wire(root);
 			var bullets = root.transform.Find("BulletManager").GetComponent<BulletManager>();
-			Set(bullets, "_wrestleBullet", WiredPrefab("WrestleBullet", typeof(WrestleBullet)));
-			Set(bullets, "_shootingBullet", WiredPrefab("ShootingBullet", typeof(ShootingBullet)));
-			Set(bullets, "_explosionBullet", WiredPrefab("ExplosionBullet", typeof(ExplosionBullet)));
+			SetField(bullets, "_wrestleBullet", WiredPrefab("WrestleBullet", typeof(WrestleBullet)));
+			SetField(bullets, "_shootingBullet", WiredPrefab("ShootingBullet", typeof(ShootingBullet)));
+			SetField(bullets, "_explosionBullet", WiredPrefab("ExplosionBullet", typeof(ExplosionBullet)));
 			var uim = ui.GetComponent<IngameUIManager>();
 			// the warning's count-down digits
-			var digits = Get<GraphicsText>(warning.GetComponent<IngameTimeLimitWarning>(), "TimeGraphicsText");
+			var digits = GetField<GraphicsText>(warning.GetComponent<IngameTimeLimitWarning>(), "TimeGraphicsText");
 			var charType = typeof(GraphicsText).GetField("CharData", BindingFlags.Instance | BindingFlags.NonPublic).FieldType.GetElementType();
 			var chars = Array.CreateInstance(charType, 10);
 			for (int d = 0; d < 10; d++)
 			{
 				var cd = Value(charType);
-				Set(cd, "_Character", (char)('0' + d));
-				Set(cd, "_CharacterSprite", Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f)));
+				SetField(cd, "_Character", (char)('0' + d));
+				SetField(cd, "_CharacterSprite", Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f)));
 				chars.SetValue(cd, d);
 			}
-			Set(digits, "CharData", chars);
+			SetField(digits, "CharData", chars);
 			var gauge = Prefab("SkillGauge");
 			Child(gauge, "SpecialGurge_Mask/SpecialGurge");
 			var icon = WiredPrefab("Icon", typeof(IngameIconController));
-			Set(icon.GetComponent<IngameIconController>(), "SkillGaugePrefab", gauge);
-			Set(Get<IngamePlayerTeamIconController>(uim, "PlayerTeam"), "_iconPrefab", icon);
-			Set(uim, "DamagePopup", WiredPrefab("DamagePopup", typeof(IngameDamagePopup)));
-			Set(uim, "TextPopup", WiredPrefab("TextPopup", typeof(IngameTextPopup)));
+			SetField(icon.GetComponent<IngameIconController>(), "SkillGaugePrefab", gauge);
+			SetField(GetField<IngamePlayerTeamIconController>(uim, "PlayerTeam"), "_iconPrefab", icon);
+			SetField(uim, "DamagePopup", WiredPrefab("DamagePopup", typeof(IngameDamagePopup)));
+			SetField(uim, "TextPopup", WiredPrefab("TextPopup", typeof(IngameTextPopup)));
 			foreach (var cam in new[] { "PlayerCamera", "FixedCamera", "DirectionCamera" }) root.transform.Find("Cameras/" + cam).gameObject.SetActive(false);
 			root.SetActive(true);
 		}
@@ -698,53 +678,53 @@ namespace Game.Tests
 		{
 			param = Asset<SO_IngameParam>();
 			var psychics = new[] { Asset<SO_PsychicParam>(), Asset<SO_PsychicParam>() };
-			Set(psychics[1], "_id", 1);
-			foreach (var p in psychics) Set(p, "_maxPsychicPower", 100f);
+			SetField(psychics[1], "_id", 1);
+			foreach (var p in psychics) SetField(p, "_maxPsychicPower", 100f);
 			var blast = (SO_PsychicParam.PsychicEffectSetting)Value(typeof(SO_PsychicParam.PsychicEffectSetting));
-			Set(blast, "_target", IngameDefs.PsychicTarget.Enemy);
-			Set(blast, "_type", IngameDefs.PsychicType.DamageHP);
-			Set(blast, "_effectValue", 5000f);
-			Set(blast, "_particleNo", IngameDefs.IngameEffectNo.None);
-			Set(psychics[1], "_effectSettings", new[] { blast });
-			Set(param.PsychicParam, "_psychicArray", psychics);
+			SetField(blast, "_target", IngameDefs.PsychicTarget.Enemy);
+			SetField(blast, "_type", IngameDefs.PsychicType.DamageHP);
+			SetField(blast, "_effectValue", 5000f);
+			SetField(blast, "_particleNo", IngameDefs.IngameEffectNo.None);
+			SetField(psychics[1], "_effectSettings", new[] { blast });
+			SetField(param.PsychicParam, "_psychicArray", psychics);
 			var blade = Asset<SO_ActionParamWrestle>();
-			Set(blade, "_id", 1);
-			Set(blade, "_actionName", "ブレード");
-			Set(blade, "_coolTime", 3f);
-			Set(param.ActionParam, "_wrestleArray", new[] { blade });
-			Set(param.AISetting.AttackAISettings, "_enemyAttackAISettings", One<SO_AISetting.AttackAITypeSetting>());
-			Set(param.AISetting.MoveAISettings, "_enemyMoveAISettings", One<SO_AISetting.MoveAITypeSetting>());
-			Set(param.AISetting.ChangeAISettings, "_enemyChangeAITypeSetting", One<SO_AISetting.ChangeAITypeSetting>());
+			SetField(blade, "_id", 1);
+			SetField(blade, "_actionName", "ブレード");
+			SetField(blade, "_coolTime", 3f);
+			SetField(param.ActionParam, "_wrestleArray", new[] { blade });
+			SetField(param.AISetting.AttackAISettings, "_enemyAttackAISettings", One<SO_AISetting.AttackAITypeSetting>());
+			SetField(param.AISetting.MoveAISettings, "_enemyMoveAISettings", One<SO_AISetting.MoveAITypeSetting>());
+			SetField(param.AISetting.ChangeAISettings, "_enemyChangeAITypeSetting", One<SO_AISetting.ChangeAITypeSetting>());
 			Ship("ingame/param/ingame_param", "ingame_param", param);
 
 			var effects = Asset<SO_IngameEffectResource>();
 			var vs = Prefab("VSDirection", typeof(Animator), typeof(IngameVersusDirectionController));
 			foreach (var image in new[] { "PlayerImageObj", "EnemyImageObj", "PlayerImageObjBr", "EnemyImageObjBr" }) Child(vs, image, typeof(UnityEngine.UI.Image));
 			Wire(vs);
-			Set(effects, "_vsDirection", vs);
-			Set(effects, "_winOrLoseDirection", WiredPrefab("WinOrLoseDirection", typeof(Animator), typeof(IngameWinOrLoseDirectionController)));
-			Set(effects, "_countDownDirection", WiredPrefab("CountDownDirection", typeof(Animator), typeof(IngameCountDownDirection)));
+			SetField(effects, "_vsDirection", vs);
+			SetField(effects, "_winOrLoseDirection", WiredPrefab("WinOrLoseDirection", typeof(Animator), typeof(IngameWinOrLoseDirectionController)));
+			SetField(effects, "_countDownDirection", WiredPrefab("CountDownDirection", typeof(Animator), typeof(IngameCountDownDirection)));
 			var world = Prefab("DirectionWorld", typeof(Animator), typeof(DirectionWorld));
 			Child(world, "CameraObj", typeof(Camera), typeof(Animator));
 			Wire(world);
-			Set(effects, "_directionWorld", world);
+			SetField(effects, "_directionWorld", world);
 			var effect = Prefab("Effect", typeof(ParticleSystem));
 			var settings = new List<SO_IngameEffect.EffectSetting>();
 			for (int i = 0; i < (int)IngameDefs.IngameEffectNo.Num; i++)
 			{
 				var setting = new SO_IngameEffect.EffectSetting();
-				Set(setting, "_efNo", (IngameDefs.IngameEffectNo)i);
-				Set(setting, "_poolNum", 1);
-				Set(setting, "_normalEffect", effect);
+				SetField(setting, "_efNo", (IngameDefs.IngameEffectNo)i);
+				SetField(setting, "_poolNum", 1);
+				SetField(setting, "_normalEffect", effect);
 				settings.Add(setting);
 			}
-			Set(effects.IngameEffect, "_settings", settings.ToArray());
+			SetField(effects.IngameEffect, "_settings", settings.ToArray());
 			Ship("ingame/effect/effect_resource", "effect_resource", effects);
 
 			Ship("ingame/stage/stagelayout", "course01", new TextAsset(Course));
 			var stage = Asset<StageDataHolder>();
-			Set(stage, "_skyboxMaterial", new Material((Shader)null));
-			Set(stage, "_goalObject", Prefab("Goal"));
+			SetField(stage, "_skyboxMaterial", new Material((Shader)null));
+			SetField(stage, "_goalObject", Prefab("Goal"));
 			Ship("ingame/stage/st01", "st01_data", stage);
 			var part = Prefab("st01_straight", typeof(StageParts));
 			var points = new List<RoutePoint>();
@@ -755,24 +735,24 @@ namespace Game.Tests
 				points.Add(pt.GetComponent<RoutePoint>());
 			}
 			Child(part, "EndPoint").transform.localPosition = new Vector3(0, 0, 100);
-			Set(part.GetComponent<StageParts>(), "routePoint", points);
-			Set(part.GetComponent<StageParts>(), "_routeLength", 100f);
+			SetField(part.GetComponent<StageParts>(), "routePoint", points);
+			SetField(part.GetComponent<StageParts>(), "_routeLength", 100f);
 			Wire(part);
 			Ship("ingame/stage/st01", "st01_straight", part);
 
 			var common = Asset<PlayerCommonDataHolder>();
-			Set(common, "_playerAnimation", new RuntimeAnimatorController());
+			SetField(common, "_playerAnimation", new RuntimeAnimatorController());
 			common.FaceAnimSetting.animSettings = Enum.GetValues(typeof(IngameDefs.FacialAnim)).Cast<IngameDefs.FacialAnim>()
 				.Select(a => new SO_FaceAnim.AnimSetting { anim = a, shapeName = new string[0] }).ToArray();
-			Set(common, "_enemySymbol", WiredPrefab("EnemySymbol", typeof(IngameEnemySymbol)));
+			SetField(common, "_enemySymbol", WiredPrefab("EnemySymbol", typeof(IngameEnemySymbol)));
 			Ship("ingame/chara/character_common", "character_common", common);
 			foreach (var ch in new[] { "ch0001_00", "ch0002_01", "ch0003_00" })
 			{
 				var data = Asset<PlayerDataHolder>();
-				Set(data, "_actorObject", ActorPrefab(ch));
-				Set(data, "_modelTexture", new Texture2D(4, 4));
-				Set(data, "_cutInTexture", new Texture2D(4, 4));
-				Set(data, "_cutInAlphaTexture", new Texture2D(4, 4));
+				SetField(data, "_actorObject", ActorPrefab(ch));
+				SetField(data, "_modelTexture", new Texture2D(4, 4));
+				SetField(data, "_cutInTexture", new Texture2D(4, 4));
+				SetField(data, "_cutInAlphaTexture", new Texture2D(4, 4));
 				Ship("ingame/chara/" + ch, ch, data);
 			}
 			var tutorial = Asset<SO_TutorialData>();
@@ -786,21 +766,21 @@ namespace Game.Tests
 			member.SetDurability(50);
 			member.SetPsychic(1);
 			member.SetWrestleAttack(new[] { new SO_IngameSetting.ModSetting(1, 1) });
-			var team = Get<SO_TeamSetting>(tutorial, "_battle1Team").Settings;
+			var team = GetField<SO_TeamSetting>(tutorial, "_battle1Team").Settings;
 			team.SetMemberNum(1);
 			team.SetMembers(new[] { member });
 			var step = (SO_TutorialEventData.TutorialEventData)Value(typeof(SO_TutorialEventData.TutorialEventData));
-			Set(step.TrigData, "_trig", IngameDefs.TutorialStartTrig.Time);
-			Set(step.TrigData, "_trigTime", 0.5f);
-			Set(step.TrigData, "_playerForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidChange, IngameDefs.TutorialActionFlag.ForbidAttack });
-			Set(step.TrigData, "_enemyForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidAll });
+			SetField(step.TrigData, "_trig", IngameDefs.TutorialStartTrig.Time);
+			SetField(step.TrigData, "_trigTime", 0.5f);
+			SetField(step.TrigData, "_playerForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidChange, IngameDefs.TutorialActionFlag.ForbidAttack });
+			SetField(step.TrigData, "_enemyForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidAll });
 			var message = (SO_TutorialEventData.TutorialMessageData)Value(typeof(SO_TutorialEventData.TutorialMessageData));
-			Set(message, "_trig", IngameDefs.TutorialProgressTrig.Tap);
-			Set(message, "_message", "はじめのメッセージ");
-			Set(step, "_messageData", new[] { message });
+			SetField(message, "_trig", IngameDefs.TutorialProgressTrig.Tap);
+			SetField(message, "_message", "はじめのメッセージ");
+			SetField(step, "_messageData", new[] { message });
 			var later = (SO_TutorialEventData.TutorialEventData)Value(typeof(SO_TutorialEventData.TutorialEventData));
-			Set(later.TrigData, "_trig", IngameDefs.TutorialStartTrig.End);
-			Set(tutorial.Battle1Event, "_eventData", new[] { step, later });
+			SetField(later.TrigData, "_trig", IngameDefs.TutorialStartTrig.End);
+			SetField(tutorial.Battle1Event, "_eventData", new[] { step, later });
 			Ship("ingame/tutorial/tutorial_data", "tutorial_data", tutorial);
 
 			Ship("ingame/broom/broom00", "broom00", WiredPrefab("broom00", typeof(MeshRenderer), typeof(BroomController)));
@@ -812,11 +792,11 @@ namespace Game.Tests
 				typeof(FaceAnimation), typeof(PlayerStatus), typeof(PlayerAI), typeof(PlayerAbility), typeof(PlayerPsychic));
 			var model = Child(actor, "Model", typeof(Animator));
 			var player = actor.GetComponent<ActorPlayer>();
-			Set(player, "_modelRoot", model.transform);
-			Set(player, "_bodyRenderer", Child(model, "Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
-			Set(player, "_faceRenderer", Child(model, "Face", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
-			Set(player, "broomAttachTrans", Child(model, "Hips/Spine/BroomAttach").transform);
-			Set(actor.GetComponent<PlayerAnimation>(), "_animation", model.GetComponent<Animator>());
+			SetField(player, "_modelRoot", model.transform);
+			SetField(player, "_bodyRenderer", Child(model, "Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
+			SetField(player, "_faceRenderer", Child(model, "Face", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
+			SetField(player, "broomAttachTrans", Child(model, "Hips/Spine/BroomAttach").transform);
+			SetField(actor.GetComponent<PlayerAnimation>(), "_animation", model.GetComponent<Animator>());
 			Wire(actor);
 			actor.GetComponent<ActorPlayer>().FaceRenderer.sharedMesh = new Mesh();
 			actor.GetComponent<ActorPlayer>().BodyRenderer.sharedMesh = new Mesh();

@@ -91,26 +91,7 @@ namespace Game.Tests
 		/// <summary>Objects below a root, by paths like the host's scene content ("a/b:Image,Button").</summary>
 		static GameObject Tree(GameObject root, params string[] paths)
 		{
-			foreach (var path in paths)
-			{
-				var parts = path.Split(':');
-				Transform node = root.transform;
-				foreach (var name in parts[0].Split('/'))
-				{
-					var next = node.Find(name);
-					if (next == null)
-					{
-						var go = new GameObject(name);
-						go.AddComponent<RectTransform>();
-						go.transform.SetParent(node, false);
-						next = go.transform;
-					}
-					node = next;
-				}
-				if (parts.Length > 1)
-					foreach (var type in parts[1].Split(','))
-						node.gameObject.AddComponent(typeof(MainSystem).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == type));
-			}
+			foreach (var path in paths) Place(root.transform, path);
 			return root;
 		}
 

@@ -52,8 +52,8 @@ namespace Game.Tests
 			Assert.True(footer.Find("Buttons/Home").gameObject.activeSelf);
 			Assert.False(footer.Find("Buttons/Shop").gameObject.activeSelf);
 			// A new player has unread notices and presents.
-			Assert.True(((GameObject)Get(UIManager.Instance.optionManager, "_messageBadge")).activeSelf);
-			Assert.True(((GameObject)Get(UIManager.Instance.optionManager, "_presentBadge")).activeSelf);
+			Assert.True(((GameObject)GetField<object>(UIManager.Instance.optionManager, "_messageBadge")).activeSelf);
+			Assert.True(((GameObject)GetField<object>(UIManager.Instance.optionManager, "_presentBadge")).activeSelf);
 			// Today's bonus (the first of the list for a new player) is shown.
 			Assert.True(Opened(comm.GetComponentInChildren<LoginBonusDialog>()));
 			Assert.Equal(1, Calls(served).Count(c => c == "get-login-bonus"));
@@ -65,7 +65,7 @@ namespace Game.Tests
 			Assert.Contains(rows, r => r.name == "1");
 			rows.First(r => r.name == "0").GetComponent<Button>().onClick.Invoke();
 			Assert.StartsWith(MainSystem.WEBVIEW_URL + "news_event_01.html?", WebViewUrl());
-			var index = (List<GameObject>)Get(banners, "IndexList");
+			var index = (List<GameObject>)GetField<object>(banners, "IndexList");
 			Assert.True(index[0].activeSelf && !index[1].activeSelf);
 			Frames(6 * 60);
 			Assert.True(!index[0].activeSelf && index[1].activeSelf);
@@ -124,7 +124,7 @@ namespace Game.Tests
 			Assert.True(Opened(menu.GetComponentInChildren<PresentResultDialog>(true)));
 			Assert.Equal(new[] { "get-present-list", "get-present", "get-present-list" }, Calls(served).Where(c => c.StartsWith("get-present")));
 			Assert.Equal(stones + 10, ModelManager.UserDataModel.user_param.magic_stone);
-			Assert.Equal(Enumerable.Range(2, 11), ((UserDataModel.PresentParam[])Get(menu, "_presentData")).Select(x => x.present_id));
+			Assert.Equal(Enumerable.Range(2, 11), ((UserDataModel.PresentParam[])GetField<object>(menu, "_presentData")).Select(x => x.present_id));
 			menu.GetComponentInChildren<PresentResultDialog>(true).OnClick_ButtonClose();
 
 			// All the rest: the parts among them join the user's parts, the screws the user's materials; the list empties.
@@ -136,7 +136,7 @@ namespace Game.Tests
 			Assert.Contains("get-present-all", Calls(served));
 			Assert.Equal(0, ModelManager.UserDataModel.present_count);
 			Assert.Empty(Rows<PresentInfoListItem>(menu.transform));
-			Assert.True(((GameObject)Get(menu, "_noPresentsText")).activeSelf);
+			Assert.True(((GameObject)GetField<object>(menu, "_noPresentsText")).activeSelf);
 			Assert.True(Opened(menu.GetComponentInChildren<PresentResultDialog>(true)));
 		}
 
@@ -389,23 +389,23 @@ namespace Game.Tests
 			// The crane shows the doll stage the server's junk level picks (stone crane, doll props); two taps go on to the reveal.
 			var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
 			Frames(2);
-			Assert.Same(((Sprite[])Get(anim, "_gachaStageBgs"))[data.playGachaReponse.junk], ((Image)Get(anim, "_imageGachaStageFront")).sprite);
-			Assert.Same(((Sprite[])Get(anim, "_craneImages"))[1], ((Image)Get(anim, "ImageCraneBody")).sprite);
-			Assert.True(((GameObject[])Get(anim, "_dollItems"))[0].activeSelf);
-			Assert.False(((GameObject[])Get(anim, "_partsItems"))[0].activeSelf);
+			Assert.Same(((Sprite[])GetField<object>(anim, "_gachaStageBgs"))[data.playGachaReponse.junk], ((Image)GetField<object>(anim, "_imageGachaStageFront")).sprite);
+			Assert.Same(((Sprite[])GetField<object>(anim, "_craneImages"))[1], ((Image)GetField<object>(anim, "ImageCraneBody")).sprite);
+			Assert.True(((GameObject[])GetField<object>(anim, "_dollItems"))[0].activeSelf);
+			Assert.False(((GameObject[])GetField<object>(anim, "_partsItems"))[0].activeSelf);
 			anim.OnScreenTouch();
 			anim.OnScreenTouch();
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnimResult");
 
 			// Each tap reveals the next doll in a box of its rarity (blue up to 2, gold 3, rainbow 4); after the tenth the results screen follows.
 			var result = UnityEngine.Object.FindObjectOfType<GachaAnimResult>();
-			var boxes = (Sprite[])Get(result, "_boxes");
+			var boxes = (Sprite[])GetField<object>(result, "_boxes");
 			Frames(2);
 			for (int i = 0; i < 10; i++)
 			{
 				int rarity = data.results[i].Rarity;
-				Assert.Equal(data.results[i].Name, ((Text)Get(result, "_name")).text);
-				Assert.Same(boxes[rarity == 4 ? 2 : rarity == 3 ? 1 : 0], ((Image)Get(result, "_box")).sprite);
+				Assert.Equal(data.results[i].Name, ((Text)GetField<object>(result, "_name")).text);
+				Assert.Same(boxes[rarity == 4 ? 2 : rarity == 3 ? 1 : 0], ((Image)GetField<object>(result, "_box")).sprite);
 				result.OnScreenTouch();
 			}
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaResult");
@@ -432,10 +432,10 @@ namespace Game.Tests
 			// Screws: the plain crane, the parts stage (the second three backgrounds) and the parts props.
 			var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
 			Frames(2);
-			Assert.Same(((Sprite[])Get(anim, "_gachaStageBgs"))[3 + data.playGachaReponse.junk], ((Image)Get(anim, "_imageGachaStageFront")).sprite);
-			Assert.Same(((Sprite[])Get(anim, "_craneImages"))[0], ((Image)Get(anim, "ImageCraneBody")).sprite);
-			Assert.False(((GameObject[])Get(anim, "_dollItems"))[0].activeSelf);
-			Assert.True(((GameObject[])Get(anim, "_partsItems"))[0].activeSelf);
+			Assert.Same(((Sprite[])GetField<object>(anim, "_gachaStageBgs"))[3 + data.playGachaReponse.junk], ((Image)GetField<object>(anim, "_imageGachaStageFront")).sprite);
+			Assert.Same(((Sprite[])GetField<object>(anim, "_craneImages"))[0], ((Image)GetField<object>(anim, "ImageCraneBody")).sprite);
+			Assert.False(((GameObject[])GetField<object>(anim, "_dollItems"))[0].activeSelf);
+			Assert.True(((GameObject[])GetField<object>(anim, "_partsItems"))[0].activeSelf);
 
 			// Skip goes straight to the results.
 			anim.OnSkipTouch();
@@ -524,26 +524,6 @@ namespace Game.Tests
 			return root.GetComponentsInChildren<T>().Where(r => r.name != "RectItemBase").OrderBy(r => r.name).ToList();
 		}
 
-		static object Get(object o, string field)
-		{
-			for (var t = o.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f.GetValue(o);
-			}
-			throw new MissingFieldException(o.GetType().Name, field);
-		}
-
-		static void Set(object o, string field, object value)
-		{
-			for (var t = o.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(o, value); return; }
-			}
-			throw new MissingFieldException(o.GetType().Name, field);
-		}
-
 		/// <summary>Whether the dialog is open once its open or close animation has ended.</summary>
 		static bool Opened(DialogBase d)
 		{
@@ -561,7 +541,7 @@ namespace Game.Tests
 
 		static string Text(DialogBase d) { return d.transform.Find("RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text; }
 
-		static int Presents(PresentMenu menu) { var a = (Array)Get(menu, "_presentData"); return a == null ? -1 : a.Length; }
+		static int Presents(PresentMenu menu) { var a = (Array)GetField<object>(menu, "_presentData"); return a == null ? -1 : a.Length; }
 
 		static void Ok(DialogBase d) { d.transform.Find("RootDialog/Dialog/ButtonBox/Ok/ButtonOk").GetComponent<Button>().onClick.Invoke(); }
 
@@ -582,30 +562,7 @@ namespace Game.Tests
 		static GameObject Make(Transform parent, params string[] lines)
 		{
 			GameObject last = null;
-			foreach (var line in lines)
-			{
-				string[] parts = line.Split(':');
-				var node = parent;
-				foreach (var name in parts[0].Split('/'))
-				{
-					var next = node == null ? null : node.Find(name);
-					if (next == null)
-					{
-						var go = new GameObject(name);
-						go.AddComponent<RectTransform>();
-						go.transform.SetParent(node, false);
-						next = go.transform;
-					}
-					node = next;
-				}
-				if (parts.Length > 1)
-					foreach (var type in parts[1].Split(','))
-					{
-						var t = typeof(MainSystem).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetTypes().First(x => x.Name == type);
-						if (node.GetComponent(t) == null) node.gameObject.AddComponent(t);
-					}
-				last = node.gameObject;
-			}
+			foreach (var line in lines) last = Place(parent, line).gameObject;
 			return last;
 		}
 
@@ -634,10 +591,10 @@ namespace Game.Tests
 			var scroll = root.transform.Find("Scroll").GetComponent<InfiniteScroll>();
 			var row = scroll.transform.Find("RectItemBase").GetComponent<NoticeInfoListItem>();
 			scroll.RectItemBase = row.GetComponent<RectTransform>();
-			Set(menu, "_infiniteScroll", scroll);
-			Set(row, "_notice", menu);
-			foreach (var f in new[] { "_messageIcon", "_dateText", "_titleText", "_unreadIcon" }) Set(row, f, row.transform.Find(f).GetComponent(f.EndsWith("Text") ? typeof(Text) : typeof(Image)));
-			Set(row, "_iconSprites", Sprites("news", 3));
+			SetField(menu, "_infiniteScroll", scroll);
+			SetField(row, "_notice", menu);
+			foreach (var f in new[] { "_messageIcon", "_dateText", "_titleText", "_unreadIcon" }) SetField(row, f, row.transform.Find(f).GetComponent(f.EndsWith("Text") ? typeof(Text) : typeof(Image)));
+			SetField(row, "_iconSprites", Sprites("news", 3));
 			root.SetActive(true);
 			return menu;
 		}
@@ -654,20 +611,20 @@ namespace Game.Tests
 			var row = scroll.transform.Find("RectItemBase").GetComponent<PresentInfoListItem>();
 			scroll.RectItemBase = row.GetComponent<RectTransform>();
 			row.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 100);
-			Set(menu, "_infiniteScroll", scroll);
-			foreach (var f in new[] { "_scrollBar", "_noticeText", "_noPresentsText" }) Set(menu, f, root.transform.Find(f).gameObject);
-			Set(menu, "_acceptButton", root.transform.Find("_acceptButton").GetComponent<Button>());
-			Set(menu, "_presentDetailDialog", root.GetComponentInChildren<PresentDetailDialog>(true));
-			Set(menu, "_presentAcceptAllDialog", root.GetComponentInChildren<PresentAcceptAllDialog>(true));
-			Set(menu, "_presentResultDialog", root.GetComponentInChildren<PresentResultDialog>(true));
-			Set(menu, "_presentWarningDialog", root.GetComponentInChildren<PresentWarningDialog>(true));
-			Set(root.GetComponentInChildren<PresentDetailDialog>(true), "_presentMenu", menu);
-			Set(root.GetComponentInChildren<PresentAcceptAllDialog>(true), "_presentMenu", menu);
-			Set(row, "_presentMenu", menu);
-			Set(row, "_presentIcon", row.transform.Find("_presentIcon").GetComponent<Image>());
-			Set(row, "_dateText", row.transform.Find("_dateText").GetComponent<Text>());
-			Set(row, "_titleText", row.transform.Find("_titleText").GetComponent<Text>());
-			Set(row, "_icons", Sprites("present", 4));
+			SetField(menu, "_infiniteScroll", scroll);
+			foreach (var f in new[] { "_scrollBar", "_noticeText", "_noPresentsText" }) SetField(menu, f, root.transform.Find(f).gameObject);
+			SetField(menu, "_acceptButton", root.transform.Find("_acceptButton").GetComponent<Button>());
+			SetField(menu, "_presentDetailDialog", root.GetComponentInChildren<PresentDetailDialog>(true));
+			SetField(menu, "_presentAcceptAllDialog", root.GetComponentInChildren<PresentAcceptAllDialog>(true));
+			SetField(menu, "_presentResultDialog", root.GetComponentInChildren<PresentResultDialog>(true));
+			SetField(menu, "_presentWarningDialog", root.GetComponentInChildren<PresentWarningDialog>(true));
+			SetField(root.GetComponentInChildren<PresentDetailDialog>(true), "_presentMenu", menu);
+			SetField(root.GetComponentInChildren<PresentAcceptAllDialog>(true), "_presentMenu", menu);
+			SetField(row, "_presentMenu", menu);
+			SetField(row, "_presentIcon", row.transform.Find("_presentIcon").GetComponent<Image>());
+			SetField(row, "_dateText", row.transform.Find("_dateText").GetComponent<Text>());
+			SetField(row, "_titleText", row.transform.Find("_titleText").GetComponent<Text>());
+			SetField(row, "_icons", Sprites("present", 4));
 			root.SetActive(true);
 			return menu;
 		}
@@ -744,7 +701,7 @@ namespace Game.Tests
 			var scroll = prefab.transform.Find(list + "InfinitScrollHorizontal/ScrollMask/Scroll Content").GetComponent<InfiniteScroll>();
 			scroll.RectItemBase = prefab.transform.Find(row).GetComponent<RectTransform>();
 			scroll.direction = InfiniteScroll.Direction.Horizontal;
-			Set(prefab.transform.Find(row).GetComponent<ItemPurchaseInfo>(), "_stoneImageList", Sprites("shop_stone_0", 6));
+			SetField(prefab.transform.Find(row).GetComponent<ItemPurchaseInfo>(), "_stoneImageList", Sprites("shop_stone_0", 6));
 			return prefab;
 		}
 
@@ -755,8 +712,8 @@ namespace Game.Tests
 				Make(prefab.transform, "ItemInfo/Item/Item" + i + "/ImageIcon:Image", "ItemInfo/Item/Item" + i + "/TextItemName:Text", "ItemInfo/Item/Item" + i + "/ImageItemNumBg/TextItemNum:Text");
 			foreach (var s in new[] { "Now", "Pay" })
 				Make(prefab.transform, "PriceInfo/" + s + "/ImageItemNumBg/ImageIcon:Image", "PriceInfo/" + s + "/ImageItemNumBg/TextNum:Text");
-			Set(prefab.GetComponent<PurchaseConfirmPanel>(), "ProductIcons", Sprites("product", 16));
-			Set(prefab.GetComponent<PurchaseConfirmPanel>(), "PayIcons", Sprites("pay", 8));
+			SetField(prefab.GetComponent<PurchaseConfirmPanel>(), "ProductIcons", Sprites("product", 16));
+			SetField(prefab.GetComponent<PurchaseConfirmPanel>(), "PayIcons", Sprites("pay", 8));
 			return prefab;
 		}
 
@@ -789,8 +746,8 @@ namespace Game.Tests
 			foreach (var row in Rows<ItemGachaInfo>(UnityEngine.Object.FindObjectOfType<Gacha>()._infiniteScroll.transform))
 				foreach (var b in row.GetComponentsInChildren<GachaButton>())
 				{
-					var g = (MasterDataModel.MstGachaData)Get(b, "_gachaData");
-					var c = (MasterDataModel.GachaCategory)Get(b, "_gachaCategory");
+					var g = (MasterDataModel.MstGachaData)GetField<object>(b, "_gachaData");
+					var c = (MasterDataModel.GachaCategory)GetField<object>(b, "_gachaCategory");
 					if (g != null && c != null && g.gacha_id == gachaId && c.category_id == categoryId) return b;
 				}
 			throw new InvalidOperationException("no button for gacha " + gachaId + " category " + categoryId);
@@ -804,7 +761,7 @@ namespace Game.Tests
 				case "RootMenu":
 					// The banner carousel runs sideways, one banner 600 wide; an index icon's light starts off.
 					var bannerList = UnityEngine.Object.FindObjectOfType<EventBannerList>();
-					((GameObject)Get(bannerList, "_IndexBase")).transform.Find("ImageOn").gameObject.SetActive(false);
+					((GameObject)GetField<object>(bannerList, "_IndexBase")).transform.Find("ImageOn").gameObject.SetActive(false);
 					var bannerScroll = bannerList.GetComponentInChildren<InfiniteScroll>();
 					bannerScroll.direction = InfiniteScroll.Direction.Horizontal;
 					bannerScroll.RectItemBase.sizeDelta = new Vector2(600, 200);
@@ -812,30 +769,30 @@ namespace Game.Tests
 				case "common":
 					// The chip shop's item list and confirmation panel are prefabs in the purchase dialog's inspector.
 					var purchase = UnityEngine.Object.FindObjectOfType<PurchaseDialog>();
-					Set(purchase, "_purchaseItemListPrefab", PurchaseItemListPrefab());
-					Set(purchase, "_purchaseConfirmPrefab", PurchaseConfirmPrefab());
+					SetField(purchase, "_purchaseItemListPrefab", PurchaseItemListPrefab());
+					SetField(purchase, "_purchaseConfirmPrefab", PurchaseConfirmPrefab());
 					break;
 				case "Gacha":
 					var gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
-					Set(gacha, "_resourceIcons", Sprites("resource", 7));
-					Set(gacha, "playGachaResultDataPrefab", Make(Prefabs().transform, "PlayGachaResultData:PlayGachaResultData"));
+					SetField(gacha, "_resourceIcons", Sprites("resource", 7));
+					SetField(gacha, "playGachaResultDataPrefab", Make(Prefabs().transform, "PlayGachaResultData:PlayGachaResultData"));
 					var row = gacha._infiniteScroll.RectItemBase.GetComponent<ItemGachaInfo>();
-					Set(row, "_gachaButtons", row.GetComponentsInChildren<GachaButton>());
+					SetField(row, "_gachaButtons", row.GetComponentsInChildren<GachaButton>());
 					break;
 				case "GachaAnim":
 					var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
-					Set(anim, "_craneImages", Sprites("crane", 2));
-					Set(anim, "_craneArmImages", Sprites("arm", 2));
-					Set(anim, "_gachaStageBgs", Sprites("stage", 6));
-					Set(anim, "_dollItems", new[] { Make(anim.transform, "DollItem") });
-					Set(anim, "_partsItems", new[] { Make(anim.transform, "PartsItem") });
+					SetField(anim, "_craneImages", Sprites("crane", 2));
+					SetField(anim, "_craneArmImages", Sprites("arm", 2));
+					SetField(anim, "_gachaStageBgs", Sprites("stage", 6));
+					SetField(anim, "_dollItems", new[] { Make(anim.transform, "DollItem") });
+					SetField(anim, "_partsItems", new[] { Make(anim.transform, "PartsItem") });
 					break;
 				case "GachaAnimResult":
 					var result = UnityEngine.Object.FindObjectOfType<GachaAnimResult>();
-					Set(result, "_boxes", Sprites("box", 6));
-					Set(result, "_separateMaterial", new Material(Shader.Find("UI/Default")));
-					Set(result, "_images", new[] { Make(result.transform, "Image0:Image").GetComponent<Image>(), Make(result.transform, "Image1:Image").GetComponent<Image>() });
-					Set(result, "_stars", Enumerable.Range(0, 7).Select(i => Make(result.transform, "Star" + i)).ToArray());
+					SetField(result, "_boxes", Sprites("box", 6));
+					SetField(result, "_separateMaterial", new Material(Shader.Find("UI/Default")));
+					SetField(result, "_images", new[] { Make(result.transform, "Image0:Image").GetComponent<Image>(), Make(result.transform, "Image1:Image").GetComponent<Image>() });
+					SetField(result, "_stars", Enumerable.Range(0, 7).Select(i => Make(result.transform, "Star" + i)).ToArray());
 					break;
 			}
 		}

@@ -111,30 +111,9 @@ namespace Game.Tests
 		/// <summary>An object under a parent from lines "path:Script,Script" (the first line is the object itself), as the host lays out a scene.</summary>
 		static GameObject Make(Transform parent, params string[] lines)
 		{
-			GameObject root = null;
-			foreach (var line in lines)
-			{
-				var parts = line.Split(':');
-				Transform node = root == null ? parent : root.transform;
-				foreach (var name in parts[0].Split('/'))
-				{
-					var next = node.Find(name);
-					if (next == null)
-					{
-						var go = new GameObject(name);
-						go.AddComponent<RectTransform>();
-						go.transform.SetParent(node, false);
-						next = go.transform;
-					}
-					node = next;
-				}
-				if (root == null) root = node.gameObject;
-				if (parts.Length > 1)
-					foreach (var type in parts[1].Split(','))
-						node.gameObject.AddComponent(typeof(PuzzleMenu).Assembly.GetType(type) ?? typeof(GameObject).Assembly.GetTypes().FirstOrDefault(t => t.Name == type)
-							?? typeof(uTools.uTweenColor).Assembly.GetTypes().First(t => t.Name == type));
-			}
-			return root;
+			var root = Place(parent, lines[0]);
+			foreach (var line in lines.Skip(1)) Place(root, line);
+			return root.gameObject;
 		}
 
 		/// <summary>No exception on this screen; what the home screen's loads left running throw after it is left is their own.</summary>

@@ -94,26 +94,6 @@ namespace Game.Tests
 			return scripts;
 		}
 
-		static void Set(object target, string field, object value)
-		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(target, value); return; }
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
-		}
-
-		static T Get<T>(object target, string field)
-		{
-			for (var t = target.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return (T)f.GetValue(target);
-			}
-			throw new MissingFieldException(target.GetType().Name, field);
-		}
-
 		static List<Sprite> Sprites(int n)
 		{
 			return Enumerable.Range(0, n).Select(i => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f))).ToList();
@@ -145,8 +125,8 @@ namespace Game.Tests
 				MakeScene(AdvScene(), scene =>
 				{
 					var adv = story = scene.OfType<Adventure>().First();
-					Set(adv, "useBackLog", true);
-					Set(adv, "useBackGroundChange", true);
+					SetField(adv, "useBackLog", true);
+					SetField(adv, "useBackGroundChange", true);
 					adv._AdvTitle._TitleSprite = Sprites(7);
 					scene.OfType<AdvMessage>().First()._nameSprites = Sprites(3);
 					((RectTransform)adv.transform.Find("CanvasUI")).sizeDelta = new Vector2(1280, 720);
@@ -430,8 +410,8 @@ namespace Game.Tests
 		{
 			return MakeScene(new[] { "Logo:LogoWindow" }, scene =>
 			{
-				Set(scene[0], "PlayOnAwake", true);
-				Get<UnityEngine.Events.UnityEvent>(scene[0], "NextEvent").AddListener(() => next());
+				SetField(scene[0], "PlayOnAwake", true);
+				GetField<UnityEngine.Events.UnityEvent>(scene[0], "NextEvent").AddListener(() => next());
 			}).OfType<LogoWindow>().First();
 		}
 
@@ -440,7 +420,7 @@ namespace Game.Tests
 		{
 			int fired = 0;
 			var logo = Splash(() => fired++);
-			var group = Get<CanvasGroup>(logo, "Group");
+			var group = GetField<CanvasGroup>(logo, "Group");
 			EngineLoop.RunFrames(60);
 			Assert.Equal(1f, group.alpha);
 			EngineLoop.RunFrames(30);
@@ -460,7 +440,7 @@ namespace Game.Tests
 			Input.SetMouseButton(0, false);
 			EngineLoop.Frame();
 			Assert.Equal(1, cut);
-			Assert.Equal(0f, Get<CanvasGroup>(tapped, "Group").alpha);
+			Assert.Equal(0f, GetField<CanvasGroup>(tapped, "Group").alpha);
 			Assert.False(tapped.gameObject.activeSelf);
 		}
 

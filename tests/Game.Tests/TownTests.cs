@@ -756,15 +756,6 @@ namespace Game.Tests
 			}
 		}
 
-		static void SetField(object o, string name, object value)
-		{
-			for (var t = o.GetType(); t != null; t = t.BaseType)
-			{
-				var f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) { f.SetValue(o, value); return; }
-			}
-			throw new MissingFieldException(o.GetType().Name, name);
-		}
 
 		/// <summary>The doll's art as its bundle "ingame/chara/&lt;prefab&gt;" ships it: a data holder with its cut-in textures.</summary>
 		static void ShipDollArt(string prefab)
