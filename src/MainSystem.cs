@@ -30,14 +30,6 @@ public class MainSystem : SingletonMonoBehaviour<MainSystem>
 		return url.EndsWith("/") ? url : url + "/";
 	}
 
-	/// <summary>
-	/// "init" と共に消えるので、エラーでタイトル（"init"）へ戻るたびに起動処理（バージョン確認）をやり直す
-	/// </summary>
-	public MainSystem()
-	{
-		m_DontDestroyFlag = false;
-	}
-
 	protected override void initOnAwake()
 	{
 		Loaded = false;

@@ -21,7 +21,7 @@ namespace Host
 		/// </summary>
 		public static readonly Dictionary<string, string[]> Content = new Dictionary<string, string[]>
 		{
-			{ "init", new[] { "CommonLoader:CommonLoader", "MainSystem:MainSystem", "StartupSceneLoader:StartupSceneLoaderScript" } },
+			{ "init", new[] { "CommonLoader:CommonLoader", "MainSystem:MainSystem(m_DontDestroyFlag=False)", "StartupSceneLoader:StartupSceneLoaderScript" } },
 			{ "common", new[] {
 				"Common/SceneChangeManager:SceneChangeManager",
 				"Common/UI:UIManager", "Common/UI/CommonHeader:CommonHeader", "Common/UI/CommonFooter:CommonFooter",
