@@ -9,7 +9,7 @@ namespace UnityEngine.UI
 	/// Scrolls content inside a view (viewport, else its own rectangle). Positions and bounds are taken in the view's
 	/// space from the rectangles as the stand-in lays them out; onValueChanged fires in LateUpdate when the content moved.
 	/// </summary>
-	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler, IScrollHandler
+	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IEndDragHandler, IDragHandler
 	{
 		public enum MovementType { Unrestricted, Elastic, Clamped }
 		[Serializable] public class ScrollRectEvent : UnityEvent<Vector2> { }
@@ -21,7 +21,6 @@ namespace UnityEngine.UI
 		[SerializeField] float m_Elasticity = 0.1f;
 		[SerializeField] bool m_Inertia = true;
 		[SerializeField] float m_DecelerationRate = 0.135f;
-		[SerializeField] float m_ScrollSensitivity = 1f;
 		[SerializeField] RectTransform m_Viewport;
 		[SerializeField] Scrollbar m_HorizontalScrollbar;
 		[SerializeField] Scrollbar m_VerticalScrollbar;
@@ -37,7 +36,6 @@ namespace UnityEngine.UI
 		public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
 		public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
 		public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-		public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
 		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Vector2 velocity { get { return velocityNow; } set { velocityNow = value; } }
@@ -227,17 +225,6 @@ namespace UnityEngine.UI
 				if (offset.y != 0f) target.y -= RubberDelta(offset.y, view.size.y);
 			}
 			SetContentAnchoredPosition(target);
-		}
-		public virtual void OnScroll(PointerEventData data)
-		{
-			if (!IsActive()) return;
-			Vector2 delta = data.scrollDelta;
-			delta.y *= -1f;
-			if (m_Vertical && !m_Horizontal) { if (Math.Abs(delta.x) > Math.Abs(delta.y)) delta.y = delta.x; delta.x = 0f; }
-			if (m_Horizontal && !m_Vertical) { if (Math.Abs(delta.y) > Math.Abs(delta.x)) delta.x = delta.y; delta.y = 0f; }
-			var position = m_Content.anchoredPosition + delta * m_ScrollSensitivity;
-			if (m_MovementType == MovementType.Clamped) position += CalculateOffset(position - m_Content.anchoredPosition);
-			SetContentAnchoredPosition(position);
 		}
 		static float RubberDelta(float overStretching, float viewSize)
 		{

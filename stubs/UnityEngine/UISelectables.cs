@@ -40,7 +40,7 @@ namespace UnityEngine.UI
 	}
 
 	/// <summary>A control that can be interactable, pressed and selected; its colours and transition are held, not drawn.</summary>
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, ISelectHandler, IDeselectHandler
 	{
 		public enum Transition { None, ColorTint, SpriteSwap, Animation }
 
@@ -48,8 +48,6 @@ namespace UnityEngine.UI
 		[SerializeField] ColorBlock m_Colors = ColorBlock.defaultColorBlock;
 		[SerializeField] bool m_Interactable = true;
 		[SerializeField] Graphic m_TargetGraphic;
-		bool pointerInside, pointerDown, hasSelection;
-		internal override void ResetClone() { base.ResetClone(); pointerInside = pointerDown = hasSelection = false; }
 
 		public Transition transition { get { return m_Transition; } set { m_Transition = value; } }
 		public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; } }
@@ -82,10 +80,6 @@ namespace UnityEngine.UI
 			}
 			return true;
 		}
-		protected bool IsPressed() { return IsActive() && pointerDown && pointerInside; }
-		protected bool IsHighlighted() { return IsActive() && IsInteractable() && (pointerInside || hasSelection) && !pointerDown; }
-
-		protected override void OnDisable() { pointerInside = pointerDown = hasSelection = false; base.OnDisable(); }
 
 		public virtual void Select()
 		{
@@ -99,16 +93,9 @@ namespace UnityEngine.UI
 			if (eventData.button != PointerEventData.InputButton.Left) return;
 			var es = EventSystem.current;
 			if (IsInteractable() && es != null) es.SetSelectedGameObject(gameObject, eventData);
-			pointerDown = true;
 		}
-		public virtual void OnPointerUp(PointerEventData eventData)
-		{
-			if (eventData.button == PointerEventData.InputButton.Left) pointerDown = false;
-		}
-		public virtual void OnPointerEnter(PointerEventData eventData) { pointerInside = true; }
-		public virtual void OnPointerExit(PointerEventData eventData) { pointerInside = false; }
-		public virtual void OnSelect(BaseEventData eventData) { hasSelection = true; }
-		public virtual void OnDeselect(BaseEventData eventData) { hasSelection = false; }
+		public virtual void OnSelect(BaseEventData eventData) { }
+		public virtual void OnDeselect(BaseEventData eventData) { }
 	}
 
 	/// <summary>A click (left button) invokes onClick when the button is active, enabled and interactable.</summary>
