@@ -70,7 +70,6 @@ namespace BestHTTP
 		public string Message { get; private set; }
 		public Dictionary<string, List<string>> Headers { get; private set; }
 		public bool IsSuccess { get { return StatusCode >= 200 && StatusCode < 300 || StatusCode == 304; } }
-		public byte[] Data { get { return data; } }
 		public string DataAsText { get { return System.Text.Encoding.UTF8.GetString(data); } }
 		/// <summary>No image decoding here: a blank texture.</summary>
 		public Texture2D DataAsTexture2D { get { return new Texture2D(4, 4); } }

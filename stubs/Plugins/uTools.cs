@@ -43,9 +43,6 @@ namespace uTools
 			get { if (mRect == null) mRect = transform as RectTransform; return mRect; }
 		}
 
-		/// <summary>The current position along the tween, 0 at `from` and 1 at `to`.</summary>
-		public float tweenFactor { get { return factor; } }
-
 		void Update()
 		{
 			float dt = Time.deltaTime;

@@ -32,11 +32,6 @@ namespace UnityEngine
 			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
 			return Pixels[y * width + x];
 		}
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= width || y >= height) return;
-			Pixels[y * width + x] = color;
-		}
 		public void Apply() { }
 
 		/// <summary>Takes the size from a PNG or JPEG header; the pixels are not decoded and stay blank.</summary>
@@ -186,13 +181,10 @@ namespace UnityEngine
 		public Vector3[] vertices { get { return (Vector3[])verts.Clone(); } set { verts = value == null ? new Vector3[0] : (Vector3[])value.Clone(); } }
 		public Vector2[] uv { get { return (Vector2[])uvs.Clone(); } set { uvs = value == null ? new Vector2[0] : (Vector2[])value.Clone(); } }
 		public int[] triangles { get { return (int[])tris.Clone(); } set { tris = value == null ? new int[0] : (int[])value.Clone(); } }
-		public Vector3[] normals { get { return (Vector3[])norms.Clone(); } }
 		public Bounds bounds { get; set; }
 		public int blendShapeCount { get { return blendShapes.Count; } }
 		public string GetBlendShapeName(int index) { return blendShapes[index]; }
 		public int GetBlendShapeIndex(string name) { return blendShapes.IndexOf(name); }
-		/// <summary>Adds a blend shape by name (the frame data is not kept).</summary>
-		public void AddBlendShapeFrame(string name, float weight, Vector3[] deltaVertices, Vector3[] deltaNormals, Vector3[] deltaTangents) { if (!blendShapes.Contains(name)) blendShapes.Add(name); }
 
 		public void RecalculateNormals()
 		{
@@ -227,8 +219,6 @@ namespace UnityEngine
 
 	public class AssetBundleManifest : Object
 	{
-		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
-		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
 	}
 
 	/// <summary>A bundle is a folder on this machine: an asset is an object shipped under its name (Shipped), else the file named as the asset (any extension) where one is shipped, else a blank placeholder.</summary>
@@ -240,10 +230,6 @@ namespace UnityEngine
 		public static readonly Dictionary<string, Object> Shipped = new Dictionary<string, Object>();
 
 		public static AssetBundle LoadFromFile(string path) { return new AssetBundle { folder = path, name = Path.GetFileName(path ?? "") }; }
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-		{
-			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path), done = true };
-		}
 
 		string FindFile(string asset)
 		{

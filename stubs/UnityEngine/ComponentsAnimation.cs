@@ -98,11 +98,7 @@ namespace UnityEngine
 
 		T GetParam<T>(string name) { return parameters.TryGetValue(name, out var v) && v is T t ? t : default(T); }
 		public void SetTrigger(string name) { parameters[name] = true; }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
 		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return GetParam<bool>(name); }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return GetParam<int>(name); }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return GetParam<float>(name); }
 
@@ -169,13 +165,6 @@ namespace UnityEngine
 				if (s == null) states.Add(s = new AnimationState { name = name, wrapMode = wrapMode });
 				return s;
 			}
-		}
-
-		public void AddClip(AnimationClip newClip, string newName)
-		{
-			var s = this[newName];
-			s.clip = newClip;
-			s.wrapMode = newClip.wrapMode;
 		}
 
 		public bool isPlaying { get { return states.Any(s => s.playing); } }

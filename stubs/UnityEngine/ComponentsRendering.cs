@@ -99,7 +99,6 @@ namespace UnityEngine
 		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetVertexCount(int count) { positionCount = count; }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
-		public Vector3 GetPosition(int index) { return points[index]; }
 		internal override Component CloneComponent()
 		{
 			var c = (LineRenderer)base.CloneComponent();

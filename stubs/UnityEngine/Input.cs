@@ -11,9 +11,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 deltaPosition { get; set; }
 		public TouchPhase phase { get; set; }
-		public int tapCount { get; set; }
 	}
 
 	/// <summary>The pointer is whatever the host or a test last set; nothing reads a real device.</summary>
@@ -26,7 +24,6 @@ namespace UnityEngine
 		public static Vector2 mouseScrollDelta { get; set; }
 		public static Touch[] touches { get; set; } = new Touch[0];
 		public static int touchCount { get { return touches.Length; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 
 		/// <summary>Presses or releases a mouse button; the Down/Up queries answer true during the next frame.</summary>
 		public static void SetMouseButton(int button, bool down)
@@ -121,7 +118,6 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
-		public int GetPersistentEventCount() { return 0; }
 	}
 
 	[Serializable]

@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object
@@ -22,8 +21,6 @@ namespace UnityEngine
 		public string name { get { return GetName(); } set { SetName(value ?? ""); } }
 		internal virtual string GetName() { return objName; }
 		internal virtual void SetName(string value) { objName = value; }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return id; }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -301,9 +298,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-		public static GameObject FindWithTag(string tag) { return All.FirstOrDefault(g => !g.destroyed && g.activeInHierarchy && g.tag == tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return FindWithTag(tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return All.Where(g => !g.destroyed && g.activeInHierarchy && g.tag == tag).ToArray(); }
 
 		internal override void DestroyNow()
 		{
@@ -495,8 +489,6 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout { get; set; }
-
 		public Coroutine StartCoroutine(IEnumerator routine) { return EngineLoop.StartCoroutine(this, routine); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value)
@@ -518,8 +510,6 @@ namespace UnityEngine
 		public void CancelInvoke(string methodName) { EngineLoop.CancelInvoke(this, methodName); }
 		public bool IsInvoking() { return EngineLoop.IsInvoking(this, null); }
 		public bool IsInvoking(string methodName) { return EngineLoop.IsInvoking(this, methodName); }
-
-		public static void print(object message) { Console.WriteLine(message); }
 
 		internal override void OnDisabled() { if (!gameObject.activeInHierarchy) StopAllCoroutines(); }
 		internal override void DestroyComponent()

@@ -15,9 +15,6 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get { return unscaledTime; } }
-		public static float timeSinceLevelLoad { get { return time; } }
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-		public static float smoothDeltaTime { get { return deltaTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeScale { get { return scale; } set { scale = Math.Max(0f, value); } }
 
@@ -74,7 +71,6 @@ namespace UnityEngine
 		internal bool done;
 		public bool isDone { get { return done; } }
 		public float progress { get { return done ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
 		public int priority { get; set; }
 	}
 
@@ -97,20 +93,15 @@ namespace UnityEngine
 			}
 			set { dataPath = value; }
 		}
-		public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
 		public static string streamingAssetsPath { get { return Path.Combine(persistentDataPath, "StreamingAssets"); } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static string version { get { return "1.6.3"; } }
-		public static SystemLanguage systemLanguage { get { return SystemLanguage.Japanese; } }
-		public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
 		public static string loadedLevelName { get { return SceneManagement.SceneManager.GetActiveScene().name; } }
 
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
-		internal static void RaiseLog(string c, string s, LogType t) { logMessageReceived?.Invoke(c, s, t); }
 
 		/// <summary>URLs the program asked the platform to open (no browser here).</summary>
 		public static readonly List<string> OpenedURLs = new List<string>();
@@ -121,12 +112,9 @@ namespace UnityEngine
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		public static void LoadLevelAdditive(string name) { SceneManagement.SceneManager.LoadScene(name, SceneManagement.LoadSceneMode.Additive); }
 		public static AsyncOperation LoadLevelAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name); }
-		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return SceneManagement.SceneManager.LoadSceneAsync(name, SceneManagement.LoadSceneMode.Additive); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum SystemLanguage { English = 10, Japanese = 22 }
-	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum LogType { Error, Assert, Warning, Log, Exception }
 
 	/// <summary>PlayerPrefs persisted as a file in Application.persistentDataPath.</summary>
@@ -158,7 +146,6 @@ namespace UnityEngine
 		internal static void Reload() { values = null; }
 		public static void SetInt(string key, int value) { Set(key, "i" + value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, "f" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Set(key, "s" + value); }
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			return Values.TryGetValue(key, out var v) && v[0] == 'i' ? int.Parse(v.Substring(1), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
@@ -171,9 +158,6 @@ namespace UnityEngine
 		{
 			return Values.TryGetValue(key, out var v) && v[0] == 's' ? v.Substring(1) : defaultValue;
 		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 	}
 
 	public static class Screen
@@ -182,7 +166,6 @@ namespace UnityEngine
 		public static int height { get; set; } = 720;
 		public static float dpi { get; set; } = 320f;
 		public static bool fullScreen { get; set; } = true;
-		public static int sleepTimeout { get; set; }
 		public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
 	}
 
@@ -205,8 +188,6 @@ namespace UnityEngine.SceneManagement
 		readonly string sceneName;
 		internal Scene(string name) { sceneName = name; }
 		public string name { get { return sceneName; } }
-		public bool IsValid() { return sceneName != null; }
-		public bool isLoaded { get { return sceneName != null; } }
 	}
 
 	/// <summary>Scene content is not written: a loaded scene is empty. A single load destroys what is not kept.</summary>
@@ -233,13 +214,6 @@ namespace UnityEngine.SceneManagement
 			var op = new AsyncOperation();
 			EngineLoop.AtEndOfFrame(() => DoLoad(name, mode, op));
 			return op;
-		}
-		public static AsyncOperation UnloadSceneAsync(string name)
-		{
-			loaded.Remove(name);
-			foreach (var go in GameObject.All.ToList())
-				if (go.transform.parent == null && go.sceneName == name) Object.Destroy(go);
-			return new AsyncOperation { done = true };
 		}
 
 		static void DoLoad(string name, LoadSceneMode mode, AsyncOperation op)

@@ -68,9 +68,6 @@ namespace UnityEngine
 			l.Insert(Math.Max(0, Math.Min(index, l.Count)), this);
 		}
 		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-		public void DetachChildren() { foreach (var c in new List<Transform>(children)) c.SetParent(null); }
-		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentTr) if (t == p) return true; return false; }
 
 		public Transform Find(string n)
 		{
@@ -125,8 +122,6 @@ namespace UnityEngine
 			return new Vector3(localScl.x == 0 ? 0 : r.x / localScl.x, localScl.y == 0 ? 0 : r.y / localScl.y, localScl.z == 0 ? 0 : r.z / localScl.z);
 		}
 		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-		public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
 
 		public void Translate(Vector3 t) { Translate(t, Space.Self); }
 		public void Translate(Vector3 t, Space relativeTo)
@@ -149,12 +144,6 @@ namespace UnityEngine
 			var q = Quaternion.AngleAxis(angle, axis);
 			if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
 		}
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			var q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
 		public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
@@ -163,8 +152,6 @@ namespace UnityEngine
 			var d = worldPosition - position;
 			if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d, worldUp);
 		}
-		public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
-		public bool hasChanged { get; set; }
 		static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 	}
 
@@ -175,7 +162,6 @@ namespace UnityEngine
 		public Vector2 pivot = new Vector2(0.5f, 0.5f);
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
 
-		public enum Edge { Left, Right, Top, Bottom }
 		public enum Axis { Horizontal, Vertical }
 
 		public Vector2 anchoredPosition
@@ -198,10 +184,6 @@ namespace UnityEngine
 		{
 			get { return anchoredPosition + new Vector2(sizeDelta.x * (1 - pivot.x), sizeDelta.y * (1 - pivot.y)); }
 			set { var d = value - offsetMax; sizeDelta += d; anchoredPosition += new Vector2(d.x * pivot.x, d.y * pivot.y); }
-		}
-		public void SetSizeWithCurrentAnchors(Axis axis, float size)
-		{
-			if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
 		}
 		public void GetWorldCorners(Vector3[] corners)
 		{

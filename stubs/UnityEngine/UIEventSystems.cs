@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
 		protected virtual void OnDisable() { }
 		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
-		public bool IsDestroyed() { return this == null; }
 	}
 
 	public interface IEventSystemHandler { }
@@ -41,11 +40,6 @@ namespace UnityEngine.EventSystems
 	{
 		readonly EventSystem system;
 		public BaseEventData(EventSystem eventSystem) { system = eventSystem; }
-		public GameObject selectedObject
-		{
-			get { return system == null ? null : system.currentSelectedGameObject; }
-			set { if (system != null) system.SetSelectedGameObject(value, this); }
-		}
 	}
 
 	public struct RaycastResult
@@ -56,7 +50,6 @@ namespace UnityEngine.EventSystems
 		public int index;
 		public Vector3 worldPosition;
 		public Vector2 screenPosition;
-		public bool isValid { get { return gameObject != null; } }
 	}
 
 	/// <summary>A pointer event: where, which button, and which objects it entered, pressed and dragged.</summary>
@@ -67,25 +60,9 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
 		public GameObject pointerEnter { get; set; }
-		GameObject press;
-		public GameObject lastPress { get; private set; }
-		public GameObject pointerPress
-		{
-			get { return press; }
-			set { if (press != value) { lastPress = press; press = value; } }
-		}
-		public GameObject rawPointerPress { get; set; }
-		public GameObject pointerDrag { get; set; }
-		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
-		public List<GameObject> hovered = new List<GameObject>();
-		public bool eligibleForClick { get; set; }
 		public int pointerId { get; set; } = -1;
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
-		public int clickCount { get; set; }
 		public bool useDragThreshold { get; set; } = true;
 		public bool dragging { get; set; }
 		public InputButton button { get; set; }

@@ -1,22 +1,17 @@
 // Stand-in for Unity's UI canvas and graphics (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, text enums, Graphic, Image, RawImage, Text, GraphicRaycaster): they hold colour, sprite, text and settings; nothing is drawn.
 using System.Linq;
-using System.Text.RegularExpressions;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum HorizontalWrapMode { Wrap, Overflow }
-	public enum VerticalWrapMode { Truncate, Overflow }
 
 	/// <summary>The root of a UI tree; it holds how and in what order it would draw.</summary>
 	public sealed class Canvas : Behaviour
 	{
 		public RenderMode renderMode { get; set; }
 		public Camera worldCamera { get; set; }
-		public bool overrideSorting { get; set; }
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 		public float scaleFactor { get; set; } = 1f;
@@ -39,7 +34,6 @@ namespace UnityEngine
 		public void SetColor(Color color) { tint = color; }
 		public Color GetColor() { return tint; }
 		public void SetAlpha(float alpha) { tint.a = alpha; }
-		public float GetAlpha() { return tint.a; }
 	}
 
 	/// <summary>Screen and rectangle conversions: with no camera (a screen-space overlay canvas) screen pixels are world units; with one, its projection is used.</summary>
@@ -152,36 +146,25 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic
 	{
-		[SerializeField] bool m_Maskable = true;
-		public bool maskable { get { return m_Maskable; } set { m_Maskable = value; } }
 	}
 
 	/// <summary>A sprite with its drawing settings (fill, type, aspect).</summary>
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
 		[SerializeField] Sprite m_Sprite;
 		Sprite m_OverrideSprite;
 		[SerializeField] Type m_Type = Type.Simple;
 		[SerializeField] bool m_PreserveAspect;
-		[SerializeField] bool m_FillCenter = true;
-		[SerializeField] FillMethod m_FillMethod = FillMethod.Radial360;
 		[SerializeField] float m_FillAmount = 1f;
-		[SerializeField] bool m_FillClockwise = true;
-		[SerializeField] int m_FillOrigin;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		/// <summary>Shown instead of sprite while set; reads as the sprite shown.</summary>
 		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
 		public Type type { get { return m_Type; } set { m_Type = value; } }
 		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
-		public bool fillCenter { get { return m_FillCenter; } set { m_FillCenter = value; } }
-		public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public bool fillClockwise { get { return m_FillClockwise; } set { m_FillClockwise = value; } }
-		public int fillOrigin { get { return m_FillOrigin; } set { m_FillOrigin = value; } }
 		public override Texture mainTexture
 		{
 			get { var s = overrideSprite; return s != null ? s.texture : whiteTexture; }
@@ -215,76 +198,25 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>A label: its string and font settings; preferred sizes are measured plainly (half an em for ASCII, one em for other characters, fontSize × lineSpacing a line).</summary>
+	/// <summary>A label: its string and font settings.</summary>
 	public class Text : MaskableGraphic
 	{
-		static readonly Regex richTag = new Regex("</?(b|i|color|size|material|quad)(=[^>]*)?( [^>]*)?>");
-
 		[SerializeField] Font m_Font;
 		[SerializeField] protected string m_Text = "";
 		[SerializeField] int m_FontSize = 14;
-		[SerializeField] FontStyle m_FontStyle = FontStyle.Normal;
 		[SerializeField] float m_LineSpacing = 1f;
-		[SerializeField] bool m_RichText = true;
 		[SerializeField] TextAnchor m_Alignment = TextAnchor.UpperLeft;
-		[SerializeField] bool m_BestFit;
-		[SerializeField] int m_MinSize = 10;
-		[SerializeField] int m_MaxSize = 40;
-		[SerializeField] HorizontalWrapMode m_HorizontalOverflow = HorizontalWrapMode.Wrap;
-		[SerializeField] VerticalWrapMode m_VerticalOverflow = VerticalWrapMode.Truncate;
 
 		/// <summary>Never null: setting null or "" gives "".</summary>
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
 		public Font font { get { return m_Font; } set { m_Font = value; } }
 		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
-		public FontStyle fontStyle { get { return m_FontStyle; } set { m_FontStyle = value; } }
 		public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
-		public bool supportRichText { get { return m_RichText; } set { m_RichText = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-		public bool resizeTextForBestFit { get { return m_BestFit; } set { m_BestFit = value; } }
-		public int resizeTextMinSize { get { return m_MinSize; } set { m_MinSize = value; } }
-		public int resizeTextMaxSize { get { return m_MaxSize; } set { m_MaxSize = value; } }
-		public HorizontalWrapMode horizontalOverflow { get { return m_HorizontalOverflow; } set { m_HorizontalOverflow = value; } }
-		public VerticalWrapMode verticalOverflow { get { return m_VerticalOverflow; } set { m_VerticalOverflow = value; } }
-
-		string Shown { get { return supportRichText ? richTag.Replace(m_Text, "") : m_Text; } }
-		float CharWidth(char c) { return (c < 128 ? 0.5f : 1f) * fontSize; }
-		float LineWidth(string line) { float w = 0f; foreach (var c in line) w += CharWidth(c); return w; }
-
-		/// <summary>The width of the widest line, unwrapped.</summary>
-		public virtual float preferredWidth
-		{
-			get { return m_Text.Length == 0 ? 0f : Shown.Split('\n').Max(l => LineWidth(l)); }
-		}
-		/// <summary>Lines (wrapped at the rectangle's width when horizontalOverflow is Wrap) × fontSize × lineSpacing.</summary>
-		public virtual float preferredHeight
-		{
-			get
-			{
-				if (m_Text.Length == 0) return 0f;
-				float limit = horizontalOverflow == HorizontalWrapMode.Wrap ? rectTransform.rect.width : float.MaxValue;
-				int lines = 0;
-				foreach (var line in Shown.Split('\n'))
-				{
-					lines++;
-					float w = 0f;
-					foreach (var c in line)
-					{
-						float cw = CharWidth(c);
-						if (w > 0f && w + cw > limit) { lines++; w = 0f; }
-						w += cw;
-					}
-				}
-				return lines * fontSize * lineSpacing;
-			}
-		}
 	}
 
 	/// <summary>Lets the EventSystem find the graphics of its canvas under the pointer.</summary>
 	public class GraphicRaycaster : UIBehaviour
 	{
-		public enum BlockingObjects { None = 0, TwoD = 1, ThreeD = 2, All = 3 }
-		public bool ignoreReversedGraphics { get; set; } = true;
-		public BlockingObjects blockingObjects { get; set; }
 	}
 }

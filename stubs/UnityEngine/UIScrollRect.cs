@@ -1,4 +1,4 @@
-// Stand-in for Unity's ScrollRect: content moved by drags, scroll wheel, inertia and normalised positions, computed for real from the rectangles, with its scrollbars kept in step.
+// Stand-in for Unity's ScrollRect: content moved by drags, inertia and normalised positions, computed for real from the rectangles, with its scrollbars kept in step.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -22,7 +22,6 @@ namespace UnityEngine.UI
 		[SerializeField] bool m_Inertia = true;
 		[SerializeField] float m_DecelerationRate = 0.135f;
 		[SerializeField] RectTransform m_Viewport;
-		[SerializeField] Scrollbar m_HorizontalScrollbar;
 		[SerializeField] Scrollbar m_VerticalScrollbar;
 		[SerializeField] ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -35,21 +34,10 @@ namespace UnityEngine.UI
 		public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
 		public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
 		public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-		public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
 		public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
 		public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public Vector2 velocity { get { return velocityNow; } set { velocityNow = value; } }
 
-		public Scrollbar horizontalScrollbar
-		{
-			get { return m_HorizontalScrollbar; }
-			set
-			{
-				if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalNormalizedPosition);
-				m_HorizontalScrollbar = value;
-				if (m_HorizontalScrollbar != null && isActiveAndEnabled) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalNormalizedPosition);
-			}
-		}
 		public Scrollbar verticalScrollbar
 		{
 			get { return m_VerticalScrollbar; }
@@ -66,12 +54,10 @@ namespace UnityEngine.UI
 		protected override void OnEnable()
 		{
 			base.OnEnable();
-			if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.AddListener(SetHorizontalNormalizedPosition);
 			if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.AddListener(SetVerticalNormalizedPosition);
 		}
 		protected override void OnDisable()
 		{
-			if (m_HorizontalScrollbar != null) m_HorizontalScrollbar.onValueChanged.RemoveListener(SetHorizontalNormalizedPosition);
 			if (m_VerticalScrollbar != null) m_VerticalScrollbar.onValueChanged.RemoveListener(SetVerticalNormalizedPosition);
 			isDragging = false;
 			velocityNow = Vector2.zero;
@@ -186,8 +172,6 @@ namespace UnityEngine.UI
 			if (m_Content.anchoredPosition != before) velocityNow = With(velocityNow, axis, 0f);
 		}
 
-		public virtual void StopMovement() { velocityNow = Vector2.zero; }
-
 		// --- pointer events ---
 
 		public virtual void OnInitializePotentialDrag(PointerEventData eventData)
@@ -290,11 +274,6 @@ namespace UnityEngine.UI
 		void UpdateScrollbars()
 		{
 			Box view = ViewBounds(), cont = ContentBounds();
-			if (m_HorizontalScrollbar != null)
-			{
-				m_HorizontalScrollbar.size = cont.size.x > 0f ? Mathf.Clamp01(view.size.x / cont.size.x) : 1f;
-				m_HorizontalScrollbar.SetValueWithoutNotify(horizontalNormalizedPosition);
-			}
 			if (m_VerticalScrollbar != null)
 			{
 				m_VerticalScrollbar.size = cont.size.y > 0f ? Mathf.Clamp01(view.size.y / cont.size.y) : 1f;

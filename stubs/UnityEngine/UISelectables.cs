@@ -13,15 +13,9 @@ namespace UnityEngine.UI
 		[SerializeField] Color m_NormalColor;
 		[SerializeField] Color m_HighlightedColor;
 		[SerializeField] Color m_PressedColor;
-		[SerializeField] Color m_DisabledColor;
-		[SerializeField] float m_ColorMultiplier;
-		[SerializeField] float m_FadeDuration;
 		public Color normalColor { get { return m_NormalColor; } set { m_NormalColor = value; } }
 		public Color highlightedColor { get { return m_HighlightedColor; } set { m_HighlightedColor = value; } }
 		public Color pressedColor { get { return m_PressedColor; } set { m_PressedColor = value; } }
-		public Color disabledColor { get { return m_DisabledColor; } set { m_DisabledColor = value; } }
-		public float colorMultiplier { get { return m_ColorMultiplier; } set { m_ColorMultiplier = value; } }
-		public float fadeDuration { get { return m_FadeDuration; } set { m_FadeDuration = value; } }
 		public static ColorBlock defaultColorBlock
 		{
 			get
@@ -30,10 +24,7 @@ namespace UnityEngine.UI
 				{
 					m_NormalColor = new Color(1f, 1f, 1f, 1f),
 					m_HighlightedColor = new Color(245f / 255f, 245f / 255f, 245f / 255f, 1f),
-					m_PressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f),
-					m_DisabledColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 128f / 255f),
-					m_ColorMultiplier = 1f,
-					m_FadeDuration = 0.1f
+					m_PressedColor = new Color(200f / 255f, 200f / 255f, 200f / 255f, 1f)
 				};
 			}
 		}
@@ -203,14 +194,6 @@ namespace UnityEngine.UI
 			}
 		}
 		public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return toggles.Where(t => t.isOn).ToList(); }
-		public void SetAllTogglesOff()
-		{
-			bool old = m_AllowSwitchOff;
-			m_AllowSwitchOff = true;
-			foreach (var t in toggles.ToList()) t.isOn = false;
-			m_AllowSwitchOff = old;
-		}
 		public void EnsureValidState()
 		{
 			if (!m_AllowSwitchOff && !AnyTogglesOn() && toggles.Count != 0) toggles[0].isOn = true;
@@ -247,30 +230,26 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>A value between minValue and maxValue (whole numbers if asked); a change fires onValueChanged; dragging sets it from the pointer.</summary>
+	/// <summary>A value between minValue and maxValue; a change fires onValueChanged; dragging sets it from the pointer.</summary>
 	public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
 	{
 		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 
-		[SerializeField] RectTransform m_FillRect;
 		[SerializeField] RectTransform m_HandleRect;
 		[SerializeField] Direction m_Direction = Direction.LeftToRight;
 		[SerializeField] float m_MinValue;
 		[SerializeField] float m_MaxValue = 1f;
-		[SerializeField] bool m_WholeNumbers;
 		[SerializeField] protected float m_Value;
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
-		public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; UpdateVisuals(); } }
 		public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; UpdateVisuals(); } }
 		public Direction direction { get { return m_Direction; } set { m_Direction = value; UpdateVisuals(); } }
 		public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value, true); UpdateVisuals(); } }
 		public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value, true); UpdateVisuals(); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value, true); UpdateVisuals(); } }
 		public virtual float value
 		{
-			get { return m_WholeNumbers ? UIMath.Round(m_Value) : m_Value; }
+			get { return m_Value; }
 			set { Set(value, true); }
 		}
 		public float normalizedValue
@@ -284,14 +263,9 @@ namespace UnityEngine.UI
 		int Axis { get { return m_Direction == Direction.LeftToRight || m_Direction == Direction.RightToLeft ? 0 : 1; } }
 		bool Reversed { get { return m_Direction == Direction.RightToLeft || m_Direction == Direction.TopToBottom; } }
 
-		float ClampValue(float input)
-		{
-			float v = Mathf.Clamp(input, minValue, maxValue);
-			return m_WholeNumbers ? UIMath.Round(v) : v;
-		}
 		protected virtual void Set(float input, bool sendCallback)
 		{
-			float v = ClampValue(input);
+			float v = Mathf.Clamp(input, minValue, maxValue);
 			if (m_Value == v) return;
 			m_Value = v;
 			UpdateVisuals();
@@ -303,14 +277,13 @@ namespace UnityEngine.UI
 		void UpdateVisuals()
 		{
 			float n = normalizedValue;
-			if (m_FillRect != null) { if (Reversed) UIMath.SetAnchors(m_FillRect, Axis, 1f - n, 1f); else UIMath.SetAnchors(m_FillRect, Axis, 0f, n); }
 			if (m_HandleRect != null) { float p = Reversed ? 1f - n : n; UIMath.SetAnchors(m_HandleRect, Axis, p, p); }
 		}
 
 		bool MayDrag(PointerEventData eventData) { return IsActive() && IsInteractable() && eventData.button == PointerEventData.InputButton.Left; }
 		void UpdateDrag(PointerEventData eventData)
 		{
-			var area = (m_HandleRect != null ? m_HandleRect.parent : m_FillRect != null ? m_FillRect.parent : null) as RectTransform;
+			var area = (m_HandleRect != null ? m_HandleRect.parent : null) as RectTransform;
 			float f;
 			if (!UIMath.PointerFraction(area, eventData, Axis, out f)) return;
 			normalizedValue = Reversed ? 1f - f : f;
@@ -393,13 +366,9 @@ namespace UnityEngine.UI
 		public class OptionData
 		{
 			[SerializeField] string m_Text;
-			[SerializeField] Sprite m_Image;
 			public OptionData() { }
 			public OptionData(string text) { m_Text = text; }
-			public OptionData(Sprite image) { m_Image = image; }
-			public OptionData(string text, Sprite image) { m_Text = text; m_Image = image; }
 			public string text { get { return m_Text; } set { m_Text = value; } }
-			public Sprite image { get { return m_Image; } set { m_Image = value; } }
 		}
 		[Serializable]
 		public class OptionDataList
@@ -411,18 +380,12 @@ namespace UnityEngine.UI
 
 		[SerializeField] RectTransform m_Template;
 		[SerializeField] Text m_CaptionText;
-		[SerializeField] Image m_CaptionImage;
-		[SerializeField] Text m_ItemText;
-		[SerializeField] Image m_ItemImage;
 		[SerializeField] int m_Value;
 		[SerializeField] OptionDataList m_Options = new OptionDataList();
 		[SerializeField] DropdownEvent m_OnValueChanged = new DropdownEvent();
 
 		public RectTransform template { get { return m_Template; } set { m_Template = value; } }
 		public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-		public Image captionImage { get { return m_CaptionImage; } set { m_CaptionImage = value; RefreshShownValue(); } }
-		public Text itemText { get { return m_ItemText; } set { m_ItemText = value; } }
-		public Image itemImage { get { return m_ItemImage; } set { m_ItemImage = value; } }
 		public List<OptionData> options { get { return m_Options.options; } set { m_Options.options = value; RefreshShownValue(); } }
 		public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 		public int value
@@ -439,41 +402,24 @@ namespace UnityEngine.UI
 
 		protected override void Start() { base.Start(); RefreshShownValue(); }
 
-		/// <summary>Shows the current option's text and image in the caption.</summary>
+		/// <summary>Shows the current option's text in the caption.</summary>
 		public void RefreshShownValue()
 		{
 			var data = options.Count > 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : null;
 			if (m_CaptionText != null) m_CaptionText.text = data != null && data.text != null ? data.text : "";
-			if (m_CaptionImage != null)
-			{
-				m_CaptionImage.sprite = data != null ? data.image : null;
-				m_CaptionImage.enabled = m_CaptionImage.sprite != null;
-			}
 		}
 		public void AddOptions(List<OptionData> options) { this.options.AddRange(options); RefreshShownValue(); }
 		public void AddOptions(List<string> options) { this.options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
-		public void ClearOptions() { options.Clear(); RefreshShownValue(); }
 	}
 
-	/// <summary>An editable text: setting text applies the character limit, updates the label and placeholder and fires onValueChanged; deactivating fires onEndEdit.</summary>
+	/// <summary>An editable text: setting text updates the label and placeholder and fires onValueChanged; deactivating fires onEndEdit.</summary>
 	public class InputField : Selectable, IPointerClickHandler
 	{
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
-		public enum InputType { Standard, AutoCorrect, Password }
-		public enum CharacterValidation { None, Integer, Decimal, Alphanumeric, Name, EmailAddress }
-		public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
 		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
 		[SerializeField] protected Text m_TextComponent;
 		[SerializeField] protected Graphic m_Placeholder;
-		[SerializeField] ContentType m_ContentType = ContentType.Standard;
-		[SerializeField] InputType m_InputType = InputType.Standard;
-		[SerializeField] char m_AsteriskChar = '*';
-		[SerializeField] LineType m_LineType = LineType.SingleLine;
-		[SerializeField] CharacterValidation m_CharacterValidation = CharacterValidation.None;
-		[SerializeField] int m_CharacterLimit;
-		[SerializeField] bool m_ReadOnly;
 		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] protected string m_Text = "";
@@ -481,17 +427,8 @@ namespace UnityEngine.UI
 
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
 		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-		public ContentType contentType { get { return m_ContentType; } set { m_ContentType = value; } }
-		public InputType inputType { get { return m_InputType; } set { m_InputType = value; } }
-		public char asteriskChar { get { return m_AsteriskChar; } set { m_AsteriskChar = value; UpdateLabel(); } }
-		public LineType lineType { get { return m_LineType; } set { m_LineType = value; } }
-		public bool multiLine { get { return m_LineType != LineType.SingleLine; } }
-		public CharacterValidation characterValidation { get { return m_CharacterValidation; } set { m_CharacterValidation = value; } }
-		public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); } }
-		public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
 		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-		public bool isFocused { get { return focused; } }
 
 		public string text
 		{
@@ -499,9 +436,7 @@ namespace UnityEngine.UI
 			set
 			{
 				if (m_Text == value) return;
-				string v = value ?? "";
-				if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
-				m_Text = v;
+				m_Text = value ?? "";
 				UpdateLabel();
 				m_OnValueChanged.Invoke(m_Text);
 			}
@@ -511,8 +446,7 @@ namespace UnityEngine.UI
 		{
 			if (m_Placeholder != null) m_Placeholder.enabled = string.IsNullOrEmpty(m_Text);
 			if (m_TextComponent != null)
-				m_TextComponent.text = m_InputType == InputType.Password || m_ContentType == ContentType.Password || m_ContentType == ContentType.Pin
-					? new string(m_AsteriskChar, m_Text.Length) : m_Text;
+				m_TextComponent.text = m_Text;
 		}
 
 		protected override void OnEnable() { base.OnEnable(); UpdateLabel(); }
