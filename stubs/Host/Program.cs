@@ -1,4 +1,4 @@
-// Stand-in for the Unity player: starts the stand-in server, points the program's server setting at it, loads the first scene and runs frames until the program idles.
+// Stand-in for the Unity player: starts the stand-in server, points the program's server setting at it, loads the first scene, runs frames until the program idles, then takes the player's acts from standard input.
 using System;
 using System.IO;
 using System.Linq;
@@ -11,6 +11,8 @@ namespace Host
 {
 	public static class Program
 	{
+		static int lastActivity;
+
 		public static int Main(string[] args)
 		{
 			int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 20000;
@@ -20,17 +22,26 @@ namespace Host
 			Console.WriteLine("stand-in server at " + url);
 			Console.WriteLine("save data in " + Application.persistentDataPath);
 
-			int lastActivity = 0;
 			EngineLoop.Log += line => { Console.WriteLine("[frame " + Time.frameCount + "] " + line); lastActivity = Time.frameCount; };
 			server.OnServed += method => { Console.WriteLine("[server] served " + method); lastActivity = Time.frameCount; };
 			Scenes.Install();
 			Scenes.Load("init");
+			RunUntilIdle(maxFrames);
 
-			for (int i = 0; i < maxFrames; i++)
+			// The player's acts, one a line: "tap <path>", "type <path> <text>", "show".
+			string line;
+			while ((line = Console.In.ReadLine()) != null)
 			{
-				EngineLoop.Frame();
-				Thread.Sleep(1);
-				if (Time.frameCount - lastActivity > 600) break;
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#")) continue;
+				Console.WriteLine("> " + line);
+				string[] words = line.Split(new[] { ' ' }, 3);
+				if (words[0] == "show") foreach (var s in Player.Show()) Console.WriteLine(s);
+				else if (words[0] == "tap" && words.Length > 1) { if (!Player.Tap(line.Substring(4).Trim())) Console.WriteLine("nothing to tap there"); }
+				else if (words[0] == "type" && words.Length > 2) { if (!Player.Type(words[1], words[2])) Console.WriteLine("no input field there"); }
+				else Console.WriteLine("acts: tap <path> | type <path> <text> | show");
+				lastActivity = Time.frameCount;
+				RunUntilIdle(maxFrames);
 			}
 
 			Console.WriteLine("idle after " + Time.frameCount + " frames");
@@ -39,6 +50,17 @@ namespace Host
 			Console.WriteLine("exceptions: " + EngineLoop.Exceptions.Count);
 			server.Stop();
 			return 0;
+		}
+
+		/// <summary>Runs frames until nothing has been reported or served for 600 frames.</summary>
+		static void RunUntilIdle(int maxFrames)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				EngineLoop.Frame();
+				Thread.Sleep(1);
+				if (Time.frameCount - lastActivity > 600) break;
+			}
 		}
 	}
 }

@@ -43,7 +43,8 @@ namespace UnityEngine
 		{
 			if (e is TargetInvocationException && e.InnerException != null) e = e.InnerException;
 			Exceptions.Add(e);
-			Report("exception in " + where + ": " + e);
+			string frame = (e.StackTrace ?? "").Split('\n')[0].Trim();
+			Report("exception in " + where + ": " + e.GetType().FullName + ": " + e.Message + (frame.Length > 0 ? " " + frame : ""));
 		}
 
 		internal static void Register(Behaviour b) { behaviours.Add(b); }

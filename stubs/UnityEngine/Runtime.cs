@@ -202,6 +202,7 @@ namespace UnityEngine.SceneManagement
 
 		public static Scene GetActiveScene() { return new Scene(active); }
 		public static int sceneCount { get { return loaded.Count; } }
+		public static Scene GetSceneAt(int index) { return new Scene(loaded[index]); }
 		public static void LoadScene(string name) { LoadScene(name, LoadSceneMode.Single); }
 		public static void LoadScene(string name, LoadSceneMode mode)
 		{

@@ -1,0 +1,68 @@
+// Stand-in for the player's finger on the Unity player: taps, typing and a look at the screen, by the path of an object in the loaded scenes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+	public static class Player
+	{
+		/// <summary>The active object at "Root/child/…" in the loaded scenes, or null.</summary>
+		public static GameObject Find(string path)
+		{
+			string root = path.Split('/')[0], rest = path.Length > root.Length ? path.Substring(root.Length + 1) : "";
+			foreach (var t in Object.FindObjectsOfType<Transform>())
+			{
+				if (t.parent != null || t.name != root) continue;
+				var found = rest.Length == 0 ? t : t.Find(rest);
+				if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
+			}
+			return null;
+		}
+
+		/// <summary>A click as the event system delivers it: pointer down and up, then the click, each to the first object from the target upwards that handles it.</summary>
+		public static bool Tap(string path)
+		{
+			var go = Find(path);
+			if (go == null) return false;
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerEnter = go };
+			ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown((PointerEventData)d));
+			ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp((PointerEventData)d));
+			ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler);
+			return true;
+		}
+
+		/// <summary>Text entered into the input field at the path: it is selected, takes the text and ends the entry.</summary>
+		public static bool Type(string path, string text)
+		{
+			var go = Find(path);
+			var field = go == null ? null : go.GetComponent<InputField>();
+			if (field == null) return false;
+			field.OnSelect(new BaseEventData(EventSystem.current));
+			field.text = text;
+			field.DeactivateInputField();
+			return true;
+		}
+
+		/// <summary>What is on the screen: the loaded scenes, each active text with its path, each button and input field that takes a tap.</summary>
+		public static IEnumerable<string> Show()
+		{
+			yield return "scenes: " + string.Join(", ", Enumerable.Range(0, SceneManager.sceneCount).Select(i => SceneManager.GetSceneAt(i).name));
+			foreach (var c in Object.FindObjectsOfType<Component>())
+			{
+				var text = c as Text;
+				var selectable = c as Selectable;
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) yield return "text   " + PathOf(c.transform) + ": " + text.text.Replace("\n", " / ");
+				else if (selectable != null && (c is Button || c is Toggle || c is InputField) && selectable.IsActive() && selectable.IsInteractable())
+					yield return (c is InputField ? "input  " : c is Toggle ? "toggle " : "button ") + PathOf(c.transform);
+			}
+		}
+
+		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+	}
+}
