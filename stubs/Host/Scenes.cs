@@ -80,25 +80,33 @@ namespace Host
 
 		static readonly Assembly game = typeof(MainSystem).Assembly;
 
-		public static void Install() { SceneManager.SceneLoader = (name, mode) => Load(name); }
+		/// <summary>Lets scene loads build the scenes' content, and ships the project's assets (the "assets" lines) for Resources and the asset bundles.</summary>
+		public static void Install() { SceneManager.SceneLoader = (name, mode) => Load(name); Load("assets"); }
 
-		/// <summary>Puts a scene's objects in place and activates them; a scene not listed gets its script of the same name.</summary>
+		/// <summary>
+		/// Puts a scene's objects in place and activates them; a scene not listed gets its script of the same name.
+		/// A path ending in "!" is an object saved inactive. Roots named Prefabs, Resources and Bundles hold assets, not scene objects: they stay inactive,
+		/// a scene's script refers to a prefab by "/Prefabs/…", and what is below Resources (a path for Resources.Load) and Bundles ("bundle name/asset name")
+		/// is shipped for the program to load, kept across scenes.
+		/// </summary>
 		public static void Load(string scene)
 		{
 			string[] entries;
-			if (!Content.TryGetValue(scene, out entries)) entries = new[] { "CommonLoader:CommonLoader", scene + ":" + scene };
+			if (!Content.TryGetValue(scene, out entries)) entries = scene == "assets" ? new string[0] : new[] { "CommonLoader:CommonLoader", scene + ":" + scene };
 			var lines = new List<string>();
 			foreach (var e in entries)
 				if (e.Contains("{dialog}")) lines.AddRange(DialogTree.Split('|').Select(d => e.Replace("{dialog}", d)));
 				else lines.Add(e);
 
-			var roots = new List<GameObject>();
+			var roots = loading = new List<GameObject>();
 			var added = new List<Component>();
 			var values = new List<Tuple<Component, string>>();
+			var placed = new List<Tuple<string, GameObject>>();
 			foreach (var line in lines)
 			{
 				string[] parts = line.Split(':');
-				var go = Place(parts[0], roots);
+				var go = Place(parts[0].TrimEnd('!'), roots);
+				placed.Add(Tuple.Create(parts[0], go));
 				if (parts.Length < 2) continue;
 				foreach (var token in parts[1].Split(','))
 				{
@@ -118,8 +126,19 @@ namespace Host
 			if (loader != null) loader.m_next_scene_name = "Boot";
 			// A dialog's RootDialog is saved closed; Open shows it.
 			foreach (var d in added.OfType<DialogBase>()) { var r = d.transform.Find("RootDialog"); if (r != null) r.gameObject.SetActive(false); }
-			foreach (var r in roots) r.SetActive(true);
+			foreach (var p in placed) if (p.Item1.EndsWith("!")) p.Item2.SetActive(false);
+			foreach (var p in placed)
+			{
+				if (p.Item1.StartsWith("Resources/")) Resources.Shipped[p.Item1.Substring(10)] = p.Item2;
+				if (p.Item1.StartsWith("Bundles/")) AssetBundle.Shipped[p.Item1.Substring(8)] = p.Item2;
+			}
+			foreach (var r in roots)
+				if (r.name == "Resources" || r.name == "Bundles") UnityEngine.Object.DontDestroyOnLoad(r);
+				else if (r.name != "Prefabs") r.SetActive(true);
 		}
+
+		/// <summary>The roots of the scene being loaded, where a reference "/Root/…" to another of its roots is found.</summary>
+		static List<GameObject> loading = new List<GameObject>();
 
 		static GameObject Place(string path, List<GameObject> roots)
 		{
@@ -204,6 +223,7 @@ namespace Host
 		{
 			if (!path.StartsWith("/")) return script.transform.Find(path);
 			var root = script.transform.root;
+			if (path.Substring(1).Split('/')[0] != root.name) root = loading.Select(r => r.transform).FirstOrDefault(r => r.name == path.Substring(1).Split('/')[0]) ?? root;
 			string rest = path.Substring(root.name.Length + 1).TrimStart('/');
 			return path.Substring(1).Split('/')[0] != root.name ? null : rest.Length == 0 ? root : root.Find(rest);
 		}
