@@ -1,4 +1,4 @@
-// Stand-in for the game's scene files (doll and parts screens, team edit and battle preparation), which are not written: see Scenes.cs.
+// Stand-in for the game's scene files (doll and parts screens, team edit, battle preparation and stage result), which are not written: see Scenes.cs.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -17,6 +17,12 @@ namespace Host
 				{ "DollSell", Join(SellScreen("DollSell", "Sell"), DollListView("DollSell/UI/RootUI/List/ListView", "itemDollSell", "")) },
 				{ "PartsSell", Join(SellScreen("PartsSell", "Sell(sellType=Parts)"), PartsListView("PartsSell/UI/RootUI/List/ListView", "itemPartsSell")) },
 				{ "DollPowerupMenu", PowerupScreen() },
+				{ "StageResult", Join("CommonLoader:CommonLoader", "StageResult:StageResult(currentRewardItem=Rewards/Item0+Rewards/Item1+Rewards/Item2;NewCurrentRewardItem=FirstRewards/Item0+FirstRewards/Item1;"
+						+ "DollStatus=DollStatus/Doll0+DollStatus/Doll1+DollStatus/Doll2)",
+					new[] { "Rewards/Item0", "Rewards/Item1", "Rewards/Item2", "FirstRewards/Item0", "FirstRewards/Item1" }.SelectMany(i => new[] { "StageResult/" + i + ":RewardItem", "StageResult/" + i + "/_CharaPartsIcon:CharaPartsIcon" }).ToArray(),
+					Enumerable.Range(0, 3).SelectMany(i => LevelupItem("StageResult/DollStatus/Doll" + i)).ToArray(),
+					Digits("StageResult/_MasterRankExpDigits"), Digits("StageResult/_NextMasterRankDigits"), Digits("StageResult/_PartsExpDigits"),
+					"StageResult/_rankUpDialog:GeneralDialog", "StageResult/_rankUpDialog/{dialog}", "StageResult/_questUnlockGeneralDialog:QuestUnlockGeneralDialog", "StageResult/_questUnlockGeneralDialog/{dialog}") },
 				{ "PrepareBattle", Join("CommonLoader:CommonLoader", "PrepareBattle:PrepareBattle(_myTeamInfo=UI/BattleInfo/PlayerTeamInfo;_enemyTeamInfo=UI/BattleInfo/EnemyTeamInfo;_stageInfo=UI/StageInfo)",
 					"PrepareBattle/UI/StageInfo/Title:Text", TeamInfo("PrepareBattle/UI/BattleInfo/PlayerTeamInfo"), TeamInfo("PrepareBattle/UI/BattleInfo/EnemyTeamInfo"),
 					"PrepareBattle/UI/BattleInfo/PlayerTeamInfo/ChangeTeamButton:Button", "PrepareBattle/UI/BattleStartButton:Button", "PrepareBattle/UI/BattleStartButton/Stamina:Text",

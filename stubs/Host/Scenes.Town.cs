@@ -1,4 +1,4 @@
-// Stand-in for the game's scene files (town, events, encyclopedia and stage result), which are not written: see Scenes.cs.
+// Stand-in for the game's scene files (town, events and encyclopedia), which are not written: see Scenes.cs.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -39,12 +39,6 @@ namespace Host
 				{ "Encyclopedia", new[] { "CommonLoader:CommonLoader", "Encyclopedia:Encyclopedia",
 					"Encyclopedia/EncyclopediaMain:EncyclopediaMain", "Encyclopedia/EncyclopediaMap:EncyclopediaMap",
 					"Encyclopedia/EncyclopediaMap/_DollModelController:DollModelControl", "Encyclopedia/EncyclopediaSoundManager:EncyclopediaSoundManager" } },
-				{ "StageResult", Join("CommonLoader:CommonLoader", "StageResult:StageResult(currentRewardItem=Rewards/Item0+Rewards/Item1+Rewards/Item2;NewCurrentRewardItem=FirstRewards/Item0+FirstRewards/Item1;"
-						+ "DollStatus=DollStatus/Doll0+DollStatus/Doll1+DollStatus/Doll2)",
-					new[] { "Rewards/Item0", "Rewards/Item1", "Rewards/Item2", "FirstRewards/Item0", "FirstRewards/Item1" }.SelectMany(i => new[] { "StageResult/" + i + ":RewardItem", "StageResult/" + i + "/_CharaPartsIcon:CharaPartsIcon" }).ToArray(),
-					Enumerable.Range(0, 3).SelectMany(i => LevelupItem("StageResult/DollStatus/Doll" + i)).ToArray(),
-					Digits("StageResult/_MasterRankExpDigits"), Digits("StageResult/_NextMasterRankDigits"), Digits("StageResult/_PartsExpDigits"),
-					"StageResult/_rankUpDialog:GeneralDialog", "StageResult/_rankUpDialog/{dialog}", "StageResult/_questUnlockGeneralDialog:QuestUnlockGeneralDialog", "StageResult/_questUnlockGeneralDialog/{dialog}") },
 			};
 		}
 	}
