@@ -1,4 +1,4 @@
-// Stand-in for the game's scene files (stories and races), which are not written: see Scenes.cs.
+// Stand-in for the game's scene files (stories and the home talk), which are not written: see Scenes.cs.
 using System.Collections.Generic;
 using System.Linq;
 

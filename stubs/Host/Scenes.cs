@@ -21,7 +21,7 @@ namespace Host
 		/// Objects are all made first, then the scene's roots are activated, so each script's Awake finds its children.
 		/// A scene named in several of the parts (Scenes.*.cs) gets the lines of each.
 		/// </summary>
-		public static readonly Dictionary<string, string[]> Content = new[] { StartScenes(), MenuScenes(), ShopScenes(), TownScenes(), DollScenes(), PuzzleScenes(), StoryScenes() }
+		public static readonly Dictionary<string, string[]> Content = new[] { StartScenes(), MenuScenes(), ShopScenes(), TownScenes(), DollScenes(), PuzzleScenes(), StoryScenes(), RaceScenes() }
 			.SelectMany(d => d).GroupBy(e => e.Key).ToDictionary(g => g.Key, g => g.SelectMany(e => e.Value).ToArray());
 
 		static Dictionary<string, string[]> StartScenes()
