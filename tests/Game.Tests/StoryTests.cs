@@ -15,133 +15,20 @@ namespace Game.Tests
 	{
 		static readonly Assembly Game = typeof(Adventure).Assembly;
 
-		const string DialogTree = "RootDialog/BackGround/ImageBlackBack:Image|RootDialog/BackGround/ImageClearBack:Image|RootDialog/Dialog/TextBox/ImageTitle:Image"
-			+ "|RootDialog/Dialog/TextBox/ImageTitle/TextTitle:Text|RootDialog/Dialog/TextBox/TextScrollView:ScrollRect|RootDialog/Dialog/TextBox/TextScrollView/ScrollbarVertical"
-			+ "|RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text:Text|RootDialog/Dialog/ButtonClose:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button"
-			+ "|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text"
-			+ "|RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button|RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text";
+		/// <summary>The story player of the host's "adv" scene, while that scene is loaded.</summary>
+		static Adventure story { get { var go = Host.Player.Find("Adventure"); return go == null || SceneManager.GetActiveScene().name != "adv" ? null : go.GetComponent<Adventure>(); } }
 
-		/// <summary>
-		/// The "adv" scene: the story player with what it looks up by name (the characters' slots, cameras and textures, the message window, the background),
-		/// its menu, backlog, skip dialog, choices, title card and effects, and the script reader.
-		/// </summary>
-		static IEnumerable<string> AdvScene()
+		static T Part<T>(string path) where T : Component { return story.transform.Find(path).GetComponent<T>(); }
+
+		/// <summary>The player's tap on the object at that path, then frames until the program idles a moment.</summary>
+		static void Tap(string path)
 		{
-			yield return "DramaSystem:DramaSystem";
-			foreach (var o in new[] { ":Adventure", "/CanvasUI", "/BgCamera:Camera",
-				"/AdvBackGround/BackGroundImage:Image", "/AdvBackGround/BackGroundImage/BackGroundColor:Image",
-				"/CharaHolder/Left/CharaLeft", "/CharaHolder/Left/CameraCharaLeft:Camera", "/CharaHolder/Center/CharaCenter", "/CharaHolder/Center/CameraCharaCenter:Camera",
-				"/CharaHolder/Right/CharaRight", "/CharaHolder/Right/CameraCharaRight:Camera",
-				"/AdvCharaTextures/Textures/Left/ImageLeft:RawImage", "/AdvCharaTextures/Textures/Center/ImageCenter:RawImage",
-				"/AdvCharaTextures/Textures/Right/ImageRight:RawImage", "/AdvCharaTextures/CharaTextureCamera:Camera",
-				"/AdvMessage:AdvMessage", "/AdvMessage/FieldText/TextMessageBG:Image", "/AdvMessage/FieldText/TextMessage:Text",
-				"/AdvMessage/FieldText/FieldName/TextNameBG:Image", "/AdvMessage/FieldText/FieldName/TextName:Text",
-				"/AdvMessage/FieldText/NextCursor/CursorImage:RawImage", "/AdvMessage/ButtonAllwindow:Button",
-				"/AdvSelect:AdvSelect", "/AdvMenu:AdvOption", "/AdvMenu/Arrow", "/BackLogMenu:BackLogMenu", "/BackLogMenu/LogPrefab/Name:Text", "/BackLogMenu/LogPrefab/Message:Text",
-				"/AdvSkipDialog:AdvSkipDialog", "/AdvSkipDialog/SkipDialog:GeneralDialog",
-				"/AdvTitle:AdvTitle", "/AdvEffect:AdvEffect", "/AdvItem:AdvItem", "/AdvChara:AdvChara", "/AdvResume:AdvResume" })
-				yield return "Adventure" + o;
-			foreach (var d in DialogTree.Split('|')) yield return "Adventure/AdvSkipDialog/SkipDialog/" + d;
-		}
-
-		/// <summary>
-		/// Makes a scene's objects as its scene file holds them: each line "root/child/…:Script,Script". The scripts' unset references are wired as the
-		/// scene wires them (to the scene's script of that type; to the object listed below the script under the field's name, else a blank one), then
-		/// <paramref name="inspector"/> sets the other values the scene holds, and the roots wake in order.
-		/// </summary>
-		static List<Component> MakeScene(IEnumerable<string> lines, Action<List<Component>> inspector)
-		{
-			var roots = new List<GameObject>();
-			var scripts = new List<Component>();
-			foreach (var line in lines)
-			{
-				var parts = line.Split(':');
-				GameObject node = null;
-				foreach (var name in parts[0].Split('/'))
-				{
-					var found = node == null ? roots.FirstOrDefault(r => r.name == name) : node.transform.Find(name)?.gameObject;
-					if (found == null)
-					{
-						found = new GameObject(name);
-						found.AddComponent<RectTransform>();
-						if (node == null) { found.SetActive(false); roots.Add(found); }
-						else found.transform.SetParent(node.transform, false);
-					}
-					node = found;
-				}
-				if (parts.Length > 1)
-					foreach (var type in parts[1].Split(','))
-						scripts.Add(node.AddComponent(Game.GetType(type) ?? typeof(GameObject).Assembly.GetTypes().First(t => t.Name == type)));
-			}
-			foreach (var c in scripts.Where(s => s.GetType().Assembly == Game).ToList())
-				for (var t = c.GetType(); t != null && t.Assembly == Game; t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null || f.GetValue(c) as UnityEngine.Object != null) continue;
-						if (f.FieldType.Assembly == Game) { f.SetValue(c, scripts.FirstOrDefault(f.FieldType.IsInstanceOfType)); continue; }
-						if (f.FieldType != typeof(GameObject) && !typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType.IsAbstract) continue;
-						var child = c.transform.Find(f.Name)?.gameObject;
-						if (child == null)
-						{
-							child = new GameObject(f.Name);
-							child.AddComponent<RectTransform>();
-							child.transform.SetParent(c.transform, false);
-						}
-						f.SetValue(c, f.FieldType == typeof(GameObject) ? child : child.GetComponent(f.FieldType) ?? child.AddComponent(f.FieldType));
-					}
-			inspector(scripts);
-			foreach (var r in roots) r.SetActive(true);
-			return scripts;
-		}
-
-		static List<Sprite> Sprites(int n)
-		{
-			return Enumerable.Range(0, n).Select(i => Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f))).ToList();
-		}
-
-		static List<GameObject> Marks(Component under, string name)
-		{
-			return Enumerable.Range(0, 3).Select(i =>
-			{
-				var go = new GameObject(name + i);
-				go.transform.SetParent(under.transform, false);
-				return go;
-			}).ToList();
-		}
-
-		/// <summary>The story player of the "adv" scene, once the scene is loaded.</summary>
-		Adventure story;
-
-		T Part<T>(string path) where T : Component { return story.transform.Find(path).GetComponent<T>(); }
-
-		/// <summary>Puts the "adv" scene in place when the program loads it; other scenes come from the host.</summary>
-		void LoadAdvFromTheTest()
-		{
-			SceneManager.SceneLoader = (name, mode) =>
-			{
-				if (name != "adv") { Host.Scenes.Load(name); return; }
-				// The values the scene sets in the inspector: the backlog and background switched on, the title's and name plate's pictures,
-				// the choices' marks, the canvas size, the window's tap; the choices and the auto mark start hidden.
-				MakeScene(AdvScene(), scene =>
-				{
-					var adv = story = scene.OfType<Adventure>().First();
-					SetField(adv, "useBackLog", true);
-					SetField(adv, "useBackGroundChange", true);
-					adv._AdvTitle._TitleSprite = Sprites(7);
-					scene.OfType<AdvMessage>().First()._nameSprites = Sprites(3);
-					((RectTransform)adv.transform.Find("CanvasUI")).sizeDelta = new Vector2(1280, 720);
-					adv.transform.Find("AdvMessage/ButtonAllwindow").GetComponent<Button>().onClick.AddListener(adv.OnClickedAllWindowButton);
-					var select = scene.OfType<AdvSelect>().First();
-					select._LeftSelected = Marks(select, "LeftSelected");
-					select._RightSelected = Marks(select, "RightSelected");
-					foreach (var hidden in new Component[] { select.ButtonSelectA, select.ButtonSelectB, select.ButtonSelectC, select.SelectBG.transform, adv._AutoButton })
-						hidden.gameObject.SetActive(false);
-				});
-			};
+			Assert.True(Host.Player.Tap(path), "nothing to tap at " + path);
+			EngineLoop.RunFrames(5);
 		}
 
 		/// <summary>A returning player at home (RootMenu), with the scene change done and the home's requests answered.</summary>
-		void AtHome(Action beforeStart = null, Action shipped = null)
+		void AtHome(Action beforeStart = null)
 		{
 			StartUntilScene("Boot");
 			string guid = null;
@@ -149,7 +36,7 @@ namespace Game.Tests
 			RunUntil(() => guid != null);
 			if (beforeStart != null) beforeStart();
 			EngineLoop.Reset();
-			if (shipped != null) shipped();
+			Host.Scenes.Load("assets");
 			int served = Server.Served.Count;
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging && Server.Served.Skip(served).Contains("get-user-data") && !APIManager.Instance.IsConnect());
@@ -209,22 +96,9 @@ namespace Game.Tests
 			AssetBundle.Shipped["adv_scenario1/test_story"] = new TextAsset(xml);
 			CacheManager.Instance.SetGroupCache("StoryData", new UserDataModel.StoryData { scene_name = "test_story.xml" });
 			CacheManager.Instance.SetGroupCache("EventData", new UserDataModel.EventData());
-			LoadAdvFromTheTest();
 			SceneChangeManager.Instance.startChangeScene("adv");
 			RunUntil(() => story != null && Part<Text>("AdvMessage/FieldText/TextMessage").text.Length > 0);
 			return story;
-		}
-
-		/// <summary>The assistant's story model as its bundle holds it, outside the scene.</summary>
-		static void ShipAssistantModel()
-		{
-			var assets = new GameObject("Assets");
-			assets.SetActive(false);
-			UnityEngine.Object.DontDestroyOnLoad(assets);
-			var model = new GameObject("ch0001_adv");
-			model.transform.SetParent(assets.transform, false);
-			model.AddComponent<CharaAdvSetting>();
-			AssetBundle.Shipped["adv/ch0001_adv/ch0001_adv"] = model;
 		}
 
 		public override void Dispose()
@@ -239,7 +113,6 @@ namespace Game.Tests
 		{
 			AtHome();
 			string player = ModelManager.UserDataModel.user_param.name;
-			LoadAdvFromTheTest();
 			SceneChangeManager.Instance.startChangeScene("adv");
 			RunUntil(() => story != null);
 			var adv = story;
@@ -332,8 +205,6 @@ namespace Game.Tests
 			user.tutorial_flag = 0;
 			user.tutorial_progress &= ~(int)TutorialManager.TutorialFlg.SECOND;
 			TutorialManager.SecondTutorial = true;
-			AssetBundle.Shipped["adv_scenario0/tuto_dollPuzzle"] = Resources.Load<TextAsset>("xml/AdvScenario1");
-			LoadAdvFromTheTest();
 			int served = Server.Served.Count;
 
 			SceneChangeManager.Instance.startChangeScene("PuzzleMenu");
@@ -362,18 +233,9 @@ namespace Game.Tests
 		[Fact]
 		public void TouchingTheAssistantAtHomeStartsARandomTalkOfItsOwnAndTheTalkRunsToItsEnd()
 		{
-			AtHome(shipped: () =>
-			{
-				new GameObject("DramaSystem").AddComponent<DramaSystem>();
-				ShipAssistantModel();
-				AssetBundle.Shipped["commu/CommuScenario_ch0001_00"] = new TextAsset(Story(
-					(1, 1, "アリス", "おはようございます。", null), (2, 1, "アリス", "今日もよろしくね。{jump=end}", null),
-					(3, 2, "アリス", "お茶にしましょうか。{jump=end}", null),
-					(4, 3, "アリス", "{player}さん、呼びました？{jump=end}", null)));
-			});
+			AtHome();
 			string player = ModelManager.UserDataModel.user_param.name;
 			var home = UnityEngine.Object.FindObjectOfType<Communication>();
-			UnityEngine.Object.FindObjectOfType<AdvMessage>()._nameSprites = Sprites(3);
 			var message = GameObject.Find("AdvMessage/FieldText/TextMessage").GetComponent<Text>();
 			var name = GameObject.Find("AdvMessage/FieldText/FieldName/TextName").GetComponent<Text>();
 			var cursor = GameObject.Find("AdvMessage/FieldText/NextCursor/CursorImage");
@@ -384,23 +246,23 @@ namespace Game.Tests
 			for (int talk = 0; talk < 6; talk++)
 			{
 				EngineLoop.RunFrames(40);
-				home.OnTouchChara();
+				Tap("Communication/Canvas/TouchChara");
 				Assert.True(home.IsCharaTouchExclusive);
 				RunUntil(() => message.text.Length > 0);
 				TypeOut(message, cursor);
 				Assert.Equal("アリス", name.text);
 				openings.Add(message.text);
-				if (message.text == "おはようございます。")
+				if (message.text == "おはようございます、" + player + "さん。")
 				{
-					home.OnClickedAllWindowButton();
+					Tap("AdvMessage/ButtonAllwindow");
 					TypeOut(message, cursor);
-					Assert.Equal("今日もよろしくね。", message.text);
+					Assert.Equal("今日もよろしくお願いしますね。", message.text);
 				}
-				home.OnClickedAllWindowButton();
+				Tap("AdvMessage/ButtonAllwindow");
 				Assert.False(home.IsCharaTouchExclusive);
 				Assert.Equal("", message.text);
 			}
-			Assert.Subset(new HashSet<string> { "おはようございます。", "お茶にしましょうか。", player + "さん、呼びました？" }, new HashSet<string>(openings));
+			Assert.Subset(new HashSet<string> { "おはようございます、" + player + "さん。", "少し休憩しませんか？", player + "さん、呼びましたか？" }, new HashSet<string>(openings));
 			Assert.True(openings.Distinct().Count() > 1, string.Join(",", openings));
 			AssertStoryCodeThrewNothing();
 		}
@@ -408,11 +270,14 @@ namespace Game.Tests
 		/// <summary>A splash screen as its scene holds it: played on start, its next event counted.</summary>
 		static LogoWindow Splash(Action next)
 		{
-			return MakeScene(new[] { "Logo:LogoWindow" }, scene =>
-			{
-				SetField(scene[0], "PlayOnAwake", true);
-				GetField<UnityEngine.Events.UnityEvent>(scene[0], "NextEvent").AddListener(() => next());
-			}).OfType<LogoWindow>().First();
+			var go = new GameObject("Logo");
+			go.SetActive(false);
+			var logo = go.AddComponent<LogoWindow>();
+			SetField(logo, "Group", go.AddComponent<CanvasGroup>());
+			SetField(logo, "PlayOnAwake", true);
+			GetField<UnityEngine.Events.UnityEvent>(logo, "NextEvent").AddListener(() => next());
+			go.SetActive(true);
+			return logo;
 		}
 
 		[Fact]
@@ -512,7 +377,7 @@ namespace Game.Tests
 		[Fact]
 		public void AModelFadesInADirectModelAppearsAtOnceUnderItsOwnNameAndDeleteDirectEmptiesTheSlot()
 		{
-			AtHome(shipped: ShipAssistantModel);
+			AtHome();
 			var adv = PlayStory(Story((1, 1, "アリス", "いらっしゃい。", "ch0001_00"), (2, 1, "アリス", "すぐ来ました。", "ch0001_00_direct"),
 				(3, 1, "アリス", "またね。", "delete_direct")));
 			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
@@ -590,40 +455,42 @@ namespace Game.Tests
 		}
 
 		/// <summary>A story opened as its callers open one (the story, its event's locale data when it has one, the event cached), played and tapped to its end.</summary>
-		void PlayCachedStoryToItsEnd(string bundleAsset, UserDataModel.StoryData storyData, UserDataModel.EventLocaleData locale)
+		void PlayCachedStoryToItsEnd(UserDataModel.StoryData storyData, UserDataModel.EventLocaleData locale, string lastLine)
 		{
-			AssetBundle.Shipped[bundleAsset] = new TextAsset(Story((1, 1, "ナビ", "おしまい。{jump=end}", null)));
 			CacheManager.Instance.SetGroupCache("StoryData", storyData);
 			if (locale != null) CacheManager.Instance.SetGroupCache("EventLocaleData", locale);
 			CacheManager.Instance.SetGroupCache("EventData", new UserDataModel.EventData());
-			story = null;
 			RunUntil(() => !SceneChangeManager.SceneChanging);
 			SceneChangeManager.Instance.startChangeScene("adv");
 			RunUntil(() => story != null && Part<Text>("AdvMessage/FieldText/TextMessage").text.Length > 0);
-			story.OnClickedAllWindowButton();
-			Assert.Equal("おしまい。", Part<Text>("AdvMessage/FieldText/TextMessage").text);
-			story.OnClickedAllWindowButton();
+			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
+			for (int line = 0; line < 10 && message.text != lastLine; line++)
+			{
+				TypeOut(message, Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject);
+				if (message.text != lastLine) Tap("Adventure/AdvMessage/ButtonAllwindow");
+			}
+			Assert.Equal(lastLine, message.text);
+			Tap("Adventure/AdvMessage/ButtonAllwindow");
 		}
 
 		[Fact]
 		public void AStoryFromTheArchiveReturnsToTheTownAndAnEventEpisodesStoryGoesOnToItsReward()
 		{
 			AtHome();
-			LoadAdvFromTheTest();
-			PlayCachedStoryToItsEnd("adv_scenario1/old_story", new UserDataModel.StoryData { scene_name = "old_story.xml", archive_flag = true }, null);
+			PlayCachedStoryToItsEnd(new UserDataModel.StoryData { scene_name = "adv_0201.xml", archive_flag = true }, null, "さあ、帰りましょうか。");
 			RunUntil(() => SceneManager.GetActiveScene().name == "town_map");
 
-			PlayCachedStoryToItsEnd("adv_scenario1/event_story", new UserDataModel.StoryData { scene_name = "event_story.xml" }, new UserDataModel.EventLocaleData { ep_id = 3 });
+			PlayCachedStoryToItsEnd(new UserDataModel.StoryData { scene_name = "adv_0301.xml" }, new UserDataModel.EventLocaleData { ep_id = 3 }, "大切にしまっておきましょう。");
 			RunUntil(() => SceneManager.GetActiveScene().name == "EventReward");
 			AssertStoryCodeThrewNothing();
 		}
 
 		/// <summary>An in-game tutorial's story: the town opens it with the event of type 7; the story to play follows the tutorial's progress.</summary>
-		void PlayInGameTutorialStory(int progress, string scenario)
+		void PlayInGameTutorialStory(int progress, string lastLine)
 		{
 			ModelManager.UserDataModel.user_param.ingame_tutorial_progress = progress;
-			PlayCachedStoryToItsEnd("adv_scenario0/" + scenario, new UserDataModel.StoryData { scene_name = "unused" },
-				new UserDataModel.EventLocaleData { event_type = 7, event_data = new[] { new UserDataModel.EventData() } });
+			PlayCachedStoryToItsEnd(new UserDataModel.StoryData { scene_name = "unused" },
+				new UserDataModel.EventLocaleData { event_type = 7, event_data = new[] { new UserDataModel.EventData() } }, lastLine);
 		}
 
 		[Fact]
@@ -631,16 +498,15 @@ namespace Game.Tests
 		{
 			AtHome();
 			ModelManager.UserDataModel.user_param.ingame_tutorial_flag = 0;
-			LoadAdvFromTheTest();
 			int served = Server.Served.Count;
-			PlayInGameTutorialStory(2, "tuto_ingame01");
+			PlayInGameTutorialStory(2, "相手に近づいて攻撃です。");
 			RunUntil(() => SceneManager.GetActiveScene().name == "inGame");
 			Assert.Contains("set-user-data", Server.Served.Skip(served));
 			Assert.Equal(3, ModelManager.UserDataModel.user_param.ingame_tutorial_progress);
 			Assert.Equal(71000002, ((UserDataModel.EventData)CacheManager.Instance.GetGroupCache("EventData", false)).stage_id);
 
 			served = Server.Served.Count;
-			PlayInGameTutorialStory(6, "tuto_ingame03");
+			PlayInGameTutorialStory(6, "よく頑張りましたね。");
 			RunUntil(() => SceneManager.GetActiveScene().name == "town_map");
 			Assert.Contains("set-user-data", Server.Served.Skip(served));
 			var user = ModelManager.UserDataModel.user_param;
