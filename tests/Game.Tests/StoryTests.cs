@@ -193,6 +193,106 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AStoryQuestPlaysItsLinesAChoiceTheBacklogAutoAndSkipOnThePlayersTapsThenGoesToItsResult()
+		{
+			AtHome();
+			string player = ModelManager.UserDataModel.user_param.name;
+			// As the town opens a new story quest: its story, its event and its stage.
+			CacheManager.Instance.SetGroupCache("StoryData", new UserDataModel.StoryData { scene_name = "adv_0101" });
+			CacheManager.Instance.SetGroupCache("EventLocaleData", new UserDataModel.EventLocaleData { sub_type = 2, event_data = new[] { new UserDataModel.EventData { stage_id = 10000101 } } });
+			CacheManager.Instance.SetGroupCache("EventData", new UserDataModel.EventData { stage_id = 10000101 });
+			SceneChangeManager.Instance.startChangeScene("adv");
+			RunUntil(() => story != null && Part<Text>("AdvMessage/FieldText/TextMessage").text.Length > 0);
+			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
+			var cursor = Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject;
+			const string window = "Adventure/AdvMessage/ButtonAllwindow";
+			TypeOut(message, cursor);
+			Assert.Equal(player + "さん、目が覚めましたか？", message.text);
+			Assert.NotNull(Part<Transform>("CharaHolder/Center/CharaCenter/ch0001_00"));
+			Tap(window);
+			TypeOut(message, cursor);
+			Assert.Equal("ここは人形工房。あなたの工房ですよ。", message.text);
+
+			// In auto mode the choice's line comes with no tap; the choices wait for one.
+			Thread.Sleep(600);
+			Tap("Adventure/AdvMenu/Menus/Auto");
+			RunUntil(() => Host.Player.Find("Adventure/AdvSelect/ButtonSelectB") != null);
+			Assert.Equal("まずはどうしますか？", message.text);
+			Tap("Adventure/AdvMenu/Menus/Auto");
+			Tap("Adventure/AdvSelect/ButtonSelectB");
+			TypeOut(message, cursor);
+			Assert.Equal("窓の外には、朝の街が広がっています。", message.text);
+			Tap(window);
+			TypeOut(message, cursor);
+			Assert.Equal("これから、よろしくお願いしますね。", message.text);
+
+			// The backlog holds each line and the choice taken; a tap closes it.
+			Thread.Sleep(600);
+			Tap("Adventure/AdvMenu/Menus/Log");
+			var backlog = Part<BackLogMenu>("BackLogMenu");
+			RunUntil(() => backlog.show_backlog);
+			var rows = backlog.ObjContent.transform.Cast<Transform>().Select(r => r.GetComponentsInChildren<Text>()[1].text).ToList();
+			Assert.Equal(new[] { player + "さん、目が覚めましたか？", "ここは人形工房。あなたの工房ですよ。", "まずはどうしますか？",
+				"<color=\"#37fffb\">外の空気を吸う</color>", "窓の外には、朝の街が広がっています。", "これから、よろしくお願いしますね。" }, rows);
+			Tap("Adventure/BackLogMenu/Close");
+			Assert.False(backlog.show_backlog);
+
+			// Skipped from the menu: the skip dialog's yes ends the story, and a new quest's story goes on to its result.
+			Thread.Sleep(600);
+			Tap("Adventure/AdvMenu/Menus/Skip");
+			RunUntil(() => Part<AdvSkipDialog>("AdvSkipDialog").show_skip_dialog);
+			Tap("Adventure/AdvSkipDialog/SkipDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+			RunUntil(() => SceneManager.GetActiveScene().name == "StageResult");
+			AssertStoryCodeThrewNothing();
+		}
+
+		[Fact]
+		public void ANewPlayerWithTheTutorialsAheadPlaysThePrologueToHomeThenTheDollListsStoryOnOpeningIt()
+		{
+			// The stand-in server's data with the user template's tutorial fields at 0.
+			string data = System.IO.Path.Combine(DataDir, "server");
+			foreach (var f in System.IO.Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "data"), "*", System.IO.SearchOption.AllDirectories))
+			{
+				string to = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(System.IO.Path.Combine(AppContext.BaseDirectory, "data"), f));
+				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
+				System.IO.File.WriteAllText(to, System.IO.File.ReadAllText(f).Replace("\"ingame_tutorial_flag\":1", "\"ingame_tutorial_flag\":0")
+					.Replace("\"tutorial_flag\":1,\"tutorial_progress\":511", "\"tutorial_flag\":0,\"tutorial_progress\":0"));
+			}
+			var server = new StandInServer.GameServer(data);
+			MainSystem.SERVER_API_URL = server.Start();
+			try
+			{
+				// A first run: the terms, a name, then the prologue instead of home.
+				StartUntilScene("Boot");
+				RunUntil(() => Host.Player.Find("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes") != null);
+				Tap("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+				RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/_nameText") != null);
+				Assert.True(Host.Player.Type("Boot/RootUI/NameRegisterDialog/_nameText", "ミナ"));
+				Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
+				ReadTutorialStory("ようこそ、ミナさん。今日からあなたが工房の主です。", "まずはホームから、工房の中を見てみましょう。", "RootMenu");
+
+				// The doll list, opened for the first time, plays its story first.
+				SceneChangeManager.Instance.startChangeScene("DollList");
+				ReadTutorialStory("ここは人形の一覧です。", "持っている人形を選ぶと、詳しい情報が見られます。", "DollList");
+				AssertStoryCodeThrewNothing();
+			}
+			finally { server.Stop(); }
+		}
+
+		/// <summary>A story tutorial taking over the scene: its first and last lines read with the player's taps, then the scene it stood for.</summary>
+		void ReadTutorialStory(string first, string last, string next)
+		{
+			RunUntil(() => story != null && Part<Text>("AdvMessage/FieldText/TextMessage").text.Length > 0);
+			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
+			TypeOut(message, Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject);
+			Assert.Equal(first, message.text);
+			RunUntil(() => { if (message.text != last) Tap("Adventure/AdvMessage/ButtonAllwindow"); return message.text == last; });
+			RunUntil(() => Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject.activeSelf);
+			Tap("Adventure/AdvMessage/ButtonAllwindow");
+			RunUntil(() => SceneManager.GetActiveScene().name == next && !SceneChangeManager.SceneChanging);
+		}
+
+		[Fact]
 		public void AStoryTutorialTakesOverItsSceneAndOnceSkippedIsMarkedPassedWithTheServerToldThenTheSceneOpens()
 		{
 			// A player who has seen every story tutorial but the assembly screen's, with the second tutorial (its parts) pending.
