@@ -41,9 +41,9 @@ namespace Host
 					"Adventure/AdvSkipDialog:AdvSkipDialog(_SkipDialog=SkipDialog)", "Adventure/AdvSkipDialog/SkipDialog:GeneralDialog", "Adventure/AdvSkipDialog/SkipDialog/{dialog}",
 					"Adventure/AdvTitle:AdvTitle(_TitleSprite=blank+blank+blank+blank+blank+blank+blank)", "Adventure/AdvTitle/title_button!:Button(onClick=/Adventure/AdvTitle>ClickTitle)",
 					"Adventure/AdvEffect:AdvEffect", "Adventure/AdvItem:AdvItem", "Adventure/AdvChara:AdvChara", "Adventure/AdvResume:AdvResume") },
-				// The home talk: the name plates, a touch on the assistant starts a talk, a tap on the message window goes on.
+				// The home talk: the name plates, a touch on the assistant starts a talk, a tap on the message window goes on; the auto mark starts hidden.
 				{ "RootMenu", new[] { "AdvMessage:AdvMessage(_nameSprites=blank+blank+blank)", "AdvMessage/ButtonAllwindow:Button(onClick=/Communication>OnClickedAllWindowButton)",
-					"Communication/Canvas/TouchChara:Button(onClick=/Communication>OnTouchChara)" } },
+					"Communication/Canvas/TouchChara:Button(onClick=/Communication>OnTouchChara)", "Communication/_AutoButton!:Button" } },
 			};
 		}
 	}
