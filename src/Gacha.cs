@@ -150,6 +150,11 @@ public class Gacha : MonoBehaviour
         _waitForBackground = false;
 
         UIManager.Instance.commonHeader.Show(UIManager.Instance.headerShowTime);
+        // GachaResult is a loading-wait scene, so the list on it ends the loading screen.
+        if (SceneChangeManager.LoadedSceneName == "GachaResult")
+        {
+            SingletonMonoBehaviour<SceneChangeManager>.Instance.EndNowLoading();
+        }
     }
 
     private IEnumerator slideInGachaList(MasterDataModel.MstGachaData[] gacha_list)

@@ -179,7 +179,7 @@ namespace Game.Tests
 			Assert.False(Opened(dialog));
 
 			// With consent, 9800 yen is over the 5000 yen a month of under 16: the item is disabled and buying it is refused.
-			Tap(); UnityEngine.Object.FindObjectOfType<ShopPayStone>().OpenPurchase();
+			Press("ShopPayStone/UI/RootShopTop/Stone");
 			RunUntil(() => Title(dialog) == "年齢確認");
 			Assert.True(Opened(dialog));
 			AgeButton(dialog, 0).onClick.Invoke();
@@ -206,9 +206,12 @@ namespace Game.Tests
 			AgeButton(dialog, 2).onClick.Invoke();
 			var items = RunUntilRows(dialog);
 			Assert.All(items, i => Assert.True(i.GetComponent<Button>().interactable));
-			dialog.OnClickedItem(items.First(i => i.itemData.price == 120).gameObject);
-			dialog.OnClickedPurchaseButton();
+			Press(items.First(i => i.itemData.price == 120));
+			Assert.Equal("チップ10個", Title(dialog));
+			Press("Common/UI/DialogPurchase/RootDialog/Dialog/ButtonBox/Confirm/Purchase");
 			RunUntil(() => SystemDialogTitle() == "購入キャンセル");
+			Press("Common/SystemDialog/RootDialog/Dialog/ButtonBox/Warning/ButtonOk");
+			Assert.False(Opened(UnityEngine.Object.FindObjectOfType<SystemDialog>()));
 
 			Assert.Equal(new[] { "chip_010" }, Prime31.GoogleIAB.purchaseRequests.Skip(requests));
 			Assert.DoesNotContain("payment", Calls(served));
@@ -241,7 +244,7 @@ namespace Game.Tests
 			int served = Server.Served.Count;
 			int stones = ModelManager.UserDataModel.user_param.magic_stone;
 
-			Tap(); UIManager.Instance.commonHeader.OnClickRecoveryApButton();
+			Press("Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApRecoveryButton");
 			Assert.Equal("AP回復", Title(pay));
 			Assert.True(Opened(pay));
 			Yes(pay);
@@ -367,10 +370,10 @@ namespace Game.Tests
 			var button = GachaButtonFor(1, 2);
 			Assert.Equal("45", Child<Text>(button, "_textPrice").text);
 			Assert.Equal("10回", Child<Text>(button, "_textNumber").text);
-			Tap(); button.OnClick();
+			Press(button);
 			var confirm = gacha._gachaConfirmDialog;
 			Assert.True(Opened(confirm));
-			Tap(); confirm.OnClick_ButtonYes();
+			Press("Gacha/_gachaConfirmDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnim");
 
 			Assert.Equal("play-gacha", Calls(served).First());
@@ -393,8 +396,8 @@ namespace Game.Tests
 			Assert.Same(((Sprite[])GetField<object>(anim, "_craneImages"))[1], ((Image)GetField<object>(anim, "ImageCraneBody")).sprite);
 			Assert.True(((GameObject[])GetField<object>(anim, "_dollItems"))[0].activeSelf);
 			Assert.False(((GameObject[])GetField<object>(anim, "_partsItems"))[0].activeSelf);
-			anim.OnScreenTouch();
-			anim.OnScreenTouch();
+			Press("GachaAnim/ScreenTouch");
+			Press("GachaAnim/ScreenTouch");
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnimResult");
 
 			// Each tap reveals the next doll in a box of its rarity (blue up to 2, gold 3, rainbow 4); after the tenth the results screen follows.
@@ -406,9 +409,15 @@ namespace Game.Tests
 				int rarity = data.results[i].Rarity;
 				Assert.Equal(data.results[i].Name, ((Text)GetField<object>(result, "_name")).text);
 				Assert.Same(boxes[rarity == 4 ? 2 : rarity == 3 ? 1 : 0], ((Image)GetField<object>(result, "_box")).sprite);
-				result.OnScreenTouch();
+				Press("GachaAnimResult/ScreenTouch");
 			}
+
+			// The results screen lifts the loading screen and offers the draw buttons again; back goes home.
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaResult");
+			RunUntil(() => !SceneChangeManager.Instance.imageLoadingBg.gameObject.activeSelf && Rows<ItemGachaInfo>(UnityEngine.Object.FindObjectOfType<Gacha>()._infiniteScroll.transform).Count == 2);
+			Assert.Equal("45", Child<Text>(GachaButtonFor(1, 2), "_textPrice").text);
+			Press("Common/UI/CommonHeader/BackButton");
+			RunUntil(() => SceneManager.GetActiveScene().name == "RootMenu");
 		}
 
 		[Fact]
@@ -418,8 +427,8 @@ namespace Game.Tests
 			OpenGacha();
 			int screws = ModelManager.UserDataModel.user_param.material01;
 
-			Tap(); GachaButtonFor(2, 3).OnClick();
-			Tap(); UnityEngine.Object.FindObjectOfType<Gacha>()._gachaConfirmDialog.OnClick_ButtonYes();
+			Press(GachaButtonFor(2, 3));
+			Press("Gacha/_gachaConfirmDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnim");
 
 			Assert.Equal(screws - 100, ModelManager.UserDataModel.user_param.material01);
@@ -438,7 +447,7 @@ namespace Game.Tests
 			Assert.True(((GameObject[])GetField<object>(anim, "_partsItems"))[0].activeSelf);
 
 			// Skip goes straight to the results.
-			anim.OnSkipTouch();
+			Press("GachaAnim/ButtonSkip");
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaResult");
 		}
 
@@ -514,6 +523,13 @@ namespace Game.Tests
 
 		/// <summary>Lets time pass as between two taps (the program ignores taps that come too close).</summary>
 		static void Tap() { Frames(60); }
+
+		/// <summary>The player's tap on an object, after the time between two taps.</summary>
+		static void Press(string path) { Tap(); Assert.True(Host.Player.Tap(path), "nothing to tap at " + path); }
+
+		static void Press(Component c) { Press(PathOf(c.transform)); }
+
+		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
 		static T Find<T>(string path) where T : Component { return GameObject.Find(path).GetComponent<T>(); }
 
@@ -654,13 +670,21 @@ namespace Game.Tests
 
 		// ---- purchase
 
+		/// <summary>Goes from home to the shop with the footer, then to the screen of one of its buttons, as the player does.</summary>
+		static void ToShop(string button, string scene)
+		{
+			Press("Common/UI/CommonFooter/Buttons/Home/Shop");
+			RunUntil(() => SceneManager.GetActiveScene().name == "ShopTop" && !SceneChangeManager.SceneChanging);
+			Press("ShopTop/UI/RootShop/ImageShop/ShopButtons/" + button);
+			RunUntil(() => SceneManager.GetActiveScene().name == scene && !SceneChangeManager.SceneChanging);
+		}
+
 		/// <summary>Goes to the chip shop and taps its chips, as the player does, and waits for the age buttons.</summary>
 		static PurchaseDialog OpenPurchase()
 		{
-			SceneChangeManager.Instance.startChangeScene("ShopPayStone");
-			RunUntil(() => SceneManager.GetActiveScene().name == "ShopPayStone" && !SceneChangeManager.SceneChanging);
+			ToShop("ButtonShop", "ShopPayStone");
 			var dialog = UIManager.Instance.dialogPurchase;
-			Tap(); UnityEngine.Object.FindObjectOfType<ShopPayStone>().OpenPurchase();
+			Press("ShopPayStone/UI/RootShopTop/Stone");
 			RunUntil(() => Title(dialog) == "年齢確認");
 			Assert.True(Opened(dialog));
 			return dialog;
@@ -674,47 +698,6 @@ namespace Game.Tests
 		{
 			RunUntil(() => Rows<ItemPurchaseInfo>(d.transform).Count > 0);
 			return Rows<ItemPurchaseInfo>(d.transform);
-		}
-
-		static GameObject Prefabs()
-		{
-			var holder = GameObject.Find("TestPrefabs");
-			if (holder == null)
-			{
-				holder = new GameObject("TestPrefabs");
-				holder.SetActive(false);
-				// Prefabs are assets: they outlive scene changes.
-				UnityEngine.Object.DontDestroyOnLoad(holder);
-			}
-			return holder;
-		}
-
-		static GameObject PurchaseItemListPrefab()
-		{
-			const string list = "DialogItemList/RootDialog/Dialog/List/";
-			const string row = list + "InfinitScrollHorizontal/ScrollMask/Scroll Content/RectItemBase";
-			var prefab = Make(Prefabs().transform, "PurchaseItemList");
-			Make(prefab.transform, list + "ButtonClose:Button", list + "ButtonNotation", list + "ButtonSettlement", list + "NoPurchaseMessage", list + "InfinitScrollHorizontal/Scrollbar",
-				list + "InfinitScrollHorizontal/ScrollMask/Scroll Content:InfiniteScroll", row + ":ItemPurchaseInfo,Button",
-				row + "/ImageBackGround/TextItemTitle:Text", row + "/ImageBackGround/ImageBanner:Image", row + "/ImageBackGround/PriceInfo/Num/TextNum:Text",
-				row + "/ImageBackGround/PriceInfo/Price/TextPrice:Text", row + "/ImageBackGround/MaskDisable");
-			var scroll = prefab.transform.Find(list + "InfinitScrollHorizontal/ScrollMask/Scroll Content").GetComponent<InfiniteScroll>();
-			scroll.RectItemBase = prefab.transform.Find(row).GetComponent<RectTransform>();
-			scroll.direction = InfiniteScroll.Direction.Horizontal;
-			SetField(prefab.transform.Find(row).GetComponent<ItemPurchaseInfo>(), "_stoneImageList", Sprites("shop_stone_0", 6));
-			return prefab;
-		}
-
-		static GameObject PurchaseConfirmPrefab()
-		{
-			var prefab = Make(Prefabs().transform, "PurchaseConfirmPanel:PurchaseConfirmPanel");
-			for (int i = 0; i < 5; i++)
-				Make(prefab.transform, "ItemInfo/Item/Item" + i + "/ImageIcon:Image", "ItemInfo/Item/Item" + i + "/TextItemName:Text", "ItemInfo/Item/Item" + i + "/ImageItemNumBg/TextItemNum:Text");
-			foreach (var s in new[] { "Now", "Pay" })
-				Make(prefab.transform, "PriceInfo/" + s + "/ImageItemNumBg/ImageIcon:Image", "PriceInfo/" + s + "/ImageItemNumBg/TextNum:Text");
-			SetField(prefab.GetComponent<PurchaseConfirmPanel>(), "ProductIcons", Sprites("product", 16));
-			SetField(prefab.GetComponent<PurchaseConfirmPanel>(), "PayIcons", Sprites("pay", 8));
-			return prefab;
 		}
 
 		// ---- AP
@@ -734,8 +717,7 @@ namespace Game.Tests
 
 		static Gacha OpenGacha()
 		{
-			SceneChangeManager.Instance.startChangeScene("Gacha");
-			RunUntil(() => SceneManager.GetActiveScene().name == "Gacha");
+			ToShop("ButtonGacha", "Gacha");
 			var gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
 			RunUntil(() => Rows<ItemGachaInfo>(gacha._infiniteScroll.transform).Count == 2 && gacha._gachaList.GetComponent<CanvasGroup>().interactable);
 			return gacha;
@@ -765,34 +747,6 @@ namespace Game.Tests
 					var bannerScroll = bannerList.GetComponentInChildren<InfiniteScroll>();
 					bannerScroll.direction = InfiniteScroll.Direction.Horizontal;
 					bannerScroll.RectItemBase.sizeDelta = new Vector2(600, 200);
-					break;
-				case "common":
-					// The chip shop's item list and confirmation panel are prefabs in the purchase dialog's inspector.
-					var purchase = UnityEngine.Object.FindObjectOfType<PurchaseDialog>();
-					SetField(purchase, "_purchaseItemListPrefab", PurchaseItemListPrefab());
-					SetField(purchase, "_purchaseConfirmPrefab", PurchaseConfirmPrefab());
-					break;
-				case "Gacha":
-					var gacha = UnityEngine.Object.FindObjectOfType<Gacha>();
-					SetField(gacha, "_resourceIcons", Sprites("resource", 7));
-					SetField(gacha, "playGachaResultDataPrefab", Make(Prefabs().transform, "PlayGachaResultData:PlayGachaResultData"));
-					var row = gacha._infiniteScroll.RectItemBase.GetComponent<ItemGachaInfo>();
-					SetField(row, "_gachaButtons", row.GetComponentsInChildren<GachaButton>());
-					break;
-				case "GachaAnim":
-					var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
-					SetField(anim, "_craneImages", Sprites("crane", 2));
-					SetField(anim, "_craneArmImages", Sprites("arm", 2));
-					SetField(anim, "_gachaStageBgs", Sprites("stage", 6));
-					SetField(anim, "_dollItems", new[] { Make(anim.transform, "DollItem") });
-					SetField(anim, "_partsItems", new[] { Make(anim.transform, "PartsItem") });
-					break;
-				case "GachaAnimResult":
-					var result = UnityEngine.Object.FindObjectOfType<GachaAnimResult>();
-					SetField(result, "_boxes", Sprites("box", 6));
-					SetField(result, "_separateMaterial", new Material(Shader.Find("UI/Default")));
-					SetField(result, "_images", new[] { Make(result.transform, "Image0:Image").GetComponent<Image>(), Make(result.transform, "Image1:Image").GetComponent<Image>() });
-					SetField(result, "_stars", Enumerable.Range(0, 7).Select(i => Make(result.transform, "Star" + i)).ToArray());
 					break;
 			}
 		}
