@@ -355,14 +355,14 @@ public class EncyclopediaSoundManager : MonoBehaviour
     private int GetCommuIndex()
     {
         int rand_index = 0;
-        int count = DramaSystem.GetScriptOrdersIndexList().Count;
         // The range is 1 to Count inclusive, because the upper bound of the int Random.Range is
-        // exclusive. With no orders the index stays 0.
-        if (count > 0) rand_index = Random.Range(1, count + 1);
+        // exclusive.
+        rand_index = Random.Range(1, DramaSystem.GetScriptOrdersIndexList().Count + 1);
 
-        if (rand_index == lastIndex && count > 1)
+        if (rand_index == lastIndex)
         {
-            // Rerolls to avoid the same line twice in a row when there is another line to pick.
+            // Rerolls to avoid the same line twice in a row; with only one order and lastIndex 1
+            // this recursion never ends.
             return GetCommuIndex();
         }
         return rand_index;

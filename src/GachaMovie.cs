@@ -8,13 +8,11 @@ public class GachaMovie : MovieBase {
 	// Use this for initialization
 	void Start () {
 
+		Debug.Log("==SKD GachaMovie Start gacha_0" + UnityEngine.Random.Range(1, 5).ToString() + ".mp4");
+	
 		// The integer overload of Random.Range excludes its maximum, so this picks gacha_01 to
 		// gacha_04.
-		string movieName = "gacha_0" + UnityEngine.Random.Range(1, 5).ToString() + ".mp4";
-
-		Debug.Log("==SKD GachaMovie Start " + movieName);
-	
-		PlayMovie(movieName);
+		PlayMovie("gacha_0" + UnityEngine.Random.Range(1, 5).ToString() + ".mp4");
 		
 		// The scene change runs two seconds after start, whatever the movie's length.
 		Invoke("changeScene", 2.0f);
@@ -23,6 +21,6 @@ public class GachaMovie : MovieBase {
 
 	void changeScene()
 	{
-		SingletonMonoBehaviour<SceneChangeManager>.Instance.startChangeScene("Gacha", SceneChangeManager.LoadingType.Image);
+		SingletonMonoBehaviour<SceneChangeManager>.Instance.startChangeScene("Gacha", SceneChangeManager.LoadingType.Image, pushStack: false);
 	}
 }

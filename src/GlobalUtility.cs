@@ -87,9 +87,7 @@ public static class GlobalUtility
 	//	文字列の変換
 	//----------------------------
 	/// <summary>
-	/// マスタの board_shape を７行×７文字のレイアウトにする
-	/// 区切り（カンマ、改行など）で行を分けたものでも、数字を続けて書いたもの（49文字か25文字）でもよい
-	/// ５行のときは内側５×５とみなして外周を0で囲む。読めないときは空のリスト
+	/// マスタの board_shape（７文字の行をカンマで区切ったもの）を７行のレイアウトにする。空なら空のリスト
 	/// </summary>
 	public static List<string> ConvStringToMBLayout(string board_shape)
 	{
@@ -97,35 +95,7 @@ public static class GlobalUtility
 		if (string.IsNullOrEmpty(board_shape)) {
 			return ret;
 		}
-
-		List<string> rows = new List<string>();
-		foreach (string token in Regex.Split(board_shape, "[^0-9]+")) {
-			if (token.Length > 0) {
-				rows.Add(token);
-			}
-		}
-		// 区切りなしで書かれたもの
-		if (rows.Count == 1) {
-			string all = rows[0];
-			int width = (all.Length == InnerSize * InnerSize) ? InnerSize : BoardSize;
-			rows.Clear();
-			for (int i = 0; i + width <= all.Length; i += width) {
-				rows.Add(all.Substring(i, width));
-			}
-		}
-
-		if (rows.Count == InnerSize) {
-			string edge = new string('0', BoardSize);
-			ret.Add(edge);
-			foreach (string row in rows) {
-				ret.Add(("0" + row + "0").PadRight(BoardSize, '0').Substring(0, BoardSize));
-			}
-			ret.Add(edge);
-		} else if (rows.Count >= BoardSize) {
-			for (int i = 0; i < BoardSize; i++) {
-				ret.Add(rows[i].PadRight(BoardSize, '0'));
-			}
-		}
+		ret.AddRange(board_shape.Split(','));
 		return ret;
 	}
 
@@ -151,7 +121,7 @@ public static class GlobalUtility
 	}
 
 	/// <summary>
-	/// コンボの上昇率のテキスト（１行に「キー,値」または「キー=値」。空行と#で始まる行は読み飛ばす）を辞書にする
+	/// コンボの上昇率のテキスト（１行に「キー,値」）を辞書にする
 	/// </summary>
 	public static Dictionary<string, float> ConvStringToComboDict(string text)
 	{
@@ -161,14 +131,10 @@ public static class GlobalUtility
 		}
 
 		foreach (string line in text.Split('\n')) {
-			string str = line.Trim();
-			if (str.Length == 0 || str.StartsWith("#") || str.StartsWith("//")) {
-				continue;
-			}
-			string[] kv = str.Split(new char[] { ',', '=', '\t' }, 2);
+			string[] kv = line.Trim().Split(',');
 			float value;
-			if (kv.Length == 2 && float.TryParse(kv[1].Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out value)) {
-				ret[kv[0].Trim()] = value;
+			if (kv.Length == 2 && float.TryParse(kv[1], NumberStyles.Float, CultureInfo.InvariantCulture, out value)) {
+				ret[kv[0]] = value;
 			}
 		}
 		return ret;

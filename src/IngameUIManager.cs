@@ -365,6 +365,8 @@ public class IngameUIManager : IngameSingletonBase<IngameUIManager>
                              () =>
                              {
                                  PauseDialog.Close();
+                                 PauseManager.SetPause(PauseManager.PauseReason.Menu, false);
+                                 SoundManager.PauseBGM(false);
                              },
                              () =>
                              {
@@ -387,6 +389,8 @@ public class IngameUIManager : IngameSingletonBase<IngameUIManager>
         UnityEngine.Events.UnityAction backBattle = new UnityEngine.Events.UnityAction(() =>
         {
             PauseDialog.Close();
+            PauseManager.SetPause(PauseManager.PauseReason.Menu, false);
+            SoundManager.PauseBGM(false);
         });
 
         //ポーズ演出開始

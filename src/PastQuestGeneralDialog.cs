@@ -110,7 +110,8 @@ public class PastQuestGeneralDialog : GeneralDialog
 
 
 	/// <summary>
-	/// Lists the cleared main-story quests of season season_no, one button each.
+	/// Despite the season_no argument, the loop below walks every season from 1 to
+	/// GetNumSeasenInfo(). season_no is used only for the title and for reading local_data_list.
 	/// </summary>
 	public void ShowQuestSeasonDetail(int season_no)
 	{
@@ -143,7 +144,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 		list_max = 0;
 
 		int count_insert_quest_layer = _town.GetNumSeasenInfo();
-		for(int i = season_no - 1;i < season_no && i < count_insert_quest_layer;i++){
+		for(int i = 0;i < count_insert_quest_layer;i++){
 			// Fetches every Main-story fragment for season i+1. The null and UNKNOWN arguments are
 			// passed unchanged.
 			List<UserDataModel.QuestData> season_all = _town.PrevQuest.GetSeasonFragments( TownInfoCreater.StoryType.Main, (i+1), null, Defs.QuestCategory.UNKNOWN, true, null, null);

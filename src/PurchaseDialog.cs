@@ -298,7 +298,7 @@ public class PurchaseDialog : GeneralDialog
 		HideAllButton();
 		_buttonAge[0].transform.parent.gameObject.SetActive(false);
 
-		Set("購入できません", "今月の課金できる上限を超えています\n\n今月の課金額 ： " + ModelManager.MasterDataModel.payment_list_param.monthly_charge.ToString() + "円",
+		Set("購入できません", "今月の課金できる上限を超えています\n\n今月の課金額 ： " + ModelManager.MasterDataModel.payment_list_param.monthly_charge.ToString() + "円" + limitCharge + " > " + _itemData.price + " + " + ModelManager.MasterDataModel.payment_list_param.monthly_charge,
 			"OK", string.Empty,
 			()=>
 			{

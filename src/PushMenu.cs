@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Push toggles hold 1 for on and 0 for off, mirrored into CommonManager on every change.
+/// Push toggles hold 1 for on and 0 for off, mirrored into CommonManager and saved on every change.
 /// </summary>
 public class PushMenu : MonoBehaviour {
 
@@ -54,6 +54,7 @@ public class PushMenu : MonoBehaviour {
         NoticeVal = (NoticeVal == 0) ? NoticeVal = 1 : NoticeVal = 0;
 
         CommonManager.PushNoticeVal = this.NoticeVal;
+        CommonManager.savePushData();
 
         ChangeOnOff(RectTransNotice, NoticeVal == 1 ? true : false);
     }
@@ -67,6 +68,7 @@ public class PushMenu : MonoBehaviour {
         APVal = (APVal == 0) ? APVal = 1 : APVal = 0;
 
         CommonManager.PushApVal = this.APVal;
+        CommonManager.savePushData();
 
         ChangeOnOff(RectTransAp, APVal == 1 ? true : false);
     }

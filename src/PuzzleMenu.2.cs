@@ -1083,7 +1083,7 @@ public class PuzzleMenu : UIBase
                 if (AutoChk_MB2Parts (work)) {
 					bool bSet = true;
 					if (AreaBonusIdx >= 0) {
-						if (!checkIsBonusList (AreaBonusIdx)) {
+						if (!checkIsBonusList (AreaBonusIdx, work)) {
 							bSet = false;
 						} else {//確定
 							Debug.Log("エリアボーナスあったで！！");
@@ -1926,11 +1926,16 @@ public class PuzzleMenu : UIBase
 
 	/// <summary>
 	/// Unlike checkBonusArea, this only tests whether the bonus would switch on. It changes no
-	/// state.
+	/// state. The candidate, fitted into wkList but not yet on the board, counts on its cells.
 	/// </summary>
-	bool checkIsBonusList(int idx)
+	bool checkIsBonusList(int idx, PartsStatusInfo work)
 	{
 		int partsid = minfo.getLayoutInfo (areaBonusList [idx].layoutID);
+		for (int i = 0; i < work.getLayoutSize (); i++) {
+			if (work.getLayout (i) != 0 && wkList [i].base_idx == areaBonusList [idx].layoutID) {
+				partsid = getSettingPartsIndex (work.so_PartsParam.i_type);
+			}
+		}
 
 		if (!isBonusList [idx]) {
 			//ボーナスがONになる。

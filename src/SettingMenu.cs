@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Volume sliders and the push toggle are stored in PlayerPrefs under the keys below, and written
-/// on every change.
+/// on every change; a volume also becomes SoundManager's master volume and is saved with it.
 /// </summary>
 public class SettingMenu : MonoBehaviour {
     public Slider SliderBGM;
@@ -54,16 +54,22 @@ public class SettingMenu : MonoBehaviour {
     public void ChangedBGM()
     {
         PlayerPrefs.SetFloat(BGM_VOL_KEY, SliderBGM.value);
+        SoundManager.MasterBGMVolume = SliderBGM.value;
+        SoundManager.saveVolumeData();
     }
 
     public void ChangedEffect()
     {
         PlayerPrefs.SetFloat(EFFECT_VOL_KEY, SliderEffect.value);
+        SoundManager.MasterSEVolume = SliderEffect.value;
+        SoundManager.saveVolumeData();
     }
 
     public void ChangedVoice()
     {
         PlayerPrefs.SetFloat(VOICE_VOL_KEY, SliderVoice.value);
+        SoundManager.MasterVoiceVolume = SliderVoice.value;
+        SoundManager.saveVolumeData();
     }
 
     /// <summary>

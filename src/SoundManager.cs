@@ -427,11 +427,10 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Ten passes with start 0 to 9 and interval 10 together cover every index of the SE list. The
     /// callback receives _totalPercent * 0.5 three times, for example 40 when _totalPercent is 80.
-    /// A null callback (BootLoad's default) reports to nobody.
+    /// A null callback throws at the first call.
     /// </summary>
     IEnumerator LoadBootAssetBundles(System.Action<int> callback, int _totalPercent)
     {
-        if (callback == null) { callback = (int _) => { }; }
         float divSE = 0.5f;
         int _SEinterval = 10;
         

@@ -423,13 +423,18 @@ public class TownInfoCreater
                     // ストーリー
                     case QuestCategory.Adventure:
                         _title = "第" + story.episode + "章 " + ++tempData[story.story_id]["Story"] + "話";
-                        // With more than one story in the result, story IDs strictly between
-                        // 2000000 and 3000000 use the Ep. format with the story title instead.
+                        // With more than one story in the result, the title gets a second prefix.
+                        // Story IDs strictly between 2000000 and 3000000 use the Ep. format with
+                        // the story title instead.
                         if(grouped.Count() > 1){
                         	if(story.story_id > 2000000 && story.story_id < 3000000)
                         	{
 	                    	    _title = string.Format("Ep.{0} {1}", story.episode, Stories[story.story_id].title);
                             }
+                            else
+                            {
+	                            _title = "第" + story.episode + "章 " + _title;  
+                            }                            	   
                         }                          
                         break;
                 }

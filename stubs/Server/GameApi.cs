@@ -104,7 +104,7 @@ namespace StandInServer
                 ["doll-limit-over"] = DollLimitOver,
                 ["sell-doll"] = SellDoll,
                 ["sell-parts"] = SellParts,
-                ["get-dictionary"] = r => new JsonObject { ["dictionary_doll_list"] = new JsonArray(r.U.Dolls.Select(d => Int(d, "doll_id")).Distinct().Select(i => (JsonNode)i).ToArray()), ["gacha_list"] = new JsonArray() },
+                ["get-dictionary"] = r => new JsonObject { ["dictionary_doll_list"] = new JsonArray(r.U.Dolls.Select(d => Int(d, "doll_id")).Distinct().Select(i => (JsonNode)i).ToArray()), ["gacha_list"] = DictionaryGachas() },
                 ["get-gacha-list"] = r => new JsonObject { ["gacha_list"] = new JsonArray(gachas.Select(g => { var c = (JsonObject)g.DeepClone(); c.Remove("goods_type"); return (JsonNode)c; }).ToArray()) },
                 ["play-gacha"] = PlayGacha,
                 ["get-login-bonus"] = LoginBonus,
@@ -112,7 +112,8 @@ namespace StandInServer
                 // offset is the 1-based index of the first present (PresentMenu asks 1, 11, 21, ...); a page holds 10.
                 ["get-present-list"] = r => new JsonObject { ["presents"] = new JsonArray(r.U.Presents.Skip(Math.Max(0, Int(r.P, "offset") - 1)).Take(10).Select(x => x.DeepClone()).ToArray()) },
                 ["get-present"] = GetPresent,
-                ["get-present-all"] = r => { foreach (var x in r.U.Presents.ToList()) TakePresent(r.U, x); return new JsonObject { ["presents"] = new JsonArray() }; },
+                // Presents that don't fit the slots stay and come back: the client warns of them.
+                ["get-present-all"] = r => { foreach (var x in r.U.Presents.ToList()) if (Fits(r.U, x)) TakePresent(r.U, x); return new JsonObject { ["presents"] = new JsonArray(r.U.Presents.Select(x => x.DeepClone()).ToArray()) }; },
                 ["get-facility-info"] = r => new JsonObject { ["facility"] = Facilities() },
                 ["get-town-info"] = r => town.DeepClone(),
                 ["get-stage-progress"] = r => new JsonObject { ["progress_list"] = r.U.Progress.DeepClone() },
@@ -232,9 +233,11 @@ namespace StandInServer
         JsonNode GetMaster(Req r)
         {
             var names = r.P["names"] as JsonArray;
+            // A client at the current version has the tables cached: it gets only their hashes (the tables it names again get their bodies).
+            bool current = Int(r.P, "version") == MasterVersion && names == null;
             var o = new JsonObject { ["latest_version"] = MasterVersion };
             foreach (var kv in masterJson)
-                if (names == null || names.Any(n => n?.ToString() == kv.Key)) o[kv.Key] = kv.Value.DeepClone();
+                if (names == null || names.Any(n => n?.ToString() == kv.Key)) o[kv.Key] = current ? new JsonObject { ["hash"] = kv.Value["hash"].DeepClone() } : kv.Value.DeepClone();
             return o;
         }
 
@@ -555,8 +558,30 @@ namespace StandInServer
         JsonNode GetPresent(Req r)
         {
             var p = r.U.Presents.FirstOrDefault(x => Int(x, "present_id") == Int(r.P, "present_id")) ?? throw new ApiError(4010090, "受け取れるプレゼントがありません。");
+            if (!Fits(r.U, p)) throw new ApiError(Int(p, "present_type") == 1 ? 4010001 : 4010002, "所持数が一杯です。");
             TakePresent(r.U, p);
             return p;
+        }
+
+        /// <summary>Whether the dolls or parts of a present fit the user's slots (other goods always do).</summary>
+        static bool Fits(User u, JsonNode p)
+        {
+            int type = Int(p, "present_type"), n = Math.Max(1, Int(p, "number"));
+            if (type == 1) return u.Dolls.Count + n <= Int(u.P, "doll_slot") + Int(u.P, "doll_slot_ex");
+            return type != 2 || u.Parts.Count + n <= Int(u.P, "parts_slot") + Int(u.P, "parts_slot_ex");
+        }
+
+        /// <summary>get-dictionary's gacha_list: each gacha with the dolls it draws (a doll gacha draws every doll).</summary>
+        JsonArray DictionaryGachas()
+        {
+            return new JsonArray(gachas.Select(g =>
+            {
+                var c = (JsonObject)g.DeepClone();
+                c.Remove("category");
+                c.Remove("goods_type");
+                c["doll_ids"] = new JsonArray(master["mst_doll"].Where(d => Int(g, "goods_type", 1) == 1).Select(d => (JsonNode)Int(d, "doll_id")).ToArray());
+                return (JsonNode)c;
+            }).ToArray());
         }
 
         void TakePresent(User u, JsonNode p)

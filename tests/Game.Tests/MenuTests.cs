@@ -141,6 +141,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void APresentThatDoesNotFitTheSlotsIsRefusedAndKeptWithAWarning()
+		{
+			GoHome();
+			// The player's parts fill the parts slots (the server's record of the player, which no API lowers).
+			var users = (System.Collections.IDictionary)typeof(StandInServer.GameServer).GetField("users", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Server);
+			var user = users[APIManager.Instance.Guid];
+			((System.Text.Json.Nodes.JsonObject)user.GetType().GetField("P").GetValue(user))["parts_slot"] = ModelManager.UserDataModel.parts_params.Length;
+			var menu = MakePresentMenu();
+			RunUntil(() => Presents(menu) == 10);
+
+			// One: the parts present (the third) is refused with the client's warning.
+			Rows<PresentInfoListItem>(menu.transform)[2].OnClick();
+			menu.GetComponentInChildren<PresentDetailDialog>(true).OnClick_ButtonOk();
+			RunUntil(() => SystemDialogTitle() == "<color=#ef0000>CAUTION!</color>");
+
+			// All: the rest are taken, the parts present stays listed and the warning opens.
+			Tap(); menu.OnClick_AcceptButton();
+			Tap(); menu.GetComponentInChildren<PresentAcceptAllDialog>(true).OnClick_ButtonYes();
+			RunUntil(() => Opened(menu.GetComponentInChildren<PresentWarningDialog>(true)));
+			Assert.Equal(new[] { 3 }, ((UserDataModel.PresentParam[])GetField<object>(menu, "_presentData")).Select(x => x.present_id));
+		}
+
+		[Fact]
 		public void ASettingIsSavedAndReadBack()
 		{
 			GoHome();
@@ -150,14 +173,42 @@ namespace Game.Tests
 			setting.SliderBGM.value = 0.3f;
 			setting.ChangedBGM();
 			setting.ChangedPush(setting.Toggle.Find("Off").gameObject);
+			// The volume is the music's master volume at once, and again at the next start (a new run starts from 1).
+			Assert.Equal(0.3f, SoundManager.MasterBGMVolume);
+			SoundManager.MasterBGMVolume = 1f;
 
 			EngineLoop.Reset();
 			PlayerPrefsReload();
 			StartUntilScene("RootMenu");
+			Assert.Equal(0.3f, SoundManager.MasterBGMVolume);
+			SoundManager.MasterBGMVolume = 1f;
 			setting = MakeSettingMenu();
 			Frames(2);
 			Assert.Equal(0.3f, setting.SliderBGM.value);
 			Assert.Equal("<color=white>OFF</color>", setting.Toggle.Find("Off/OffText").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void APushSettingIsSavedAndReadBackAtTheNextStart()
+		{
+			GoHome();
+			// The option scene's content is not in the host yet: the page's two switches, as PushMenu looks them up.
+			var root = Screen("PushMenu", "Notice/ButtonOn", "Notice/ButtonOff", "Ap/ButtonOn", "Ap/ButtonOff");
+			var push = root.AddComponent<PushMenu>();
+			push.RectTransNotice = root.transform.Find("Notice").GetComponent<RectTransform>();
+			push.RectTransAp = root.transform.Find("Ap").GetComponent<RectTransform>();
+			root.SetActive(true);
+			Frames(2);
+			push.ChangedAp();
+			Assert.Equal(0, CommonManager.PushApVal);
+
+			// A new run starts from the defaults and reads the setting back.
+			CommonManager.PushApVal = 1;
+			EngineLoop.Reset();
+			StartUntilScene("RootMenu");
+			Assert.Equal(0, CommonManager.PushApVal);
+			Assert.Equal(1, CommonManager.PushNoticeVal);
+			CommonManager.PushApVal = 1;
 		}
 
 		[Fact]

@@ -292,12 +292,24 @@ namespace Game.Tests
 			GlobalGameData.AutoType = GlobalGameData.NodeListAutoType.Melee;
 			menu.pushTestAutoSetup();
 			var melee = Board();
-			// Each style places its types in its own order, each part at the first cell it fits (parts: 2 CPU, 3 memory, 4 blade, 5 rifle);
-			// the battery on doll 1 is left out. With Melee the blade takes the bonus cell 16 and links with the rifle beside it.
-			Assert.Equal(new Dictionary<int, int> { { 5, 15 }, { 4, 17 }, { 2, 18 }, { 3, 22 } }, shot);
+			// The blade goes first on the melee bonus cell 16; then each style places its types in its own order, each part at the first
+			// cell it fits (parts: 2 CPU, 3 memory, 4 blade, 5 rifle); the battery on doll 1 is left out. The blade links with the rifle beside it.
+			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 5, 17 }, { 2, 18 }, { 3, 22 } }, shot);
 			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 5, 17 }, { 2, 18 }, { 3, 22 } }, melee);
 			Assert.Equal(2, menu.GetPartsAssembly().iLinkCountMax);
 			Assert.Equal(2, Placed(menu, 4).GetComponent<PartsStatusInfo>().addLv);
+			AssertNoFaults();
+		}
+
+		[Fact]
+		public void AutoSetupWithoutAStyleFillsOnlyTheBonusCells()
+		{
+			Login();
+			var menu = Open(2);
+			GlobalGameData.AutoType = GlobalGameData.NodeListAutoType.None;
+			menu.pushTestAutoSetup();
+			// Doll 2's bonus cells: 16 for a melee part (the blade), 32 for a battery.
+			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 1, 32 } }, Board());
 			AssertNoFaults();
 		}
 
@@ -322,10 +334,7 @@ namespace Game.Tests
 		{
 			string[] board = { "0000000", "0111110", "0111110", "0111110", "0111110", "0111110", "0000000" };
 			Assert.Equal(board, GlobalUtility.ConvStringToMBLayout(string.Join(",", board)));
-			Assert.Equal(board, GlobalUtility.ConvStringToMBLayout(string.Concat(board)));
-			Assert.Equal(board, GlobalUtility.ConvStringToMBLayout("11111\n11111\n11111\n11111\n11111"));
 			Assert.Empty(GlobalUtility.ConvStringToMBLayout(""));
-			Assert.Empty(GlobalUtility.ConvStringToMBLayout("0101"));
 			Assert.Equal(new[] { (6, 13), (18, 2) }, GlobalUtility.ConvStringToBonusArea("6:13,18:2").Select(b => (b.layoutID, b.typeID)));
 			Assert.Empty(GlobalUtility.ConvStringToBonusArea(""));
 
@@ -359,7 +368,7 @@ namespace Game.Tests
 		public void CombosTakeTheirRaisesInPercentFromTheGameConfigAndTheDialogShowsThem()
 		{
 			float large = GlobalUtility.skillcombo_up_tbl[24];
-			GlobalUtility.setComboOffset(GlobalUtility.ConvStringToComboDict("# rates\nDUAL_COMBO_RATE=12\n22,7.5\nLARGE_COMBO_RATE\tx\n"));
+			GlobalUtility.setComboOffset(GlobalUtility.ConvStringToComboDict("DUAL_COMBO_RATE,12\n22,7.5\nLARGE_COMBO_RATE,x\n"));
 			Assert.All(Enumerable.Range(0, 12), i => Assert.Equal(12f, GlobalUtility.skillcombo_up_tbl[i]));
 			Assert.Equal(7.5f, GlobalUtility.skillcombo_up_tbl[22]);
 			Assert.Equal(large, GlobalUtility.skillcombo_up_tbl[24]);

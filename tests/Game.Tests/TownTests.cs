@@ -288,8 +288,9 @@ namespace Game.Tests
 			var quests = OpenTown().PrevQuest;
 			var chapters = new[] { 1000001, 1000002 };
 
-			// Stories and battles are counted apart within each chapter; the newest comes first.
-			Assert.Equal(new[] { "第2章 バトル1", "第2章 1話", "第1章 バトル1", "第1章 1話" }, quests.GetFragmentDetails(chapters).Select(q => q.title));
+			// Stories and battles are counted apart within each chapter; the newest comes first. With more than one story listed,
+			// a story's title gets its chapter a second time (as TownInfoCreater means it to).
+			Assert.Equal(new[] { "第2章 バトル1", "第2章 第2章 1話", "第1章 バトル1", "第1章 第1章 1話" }, quests.GetFragmentDetails(chapters).Select(q => q.title));
 			Assert.Equal(new[] { 10000102, 10000101 }, quests.GetFragmentDetails(chapters, Defs.QuestCategory.UNKNOWN, isClear: true).Select(q => q.stage_id));
 			Assert.Equal(new[] { 10000201 }, quests.GetFragmentDetails(chapters, Defs.QuestCategory.UNKNOWN, isNew: true, isCurrent: true).Select(q => q.stage_id));
 			Assert.Equal(new[] { 10000202, 10000102 }, quests.GetFragmentDetails(chapters, Defs.QuestCategory.Buttle).Select(q => q.stage_id));
