@@ -324,6 +324,31 @@ namespace Game.Tests
 			Assert.True(GetField<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
 		}
 
+		[Fact]
+		public void BackToTheBattleFromThePauseOrTheRetireQuestionResumesTheRaceAndItsMusic()
+		{
+			EnterBattle(180);
+			RunBattle(() => State == "Game");
+			var ui = IngameUIManager.Instance;
+			var buttons = GetField<GeneralDialog>(ui, "PauseDialog").transform.Find("RootDialog/Dialog/ButtonBox/YesNo");
+			var bgm = GetField<AudioSource>(GetField<BGMChannel>(SoundManager.Instance, "_BGMChannelPrimary"), "source");
+			foreach (var retire in new[] { false, true })
+			{
+				ui.OnClickedPause();
+				EngineLoop.Frame(0.05f);
+				Assert.True(PauseManager.IsPause);
+				Assert.False(bgm.isPlaying);
+				// "リタイアする" asks again, with its own "バトルに戻る"
+				if (retire) buttons.Find("ButtonNo").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				buttons.Find("ButtonYes").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+				EngineLoop.Frame(0.05f);
+				Assert.False(PauseManager.IsPause);
+				Assert.True(bgm.isPlaying);
+			}
+			float left = inGameController.Instance.GameTimer;
+			RunBattle(() => inGameController.Instance.GameTimer < left - 0.5f);
+		}
+
 		// ---- the rules the race rests on ----
 
 		/// <summary>The race's parameters as IngameParam.Initialize caches them: damage curve 0..100 (rate 0.01), fix value 100, combo +100 per hit capped at 50.</summary>

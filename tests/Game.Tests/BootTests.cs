@@ -24,5 +24,24 @@ namespace Game.Tests
 				calls.Where(c => c != "get-payment-info").Take(6));
 			Assert.NotEmpty(ModelManager.UserDataModel.doll_params);
 		}
+
+		[Fact]
+		public void ALaterStartTakesTheMasterTablesFromTheCacheAndFetchesOnlyOneThatFailsItsHash()
+		{
+			StartUntilScene("Boot");
+			string guid = null;
+			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
+			RunUntil(() => guid != null);
+			EngineLoop.Reset();
+			StartUntilScene("RootMenu");
+
+			// The server sends only the hashes to a client at its version: a cached table that no longer matches is asked for by name.
+			System.IO.File.WriteAllText(MainSystem.SAVE_PATH + "mst_doll", "broken");
+			EngineLoop.Reset();
+			int served = Server.Served.Count;
+			StartUntilScene("RootMenu");
+			Assert.Equal(2, Server.Served.Skip(served).Count(c => c == "get-master"));
+			Assert.NotEmpty(ModelManager.MasterDataModel.GetDolls());
+		}
 	}
 }

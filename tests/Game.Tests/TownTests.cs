@@ -234,6 +234,10 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1001, 1002, 1003, 1004 }, main.EncyclopediaListDoll.Select(d => d.DollData.doll_id));
 			Assert.Equal(new[] { 1003 }, main.EncyclopediaListDoll.Where(d => d.gameObject.activeSelf).Select(d => d.DollData.doll_id));
 			Assert.Equal("1/1", EncyclopediaText("CollectHaveText") + "/" + EncyclopediaText("CollectMaxText"));
+			// A banner a gacha, with its picture; the second one is current.
+			RunUntil(() => main.eventIndexMax == 2);
+			Assert.Equal(1, main.eventIndex);
+			Assert.All(GetField<IList<EncyclopediaBanner>>(main, "EncyclopediaBanner"), b => Assert.NotNull(GetField<Image>(b, "BannerImage").sprite));
 
 			// Rarity 4: one doll, never owned.
 			main.OnClickRarityButton(4);
