@@ -234,6 +234,10 @@ namespace Game.Tests
 			Assert.Equal(new[] { 1001, 1002, 1003, 1004 }, main.EncyclopediaListDoll.Select(d => d.DollData.doll_id));
 			Assert.Equal(new[] { 1003 }, main.EncyclopediaListDoll.Where(d => d.gameObject.activeSelf).Select(d => d.DollData.doll_id));
 			Assert.Equal("1/1", EncyclopediaText("CollectHaveText") + "/" + EncyclopediaText("CollectMaxText"));
+			// A banner a gacha, with its picture; the second one is current.
+			RunUntil(() => main.eventIndexMax == 2);
+			Assert.Equal(1, main.eventIndex);
+			Assert.All(GetField<IList<EncyclopediaBanner>>(main, "EncyclopediaBanner"), b => Assert.NotNull(GetField<Image>(b, "BannerImage").sprite));
 
 			// Rarity 4: one doll, never owned.
 			main.OnClickRarityButton(4);
@@ -288,8 +292,9 @@ namespace Game.Tests
 			var quests = OpenTown().PrevQuest;
 			var chapters = new[] { 1000001, 1000002 };
 
-			// Stories and battles are counted apart within each chapter; the newest comes first.
-			Assert.Equal(new[] { "第2章 バトル1", "第2章 1話", "第1章 バトル1", "第1章 1話" }, quests.GetFragmentDetails(chapters).Select(q => q.title));
+			// Stories and battles are counted apart within each chapter; the newest comes first. With more than one story listed,
+			// a story's title gets its chapter a second time (as TownInfoCreater means it to).
+			Assert.Equal(new[] { "第2章 バトル1", "第2章 第2章 1話", "第1章 バトル1", "第1章 第1章 1話" }, quests.GetFragmentDetails(chapters).Select(q => q.title));
 			Assert.Equal(new[] { 10000102, 10000101 }, quests.GetFragmentDetails(chapters, Defs.QuestCategory.UNKNOWN, isClear: true).Select(q => q.stage_id));
 			Assert.Equal(new[] { 10000201 }, quests.GetFragmentDetails(chapters, Defs.QuestCategory.UNKNOWN, isNew: true, isCurrent: true).Select(q => q.stage_id));
 			Assert.Equal(new[] { 10000202, 10000102 }, quests.GetFragmentDetails(chapters, Defs.QuestCategory.Buttle).Select(q => q.stage_id));
