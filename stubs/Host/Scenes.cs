@@ -175,7 +175,7 @@ namespace Host
 				var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 				if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type))
 				{
-					// A listener set in the inspector: "path>Method" (or "path>Script.Method", "path>Method'argument'"), joined by "+".
+					// A listener set in the inspector: "path>Method" (or "path>Script.Method", "path>Method'argument'", an object's argument by its path), joined by "+".
 					var ev = f != null ? f.GetValue(script) : p.GetValue(script);
 					foreach (var call in v.Split('+')) Listen(ev, Path(script, call.Split('>')[0]), call.Split('>')[1]);
 					continue;
@@ -201,8 +201,7 @@ namespace Host
 		{
 			string argument = call.Contains('\'') ? call.Split('\'')[1] : null, name = call.Split('\'')[0], script = name.Contains('.') ? name.Split('.')[0] : null;
 			name = name.Split('.').Last();
-			var add = ev.GetType().GetMethod("AddListener");
-			var delegateType = add.GetParameters()[0].ParameterType;
+			var delegateType = ev.GetType().GetMethod("AddListener").GetParameters()[0].ParameterType;
 			var args = delegateType.GetMethod("Invoke").GetParameters().Select(a => Expression.Parameter(a.ParameterType)).ToArray();
 			foreach (var c in target.GetComponents<Component>())
 			{
@@ -211,8 +210,13 @@ namespace Host
 					.OrderByDescending(x => argument != null ? (x.GetParameters().Length == 1 ? 1 : 0) : x.GetParameters().Length == args.Length ? 1 : 0).FirstOrDefault();
 				if (m == null) continue;
 				var ps = m.GetParameters();
-				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument) : Convert.ChangeType(argument, ps[0].ParameterType)) } : args;
-				add.Invoke(ev, new object[] { Expression.Lambda(delegateType, Expression.Call(Expression.Constant(c), m, given), args).Compile() });
+				var at = ps.Length == 0 ? null : ps[0].ParameterType;
+				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(typeof(UnityEngine.Object).IsAssignableFrom(at) ? Referenced(Path(target, argument), at)
+					: at.IsEnum ? Enum.Parse(at, argument) : Convert.ChangeType(argument, at), at) } : args;
+				// A persistent call: a clone of the object calls its own copy of the target.
+				var target0 = Expression.Parameter(typeof(UnityEngine.Object));
+				var call0 = Expression.Lambda(delegateType, Expression.Call(Expression.Convert(target0, c.GetType()), m, given), args);
+				((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener(c, Expression.Lambda<Func<UnityEngine.Object, Delegate>>(call0, target0).Compile());
 				return;
 			}
 			throw new ArgumentException("no method " + call + " on " + target.name);
