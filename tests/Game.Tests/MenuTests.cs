@@ -54,8 +54,10 @@ namespace Game.Tests
 			// A new player has unread notices and presents.
 			Assert.True(((GameObject)GetField<object>(UIManager.Instance.optionManager, "_messageBadge")).activeSelf);
 			Assert.True(((GameObject)GetField<object>(UIManager.Instance.optionManager, "_presentBadge")).activeSelf);
-			// Today's bonus (the first of the list for a new player) is shown.
+			// Today's bonus (the first of the list for a new player: 100 screws) is shown with the screws' icon.
 			Assert.True(Opened(comm.GetComponentInChildren<LoginBonusDialog>()));
+			var icon = comm.GetComponentInChildren<LoginBonusDialog>().GetComponentInChildren<CharaPartsIcon>();
+			Assert.Same(GetField<Sprite[]>(icon, "_icons")[1], GetField<Image>(icon, "_frame").sprite);
 			Assert.Equal(1, Calls(served).Count(c => c == "get-login-bonus"));
 
 			// Two banners of locale 1: rows "0" and "1" in a looping scroll, the first one's link opens in the web view;
@@ -63,7 +65,7 @@ namespace Game.Tests
 			var rows = Rows<ItemEventBanner>(banners.transform);
 			Assert.Contains(rows, r => r.name == "0");
 			Assert.Contains(rows, r => r.name == "1");
-			rows.First(r => r.name == "0").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Host.Player.Tap("EventBanner/ScrollView/Content/0"));
 			Assert.StartsWith(MainSystem.WEBVIEW_URL + "news_event_01.html?", WebViewUrl());
 			var index = (List<GameObject>)GetField<object>(banners, "IndexList");
 			Assert.True(index[0].activeSelf && !index[1].activeSelf);
@@ -83,7 +85,6 @@ namespace Game.Tests
 		public void NoticesListTheNewsAndKeepWhatWasRead()
 		{
 			GoHome();
-			RunUntil(() => ModelManager.UserDataModel.news_data != null);
 			var menu = MakeNoticeMenu();
 			Frames(2);
 
@@ -93,7 +94,7 @@ namespace Game.Tests
 			Assert.Equal("2024/4/1", Child<Text>(rows[0], "_dateText").text);
 			Assert.True(Child<Image>(rows[1], "_unreadIcon").gameObject.activeSelf);
 
-			rows[1].OnClick();
+			Assert.True(Host.Player.Tap("NoticeMenu/Scroll/Content/1"));
 			Assert.StartsWith(MainSystem.WEBVIEW_URL + "news_002.html?", WebViewUrl());
 			Assert.False(Child<Image>(rows[1], "_unreadIcon").gameObject.activeSelf);
 
@@ -108,30 +109,31 @@ namespace Game.Tests
 		public void PresentsAreListedByPagesAndReceivedOneAndAll()
 		{
 			GoHome();
-			var menu = MakePresentMenu();
 			int served = Server.Served.Count;
+			var menu = MakePresentMenu();
 			RunUntil(() => Presents(menu) == 10);
 			Assert.Equal("ようこそ！", Child<Text>(Rows<PresentInfoListItem>(menu.transform)[0], "_titleText").text);
 
 			// One present: 10 chips. The list now fits the screen, so its last row asks for the next page,
 			// which starts one earlier now that one present is gone.
 			int stones = ModelManager.UserDataModel.user_param.magic_stone;
-			Rows<PresentInfoListItem>(menu.transform)[0].OnClick();
+			Tap(); Host.Player.Tap("PresentMenu/Scroll/Content/0");
 			var detail = menu.GetComponentInChildren<PresentDetailDialog>(true);
 			Assert.True(Opened(detail));
-			detail.OnClick_ButtonOk();
+			Assert.Equal("チップ×10個", Child<Text>(detail, "RootDialog/Dialog/_presentText").text);
+			Tap(); Host.Player.Tap("PresentMenu/_presentDetailDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
 			RunUntil(() => Presents(menu) == 11);
 			Assert.True(Opened(menu.GetComponentInChildren<PresentResultDialog>(true)));
 			Assert.Equal(new[] { "get-present-list", "get-present", "get-present-list" }, Calls(served).Where(c => c.StartsWith("get-present")));
 			Assert.Equal(stones + 10, ModelManager.UserDataModel.user_param.magic_stone);
 			Assert.Equal(Enumerable.Range(2, 11), ((UserDataModel.PresentParam[])GetField<object>(menu, "_presentData")).Select(x => x.present_id));
-			menu.GetComponentInChildren<PresentResultDialog>(true).OnClick_ButtonClose();
+			Tap(); Host.Player.Tap("PresentMenu/_presentResultDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
 
 			// All the rest: the parts among them join the user's parts, the screws the user's materials; the list empties.
 			int parts = ModelManager.UserDataModel.parts_params.Length;
 			int material = ModelManager.UserDataModel.user_param.material01;
-			Tap(); menu.OnClick_AcceptButton();
-			Tap(); menu.GetComponentInChildren<PresentAcceptAllDialog>(true).OnClick_ButtonYes();
+			Tap(); Host.Player.Tap("PresentMenu/_acceptButton");
+			Tap(); Host.Player.Tap("PresentMenu/_presentAcceptAllDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => ModelManager.UserDataModel.parts_params.Length == parts + 1 && ModelManager.UserDataModel.user_param.material01 == material + 100 + 9 * 10);
 			Assert.Contains("get-present-all", Calls(served));
 			Assert.Equal(0, ModelManager.UserDataModel.present_count);
@@ -158,6 +160,56 @@ namespace Game.Tests
 			Frames(2);
 			Assert.Equal(0.3f, setting.SliderBGM.value);
 			Assert.Equal("<color=white>OFF</color>", setting.Toggle.Find("Off/OffText").GetComponent<Text>().text);
+		}
+
+		[Fact]
+		public void TheOptionMenuOpensEachPage()
+		{
+			GoHome();
+			// Settings: a tap on a slider sets the volume where the finger is; the switch turns push off; the push page switches news notices off and on.
+			var setting = MakeSettingMenu();
+			Assert.True(Host.Player.Tap("Option/Setting/SliderBGM"));
+			Assert.Equal(0.5f, setting.SliderBGM.value);
+			Assert.Equal(0.5f, PlayerPrefs.GetFloat("BGM_VOL"));
+			Assert.True(Host.Player.Tap("Option/Setting/Toggle/Off"));
+			Assert.Equal(0, PlayerPrefs.GetInt("PUSH"));
+			Assert.True(Host.Player.Tap("Option/Setting/Push/Notice/ButtonOn"));
+			Assert.Equal(0, CommonManager.PushNoticeVal);
+			Assert.True(Host.Player.Tap("Option/Setting/Push/Notice/ButtonOff"));
+			Assert.Equal(1, CommonManager.PushNoticeVal);
+
+			// The other pages, each from the option menu as it names it; help and the terms are web pages.
+			OpenScreen<ProfileMenu>("Common/UI/CommonOption/_optionDialog/ProfileButton");
+			OpenScreen<TermChangeMenu>("Common/UI/CommonOption/_optionDialog/TermChangeButton");
+			OpenScreen<PaymentLogMenu>("Common/UI/CommonOption/_optionDialog/PaymentLogButton");
+			Assert.Equal("987654321", OpenScreen<OptionSNS>("Common/UI/CommonOption/_optionDialog/InviteButton").UserId);
+			OpenScreen<OptionPages>("Common/UI/CommonOption/_optionDialog/HelpButton");
+			RunUntil(() => WebViewUrl() != null && WebViewUrl().Contains("/help.html?"));
+			OpenScreen<OptionPages>("Common/UI/CommonOption/_optionDialog/TermForUseButton");
+			RunUntil(() => WebViewUrl().Contains("/kiyaku.html?"));
+			Assert.Empty(EngineLoop.Exceptions);
+		}
+
+		[Fact]
+		public void TheHelpWindowShowsADollOrAPart()
+		{
+			GoHome();
+			var help = UIManager.Instance.HelpWindow;
+			// アリス: rarity 2, type 1.
+			UIManager.Instance.ShowHelp(Vector3.zero, 1, 1001);
+			Assert.True(help.HelpWindowDialog.gameObject.activeSelf && help.Doll.activeSelf && !help.Parts.activeSelf);
+			Assert.Equal("アリス", help._DollName.text);
+			Assert.True(help.DollRares[1].activeSelf);
+			Assert.Same(help.types[1], help._DOLL_TYPE.sprite);
+			Assert.Equal("  1000", help._HP.text);
+			Assert.True(Host.Player.Tap("Common/UI/HelpWindow/Dialog/ButtonClose"));
+			Assert.False(help.HelpWindowDialog.gameObject.activeSelf);
+
+			// バッテリーS: rarity 1, the first shape's icon.
+			UIManager.Instance.ShowHelp(Vector3.zero, 2, 101);
+			Assert.True(help.Parts.activeSelf && !help.Doll.activeSelf && help.PartsRares[0].activeSelf && !help.DollRares[1].activeSelf);
+			Assert.Equal("バッテリーS", help._PartsName.text);
+			Assert.Same(SingletonMonoBehaviour<CommonManager>.Instance.m_cmn_partsicon_List[0], help._PartsImage.sprite);
 		}
 
 		[Fact]
@@ -581,76 +633,23 @@ namespace Game.Tests
 			return root;
 		}
 
-		// ---- notices, presents, settings: the screens the test puts on the home scene
+		// ---- notices, presents, options: opened with the player's taps
 
-		static NoticeMenu MakeNoticeMenu()
+		/// <summary>Taps as the player does (the common option's buttons, a page of its menu) and waits for the screen's script.</summary>
+		static T OpenScreen<T>(params string[] taps) where T : Component
 		{
-			var root = Screen("NoticeMenu", "Scroll:InfiniteScroll", "Scroll/RectItemBase:NoticeInfoListItem,Button",
-				"Scroll/RectItemBase/_messageIcon:Image", "Scroll/RectItemBase/_dateText:Text", "Scroll/RectItemBase/_titleText:Text", "Scroll/RectItemBase/_unreadIcon:Image");
-			var menu = root.AddComponent<NoticeMenu>();
-			var scroll = root.transform.Find("Scroll").GetComponent<InfiniteScroll>();
-			var row = scroll.transform.Find("RectItemBase").GetComponent<NoticeInfoListItem>();
-			scroll.RectItemBase = row.GetComponent<RectTransform>();
-			SetField(menu, "_infiniteScroll", scroll);
-			SetField(row, "_notice", menu);
-			foreach (var f in new[] { "_messageIcon", "_dateText", "_titleText", "_unreadIcon" }) SetField(row, f, row.transform.Find(f).GetComponent(f.EndsWith("Text") ? typeof(Text) : typeof(Image)));
-			SetField(row, "_iconSprites", Sprites("news", 3));
-			root.SetActive(true);
-			return menu;
+			RunUntil(() => !SceneChangeManager.SceneChanging);
+			foreach (var t in taps) { Tap(); Assert.True(Host.Player.Tap(t), t); }
+			RunUntil(() => !SceneChangeManager.SceneChanging && UnityEngine.Object.FindObjectOfType<T>() != null);
+			Frames(2);
+			return UnityEngine.Object.FindObjectOfType<T>();
 		}
 
-		static PresentMenu MakePresentMenu()
-		{
-			var root = Screen("PresentMenu", "Scroll:InfiniteScroll", "Scroll/RectItemBase:PresentInfoListItem,Button",
-				"Scroll/RectItemBase/_presentIcon:Image", "Scroll/RectItemBase/_dateText:Text", "Scroll/RectItemBase/_titleText:Text",
-				"_scrollBar", "_noticeText", "_noPresentsText", "_acceptButton:Button",
-				"_presentDetailDialog:PresentDetailDialog", "_presentAcceptAllDialog:PresentAcceptAllDialog", "_presentResultDialog:PresentResultDialog", "_presentWarningDialog:PresentWarningDialog");
-			foreach (var d in new[] { "_presentDetailDialog", "_presentAcceptAllDialog", "_presentResultDialog", "_presentWarningDialog" }) DialogTree(root.transform.Find(d));
-			var menu = root.AddComponent<PresentMenu>();
-			var scroll = root.transform.Find("Scroll").GetComponent<InfiniteScroll>();
-			var row = scroll.transform.Find("RectItemBase").GetComponent<PresentInfoListItem>();
-			scroll.RectItemBase = row.GetComponent<RectTransform>();
-			row.GetComponent<RectTransform>().sizeDelta = new Vector2(600, 100);
-			SetField(menu, "_infiniteScroll", scroll);
-			foreach (var f in new[] { "_scrollBar", "_noticeText", "_noPresentsText" }) SetField(menu, f, root.transform.Find(f).gameObject);
-			SetField(menu, "_acceptButton", root.transform.Find("_acceptButton").GetComponent<Button>());
-			SetField(menu, "_presentDetailDialog", root.GetComponentInChildren<PresentDetailDialog>(true));
-			SetField(menu, "_presentAcceptAllDialog", root.GetComponentInChildren<PresentAcceptAllDialog>(true));
-			SetField(menu, "_presentResultDialog", root.GetComponentInChildren<PresentResultDialog>(true));
-			SetField(menu, "_presentWarningDialog", root.GetComponentInChildren<PresentWarningDialog>(true));
-			SetField(root.GetComponentInChildren<PresentDetailDialog>(true), "_presentMenu", menu);
-			SetField(root.GetComponentInChildren<PresentAcceptAllDialog>(true), "_presentMenu", menu);
-			SetField(row, "_presentMenu", menu);
-			SetField(row, "_presentIcon", row.transform.Find("_presentIcon").GetComponent<Image>());
-			SetField(row, "_dateText", row.transform.Find("_dateText").GetComponent<Text>());
-			SetField(row, "_titleText", row.transform.Find("_titleText").GetComponent<Text>());
-			SetField(row, "_icons", Sprites("present", 4));
-			root.SetActive(true);
-			return menu;
-		}
+		static NoticeMenu MakeNoticeMenu() { return OpenScreen<NoticeMenu>("Common/UI/CommonOption/NoticeButton"); }
 
-		/// <summary>The tree every dialog looks up (as the host's "{dialog}").</summary>
-		static void DialogTree(Transform dialog)
-		{
-			Make(dialog, "RootDialog/BackGround/ImageBlackBack:Image", "RootDialog/BackGround/ImageClearBack:Image", "RootDialog/Dialog/TextBox/ImageTitle:Image",
-				"RootDialog/Dialog/TextBox/ImageTitle/TextTitle:Text", "RootDialog/Dialog/TextBox/TextScrollView:ScrollRect", "RootDialog/Dialog/TextBox/TextScrollView/ScrollbarVertical",
-				"RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text:Text", "RootDialog/Dialog/ButtonClose:Button", "RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button",
-				"RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text", "RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button", "RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text",
-				"RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button", "RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text");
-		}
+		static PresentMenu MakePresentMenu() { return OpenScreen<PresentMenu>("Common/UI/CommonOption/PresentButton"); }
 
-		static SettingMenu MakeSettingMenu()
-		{
-			var root = Screen("SettingMenu", "SliderBGM:Slider", "SliderEffect:Slider", "SliderVoice:Slider",
-				"Toggle/On:Image", "Toggle/On/OnText:Text", "Toggle/Off:Image", "Toggle/Off/OffText:Text");
-			var menu = root.AddComponent<SettingMenu>();
-			menu.SliderBGM = root.transform.Find("SliderBGM").GetComponent<Slider>();
-			menu.SliderEffect = root.transform.Find("SliderEffect").GetComponent<Slider>();
-			menu.SliderVoice = root.transform.Find("SliderVoice").GetComponent<Slider>();
-			menu.Toggle = root.transform.Find("Toggle").GetComponent<RectTransform>();
-			root.SetActive(true);
-			return menu;
-		}
+		static SettingMenu MakeSettingMenu() { return OpenScreen<SettingMenu>("Common/UI/CommonOption/OptionButton", "Common/UI/CommonOption/_optionDialog/SettingButton"); }
 
 		// ---- purchase
 
@@ -758,14 +757,6 @@ namespace Game.Tests
 		{
 			switch (scene)
 			{
-				case "RootMenu":
-					// The banner carousel runs sideways, one banner 600 wide; an index icon's light starts off.
-					var bannerList = UnityEngine.Object.FindObjectOfType<EventBannerList>();
-					((GameObject)GetField<object>(bannerList, "_IndexBase")).transform.Find("ImageOn").gameObject.SetActive(false);
-					var bannerScroll = bannerList.GetComponentInChildren<InfiniteScroll>();
-					bannerScroll.direction = InfiniteScroll.Direction.Horizontal;
-					bannerScroll.RectItemBase.sizeDelta = new Vector2(600, 200);
-					break;
 				case "common":
 					// The chip shop's item list and confirmation panel are prefabs in the purchase dialog's inspector.
 					var purchase = UnityEngine.Object.FindObjectOfType<PurchaseDialog>();
