@@ -215,6 +215,8 @@ public class UIManager : MonoBehaviour
 			{
 				commonHeader.Hide(headerShowTime);
 			}
+			// 戻るボタンはホーム以外のヘッダーに出す（戻り先は各シーンが SetBackScene で決める）
+			commonHeader.SetActiveBackButton(isNeedHeaderScene && sceneName != "RootMenu");
 		}
 		if (commonFooter != null)
 		{

@@ -43,7 +43,9 @@ namespace Host
 					new[] { "Doll/Name", "Parts/Name", "Parts/Desc", "Parts/Category", "Params/HP", "Params/AB", "Params/SP", "Params/AT", "Params/SH", "Params/DF" }.Select(t => "Common/UI/HelpWindow/Dialog/" + t + ":Text").ToArray(),
 					"Common/UI/HelpWindow/Dialog/Doll/Type:Image", "Common/UI/HelpWindow/Dialog/Parts/Image:Image",
 					Enumerable.Range(1, 4).SelectMany(i => new[] { "Common/UI/HelpWindow/Dialog/Doll/Rare" + i, "Common/UI/HelpWindow/Dialog/Parts/Rare" + i }).ToArray(),
-					"Common/CommonManager:CommonManager(m_cmn_partsicon_List=blank+blank+blank+blank)") },
+					"Common/CommonManager:CommonManager(m_cmn_partsicon_List=blank+blank+blank+blank)",
+					// A web page (a notice, help, the terms) closes with the web view's close button.
+					"Common/UI/CommonWebView/RootDialog/Dialog/ButtonClose:Button(onClick=/Common/UI/CommonWebView>WebViewClose)") },
 				{ "Option", Join("CommonLoader:CommonLoader",
 					"Option:OptionPages(_pages=Setting+Profile+TermChange+PaymentLog+Help+Invite+TermForUse+Contact+Credit)",
 					"Option/Profile!:ProfileMenu", "Option/TermChange!:TermChangeMenu", "Option/PaymentLog!:PaymentLogMenu", "Option/Help!", "Option/TermForUse!", "Option/Contact!", "Option/Credit!",

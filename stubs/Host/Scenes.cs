@@ -201,8 +201,7 @@ namespace Host
 		{
 			string argument = call.Contains('\'') ? call.Split('\'')[1] : null, name = call.Split('\'')[0], script = name.Contains('.') ? name.Split('.')[0] : null;
 			name = name.Split('.').Last();
-			var add = ev.GetType().GetMethod("AddListener");
-			var delegateType = add.GetParameters()[0].ParameterType;
+			var delegateType = ev.GetType().GetMethod("AddListener").GetParameters()[0].ParameterType;
 			var args = delegateType.GetMethod("Invoke").GetParameters().Select(a => Expression.Parameter(a.ParameterType)).ToArray();
 			foreach (var c in target.GetComponents<Component>())
 			{
@@ -214,7 +213,10 @@ namespace Host
 				var at = ps.Length == 0 ? null : ps[0].ParameterType;
 				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(typeof(UnityEngine.Object).IsAssignableFrom(at) ? Referenced(Path(target, argument), at)
 					: at.IsEnum ? Enum.Parse(at, argument) : Convert.ChangeType(argument, at), at) } : args;
-				((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener(c, t => Expression.Lambda(delegateType, Expression.Call(Expression.Constant(t, m.DeclaringType), m, given), args).Compile());
+				// A persistent call: a clone of the object calls its own copy of the target.
+				var target0 = Expression.Parameter(typeof(UnityEngine.Object));
+				var call0 = Expression.Lambda(delegateType, Expression.Call(Expression.Convert(target0, c.GetType()), m, given), args);
+				((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener(c, Expression.Lambda<Func<UnityEngine.Object, Delegate>>(call0, target0).Compile());
 				return;
 			}
 			throw new ArgumentException("no method " + call + " on " + target.name);

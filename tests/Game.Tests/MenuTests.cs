@@ -178,15 +178,16 @@ namespace Game.Tests
 			Assert.True(Host.Player.Tap("Option/Setting/Push/Notice/ButtonOff"));
 			Assert.Equal(1, CommonManager.PushNoticeVal);
 
-			// The other pages, each from the option menu as it names it; help and the terms are web pages.
-			OpenScreen<ProfileMenu>("Common/UI/CommonOption/_optionDialog/ProfileButton");
-			OpenScreen<TermChangeMenu>("Common/UI/CommonOption/_optionDialog/TermChangeButton");
-			OpenScreen<PaymentLogMenu>("Common/UI/CommonOption/_optionDialog/PaymentLogButton");
-			Assert.Equal("987654321", OpenScreen<OptionSNS>("Common/UI/CommonOption/_optionDialog/InviteButton").UserId);
-			OpenScreen<OptionPages>("Common/UI/CommonOption/_optionDialog/HelpButton");
+			// Back home, the option menu (still open) opens each other page as it names it; help and the terms are web pages.
+			OptionPage<ProfileMenu>("ProfileButton");
+			OptionPage<TermChangeMenu>("TermChangeButton");
+			OptionPage<PaymentLogMenu>("PaymentLogButton");
+			Assert.Equal("987654321", OptionPage<OptionSNS>("InviteButton").UserId);
+			OptionPage<OptionPages>("HelpButton");
 			RunUntil(() => WebViewUrl() != null && WebViewUrl().Contains("/help.html?"));
-			OpenScreen<OptionPages>("Common/UI/CommonOption/_optionDialog/TermForUseButton");
-			RunUntil(() => WebViewUrl().Contains("/kiyaku.html?"));
+			Assert.True(Host.Player.Tap("Common/UI/CommonWebView/RootDialog/Dialog/ButtonClose"));
+			OptionPage<OptionPages>("TermForUseButton");
+			RunUntil(() => WebViewUrl() != null && WebViewUrl().Contains("/kiyaku.html?"));
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -643,6 +644,14 @@ namespace Game.Tests
 			RunUntil(() => !SceneChangeManager.SceneChanging && UnityEngine.Object.FindObjectOfType<T>() != null);
 			Frames(2);
 			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		/// <summary>Back home from an option page (the header's back button), then the option menu's button of another page.</summary>
+		static T OptionPage<T>(string button) where T : Component
+		{
+			Tap(); Assert.True(Host.Player.Tap("Common/UI/CommonHeader/BackButton"));
+			RunUntil(() => SceneManager.GetActiveScene().name == "RootMenu" && !SceneChangeManager.SceneChanging);
+			return OpenScreen<T>("Common/UI/CommonOption/_optionDialog/" + button);
 		}
 
 		static NoticeMenu MakeNoticeMenu() { return OpenScreen<NoticeMenu>("Common/UI/CommonOption/NoticeButton"); }
