@@ -160,7 +160,7 @@ namespace Host
 			return node;
 		}
 
-		/// <summary>Serialised values "field=value;…": an enum member, a number or a string, or for a reference the path of the scene's object below the script,
+		/// <summary>Serialised values "field=value;…": an enum member, a number or a string (numbers joined by "+" for an array, "x y z" for a vector), or for a reference the path of the scene's object below the script,
 		/// for an array of references the paths joined by "+"; an engine component's property (a canvas's worldCamera) is set the same way.</summary>
 		static void SetValues(Component script, string values)
 		{
@@ -180,12 +180,20 @@ namespace Host
 					foreach (var call in v.Split('+')) Listen(ev, Path(script, call.Split('>')[0]), call.Split('>')[1]);
 					continue;
 				}
-				if (element != null && typeof(UnityEngine.Object).IsAssignableFrom(element))
+				if (element != null && (typeof(UnityEngine.Object).IsAssignableFrom(element) || v.Split('+').All(x => x == "blank")))
 				{
 					var paths = v.Split('+');
 					var array = Array.CreateInstance(element, paths.Length);
 					for (int i = 0; i < paths.Length; i++) array.SetValue(paths[i] == "blank" ? Blank(element) : Referenced(Path(script, paths[i]), element), i);
 					set = type.IsArray ? array : Activator.CreateInstance(type, array);
+				}
+				else if (type.IsArray || type == typeof(Vector3))
+				{
+					// numbers joined by "+" for an array, "x y z" for a vector
+					var items = v.Split(type.IsArray ? '+' : ' ').Select(i => Convert.ChangeType(i, element ?? typeof(float), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
+					var array = Array.CreateInstance(element ?? typeof(float), items.Length);
+					Array.Copy(items, array, items.Length);
+					set = type.IsArray ? array : new Vector3((float)items[0], (float)items[1], (float)items[2]);
 				}
 				else
 				{
@@ -228,15 +236,20 @@ namespace Host
 			return path.Substring(1).Split('/')[0] != root.name ? null : rest.Length == 0 ? root : root.Find(rest);
 		}
 
-		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material).</summary>
-		static object Blank(Type type) { return Activator.CreateInstance(type, true); }
+		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material), or a setting that holds only such art.</summary>
+		static object Blank(Type type)
+		{
+			var o = Activator.CreateInstance(type, true);
+			if (!(o is UnityEngine.Object)) foreach (var f in type.GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))) f.SetValue(o, Blank(f.FieldType));
+			return o;
+		}
 
 		static object Referenced(Transform target, Type type)
 		{
 			return type == typeof(GameObject) ? target.gameObject : type == typeof(Transform) ? target : (object)target.GetComponent(type);
 		}
 
-		/// <summary>A script's unset references to the scene's scripts are wired to them (the one of the field's name below it first); its engine references (GameObject, Transform, Text, Image, …) get blank objects below it.</summary>
+		/// <summary>A script's unset references to the scene's scripts are wired to them (the one of the field's name below it first); its engine and plug-in references (GameObject, Transform, Text, Image, a tween, …) get blank objects below it.</summary>
 		static void FillReferences(Component c, List<Component> scene)
 		{
 			var type = c.GetType();
@@ -247,7 +260,7 @@ namespace Host
 					if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					if (f.GetValue(c) as UnityEngine.Object != null) continue;
 					if (f.FieldType.Assembly == game && typeof(Component).IsAssignableFrom(f.FieldType)) { var own = c.transform.Find(f.Name); f.SetValue(c, (own == null ? null : own.GetComponent(f.FieldType)) ?? scene.FirstOrDefault(o => f.FieldType.IsInstanceOfType(o))); continue; }
-					if (f.FieldType.Assembly != typeof(GameObject).Assembly) continue;
+					if (f.FieldType.Assembly != typeof(GameObject).Assembly && f.FieldType.Assembly != typeof(iTween).Assembly) continue;
 					if (f.FieldType == typeof(GameObject)) f.SetValue(c, Child(c.gameObject, f.Name));
 					else if (f.FieldType == typeof(Transform) || f.FieldType == typeof(RectTransform)) f.SetValue(c, Child(c.gameObject, f.Name).transform);
 					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) { var g = Child(c.gameObject, f.Name); f.SetValue(c, g.GetComponent(f.FieldType) ?? g.AddComponent(f.FieldType)); }

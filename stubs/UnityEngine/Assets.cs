@@ -2,6 +2,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -221,7 +224,7 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>A bundle is a folder on this machine: an asset is an object shipped under its name (Shipped), else the file named as the asset (any extension) where one is shipped, else a blank placeholder.</summary>
+	/// <summary>A bundle is a folder on this machine: an asset is an object shipped under its name (Shipped), else the file named as the asset (any extension) where one is shipped (a ScriptableObject read from JSON), else a blank placeholder.</summary>
 	public class AssetBundle : Object
 	{
 		string folder;
@@ -246,6 +249,12 @@ namespace UnityEngine
 				if (shipped.Value && type.IsInstanceOfType(shipped.Value) && (path == shipped.Key || path.EndsWith("/" + shipped.Key))) return shipped.Value;
 			var file = FindFile(asset);
 			var n = Path.GetFileNameWithoutExtension(asset ?? "");
+			if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				var so = (Object)Read(JsonDocument.Parse(File.ReadAllText(file)).RootElement, type, null);
+				so.name = n;
+				return so;
+			}
 			if (file != null && (type == typeof(TextAsset) || type == typeof(Object) && !IsImage(file)))
 				return new TextAsset(File.ReadAllBytes(file)) { name = n };
 			if (file != null && IsImage(file) && (type == typeof(Texture2D) || type == typeof(Texture) || type == typeof(Sprite) || type == typeof(Object)))
@@ -258,6 +267,37 @@ namespace UnityEngine
 				return s;
 			}
 			return Placeholder.Make(type, n);
+		}
+		/// <summary>
+		/// A ScriptableObject ships as a file of its serialised fields in JSON, as the editor's text form holds them: numbers, strings, enum members by name,
+		/// arrays, nested classes and embedded ScriptableObjects as objects, and a reference to another asset as its name in this bundle ("blank" for missing art).
+		/// </summary>
+		object Read(JsonElement e, Type type, object into)
+		{
+			if (typeof(Object).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String) return LoadAsset(e.GetString(), type);
+			if (type == typeof(string)) return e.GetString();
+			if (type.IsEnum) return Enum.Parse(type, e.GetString());
+			if (type == typeof(bool)) return e.GetBoolean();
+			if (type.IsPrimitive) return Convert.ChangeType(e.GetDouble(), type);
+			var element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
+			if (element != null)
+			{
+				var items = e.EnumerateArray().Select(i => Read(i, element, null)).ToArray();
+				var array = Array.CreateInstance(element, items.Length);
+				Array.Copy(items, array, items.Length);
+				return type.IsArray ? array : Activator.CreateInstance(type, array);
+			}
+			var v = into ?? (typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
+				: type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
+			if (into == null && !type.IsValueType && !(v is Object)) Serialization.FillDefaults(v);
+			foreach (var p in e.EnumerateObject())
+			{
+				FieldInfo f = null;
+				for (var t = type; f == null && t != null; t = t.BaseType) f = t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				f.SetValue(v, Read(p.Value, f.FieldType, f.GetValue(v)));
+			}
+			return v;
 		}
 		static bool IsImage(string f) { var e = Path.GetExtension(f).ToLowerInvariant(); return e == ".png" || e == ".jpg" || e == ".jpeg"; }
 		public AssetBundleRequest LoadAssetAsync<T>(string asset) where T : Object { return LoadAssetAsync(asset, typeof(T)); }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's player loop: the frame loop that the host and the tests drive (Start, Update, LateUpdate, coroutines, Invoke, deferred Destroy, scene loads) and calls by method name.
+// Stand-in for Unity's player loop: the frame loop that the host and the tests drive (Start, Update, LateUpdate, coroutines, Invoke, deferred Destroy, scene loads, contacts of overlapping colliders) and calls by method name.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -196,6 +196,7 @@ namespace UnityEngine
 				CallLifecycle(b, "Start");
 			}
 			foreach (var b in list) if (Live(b) && b.startCalled) CallLifecycle(b, "FixedUpdate");
+			if (Time.timeScale > 0f) Contacts();
 			foreach (var b in list) if (Live(b) && b.startCalled) CallLifecycle(b, "Update");
 			foreach (var inv in invokes.ToList())
 			{
@@ -220,6 +221,51 @@ namespace UnityEngine
 			var actions = endOfFrame.ToList();
 			endOfFrame.Clear();
 			foreach (var a in actions) a();
+		}
+
+		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		/// <summary>
+		/// As the physics step after FixedUpdate reports contacts: each pair of enabled colliders whose shapes overlap, one of them on a Rigidbody
+		/// (not the same one), gets OnTriggerEnter/Stay/Exit(other collider) when either is a trigger, else OnCollisionEnter/Stay/Exit(collision),
+		/// sent to the collider's object and its body's. Nothing is moved.
+		/// </summary>
+		static void Contacts()
+		{
+			var colliders = GameObject.All.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components.OfType<Collider>()).Where(c => !c.destroyed && c.enabled).ToList();
+			var now = new HashSet<(Collider, Collider)>();
+			for (int i = 0; i < colliders.Count; i++)
+				for (int j = i + 1; j < colliders.Count; j++)
+				{
+					Collider a = colliders[i], b = colliders[j];
+					Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					if (ra == rb) continue;
+					// The nearest points of the two convex cores, by projecting from one onto the other in turn.
+					Vector3 pb = b.Core(a.transform.position), pa = a.Core(pb);
+					for (int k = 0; k < 12; k++) { pb = b.Core(pa); pa = a.Core(pb); }
+					if ((pa - pb).magnitude > a.Radius + b.Radius + 1e-4f) continue;
+					var pair = touching.Contains((b, a)) ? (b, a) : (a, b);
+					now.Add(pair);
+					Contact(a, b, pa, pb, touching.Contains(pair) ? "Stay" : "Enter");
+				}
+			foreach (var p in touching)
+				if (!now.Contains(p) && !p.Item1.destroyed && !p.Item2.destroyed) Contact(p.Item1, p.Item2, p.Item1.transform.position, p.Item2.transform.position, "Exit");
+			touching = now;
+		}
+
+		static void Contact(Collider a, Collider b, Vector3 pa, Vector3 pb, string phase)
+		{
+			bool trigger = a.isTrigger || b.isTrigger;
+			var normal = (pa - pb).sqrMagnitude > 1e-8f ? (pa - pb).normalized : Vector3.up;
+			var point = pb + normal * b.Radius;
+			foreach (var (self, other, n) in new[] { (a, b, normal), (b, a, -normal) })
+			{
+				object arg = trigger ? (object)other : new Collision(other, new ContactPoint(point, n, self, other));
+				string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
+				self.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+				var body = self.attachedRigidbody;
+				if (body != null && body.gameObject != self.gameObject) body.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 
 		internal static void FlushDestroys()
@@ -253,7 +299,7 @@ namespace UnityEngine
 		{
 			foreach (var go in GameObject.All.ToList()) if (go.transform.parent == null) go.DestroyNow();
 			GameObject.All.Clear();
-			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); delayedDestroys.Clear(); destroyQueue.Clear(); endOfFrame.Clear();
+			behaviours.Clear(); coroutines.Clear(); invokes.Clear(); delayedDestroys.Clear(); destroyQueue.Clear(); endOfFrame.Clear(); touching.Clear();
 			Exceptions.Clear();
 			Resources.Shipped.Clear();
 			AssetBundle.Shipped.Clear();

@@ -93,7 +93,7 @@ namespace UnityEngine
 			}
 			set { dataPath = value; }
 		}
-		public static string streamingAssetsPath { get { return Path.Combine(persistentDataPath, "StreamingAssets"); } }
+		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
 		public static bool isPlaying { get { return true; } }
 		public static int targetFrameRate { get; set; } = -1;
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }

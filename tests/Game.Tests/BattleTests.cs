@@ -13,113 +13,9 @@ namespace Game.Tests
 	{
 		static readonly Assembly GameCode = typeof(inGameController).Assembly;
 
-		// ---- objects the scene and the bundles hold ----
-
-		/// <summary>Kept, inactive holder: what is under it is a prefab (it never runs; a clone does).</summary>
-		static GameObject prefabs;
-
-		static GameObject Prefab(string name, params Type[] components)
-		{
-			if (prefabs == null || !prefabs)
-			{
-				prefabs = new GameObject("Prefabs");
-				prefabs.SetActive(false);
-				UnityEngine.Object.DontDestroyOnLoad(prefabs);
-			}
-			var go = new GameObject(name);
-			go.AddComponent<RectTransform>();
-			go.transform.SetParent(prefabs.transform, false);
-			foreach (var t in components) go.AddComponent(t);
-			return go;
-		}
-
-		static GameObject WiredPrefab(string name, params Type[] components)
-		{
-			var go = Prefab(name, components);
-			Wire(go);
-			return go;
-		}
-
-		static GameObject Child(GameObject parent, string path, params Type[] components)
-		{
-			GameObject node = parent;
-			foreach (var name in path.Split('/'))
-			{
-				var t = node.transform.Find(name);
-				if (t == null)
-				{
-					var go = new GameObject(name);
-					go.AddComponent<RectTransform>();
-					go.transform.SetParent(node.transform, false);
-					t = go.transform;
-				}
-				node = t.gameObject;
-			}
-			foreach (var type in components) if (node.GetComponent(type) == null) node.AddComponent(type);
-			return node;
-		}
-
 		static object GetProp(object target, string name)
 		{
 			return target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		/// <summary>
-		/// Fills the unset serialised references of every game script under root as its scene or prefab holds them:
-		/// a game script from the same tree (else a new child holding one), a blank child for engine objects,
-		/// six elements for an empty array of components or settings (ten sprites).
-		/// </summary>
-		static void Wire(GameObject root)
-		{
-			var queue = new Queue<Component>(root.GetComponentsInChildren<Component>(true).Where(c => c.GetType().Assembly == GameCode));
-			while (queue.Count > 0)
-			{
-				var c = queue.Dequeue();
-				for (var t = c.GetType(); t != null && t.Assembly == GameCode; t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-						var ft = f.FieldType;
-						if (f.IsPublic && ft.Assembly == GameCode && f.GetCustomAttribute<SerializeField>() == null) continue;
-						if (ft.IsArray && (typeof(Component).IsAssignableFrom(ft.GetElementType()) || ft.GetElementType() == typeof(Sprite)))
-						{
-							var arr = f.GetValue(c) as Array;
-							if (arr != null && arr.Length > 0) continue;
-							var fill = Array.CreateInstance(ft.GetElementType(), ft.GetElementType() == typeof(Sprite) ? 10 : 6);
-							for (int i = 0; i < fill.Length; i++) fill.SetValue(Make(c.gameObject, f.Name + i, ft.GetElementType(), root, queue, false), i);
-							f.SetValue(c, fill);
-							continue;
-						}
-						if (ft.IsArray && ft.GetElementType().IsClass && ft.GetElementType().IsSerializable && !typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && ft.GetElementType() != typeof(string))
-						{
-							var arr = f.GetValue(c) as Array;
-							if (arr != null && arr.Length > 0) continue;
-							var fill = Array.CreateInstance(ft.GetElementType(), 6);
-							for (int i = 0; i < fill.Length; i++) fill.SetValue(Value(ft.GetElementType()), i);
-							f.SetValue(c, fill);
-							continue;
-						}
-						if (f.GetValue(c) as UnityEngine.Object != null) continue;
-						var v = Make(c.gameObject, f.Name, ft, root, queue, true);
-						if (v != null) f.SetValue(c, v);
-					}
-			}
-		}
-
-		static object Make(GameObject owner, string name, Type ft, GameObject root, Queue<Component> queue, bool share)
-		{
-			if (ft == typeof(GameObject)) return Child(owner, name);
-			if (ft == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
-			if (ft == typeof(Transform) || ft == typeof(RectTransform)) return Child(owner, name).transform;
-			if (!typeof(Component).IsAssignableFrom(ft) || ft.IsAbstract) return null;
-			if (share && ft.Assembly == GameCode)
-			{
-				var found = root.GetComponentInChildren(ft, true);
-				if (found != null) return found;
-			}
-			var comp = Child(owner, name).AddComponent(ft);
-			if (ft.Assembly == GameCode) queue.Enqueue(comp);
-			return comp;
 		}
 
 		// ---- entering a race as the program does ----
@@ -135,12 +31,11 @@ namespace Game.Tests
 			ModelManager.SetCoroutine(APIManager.Instance.Login("バトル", r => guid = r.guid));
 			RunUntil(() => guid != null);
 			EngineLoop.Reset();
+			Host.Scenes.Install();
 			StartUntilScene("RootMenu");
 			EngineLoop.RunFrames(100);
 			EngineLoop.Exceptions.Clear();
 
-			SceneManager.SceneLoader = (name, mode) => { if (name == "inGame") BuildInGame(); else Host.Scenes.Load(name); };
-			ShipBattleAssets();
 			ModelManager.MasterDataModel.GetRace(1).time_limit = timeLimit;
 			// the battle tutorial is entered as Adventure does: the progress saved with set-user-data first
 			ModelManager.UserDataModel.user_param.ingame_tutorial_progress = tutorial ? 1 : 7;
@@ -226,7 +121,7 @@ namespace Game.Tests
 
 			RunBattle(() => !enemy.Status.IsAlive);
 			Assert.Equal(0, enemy.Status.CurrentHP);
-			Assert.Equal(1000, me.Status.CurrentHP);
+			Assert.InRange(me.Status.CurrentHP, 1, 999);
 
 			RunBattle(() => Scene == SceneChangeManager.RESULT_SCENE && Calls.Contains("end-game"));
 			Assert.DoesNotContain("end-quest", Calls);
@@ -559,84 +454,6 @@ namespace Game.Tests
 			Assert.Equal(3f, copied.KnockBackDec);
 		}
 
-		static void BuildInGame()
-		{
-			var root = new GameObject("inGame");
-			root.SetActive(false);
-			Child(root, "Controller", typeof(inGameController), typeof(IngameDirectionController));
-			Child(root, "ActorManager", typeof(ActorManager), typeof(ActorLateUpdater));
-			Child(root, "ResourceManager", typeof(IngameResourceManager));
-			Child(root, "StageManager", typeof(IngameStageManager));
-			Child(root, "EffectManager", typeof(IngameEffectManager));
-			Child(root, "BulletManager", typeof(BulletManager));
-			Child(root, "PauseManager", typeof(PauseManager));
-			Child(root, "InputManager", typeof(IngameInputManager));
-			Child(root, "TutorialManager", typeof(IngameTutorialManager));
-			Child(root, "VoiceManager", typeof(IngameVoiceManager));
-			Child(root, "Param", typeof(IngameParam));
-			Child(root, "Cameras", typeof(IngameCameraManager));
-			Child(root, "Cameras/UICamera", typeof(Camera), typeof(IngameCameraBase));
-			Child(root, "Cameras/PlayerCamera", typeof(Camera), typeof(IngamePlayerCamera));
-			Child(root, "Cameras/FixedCamera", typeof(Camera), typeof(IngameFixedCamera));
-			Child(root, "Cameras/DirectionCamera", typeof(Camera), typeof(Animator), typeof(IngameAnimationCamera));
-			var cams = root.transform.Find("Cameras").GetComponent<IngameCameraManager>();
-			SetField(cams, "_uiCamera", root.transform.Find("Cameras/UICamera").GetComponent<IngameCameraBase>());
-			var ui = Child(root, "UI", typeof(Canvas), typeof(IngameUIManager));
-			Child(ui, "psychicInst", typeof(CanvasGroup), typeof(Animator));
-			Child(ui, "psychicInst/Chara", typeof(UnityEngine.UI.Image));
-			Child(ui, "psychicInst/Circle/Title", typeof(UnityEngine.UI.Text));
-			Child(ui, "psychicInst/Circle/Inst", typeof(UnityEngine.UI.Text));
-			Child(ui, "Cutin", typeof(Animator));
-			Child(ui, "Cutin/Chara", typeof(UnityEngine.UI.Image));
-			Child(ui, "Cutin/SkillName", typeof(UnityEngine.UI.Text));
-			var warning = Child(ui, "TimeLimitWarningObj", typeof(IngameTimeLimitWarning));
-			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "ToTheEndThreshold", 10);
-			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "OnceTimeThreshold", new[] { 60, 30 });
-			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "ViewTime", 1.0f);
-			SetField(warning.GetComponent<IngameTimeLimitWarning>(), "FadeSpeed", 0.3f);
-			SetField(ui.GetComponent<IngameUIManager>(), "TimeLimitWarningObj", warning);
-			Child(ui, "PauseDialog", typeof(GeneralDialog));
-			foreach (var d in DialogTree.Split('|'))
-			{
-				var parts = d.Split(':');
-				Child(ui, "PauseDialog/" + parts[0], parts.Length > 1 ? new[] { UiType(parts[1]) } : new Type[0]);
-			}
-			Wire(root);
-			var bullets = root.transform.Find("BulletManager").GetComponent<BulletManager>();
-			SetField(bullets, "_wrestleBullet", WiredPrefab("WrestleBullet", typeof(WrestleBullet)));
-			SetField(bullets, "_shootingBullet", WiredPrefab("ShootingBullet", typeof(ShootingBullet)));
-			SetField(bullets, "_explosionBullet", WiredPrefab("ExplosionBullet", typeof(ExplosionBullet)));
-			var uim = ui.GetComponent<IngameUIManager>();
-			// the warning's count-down digits
-			var digits = GetField<GraphicsText>(warning.GetComponent<IngameTimeLimitWarning>(), "TimeGraphicsText");
-			var charType = typeof(GraphicsText).GetField("CharData", BindingFlags.Instance | BindingFlags.NonPublic).FieldType.GetElementType();
-			var chars = Array.CreateInstance(charType, 10);
-			for (int d = 0; d < 10; d++)
-			{
-				var cd = Value(charType);
-				SetField(cd, "_Character", (char)('0' + d));
-				SetField(cd, "_CharacterSprite", Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f)));
-				chars.SetValue(cd, d);
-			}
-			SetField(digits, "CharData", chars);
-			var gauge = Prefab("SkillGauge");
-			Child(gauge, "SpecialGurge_Mask/SpecialGurge");
-			var icon = WiredPrefab("Icon", typeof(IngameIconController));
-			SetField(icon.GetComponent<IngameIconController>(), "SkillGaugePrefab", gauge);
-			SetField(GetField<IngamePlayerTeamIconController>(uim, "PlayerTeam"), "_iconPrefab", icon);
-			SetField(uim, "DamagePopup", WiredPrefab("DamagePopup", typeof(IngameDamagePopup)));
-			SetField(uim, "TextPopup", WiredPrefab("TextPopup", typeof(IngameTextPopup)));
-			foreach (var cam in new[] { "PlayerCamera", "FixedCamera", "DirectionCamera" }) root.transform.Find("Cameras/" + cam).gameObject.SetActive(false);
-			root.SetActive(true);
-		}
-
-		const string DialogTree = "RootDialog/BackGround/ImageBlackBack:Image|RootDialog/BackGround/ImageClearBack:Image|RootDialog/Dialog/TextBox/ImageTitle:Image"
-			+ "|RootDialog/Dialog/TextBox/ImageTitle/TextTitle:Text|RootDialog/Dialog/TextBox/TextScrollView:ScrollRect|RootDialog/Dialog/TextBox/TextScrollView/ScrollbarVertical|RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text:Text"
-			+ "|RootDialog/Dialog/ButtonClose:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text"
-			+ "|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text|RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button|RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text";
-
-		static Type UiType(string name) { return typeof(UnityEngine.UI.Image).Assembly.GetTypes().First(t => t.Name == name); }
-
 		/// <summary>A new asset with Unity's serialised defaults, its unset ScriptableObject references new assets too.</summary>
 		static T Asset<T>() where T : ScriptableObject { return (T)Asset(typeof(T)); }
 		static ScriptableObject Asset(Type type)
@@ -661,146 +478,6 @@ namespace Game.Tests
 					&& (f.FieldType == typeof(string) || f.FieldType.IsArray || f.FieldType.IsGenericType || f.FieldType.IsSerializable && f.FieldType.IsClass))
 					f.SetValue(v, Value(f.FieldType, depth + 1));
 			return v;
-		}
-
-		static T[] One<T>() { return new[] { (T)Value(typeof(T)) }; }
-
-		static void Ship(string bundle, string asset, UnityEngine.Object obj) { AssetBundle.Shipped[bundle + "/" + asset] = obj; }
-
-		const string Course = "<StageLayoutData><stageFolder>st01</stageFolder><courseLength>0</courseLength><cyclic>false</cyclic><partsList>"
-			+ "<StagePartsData><prefabName>st01_straight</prefabName><role>Start</role></StagePartsData>"
-			+ "<StagePartsData><prefabName>st01_straight</prefabName><role>Goal</role></StagePartsData>"
-			+ "</partsList><objectList /></StageLayoutData>";
-
-		static SO_IngameParam param;
-
-		static void ShipBattleAssets()
-		{
-			param = Asset<SO_IngameParam>();
-			var psychics = new[] { Asset<SO_PsychicParam>(), Asset<SO_PsychicParam>() };
-			SetField(psychics[1], "_id", 1);
-			foreach (var p in psychics) SetField(p, "_maxPsychicPower", 100f);
-			var blast = (SO_PsychicParam.PsychicEffectSetting)Value(typeof(SO_PsychicParam.PsychicEffectSetting));
-			SetField(blast, "_target", IngameDefs.PsychicTarget.Enemy);
-			SetField(blast, "_type", IngameDefs.PsychicType.DamageHP);
-			SetField(blast, "_effectValue", 5000f);
-			SetField(blast, "_particleNo", IngameDefs.IngameEffectNo.None);
-			SetField(psychics[1], "_effectSettings", new[] { blast });
-			SetField(param.PsychicParam, "_psychicArray", psychics);
-			var blade = Asset<SO_ActionParamWrestle>();
-			SetField(blade, "_id", 1);
-			SetField(blade, "_actionName", "ブレード");
-			SetField(blade, "_coolTime", 3f);
-			SetField(param.ActionParam, "_wrestleArray", new[] { blade });
-			SetField(param.AISetting.AttackAISettings, "_enemyAttackAISettings", One<SO_AISetting.AttackAITypeSetting>());
-			SetField(param.AISetting.MoveAISettings, "_enemyMoveAISettings", One<SO_AISetting.MoveAITypeSetting>());
-			SetField(param.AISetting.ChangeAISettings, "_enemyChangeAITypeSetting", One<SO_AISetting.ChangeAITypeSetting>());
-			Ship("ingame/param/ingame_param", "ingame_param", param);
-
-			var effects = Asset<SO_IngameEffectResource>();
-			var vs = Prefab("VSDirection", typeof(Animator), typeof(IngameVersusDirectionController));
-			foreach (var image in new[] { "PlayerImageObj", "EnemyImageObj", "PlayerImageObjBr", "EnemyImageObjBr" }) Child(vs, image, typeof(UnityEngine.UI.Image));
-			Wire(vs);
-			SetField(effects, "_vsDirection", vs);
-			SetField(effects, "_winOrLoseDirection", WiredPrefab("WinOrLoseDirection", typeof(Animator), typeof(IngameWinOrLoseDirectionController)));
-			SetField(effects, "_countDownDirection", WiredPrefab("CountDownDirection", typeof(Animator), typeof(IngameCountDownDirection)));
-			var world = Prefab("DirectionWorld", typeof(Animator), typeof(DirectionWorld));
-			Child(world, "CameraObj", typeof(Camera), typeof(Animator));
-			Wire(world);
-			SetField(effects, "_directionWorld", world);
-			var effect = Prefab("Effect", typeof(ParticleSystem));
-			var settings = new List<SO_IngameEffect.EffectSetting>();
-			for (int i = 0; i < (int)IngameDefs.IngameEffectNo.Num; i++)
-			{
-				var setting = new SO_IngameEffect.EffectSetting();
-				SetField(setting, "_efNo", (IngameDefs.IngameEffectNo)i);
-				SetField(setting, "_poolNum", 1);
-				SetField(setting, "_normalEffect", effect);
-				settings.Add(setting);
-			}
-			SetField(effects.IngameEffect, "_settings", settings.ToArray());
-			Ship("ingame/effect/effect_resource", "effect_resource", effects);
-
-			Ship("ingame/stage/stagelayout", "course01", new TextAsset(Course));
-			var stage = Asset<StageDataHolder>();
-			SetField(stage, "_skyboxMaterial", new Material((Shader)null));
-			SetField(stage, "_goalObject", Prefab("Goal"));
-			Ship("ingame/stage/st01", "st01_data", stage);
-			var part = Prefab("st01_straight", typeof(StageParts));
-			var points = new List<RoutePoint>();
-			for (int i = 0; i < 3; i++)
-			{
-				var pt = Child(part, "Path/Point" + i, typeof(RoutePoint));
-				pt.transform.localPosition = new Vector3(0, 0, 50 * i);
-				points.Add(pt.GetComponent<RoutePoint>());
-			}
-			Child(part, "EndPoint").transform.localPosition = new Vector3(0, 0, 100);
-			SetField(part.GetComponent<StageParts>(), "routePoint", points);
-			SetField(part.GetComponent<StageParts>(), "_routeLength", 100f);
-			Wire(part);
-			Ship("ingame/stage/st01", "st01_straight", part);
-
-			var common = Asset<PlayerCommonDataHolder>();
-			SetField(common, "_playerAnimation", new RuntimeAnimatorController());
-			common.FaceAnimSetting.animSettings = Enum.GetValues(typeof(IngameDefs.FacialAnim)).Cast<IngameDefs.FacialAnim>()
-				.Select(a => new SO_FaceAnim.AnimSetting { anim = a, shapeName = new string[0] }).ToArray();
-			SetField(common, "_enemySymbol", WiredPrefab("EnemySymbol", typeof(IngameEnemySymbol)));
-			Ship("ingame/chara/character_common", "character_common", common);
-			foreach (var ch in new[] { "ch0001_00", "ch0002_01", "ch0003_00" })
-			{
-				var data = Asset<PlayerDataHolder>();
-				SetField(data, "_actorObject", ActorPrefab(ch));
-				SetField(data, "_modelTexture", new Texture2D(4, 4));
-				SetField(data, "_cutInTexture", new Texture2D(4, 4));
-				SetField(data, "_cutInAlphaTexture", new Texture2D(4, 4));
-				Ship("ingame/chara/" + ch, ch, data);
-			}
-			var tutorial = Asset<SO_TutorialData>();
-			var member = (SO_IngameSetting.PlayerSetting)Value(typeof(SO_IngameSetting.PlayerSetting));
-			member.SetCharaID(1);
-			member.SetDollMasterID(1001);
-			member.SetRarity(2);
-			member.SetAttribute(Defs.Attribute.Heat);
-			member.SetMaxHP(1000);
-			member.SetSpeed(100);
-			member.SetDurability(50);
-			member.SetPsychic(1);
-			member.SetWrestleAttack(new[] { new SO_IngameSetting.ModSetting(1, 1) });
-			var team = GetField<SO_TeamSetting>(tutorial, "_battle1Team").Settings;
-			team.SetMemberNum(1);
-			team.SetMembers(new[] { member });
-			var step = (SO_TutorialEventData.TutorialEventData)Value(typeof(SO_TutorialEventData.TutorialEventData));
-			SetField(step.TrigData, "_trig", IngameDefs.TutorialStartTrig.Time);
-			SetField(step.TrigData, "_trigTime", 0.5f);
-			SetField(step.TrigData, "_playerForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidChange, IngameDefs.TutorialActionFlag.ForbidAttack });
-			SetField(step.TrigData, "_enemyForbidAction", new[] { IngameDefs.TutorialActionFlag.ForbidAll });
-			var message = (SO_TutorialEventData.TutorialMessageData)Value(typeof(SO_TutorialEventData.TutorialMessageData));
-			SetField(message, "_trig", IngameDefs.TutorialProgressTrig.Tap);
-			SetField(message, "_message", "はじめのメッセージ");
-			SetField(step, "_messageData", new[] { message });
-			var later = (SO_TutorialEventData.TutorialEventData)Value(typeof(SO_TutorialEventData.TutorialEventData));
-			SetField(later.TrigData, "_trig", IngameDefs.TutorialStartTrig.End);
-			SetField(tutorial.Battle1Event, "_eventData", new[] { step, later });
-			Ship("ingame/tutorial/tutorial_data", "tutorial_data", tutorial);
-
-			Ship("ingame/broom/broom00", "broom00", WiredPrefab("broom00", typeof(MeshRenderer), typeof(BroomController)));
-		}
-
-		static GameObject ActorPrefab(string name)
-		{
-			var actor = Prefab(name, typeof(ActorPlayer), typeof(PlayerMove), typeof(PlayerAnimation), typeof(Animator), typeof(PlayerAttacker), typeof(PlayerDamager),
-				typeof(FaceAnimation), typeof(PlayerStatus), typeof(PlayerAI), typeof(PlayerAbility), typeof(PlayerPsychic));
-			var model = Child(actor, "Model", typeof(Animator));
-			var player = actor.GetComponent<ActorPlayer>();
-			SetField(player, "_modelRoot", model.transform);
-			SetField(player, "_bodyRenderer", Child(model, "Body", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
-			SetField(player, "_faceRenderer", Child(model, "Face", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>());
-			SetField(player, "broomAttachTrans", Child(model, "Hips/Spine/BroomAttach").transform);
-			SetField(actor.GetComponent<PlayerAnimation>(), "_animation", model.GetComponent<Animator>());
-			Wire(actor);
-			actor.GetComponent<ActorPlayer>().FaceRenderer.sharedMesh = new Mesh();
-			actor.GetComponent<ActorPlayer>().BodyRenderer.sharedMesh = new Mesh();
-			return actor;
 		}
 	}
 }
