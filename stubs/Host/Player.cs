@@ -30,6 +30,9 @@ namespace Host
 		{
 			var go = Find(path);
 			if (go == null) return false;
+			// The finger is also the pointer that Input reports: pressed and released, as the next frame sees it.
+			Input.SetMouseButton(0, true);
+			Input.SetMouseButton(0, false);
 			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, pointerEnter = go };
 			ExecuteEvents.ExecuteHierarchy<IPointerDownHandler>(go, data, (h, d) => h.OnPointerDown((PointerEventData)d));
 			ExecuteEvents.ExecuteHierarchy<IPointerUpHandler>(go, data, (h, d) => h.OnPointerUp((PointerEventData)d));

@@ -170,6 +170,14 @@ namespace Host
 				FieldInfo f = null;
 				for (var t = script.GetType(); f == null && t != null; t = t.BaseType) f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				PropertyInfo p = f == null ? script.GetType().GetProperty(name) : null;
+				if (f == null && p == null && script is UnityEngine.EventSystems.EventTrigger trigger)
+				{
+					// An event trigger's entry: "PointerDown=path>Method", joined by "+".
+					var entry = new UnityEngine.EventSystems.EventTrigger.Entry { eventID = (UnityEngine.EventSystems.EventTriggerType)Enum.Parse(typeof(UnityEngine.EventSystems.EventTriggerType), name) };
+					trigger.triggers.Add(entry);
+					foreach (var call in v.Split('+')) Listen(entry.callback, Path(script, call.Split('>')[0]), call.Split('>')[1]);
+					continue;
+				}
 				var type = f != null ? f.FieldType : p.PropertyType;
 				object set;
 				var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
@@ -220,7 +228,7 @@ namespace Host
 				if (m == null) continue;
 				var ps = m.GetParameters();
 				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument) : Convert.ChangeType(argument, ps[0].ParameterType)) } : args;
-				add.Invoke(ev, new object[] { Expression.Lambda(delegateType, Expression.Call(Expression.Constant(c), m, given), args).Compile() });
+				((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener(c, t => Expression.Lambda(delegateType, Expression.Call(Expression.Constant(t, c.GetType()), m, given), args).Compile());
 				return;
 			}
 			throw new ArgumentException("no method " + call + " on " + target.name);

@@ -118,12 +118,27 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
+		/// <summary>Calls set in the inspector (persistent), each a target and the call made for it: a clone of the object keeps them, aimed at its own copy of the target.</summary>
+		readonly List<KeyValuePair<Object, Func<Object, Delegate>>> persistent = new List<KeyValuePair<Object, Func<Object, Delegate>>>();
+		public void AddPersistentListener(Object target, Func<Object, Delegate> call)
+		{
+			persistent.Add(new KeyValuePair<Object, Func<Object, Delegate>>(target, call));
+			AddCall(call(target));
+		}
+		protected abstract void AddCall(Delegate call);
+		internal UnityEventBase CloneFor(Func<Object, Object> remap)
+		{
+			var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+			foreach (var p in persistent) copy.AddPersistentListener(remap(p.Key), p.Value);
+			return copy;
+		}
 	}
 
 	[Serializable]
 	public class UnityEvent : UnityEventBase
 	{
 		readonly List<UnityAction> calls = new List<UnityAction>();
+		protected override void AddCall(Delegate call) { calls.Add((UnityAction)call); }
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
@@ -134,6 +149,7 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		protected override void AddCall(Delegate call) { calls.Add((UnityAction<T0>)call); }
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }

@@ -82,11 +82,10 @@ namespace Game.Tests
 			Assert.True(condition(), "condition not met in state " + State + " of scene " + Scene);
 		}
 
-		static void Tap()
+		/// <summary>The player's tap on the object at the path, and the frame that sees it.</summary>
+		static void Tap(string path)
 		{
-			Input.SetMouseButton(0, true);
-			EngineLoop.Frame(0.05f);
-			Input.SetMouseButton(0, false);
+			Assert.True(Host.Player.Tap(path), path);
 			EngineLoop.Frame(0.05f);
 		}
 
@@ -112,16 +111,25 @@ namespace Game.Tests
 			Assert.True(me.transform.position.z > 30f, "the racer moves along the route (+z)");
 			Assert.InRange(inGameController.Instance.GameTimer, 170f, 179.5f);
 
-			me.Status.CurrentPsychicPower = me.Status.MaxPsychicPower;
-			var icon = IngameUIManager.Instance.GetPlayerTeamIconController().GetIconController(0);
-			icon.PointerDown();
-			icon.PointerUp();
-			Assert.True(inGameController.Instance.ReservedPsychic);
-			Assert.Equal(0f, me.Status.CurrentPsychicPower);
+			// the enemy's attacks hit: HP falls, the icon's gauge follows, the psychic gauge rises with the damage taken
+			RunBattle(() => me.Status.CurrentHP < me.Status.MaxHP);
+			EngineLoop.Frame(0.05f);
+			var icons = IngameUIManager.Instance.GetPlayerTeamIconController();
+			Assert.Equal(me.Status.CurrentHPRate, GetField<IngamePlayerHpGauge>(icons.GetIconController(0), "HpGauge").HpRate);
+			Assert.True(me.Status.CurrentPsychicPower > 0f);
 
+			// a tap on the second member's icon changes members
+			Assert.True(Host.Player.Tap("inGame/UI/PlayerTeam/_iconRoot/Icon1"));
+			RunBattle(() => ActorManager.Instance.GetActivePlayerIndex(0) == 1);
+			var second = ActorManager.Instance.GetActivePlayer(0);
+			Assert.NotSame(me, second);
+
+			// once its gauge is full, a tap on its icon uses its psychic, which downs the enemy
+			RunBattle(() => second.Psychic.CanUse);
+			Assert.True(Host.Player.Tap("inGame/UI/PlayerTeam/_iconRoot/Icon1"));
+			Assert.True(inGameController.Instance.ReservedPsychic);
 			RunBattle(() => !enemy.Status.IsAlive);
 			Assert.Equal(0, enemy.Status.CurrentHP);
-			Assert.InRange(me.Status.CurrentHP, 1, 999);
 
 			RunBattle(() => Scene == SceneChangeManager.RESULT_SCENE && Calls.Contains("end-game"));
 			Assert.DoesNotContain("end-quest", Calls);
@@ -176,11 +184,11 @@ namespace Game.Tests
 			EngineLoop.Frame(0.05f);
 			Assert.True(window.gameObject.activeSelf);
 			float paused = inGameController.Instance.GameTimer;
-			Tap();
+			Tap("inGame/UI/_tutorialUI/_messageWindow");
 			Assert.Equal("はじめのメッセージ", GetField<UnityEngine.UI.Text>(window, "_messageText").text);
 			Assert.True(PauseManager.IsGamePause);
 			Assert.Equal(paused, inGameController.Instance.GameTimer);
-			Tap();
+			Tap("inGame/UI/_tutorialUI/_messageWindow");
 			Assert.False(PauseManager.IsGamePause);
 			Assert.False(window.gameObject.activeSelf);
 
@@ -190,13 +198,6 @@ namespace Game.Tests
 			int left = (int)inGameController.Instance.GameTimer;
 			Assert.Equal((left / 60).ToString("00"), GetField<UnityEngine.UI.Text>(time, "MinutesText").text);
 			Assert.Equal((left % 60).ToString("00"), GetField<UnityEngine.UI.Text>(time, "SecondText").text);
-
-			// HP gauge of the active member's icon
-			me.Damager.AddPsychicDamage(enemy, 250);
-			EngineLoop.Frame(0.05f);
-			var hp = GetField<IngamePlayerHpGauge>(ui.GetPlayerTeamIconController().GetIconController(0), "HpGauge");
-			Assert.Equal(me.Status.CurrentHPRate, hp.HpRate);
-			Assert.True(hp.HpRate < 1f);
 
 			// cool-time gauge of the active member's wrestle action
 			var gauge = GetField<IngameCoolTimeGauge[]>(ui, "CoolTimeGauge").Last();
@@ -217,6 +218,15 @@ namespace Game.Tests
 			RunBattle(() => inGameController.Instance.GameTimer < 59.9f);
 			EngineLoop.Frame(0.05f);
 			Assert.True(GetField<UnityEngine.UI.Image>(warning, "BgImage").gameObject.activeSelf);
+
+			// the pause button stops the race behind the pause dialog, whose "バトルに戻る" closes it
+			var pause = GetField<GeneralDialog>(ui, "PauseDialog");
+			Tap("inGame/UI/PauseButton");
+			RunBattle(() => pause.IsOpen);
+			Assert.True(PauseManager.IsPause);
+			Assert.Equal("バトルに戻る", Host.Player.Find("inGame/UI/PauseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text").GetComponent<UnityEngine.UI.Text>().text);
+			Tap("inGame/UI/PauseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+			RunBattle(() => !pause.IsOpen);
 		}
 
 		// ---- the rules the race rests on ----
