@@ -72,8 +72,7 @@ namespace Game.Tests
 		{
 			for (int i = 0; i < maxFrames && !condition(); i++)
 			{
-				if (State == "EndDirection") Input.SetMouseButton(0, !Input.GetMouseButton(0));
-				else Input.SetMouseButton(0, false);
+				if (State == "EndDirection") Host.Player.Tap("inGame/UI");
 				EngineLoop.Frame(0.05f);
 				System.Threading.Thread.Sleep(1);
 				if (Scene != "inGame") EngineLoop.Exceptions.Clear();
