@@ -304,6 +304,8 @@ namespace UnityEngine
 			if (destroyed) return;
 			if (activeInHierarchy) DisableTree();
 			foreach (Transform child in tr.children.ToList()) child.gameObject.DestroyNow();
+			// As in Unity, each script's OnDestroy runs while the object's other components are still there.
+			foreach (var b in components.OfType<Behaviour>().ToList()) if (!b.destroyed) b.CallOnDestroy();
 			foreach (var c in components.ToList()) c.DestroyComponent();
 			destroyed = true;
 			if (tr.parent != null) tr.parent.children.Remove(tr);
@@ -473,12 +475,19 @@ namespace UnityEngine
 			OnDisabled();
 		}
 		internal virtual void OnDisabled() { }
+		bool destroyCalled;
+		/// <summary>OnDestroy, once, for a script that woke.</summary>
+		internal void CallOnDestroy()
+		{
+			if (!awakeCalled || destroyCalled) return;
+			destroyCalled = true;
+			EngineLoop.CallLifecycle(this, "OnDestroy");
+		}
 		internal override void DestroyComponent()
 		{
 			if (destroyed) return;
-			bool wasAwake = awakeCalled;
 			destroyed = true;
-			if (wasAwake) EngineLoop.CallLifecycle(this, "OnDestroy");
+			CallOnDestroy();
 		}
 		internal override void ResetClone()
 		{

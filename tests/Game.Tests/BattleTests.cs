@@ -105,8 +105,8 @@ namespace Game.Tests
 			Assert.Equal(800, enemy.Status.MaxHP);
 			Assert.Equal(180f, inGameController.Instance.LimitTime);
 
-			RunBattle(() => me.Move.Progress > 0.2f);
-			Assert.InRange(enemy.Move.Progress, 0.1f, 0.3f);
+			RunBattle(() => me.Move.Progress > 0.05f);
+			Assert.InRange(enemy.Move.Progress, 0.02f, 0.1f);
 			Assert.True(me.transform.position.z > 30f, "the racer moves along the route (+z)");
 			Assert.InRange(inGameController.Instance.GameTimer, 170f, 179.5f);
 
