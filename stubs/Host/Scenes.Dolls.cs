@@ -1,4 +1,5 @@
 // Stand-in for the game's scene files (doll and parts screens, team edit, battle preparation and stage result), which are not written: see Scenes.cs.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -10,10 +11,20 @@ namespace Host
 		{
 			return new Dictionary<string, string[]>
 			{
+				// The home footer's buttons to the doll, parts and team screens.
+				{ "common", new[] { "Common/UI/CommonFooter/Buttons/Home/DollList:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'DollList')",
+					"Common/UI/CommonFooter/Buttons/Home/PartsList:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'PartsList')",
+					"Common/UI/CommonFooter/Buttons/Home/DollTeamEdit:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'DollTeamEdit')",
+					// The doll detail prefab UIManager opens (kept in the common scene, under an inactive holder): its buttons, its 2D image and model.
+					"Common/UI:UIManager(_dollDetailPrefab=/Common/Prefabs/DollDetail)", "Common/Prefabs!", "Common/Prefabs/DollDetail:DollDetail(locks=blank+blank;LockButton=DollDetailWindow/LockButton;AssistantButton=DollDetailWindow/AssistantButton)",
+					"Common/Prefabs/DollDetail/_Image2D:Image", "Common/Prefabs/DollDetail/ModelCotroller:DollModelControl", "Common/Prefabs/DollDetail/DollDetailCharacter",
+					"Common/Prefabs/DollDetail/DollDetailWindow/LockButton:Image,Button(onClick=/Common/Prefabs/DollDetail>ClickLockButton)" }
+					.Concat(new[] { "Assistant", "Strength", "Develop", "Library" }.Select(b => "Common/Prefabs/DollDetail/DollDetailWindow/" + b + "Button:Button(onClick=/Common/Prefabs/DollDetail>Click" + b + "Button)"))
+					.Concat(new[] { "Common/Prefabs/DollDetail/DollDetailWindow/CloseButton:Button(onClick=/Common/Prefabs/DollDetail>CloseDollWindow)" }).ToArray() },
 				{ "DollList", Join("CommonLoader:CommonLoader", "DollList:DollList", DollListView("DollList/UI/DollListView", "DollListData", ",DollListClickActionList"),
 					DollParamPanel("DollList/UI/DollParam")) },
 				{ "PartsList", Join("CommonLoader:CommonLoader", "PartsList:PartsList", PartsListView("PartsList/UI/ListView", "PartsListData"),
-					"PartsList/UI/PartsParam:DollPartsParam", "PartsList/UI/LockButton:Button,Image") },
+					"PartsList/UI/PartsParam:DollPartsParam(Rares=Rare1+Rare2+Rare3+Rare4;SkillCategorys=blank+blank+blank+blank+blank)", "PartsList/UI/LockButton:Button,Image", Rares("PartsList/UI/PartsParam")) },
 				{ "DollSell", Join(SellScreen("DollSell", "Sell"), DollListView("DollSell/UI/RootUI/List/ListView", "itemDollSell", "")) },
 				{ "PartsSell", Join(SellScreen("PartsSell", "Sell(sellType=Parts)"), PartsListView("PartsSell/UI/RootUI/List/ListView", "itemPartsSell")) },
 				{ "DollPowerupMenu", PowerupScreen() },
@@ -45,16 +56,16 @@ namespace Host
 		/// <summary>The doll list the doll screens share, at a path: its menu, sort dialog and scroll with a row script and doll nodes with their click scripts.</summary>
 		static string[] DollListView(string path, string row, string nodeScripts)
 		{
-			string node = path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase/Node";
-			return Join(path + ":DollListView(_menu=Menu;_scroll=InfinitScroll/ScrollMask/ScrollContent;_filterDialog=FilterDialog)", ListMenu(path),
-				path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase:" + row, DollNode(node, nodeScripts));
+			string item = path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase";
+			return Join(path + ":DollListView(_menu=Menu;_scroll=InfinitScroll/ScrollMask/ScrollContent;_filterDialog=FilterDialog)", ListMenu(path, "Total Rarity Name DollType Hp Ability Melee Shot Speed Defence UserIdDESC", "Heat Pulse Blow"),
+				item + ":" + row, Row(item, n => Join(DollNode(n, nodeScripts), nodeScripts.Contains("List") ? new[] { n + "/Detail:Button(onClick=/" + n + ">ShowDollDetail'True')" } : new string[0])));
 		}
 
 		/// <summary>A doll node (icon, grade, stats text, status icons, limit-break count) with its click scripts.</summary>
 		static string[] DollNode(string node, string scripts)
 		{
 			return new[] { node + ":ScrollNodeDoll(_status=Status;_checkIcon=Status/Check),Button" + scripts, node + "/_paramTextBase/BackGround:Image", node + "/_lockIcon:Image",
-				node + "/_usedIcon:Image", node + "/_newIcon:Image", node + "/_limitOverCount:DollLimitOverCount", node + "/Status/Check" };
+				node + "/_usedIcon:Image", node + "/_newIcon:Image", LimitOverCount(node + "/_limitOverCount"), node + "/Status/Check!" };
 		}
 
 		/// <summary>The five team pages: a scroll of team rows (three member nodes, their mod marks, name and power) and the page markers.</summary>
@@ -96,17 +107,23 @@ namespace Host
 		/// <summary>The parts list the parts screens share, at a path: its menu, sort dialog and scroll with a row script and parts nodes.</summary>
 		static string[] PartsListView(string path, string row)
 		{
-			string node = path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase/Node";
-			return Join(path + ":PartsListView(_menu=Menu;_scroll=InfinitScroll/ScrollMask/ScrollContent;_filterDialog=FilterDialog)", ListMenu(path),
-				path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase:" + row, node + ":ScrollNodeParts(_status=Status;_checkIcon=Status/Check),Button",
-				node + "/_paramText/Text:Text", node + "/_paramText/BackGround:Image", node + "/_levelText:Text", node + "/_lockIcon:Image", node + "/_usedIcon:Image",
-				node + "/_newIcon:Image", node + "/_eventIcon:Image", node + "/Status/Used", node + "/Status/New", node + "/Status/Lock", node + "/Status/Event", node + "/Status/Check");
+			string item = path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase";
+			return Join(path + ":PartsListView(LockImage=blank+blank;_menu=Menu;_scroll=InfinitScroll/ScrollMask/ScrollContent;_filterDialog=FilterDialog)", ListMenu(path, "Name Rarity PartsType PartsSize PartsLevel Total",
+				"PartsSize1 PartsSize2 PartsSize3 PartsSize4 PartsModMelee PartsModShot PartsModBarrier PartsModBattery PartsModMemory PartsModCpu PartsEquipped PartsCantEquip"), item + ":" + row, Row(item, node => new[] {
+				node + ":ScrollNodeParts(_status=Status;_checkIcon=Status/Check),Button", node + "/_paramText/Text:Text", node + "/_paramText/BackGround:Image", node + "/_levelText:Text",
+				node + "/_lockIcon:Image", node + "/_usedIcon:Image", node + "/_newIcon:Image", node + "/_eventIcon:Image", node + "/Status/Used", node + "/Status/New", node + "/Status/Lock",
+				node + "/Status/Event", node + "/Status/Check!" }));
 		}
 
-		static string[] ListMenu(string path)
+		/// <summary>A list's menu, scroll and sort dialog, whose sort and filter buttons (named by their sort and filter types) hand themselves to the dialog.</summary>
+		static string[] ListMenu(string path, string sorts, string filters)
 		{
-			return new[] { path + "/Menu/Sort:Button", path + "/Menu/Possession/addSpace:Button", path + "/Menu/Possession/Text:Text", path + "/Menu/ChangeScene:Button", path + "/Menu/ChangeScene/Text:Text",
-				path + "/FilterDialog:NodeSortDialog", path + "/FilterDialog/{dialog}", path + "/InfinitScroll/ScrollMask/ScrollContent:InfiniteScroll" };
+			string dialog = path + "/FilterDialog", box = dialog + "/RootDialog/Dialog/";
+			Func<string, string, string, string[]> buttons = (group, names, method) => names.Split(' ').Select(n => box + group + "/" + n + ":Image,Button(onClick=/" + dialog + ">" + method + "'/" + box + group + "/" + n + "')").ToArray();
+			return Join(path + "/Menu/Sort:Button", path + "/Menu/Possession/addSpace:Button", path + "/Menu/Possession/Text:Text", path + "/Menu/ChangeScene:Button", path + "/Menu/ChangeScene/Text:Text",
+				dialog + ":NodeSortDialog(_sortObjectContainer=" + string.Join("+", sorts.Split(' ').Select(n => "RootDialog/Dialog/Sorts/" + n)) + ";_filterObjectContainer="
+					+ string.Join("+", filters.Split(' ').Select(n => "RootDialog/Dialog/Filters/" + n)) + ")", dialog + "/{dialog}",
+				buttons("Sorts", sorts, "OnClickSort"), buttons("Filters", filters, "OnClickFilter"), path + "/InfinitScroll/ScrollMask/ScrollContent:InfiniteScroll");
 		}
 
 		/// <summary>The sell screen's board of points gained and its confirmation dialog.</summary>
@@ -141,12 +158,22 @@ namespace Host
 			return lines.ToArray();
 		}
 
+		/// <summary>A row of the lists: a node saved hidden (the template), then the four shown.</summary>
+		static string[] Row(string item, Func<string, string[]> node) { return Join(item + "/Node!", node(item + "/Node"), Enumerable.Range(1, 4).SelectMany(i => node(item + "/Node" + i)).ToArray()); }
+
 		/// <summary>A doll's stats panel at a path, with its gauges and the prefabs of its mod rows.</summary>
 		static string[] DollParamPanel(string path)
 		{
-			return new[] { path + ":DollParam", path + "/PartsObject:PartsObject,Button", path + "/PartsObjectChild:PartsObject,Button", path + "/LimitOverCount:DollLimitOverCount",
-				path + "/DollParamGaugeTotal:DollParamGauge", path + "/DollParamGaugeHP:DollParamGauge", path + "/DollParamGaugeAB:DollParamGauge", path + "/DollParamGaugeSP:DollParamGauge",
-				path + "/DollParamGaugeAT:DollParamGauge", path + "/DollParamGaugeSH:DollParamGauge", path + "/DollParamGaugeDF:DollParamGauge" };
+			return Join(path + ":DollParam(types=blank+blank+blank+blank;Rares=Rare1+Rare2+Rare3+Rare4)", path + "/PartsObject:PartsObject,Button", path + "/PartsObjectChild:PartsObject,Button",
+				LimitOverCount(path + "/LimitOverCount"), Rares(path), new[] { "Total", "HP", "AB", "SP", "AT", "SH", "DF" }.Select(g => path + "/DollParamGauge" + g + ":DollParamGauge(UpDowns=blank+blank)").ToArray());
+		}
+
+		static string[] Rares(string path) { return Enumerable.Range(1, 4).Select(i => path + "/Rare" + i).ToArray(); }
+
+		/// <summary>A limit-break count drawn in two digit images.</summary>
+		static string LimitOverCount(string path)
+		{
+			return path + ":DollLimitOverCount(_numbers=" + string.Join("+", Enumerable.Repeat("blank", 10)) + ")";
 		}
 
 	}

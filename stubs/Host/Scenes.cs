@@ -177,7 +177,7 @@ namespace Host
 				{
 					// A listener set in the inspector: "path>Method" (or "path>Script.Method", "path>Method'argument'"), joined by "+".
 					var ev = f != null ? f.GetValue(script) : p.GetValue(script);
-					foreach (var call in v.Split('+')) Listen(ev, Path(script, call.Split('>')[0]), call.Split('>')[1]);
+					foreach (var call in v.Split('+')) Listen(ev, Path(script, call.Split('>')[0]), call.Split('>')[1], script);
 					continue;
 				}
 				if (element != null && typeof(UnityEngine.Object).IsAssignableFrom(element))
@@ -196,8 +196,8 @@ namespace Host
 			}
 		}
 
-		/// <summary>Adds a persistent call to an event: the named method of the target's script, taking the event's argument, a fixed argument or none.</summary>
-		static void Listen(object ev, Transform target, string call)
+		/// <summary>Adds a persistent call to an event (kept on Instantiate): the named method of the target's script, taking the event's argument, a fixed argument (an object by its path) or none.</summary>
+		static void Listen(object ev, Transform target, string call, Component owner)
 		{
 			string argument = call.Contains('\'') ? call.Split('\'')[1] : null, name = call.Split('\'')[0], script = name.Contains('.') ? name.Split('.')[0] : null;
 			name = name.Split('.').Last();
@@ -211,8 +211,9 @@ namespace Host
 					.OrderByDescending(x => argument != null ? (x.GetParameters().Length == 1 ? 1 : 0) : x.GetParameters().Length == args.Length ? 1 : 0).FirstOrDefault();
 				if (m == null) continue;
 				var ps = m.GetParameters();
-				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument) : Convert.ChangeType(argument, ps[0].ParameterType)) } : args;
-				add.Invoke(ev, new object[] { Expression.Lambda(delegateType, Expression.Call(Expression.Constant(c), m, given), args).Compile() });
+				object[] given = ps.Length == 0 ? new object[0] : argument != null ? new[] { ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
+					: ps[0].ParameterType == typeof(GameObject) ? Path(owner, argument).gameObject : Convert.ChangeType(argument, ps[0].ParameterType) } : null;
+				((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener(c, m, given);
 				return;
 			}
 			throw new ArgumentException("no method " + call + " on " + target.name);

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -93,7 +94,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 	}
 
-	/// <summary>Missing art is a blank placeholder; a ScriptableObject type gets a new instance; a prefab is not shipped, so none.</summary>
+	/// <summary>Missing art is a blank placeholder; a ScriptableObject type gets a new instance with blank art; a prefab is not shipped, so none.</summary>
 	public static class Placeholder
 	{
 		public static Object Make(Type type, string name)
@@ -104,6 +105,10 @@ namespace UnityEngine
 			else if (type == typeof(AudioClip)) o = AudioClip.Create(name, 1, 1, 44100, false);
 			else if (type == typeof(Material)) o = new Material((Shader)null);
 			else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+			// A ScriptableObject's own art is blank placeholders too.
+			if (o is ScriptableObject)
+				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					if (new[] { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Material) }.Contains(f.FieldType) && f.GetValue(o) as Object == null) f.SetValue(o, Make(f.FieldType, f.Name));
 			if (o != null) o.name = name;
 			return o;
 		}
@@ -118,6 +123,17 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
+		// Calls set in the inspector: a target's method with fixed arguments, or the event's own when none. They run before the listeners added at run time,
+		// RemoveAllListeners leaves them, and Instantiate copies them aimed at the clone's objects.
+		readonly List<Tuple<Object, System.Reflection.MethodInfo, object[]>> persistent = new List<Tuple<Object, System.Reflection.MethodInfo, object[]>>();
+		public void AddPersistentListener(Object target, System.Reflection.MethodInfo method, object[] arguments) { persistent.Add(Tuple.Create(target, method, arguments)); }
+		protected void InvokePersistent(params object[] arguments) { foreach (var p in persistent.ToArray()) p.Item2.Invoke(p.Item1, System.Reflection.BindingFlags.DoNotWrapExceptions, null, p.Item3 ?? arguments, null); }
+		internal UnityEventBase CopyPersistent(Func<object, object> remap)
+		{
+			var copy = (UnityEventBase)Activator.CreateInstance(GetType());
+			foreach (var p in persistent) copy.persistent.Add(Tuple.Create((Object)remap(p.Item1), p.Item2, p.Item3 == null ? null : Array.ConvertAll(p.Item3, a => remap(a))));
+			return copy;
+		}
 	}
 
 	[Serializable]
@@ -127,7 +143,7 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+		public void Invoke() { InvokePersistent(); foreach (var c in calls.ToArray()) c(); }
 	}
 
 	[Serializable]
@@ -137,6 +153,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+		public void Invoke(T0 arg0) { InvokePersistent(arg0); foreach (var c in calls.ToArray()) c(arg0); }
 	}
 }

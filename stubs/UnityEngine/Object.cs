@@ -342,13 +342,13 @@ namespace UnityEngine
 					f.SetValue(target, CopySerialized(f.GetValue(target), map, 0));
 		}
 
-		// Unity copies serialised data into a clone: references inside the cloned tree point at the clones, runtime listeners are not copied.
+		// Unity copies serialised data into a clone: references inside the cloned tree point at the clones, runtime listeners are not copied (inspector ones are).
 		static object CopySerialized(object v, Dictionary<Object, Object> map, int depth)
 		{
 			if (v == null || v is string || depth > 6) return v;
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : v;
 			var type = v.GetType();
-			if (v is Events.UnityEventBase) return Activator.CreateInstance(type);
+			if (v is Events.UnityEventBase ev) return ev.CopyPersistent(a => a is Object ao && map.TryGetValue(ao, out var am) ? am : a);
 			if (v is Array arr)
 			{
 				var copy = (Array)arr.Clone();
