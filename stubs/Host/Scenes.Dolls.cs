@@ -21,6 +21,8 @@ namespace Host
 					"Common/Prefabs/DollDetail/DollDetailWindow/LockButton:Image,Button(onClick=/Common/Prefabs/DollDetail>ClickLockButton)" }
 					.Concat(new[] { "Assistant", "Strength", "Develop", "Library" }.Select(b => "Common/Prefabs/DollDetail/DollDetailWindow/" + b + "Button:Button(onClick=/Common/Prefabs/DollDetail>Click" + b + "Button)"))
 					.Concat(new[] { "Common/Prefabs/DollDetail/DollDetailWindow/CloseButton:Button(onClick=/Common/Prefabs/DollDetail>CloseDollWindow)" }).ToArray() },
+				// The dolls' story models (the doll detail shows them).
+				{ "assets", Enumerable.Range(1, 4).Select(i => "Bundles/adv/ch000" + i + "_adv/ch000" + i + "_adv:CharaAdvSetting").ToArray() },
 				{ "DollList", Join("CommonLoader:CommonLoader", "DollList:DollList", DollListView("DollList/UI/DollListView", "DollListData", ",DollListClickActionList"),
 					DollParamPanel("DollList/UI/DollParam")) },
 				{ "PartsList", Join("CommonLoader:CommonLoader", "PartsList:PartsList", PartsListView("PartsList/UI/ListView", "PartsListData"),
@@ -131,7 +133,7 @@ namespace Host
 		{
 			string board = scene + "/UI/RootUI/SelectedBoard/", info = scene + "/UI/RootUI/DialogConfirm/RootDialog/Dialog/SellInfo/";
 			return Join("CommonLoader:CommonLoader", scene + ":" + script, scene + "/UI/RootUI/DialogConfirm:GeneralDialog", scene + "/UI/RootUI/DialogConfirm/{dialog}",
-				info + "TextTitle:Text", board + "Expla/Text:Text", board + "SelectedNum/ImageTitleBack/TextTitle:Text", board + "SelectedNum/TextSelectedNum:Text",
+				info + "TextTitle:Text", board + "Expla/Text:Text", board + "Decide:Button(onClick=/" + scene + ">OnDecide)", board + "Cancel:Button(onClick=/" + scene + ">OnCancel)", board + "SelectedNum/ImageTitleBack/TextTitle:Text", board + "SelectedNum/TextSelectedNum:Text",
 				Enumerable.Range(1, 4).SelectMany(i => new[] { board + "ExBornus/Param" + i + "/ImageBg/TextNum:Text", info + "Param" + i + "/ImageBg/TextNum:Text" }).ToArray());
 		}
 
@@ -139,19 +141,22 @@ namespace Host
 		static string[] PowerupScreen()
 		{
 			string root = "DollPowerupMenu", graph = root + "/Graph_Mask/PowerupGraph/", rise = ":Image,effect_up_Parts,uTweenPosition,uTweenAlpha";
-			var lines = new List<string> { "CommonLoader:CommonLoader", root + ":DollPowerupMenu,DollIconImageList,pzBoardInfo", root + "/m_Dialog:GeneralDialog", root + "/m_Dialog/{dialog}",
-				root + "/m_Complete:Button", root + "/m_Complete/complete_plate", root + "/DollVoiceCtrl:DollVoiceCtrl",
+			var lines = new List<string> { "CommonLoader:CommonLoader", root + ":DollPowerupMenu,DollIconImageList(m_FaceImage=blank+blank+blank+blank;m_LogoImage=blank+blank+blank;m_TypeImage=blank+blank+blank+blank),pzBoardInfo",
+				root + "/m_Dialog:GeneralDialog", root + "/m_Dialog/{dialog}", root + "/m_Complete:Button", root + "/m_Complete/complete_plate", root + "/DollVoiceCtrl:DollVoiceCtrl",
 				graph + "DollName/Text_DollName:Text", graph + "DollName/Stars:StarParamCtrl", graph + "DollName/iconImage:Image",
-				root + "/Common_Panel01/Button_powerup:Button", root + "/Common_Panel01/Button_reset:Button" };
+				root + "/Common_Panel01/Button_powerup:Button(onClick=/" + root + ">OnclickButton_Powerup)", root + "/Common_Panel01/Button_reset:Button(onClick=/" + root + ">OnclickButton_Reset)",
+				root + "/Common_Panel01/Button_back:Button(onClick=/" + root + ">pushBackButton)", root + "/Common_Panel01/Button_home:Button(onClick=/" + root + ">pushHomeButton)" };
+			lines.AddRange(Enumerable.Range(0, 4).Select(i => graph + "DollName/Stars/Star" + i));
 			foreach (var mesh in new[] { "gray", "green", "yellow" })
 			{
-				lines.Add(graph + "Meshes/MeshGraph_Spr_" + mesh + ":MeshTriangleController" + (mesh == "yellow" ? ",uTweenColor" : ""));
+				lines.Add(graph + "Meshes/MeshGraph_Spr_" + mesh + ":MeshTriangleController" + (mesh == "yellow" ? ",uTweenColor(onFinished=/" + graph + "Meshes/MeshGraph_Spr_yellow>effectEndMesh)" : ""));
 				for (int i = 0; i < 4; i++) lines.Add(graph + "Meshes/MeshGraph_Spr_" + mesh + "/Img_tri_0" + i + ":Image");
 			}
 			foreach (var stat in new[] { "SP", "SH", "AT", "DF" })
 			{
 				string input = root + "/ParamInput/Param_" + stat + "/", pup = graph + "pup_" + stat + "/";
-				lines.AddRange(new[] { input + "Button:Button,LongPressButton", input + "Button_minus:Button,LongPressButton", input + "Text_rest:Text,effect_col_Parts,uTweenColor",
+				lines.AddRange(new[] { input + "Button:Button(onClick=/" + root + ">OnclickButton_Use" + stat + "),LongPressButton(onLongPress=/" + root + ">OnLongTap_ParamUp'" + stat + "')",
+					input + "Button_minus:Button(onClick=/" + root + ">OnclickButton_Out" + stat + "),LongPressButton(onLongPress=/" + root + ">OnLongTap_ParamDn'" + stat + "')", input + "Text_rest:Text,effect_col_Parts,uTweenColor",
 					input + "Text_next:Text", input + "effect_Arrow" + rise, pup + "Text_Now_" + stat + ":Text,effect_col_Parts,uTweenColor", pup + "Text_Max_" + stat + ":Text",
 					pup + "effect_up:effect_up_Ctrl", pup + "effect_up/effect_line" + rise, pup + "effect_up/effect_Arrow" + rise, pup + "effect_up/EffectImage:Image,uTweenColor" });
 			}
