@@ -46,12 +46,14 @@ namespace Host
 					Enumerable.Range(1, 5).SelectMany(i => new[] { "Selected", "NonSelected" }.Select(m => "PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Pages/" + i + "/" + m)).ToArray()) },
 				{ "DollTeamEdit", Join("CommonLoader:CommonLoader", "DollTeamEdit:DollTeamEdit", DollListView("DollTeamEdit/UI/DollListView", "DollListData", ",DollListClickActionTeam"), TeamPages("DollTeamEdit/UI/TeamListView/ScrollTeams")) },
 				{ "DollComposition", Join("CommonLoader:CommonLoader", "DollComposition:DollComposition", DollListView("DollComposition/UI/DollListView", "DollCompositionListData", ",DollListClickActionComposition"),
-					CompositionPreview("DollComposition/_preview"), "DollComposition/_warningDialog:GeneralDialog", "DollComposition/_warningDialog/{dialog}",
+					CompositionPreview("DollComposition/_preview"), "DollComposition/Submit:Button(onClick=/DollComposition>OnClickSubmit)", "DollComposition/Cancel:Button(onClick=/DollComposition>OnClickCancel)", "DollComposition/_warningDialog:GeneralDialog", "DollComposition/_warningDialog/{dialog}",
 					"DollComposition/_limitOverDialog:DollLimitOverDialog(_dollNodes=" + string.Join("+", Enumerable.Range(0, 10).Select(i => "RootDialog/Dialog/Dolls/Doll" + i)) + ")",
 					"DollComposition/_limitOverDialog/{dialog}", Enumerable.Range(0, 10).SelectMany(i => DollNode("DollComposition/_limitOverDialog/RootDialog/Dialog/Dolls/Doll" + i, "")).ToArray()) },
-				{ "DollCompositionAnim", Join("CommonLoader:CommonLoader", "DollCompositionAnim:DollCompositionAssetLoader(_Icons=" + string.Join("+", Enumerable.Range(0, 10).Select(i => "Icons/Icon" + i)) + ")",
+				{ "DollCompositionAnim", Join("CommonLoader:CommonLoader", "DollCompositionAnim:DollCompositionAssetLoader(rares=blank+blank+blank+blank;_Icons=" + string.Join("+", Enumerable.Range(0, 10).Select(i => "Icons/Icon" + i)) + ")",
 					Enumerable.Range(0, 10).SelectMany(i => new[] { "DollCompositionAnim/Icons/Icon" + i + ":Image", "DollCompositionAnim/Icons/Icon" + i + "/chara_icon:Image" }).ToArray(),
-					"DollCompositionAnim/Anim:DollCompositionAnim", CompositionPreview("DollCompositionAnim/Anim/_DollCompositionPreview")) },
+					"DollCompositionAnim/Anim:DollCompositionAnim", "DollCompositionAnim/Anim/Skip:Button(onClick=/DollCompositionAnim/Anim>OnSkipTouch)", "DollCompositionAnim/Anim/_Buttons!",
+					"DollCompositionAnim/Anim/_Buttons/DollList:Button(onClick=/DollCompositionAnim/Anim>ClickDollListButton)",
+					"DollCompositionAnim/Anim/_Buttons/Powerup:Button(onClick=/DollCompositionAnim/Anim>ClickDollPowerupButton)", CompositionPreview("DollCompositionAnim/Anim/_DollCompositionPreview")) },
 			};
 		}
 
@@ -60,7 +62,7 @@ namespace Host
 		{
 			string item = path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase";
 			return Join(path + ":DollListView(_menu=Menu;_scroll=InfinitScroll/ScrollMask/ScrollContent;_filterDialog=FilterDialog)", ListMenu(path, "Total Rarity Name DollType Hp Ability Melee Shot Speed Defence UserIdDESC", "Heat Pulse Blow"),
-				item + ":" + row, Row(item, n => Join(DollNode(n, nodeScripts), nodeScripts.Contains("List") ? new[] { n + "/Detail:Button(onClick=/" + n + ">ShowDollDetail'True')" } : new string[0])));
+				item + ":" + row, Row(item, n => Join(DollNode(n, nodeScripts), nodeScripts.Contains("ActionList") ? new[] { n + "/Detail:Button(onClick=/" + n + ">ShowDollDetail'True')" } : new string[0])));
 		}
 
 		/// <summary>A doll node (icon, grade, stats text, status icons, limit-break count) with its click scripts.</summary>
