@@ -31,8 +31,10 @@ namespace Host
 				{ "PartsSell", Join(SellScreen("PartsSell", "Sell(sellType=Parts)"), PartsListView("PartsSell/UI/RootUI/List/ListView", "itemPartsSell")) },
 				{ "DollPowerupMenu", PowerupScreen() },
 				{ "StageResult", Join("CommonLoader:CommonLoader", "StageResult:StageResult(currentRewardItem=Rewards/Item0+Rewards/Item1+Rewards/Item2;NewCurrentRewardItem=FirstRewards/Item0+FirstRewards/Item1;"
-						+ "DollStatus=DollStatus/Doll0+DollStatus/Doll1+DollStatus/Doll2)",
-					new[] { "Rewards/Item0", "Rewards/Item1", "Rewards/Item2", "FirstRewards/Item0", "FirstRewards/Item1" }.SelectMany(i => new[] { "StageResult/" + i + ":RewardItem", "StageResult/" + i + "/_CharaPartsIcon:CharaPartsIcon" }).ToArray(),
+						+ "DollStatus=DollStatus/Doll0+DollStatus/Doll1+DollStatus/Doll2;ResultAnimation=blank+blank+blank;cutinCharacter=Cutin0+Cutin1;SpriteCount=" + Blanks(10) + ")",
+					"StageResult/Cutin0:Image", "StageResult/Cutin1:Image", "StageResult/NextButton:Button(onClick=/StageResult>OnClickNextButton)", "StageResult/SkipButton:Button(onClick=/StageResult>OnClickSkipButton)",
+					new[] { "Rewards/Item0", "Rewards/Item1", "Rewards/Item2", "FirstRewards/Item0", "FirstRewards/Item1" }.SelectMany(i => new[] { "StageResult/" + i + ":RewardItem(animations=blank+blank)",
+						"StageResult/" + i + "/_CharaPartsIcon:CharaPartsIcon(_icons=" + Blanks(11) + ")" }).ToArray(),
 					Enumerable.Range(0, 3).SelectMany(i => LevelupItem("StageResult/DollStatus/Doll" + i)).ToArray(),
 					Digits("StageResult/_MasterRankExpDigits"), Digits("StageResult/_NextMasterRankDigits"), Digits("StageResult/_PartsExpDigits"),
 					"StageResult/_rankUpDialog:GeneralDialog", "StageResult/_rankUpDialog/{dialog}", "StageResult/_questUnlockGeneralDialog:QuestUnlockGeneralDialog", "StageResult/_questUnlockGeneralDialog/{dialog}") },
@@ -93,13 +95,13 @@ namespace Host
 		/// <summary>A number drawn in digit images (ones first).</summary>
 		static string[] Digits(string path)
 		{
-			return Join(path + ":ImageDigits(_DigitImages=D0+D1+D2+D3+D4)", Enumerable.Range(0, 5).Select(i => path + "/D" + i + ":Image").ToArray());
+			return Join(path + ":ImageDigits(_DigitSprites=" + Blanks(10) + ";_DigitImages=D0+D1+D2+D3+D4)", Enumerable.Range(0, 5).Select(i => path + "/D" + i + ":Image").ToArray());
 		}
 
 		/// <summary>A doll's row of the stage result: its node, name, power and parts level-up counts.</summary>
 		static string[] LevelupItem(string path)
 		{
-			return Join(path + ":PartsLevelupItem", DollNode(path + "/CharaIcon", ""), Digits(path + "/_TotalPowDigits"), Digits(path + "/_PartsLvUpDigits"), Digits(path + "/_PartsLvMaxDigits"));
+			return Join(path + ":PartsLevelupItem(TypeSprite=blank+blank+blank)", DollNode(path + "/CharaIcon", ""), Digits(path + "/_TotalPowDigits"), Digits(path + "/_PartsLvUpDigits"), Digits(path + "/_PartsLvMaxDigits"));
 		}
 
 		/// <summary>The limit-break preview (name, gauge, four stats) at a path.</summary>
@@ -175,12 +177,14 @@ namespace Host
 				LimitOverCount(path + "/LimitOverCount"), Rares(path), new[] { "Total", "HP", "AB", "SP", "AT", "SH", "DF" }.Select(g => path + "/DollParamGauge" + g + ":DollParamGauge(UpDowns=blank+blank)").ToArray());
 		}
 
+		static string Blanks(int n) { return string.Join("+", Enumerable.Repeat("blank", n)); }
+
 		static string[] Rares(string path) { return Enumerable.Range(1, 4).Select(i => path + "/Rare" + i).ToArray(); }
 
 		/// <summary>A limit-break count drawn in two digit images.</summary>
 		static string LimitOverCount(string path)
 		{
-			return path + ":DollLimitOverCount(_numbers=" + string.Join("+", Enumerable.Repeat("blank", 10)) + ")";
+			return path + ":DollLimitOverCount(_numbers=" + Blanks(10) + ")";
 		}
 
 	}

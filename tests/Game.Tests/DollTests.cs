@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
@@ -26,40 +25,27 @@ namespace Game.Tests
 			EngineLoop.RunFrames(60); // the home screen's loading overlay fades out
 		}
 
-		/// <summary>Changes scene as the program does, puts the scene's art in place as it comes in, and runs until the screen is ready.</summary>
+		/// <summary>Changes scene as the program does (the host's scene content) and runs until the screen is ready.</summary>
 		static void Open(string scene, Func<bool> ready)
 		{
 			EngineLoop.Exceptions.Clear();
 			SceneChangeManager.Instance.startChangeScene(scene, SceneChangeManager.LoadingType.Image);
 			try { RunUntil(() => SceneManager.GetActiveScene().name == scene); }
 			catch (Exception e) { throw new Exception(SceneManager.GetActiveScene().name + " " + string.Join(",", Server.Served.TakeLast(8)), e); }
-			Art();
 			RunUntil(() => !SceneChangeManager.SceneChanging && ready());
 			EngineLoop.RunFrames(5); // the screen's last steps after it
 		}
 
-		/// <summary>The sets a scene's scripts hold (digit, type and rarity sprites; rarity star objects; animation clips), which the host leaves empty: blank ones.</summary>
-		static void Art()
-		{
-			var blank = Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
-			foreach (var c in Object.FindObjectsOfType<MonoBehaviour>())
-				for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (f.FieldType == typeof(Sprite[]) && ((Sprite[])f.GetValue(c) ?? new Sprite[0]).Length == 0) f.SetValue(c, blank.ToArray());
-						if (f.FieldType == typeof(List<Sprite>) && ((List<Sprite>)f.GetValue(c) ?? new List<Sprite>()).Count == 0) f.SetValue(c, blank.ToList());
-						if (f.FieldType == typeof(AnimationClip[]) && ((AnimationClip[])f.GetValue(c) ?? new AnimationClip[0]).Length == 0)
-							f.SetValue(c, Enumerable.Range(0, 5).Select(i => new AnimationClip { name = f.Name + i }).ToArray());
-						if (f.FieldType == typeof(GameObject[]) && ((GameObject[])f.GetValue(c) ?? new GameObject[0]).Length == 0)
-							f.SetValue(c, Enumerable.Range(0, 5).Select(i => Tree(c.gameObject, f.Name + i).transform.Find(f.Name + i).gameObject).ToArray());
-					}
-		}
-
+		/// <summary>The player's tap on an object.</summary>
 		static void Click(Transform button)
 		{
-			ExecuteEvents.Execute(button.gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+			Assert.True(Host.Player.Tap(PathOf(button)), "nothing to tap at " + PathOf(button));
 			EngineLoop.Frame();
 		}
+
+		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+
+		static void Tap(string path) { Click(GameObject.Find(path).transform); }
 
 		/// <summary>Exceptions of these screens (the home screen's banner and talk scripts, left running as it closes, are not theirs).</summary>
 		static void AssertNoFaults()
@@ -88,38 +74,6 @@ namespace Game.Tests
 
 		static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-		/// <summary>Objects below a root, by paths like the host's scene content ("a/b:Image,Button").</summary>
-		static GameObject Tree(GameObject root, params string[] paths)
-		{
-			foreach (var path in paths) Place(root.transform, path);
-			return root;
-		}
-
-		/// <summary>The doll detail prefab UIManager opens (an asset, held under an inactive root) and the cut-in art of a doll's character data.</summary>
-		static void ShipDollDetail(string dollPrefab)
-		{
-			var assets = new GameObject("Prefabs");
-			assets.SetActive(false);
-			Object.DontDestroyOnLoad(assets);
-			var go = Tree(new GameObject("DollDetail"), "DollDetailWindow", "LockButton:Image", "CVText:Text", "Image2D:Image", "DollDetailCharacter", "Model:DollModelControl");
-			go.AddComponent<RectTransform>();
-			go.transform.SetParent(assets.transform, false);
-			var detail = go.AddComponent<DollDetail>();
-			detail.DollDetailWindow = go.transform.Find("DollDetailWindow").gameObject;
-			detail.LockButton = go.transform.Find("LockButton").gameObject;
-			detail.CVText = go.transform.Find("CVText").GetComponent<Text>();
-			detail._Image2D = go.transform.Find("Image2D").GetComponent<Image>();
-			detail.DollDetailCharacter = go.transform.Find("DollDetailCharacter").gameObject;
-			detail.ModelCotroller = go.transform.Find("Model").GetComponent<DollModelControl>();
-			detail.locks = new[] { Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero), Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero) };
-			typeof(UIManager).GetField("_dollDetailPrefab", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(UIManager.Instance, detail);
-
-			var chara = ScriptableObject.CreateInstance<PlayerDataHolder>();
-			foreach (var f in new[] { "_cutInTexture", "_cutInAlphaTexture" })
-				typeof(PlayerDataHolder).GetField(f, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(chara, new Texture2D(4, 4));
-			AssetBundle.Shipped["ingame/chara/" + dollPrefab + "/" + dollPrefab] = chara;
-		}
-
 		/// <summary>The player's dolls as the server now holds them (the program's own request).</summary>
 		static UserDataModel.DollParam[] ServerDolls()
 		{
@@ -147,7 +101,9 @@ namespace Game.Tests
 		{
 			AtHome();
 			int served = Server.Served.Count;
-			Open("DollList", () => Filtered(Find<DollListView>()));
+			Tap("Common/UI/CommonFooter/Buttons/Home/DollList");
+			RunUntil(() => SceneManager.GetActiveScene().name == "DollList" && Filtered(Find<DollListView>()));
+			EngineLoop.RunFrames(5);
 			var list = Find<DollListView>();
 
 			Assert.Contains("get-doll-list", Server.Served.Skip(served));
@@ -157,30 +113,30 @@ namespace Game.Tests
 
 			// The sort dialog: grade order without the Heat dolls, kept in the user's settings.
 			Click(list.transform.Find("Menu/Sort"));
-			list.FilterDialog.OnClickSort(new GameObject("Rarity"));
-			list.FilterDialog.OnClickFilter(new GameObject("Heat"));
-			ClickDialog(list.FilterDialog, "ButtonBox/YesNo/ButtonYes");
+			ClickDialog(list.FilterDialog, "Sorts/Rarity");
+			Click(list.FilterDialog.transform.Find("RootDialog/Dialog/Filters/Heat"));
+			Click(list.FilterDialog.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonYes"));
 			Assert.Equal(new[] { 2, 5, 3, 4, 6 }, Ids(list));
 			var settings = new Dictionary<string, object>();
 			APIManager.Instance.LoadData("UserSettings", ref settings);
 			Assert.Equal("Heat", settings["DollFilter"]);
 			Assert.Equal(Defs.NodeListSortType.Rarity, (Defs.NodeListSortType)(int)settings["DollSortType"]);
 
-			// The detail window of a doll (the third shown): locking it there is sent when it closes.
-			ShipDollDetail("ch0003_00");
+			// The detail window of a doll (the third shown): locking it there is sent when it closes; it makes the doll the assistant.
 			var node = Nodes<ScrollNodeDoll>(list).First(n => n.DollData != null && n.DollData.id == 3);
-			node.CheckIcon.SetActive(false); // as the node prefab holds it
-			node.ShowDollDetail(true);
+			Click(node.transform.Find("Detail"));
 			var detail = UIManager.Instance.getDollDetail();
 			RunUntil(() => detail.DollDetailWindow.activeSelf && detail._Image2D.gameObject.activeSelf);
-			detail.ClickLockButton();
+			Click(detail.LockButton.transform);
 			served = Server.Served.Count;
-			detail.CloseDollWindow();
+			System.Threading.Thread.Sleep(600); // the window takes a second tap after half a second
+			Click(detail.AssistantButton.transform);
+			RunUntil(() => Server.Served.Skip(served).Contains("set-assistant"));
+			Click(detail.transform.Find("DollDetailWindow/CloseButton"));
 			RunUntil(() => Server.Served.Skip(served).Contains("set-doll-state"));
 			Assert.Equal(1, ServerDolls().First(d => d.id == 3).lock_flag);
 			Assert.Equal(2, list._currentSelectedIndex);
 			Assert.True(node.LockIcon.activeSelf);
-			AssetBundle.Shipped.Remove("ingame/chara/ch0003_00/ch0003_00");
 			AssertNoFaults();
 		}
 
@@ -210,7 +166,6 @@ namespace Game.Tests
 		{
 			AtHome();
 			Open("DollSell", () => Find<DollListView>() != null && Find<DollListView>().SortedNodeList.Count == 6);
-			var sell = Find<Sell>();
 			var nodes = Nodes<ScrollNodeDoll>(Find<DollListView>()).ToDictionary(n => n.DollData.id);
 			// The assistant, the locked doll and the team's dolls cannot be picked.
 			Assert.Equal(new[] { 4, 5, 6 }, nodes.Values.Where(n => n.GetComponent<Button>().interactable).Select(n => n.DollData.id).OrderBy(i => i));
@@ -226,7 +181,7 @@ namespace Game.Tests
 			// A ★3 doll asks a second time before the sale.
 			var dialog = GameObject.Find("DollSell/UI/RootUI/DialogConfirm").GetComponent<GeneralDialog>();
 			int served = Server.Served.Count;
-			sell.OnDecide();
+			Tap("DollSell/UI/RootUI/SelectedBoard/Decide");
 			ClickDialog(dialog, "ButtonBox/YesNo/ButtonYes");
 			Assert.Contains("★★★以上のドール", DialogText(dialog));
 			Assert.DoesNotContain("sell-doll", Server.Served.Skip(served));
@@ -262,7 +217,7 @@ namespace Game.Tests
 			Assert.Equal("0", TextAt("PartsSell/UI/RootUI/SelectedBoard/ExBornus/Param3/ImageBg/TextNum").text);
 
 			var dialog = GameObject.Find("PartsSell/UI/RootUI/DialogConfirm").GetComponent<GeneralDialog>();
-			Find<Sell>().OnDecide();
+			Tap("PartsSell/UI/RootUI/SelectedBoard/Decide");
 			ClickDialog(dialog, "ButtonBox/YesNo/ButtonYes");
 			Assert.Contains("★★★以上のパーツ", DialogText(dialog));
 			ClickDialog(dialog, "ButtonBox/YesNo/ButtonYes");
@@ -280,22 +235,19 @@ namespace Game.Tests
 			GlobalGameData.ConvertUserDataModel();
 			GlobalGameData.setNowSelectDollID(3);
 			Open("DollPowerupMenu", () => GameObject.Find("DollPowerupMenu/ParamInput/Param_SP/Text_rest") != null && TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text != "");
-			var menu = Find<DollPowerupMenu>();
-			var yellow = GameObject.Find("DollPowerupMenu/Graph_Mask/PowerupGraph/Meshes/MeshGraph_Spr_yellow");
-			yellow.GetComponent<uTools.uTweenColor>().onFinished.AddListener(yellow.GetComponent<MeshTriangleController>().effectEndMesh); // as the scene wires it
 			Assert.Contains("get-board-info", Server.Served);
 			Assert.Equal("0090", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SP/Text_Now_SP").text);
 
 			// Each step below 150 costs one point: three up and one back leave 98 of 100.
-			menu.OnclickButton_UseSP();
-			menu.OnclickButton_UseSP();
-			menu.OnclickButton_UseSP();
-			menu.OnclickButton_OutSP();
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button_minus");
 			Assert.Equal("0092", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SP/Text_Now_SP").text);
 			Assert.Equal("98", TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text);
 
 			int served = Server.Served.Count;
-			menu.OnclickButton_Powerup();
+			Tap("DollPowerupMenu/Common_Panel01/Button_powerup");
 			ClickDialog(GameObject.Find("DollPowerupMenu/m_Dialog").GetComponent<GeneralDialog>(), "ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-doll-bonus") && GameObject.Find("DollPowerupMenu/m_Complete") != null && GameObject.Find("DollPowerupMenu/m_Complete").activeSelf);
 			Assert.Equal(92, ModelManager.UserDataModel.GetDollByUserDollId(3).speed);
@@ -312,7 +264,6 @@ namespace Game.Tests
 			Open("DollList", () => Filtered(Find<DollListView>()));
 			Click(GameObject.Find("DollList/_composition").transform); // the first doll shown (user doll 3, ★1)
 			RunUntil(() => SceneManager.GetActiveScene().name == "DollComposition");
-			Art();
 			var composition = Find<DollComposition>();
 			var preview = Find<DollCompositionPreview>();
 			RunUntil(() => preview.IsInitialized);
@@ -329,22 +280,20 @@ namespace Game.Tests
 			Assert.Equal("114/252", GameObject.Find("DollComposition/_preview/_sp").GetComponent<DollCompositionParam>().PreviewParam);
 
 			var dialog = Find<DollLimitOverDialog>();
-			composition.OnClickSubmit();
+			Tap("DollComposition/Submit");
 			Assert.Equal(4, dialog.transform.Find("RootDialog/Dialog/Dolls/Doll0").GetComponent<ScrollNodeDoll>().DollData.id);
 			int served = Server.Served.Count;
 			ClickDialog(dialog, "ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => SceneManager.GetActiveScene().name == "DollCompositionAnim");
-			Art();
-			var anim = Find<DollCompositionAnim>();
 			RunUntil(() => !Find<DollCompositionAssetLoader>()._AudioListener.enabled); // its assets are loaded
 			Assert.Contains("doll-limit-over", Server.Served.Skip(served));
 			Assert.DoesNotContain(ModelManager.UserDataModel.doll_params, d => d.id == 4);
 			var after = ServerDolls().First(d => d.id == 3);
 			Assert.Equal((1, 114), (after.limit_over_count, after.speed));
 
-			anim.OnSkipTouch();
+			Tap("DollCompositionAnim/Anim/Skip");
 			Assert.Equal("1", GameObject.Find("DollCompositionAnim/Anim/_DollCompositionPreview/_limitOverAfterCount").GetComponent<Text>().text);
-			anim.ClickDollListButton();
+			Tap("DollCompositionAnim/Anim/_Buttons/DollList");
 			RunUntil(() => SceneManager.GetActiveScene().name == "DollList");
 			AssertNoFaults();
 		}
@@ -433,18 +382,17 @@ namespace Game.Tests
 			CommonManager.StageTitle = "第2章 街へ";
 			int served = Server.Served.Count;
 			Open("StageResult", () => Find<StageResult>() != null && Find<StageResult>().enabled && Server.Served.Skip(served).Contains("end-game"));
-			var result = Find<StageResult>();
 			Assert.Contains("end-game", Server.Served.Skip(served));
 			Assert.Equal("第2章 街へ 街角レース", TextAt("StageResult/stageTitle").text); // the story's title, then the stage's after its chapter
 
 			// The rewards (screws and coils) and, on a first clear, the chips.
-			result.OnClickSkipButton();
+			Tap("StageResult/SkipButton");
 			Assert.Equal(new[] { "20", "20" }, new[] { "Rewards/Item0", "Rewards/Item1" }.Select(i => GameObject.Find("StageResult/" + i).GetComponent<RewardItem>()._status.text));
 			Assert.Equal("10", GameObject.Find("StageResult/FirstRewards/Item0").GetComponent<RewardItem>()._status.text);
 			Assert.Equal("", GameObject.Find("StageResult/Rewards/Item2").GetComponent<RewardItem>()._status.text); // two rewards, three places
 
 			// The rank page: 40 exp at rank 5, the team's dolls with the one that could not run greyed.
-			result.OnClickNextButton();
+			Tap("StageResult/NextButton");
 			RunUntil(() => TextAt("StageResult/NowPlayerLv").text != "");
 			Assert.Equal("5", TextAt("StageResult/NowPlayerLv").text);
 			Assert.Equal("出走不可", GameObject.Find("StageResult/DollStatus/Doll2/CharaIcon").GetComponent<ScrollNodeDoll>().Optional.text);
@@ -452,7 +400,7 @@ namespace Game.Tests
 			RunUntil(() => GameObject.Find("StageResult/NextButton") != null); // the exp bar runs over rank 5 into 6, then Next comes back
 
 			// Rank up, then the next chapter's story opens, then the town.
-			result.OnClickNextButton();
+			Tap("StageResult/NextButton");
 			var rankUp = GameObject.Find("StageResult/_rankUpDialog").GetComponent<GeneralDialog>();
 			RunUntil(() => rankUp.IsOpen);
 			ClickDialog(rankUp, "ButtonBox/Ok/ButtonOk");
@@ -511,8 +459,8 @@ namespace Game.Tests
 			Click(Nodes<ScrollNodeDoll>(list).First(n => n.DollData.id == 4).transform);
 
 			Click(list.transform.Find("Menu/Sort"));
-			list.FilterDialog.OnClickFilter(new GameObject("Blow"));
-			ClickDialog(list.FilterDialog, "ButtonBox/YesNo/ButtonYes");
+			ClickDialog(list.FilterDialog, "Filters/Blow");
+			Click(list.FilterDialog.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonYes"));
 			Assert.Equal(new[] { 4, 1, 2, 5 }, Ids(list));
 			Assert.Equal(new[] { 1 }, Find<Sell>().CheckedNumbers);
 			Assert.True(Nodes<ScrollNodeDoll>(list).First(n => n.DollData.id == 4).CheckIcon.activeSelf);
@@ -546,7 +494,7 @@ namespace Game.Tests
 			Assert.True(nodes[5].GetComponent<Button>().interactable);
 			Click(nodes[5].transform);
 			int served = Server.Served.Count;
-			composition.OnClickSubmit();
+			Tap("DollComposition/Submit");
 			ClickDialog(Find<DollLimitOverDialog>(), "ButtonBox/YesNo/ButtonYes");
 			var warning = Find<DollComposition>().transform.Find("_warningDialog").GetComponent<GeneralDialog>();
 			RunUntil(() => warning.IsOpen);
@@ -571,13 +519,12 @@ namespace Game.Tests
 			GlobalGameData.ConvertUserDataModel();
 			GlobalGameData.setNowSelectDollID(3);
 			Open("DollPowerupMenu", () => GameObject.Find("DollPowerupMenu/ParamInput/Param_SP/Text_rest") != null && TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text != "");
-			var menu = Find<DollPowerupMenu>();
 			ModelManager.UserDataModel.user_param.ex_speed = 2;
-			menu.OnclickButton_Reset(); // reads the points again
+			Find<DollPowerupMenu>().OnclickButton_Reset(); // reads the points again
 			Assert.Equal("2", TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text);
-			menu.OnclickButton_UseSP();
-			menu.OnclickButton_UseSP();
-			menu.OnclickButton_UseSP();
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
+			Tap("DollPowerupMenu/ParamInput/Param_SP/Button"); // no points left: the button takes no tap
 			Assert.Equal("0092", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SP/Text_Now_SP").text);
 			Assert.Equal("0", TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text);
 			Assert.False(GameObject.Find("DollPowerupMenu/ParamInput/Param_SP/Button").GetComponent<Button>().interactable);
