@@ -59,7 +59,8 @@ namespace Host
 			};
 		}
 
-		/// <summary>The doll list the doll screens share, at a path: its menu, sort dialog and scroll with a row script and doll nodes with their click scripts.</summary>
+		/// <summary>The doll list the doll screens share, at a path: its menu, sort dialog and scroll with a row script and doll nodes with their click scripts.
+		/// In the doll list a node's "Detail" button opens the doll's detail (the player's taps take no long press).</summary>
 		static string[] DollListView(string path, string row, string nodeScripts)
 		{
 			string item = path + "/InfinitScroll/ScrollMask/ScrollContent/RectItemBase";
