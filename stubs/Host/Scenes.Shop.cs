@@ -35,7 +35,6 @@ namespace Host
 			};
 		}
 
-		static string Blanks(int n) { return string.Join("+", Enumerable.Repeat("blank", n)); }
 
 		/// <summary>The gacha list: rows of a banner and two draw buttons, the confirmation and the not-enough dialogs, and the prefab of a draw's result data.</summary>
 		static string[] GachaList(string root)

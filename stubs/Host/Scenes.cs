@@ -212,7 +212,7 @@ namespace Host
 			}
 		}
 
-		/// <summary>Adds a persistent call to an event: the named method of the target's script, taking the event's argument, a fixed argument or none.</summary>
+		/// <summary>Adds a persistent call to an event (kept on Instantiate): the named method of the target's script, taking the event's argument, a fixed argument (an object by its path) or none.</summary>
 		static void Listen(object ev, Transform target, string call)
 		{
 			string argument = call.Contains('\'') ? call.Split('\'')[1] : null, name = call.Split('\'')[0], script = name.Contains('.') ? name.Split('.')[0] : null;
@@ -278,6 +278,9 @@ namespace Host
 					else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract) { var g = Child(c.gameObject, f.Name); f.SetValue(c, g.GetComponent(f.FieldType) ?? g.AddComponent(f.FieldType)); }
 				}
 		}
+
+		/// <summary>n blank placeholders, as an array value.</summary>
+		static string Blanks(int n) { return string.Join("+", Enumerable.Repeat("blank", n)); }
 
 		static string[] Join(params object[] parts) { return parts.SelectMany(p => p as string[] ?? new[] { (string)p }).ToArray(); }
 
