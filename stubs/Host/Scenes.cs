@@ -196,23 +196,26 @@ namespace Host
 			}
 		}
 
-		/// <summary>Adds a persistent call to an event: the named method of the target's script, taking the event's argument, a fixed argument or none.</summary>
+		/// <summary>Adds a persistent call to an event: the named method of the target's script (or GameObject), taking the event's argument, a fixed argument (an object by its path) or none.</summary>
 		static void Listen(object ev, Transform target, string call)
 		{
 			string argument = call.Contains('\'') ? call.Split('\'')[1] : null, name = call.Split('\'')[0], script = name.Contains('.') ? name.Split('.')[0] : null;
 			name = name.Split('.').Last();
-			var add = ev.GetType().GetMethod("AddListener");
-			var delegateType = add.GetParameters()[0].ParameterType;
+			var delegateType = ev.GetType().GetMethod("AddListener").GetParameters()[0].ParameterType;
 			var args = delegateType.GetMethod("Invoke").GetParameters().Select(a => Expression.Parameter(a.ParameterType)).ToArray();
-			foreach (var c in target.GetComponents<Component>())
+			foreach (var c in target.GetComponents<Component>().Cast<UnityEngine.Object>().Append(target.gameObject))
 			{
 				if (script != null && c.GetType().Name != script) continue;
 				var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == name)
 					.OrderByDescending(x => argument != null ? (x.GetParameters().Length == 1 ? 1 : 0) : x.GetParameters().Length == args.Length ? 1 : 0).FirstOrDefault();
 				if (m == null) continue;
 				var ps = m.GetParameters();
-				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument) : Convert.ChangeType(argument, ps[0].ParameterType)) } : args;
-				add.Invoke(ev, new object[] { Expression.Lambda(delegateType, Expression.Call(Expression.Constant(c), m, given), args).Compile() });
+				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
+					: typeof(UnityEngine.Object).IsAssignableFrom(ps[0].ParameterType) ? Referenced(Path(target, argument), ps[0].ParameterType) : Convert.ChangeType(argument, ps[0].ParameterType), ps[0].ParameterType) } : args;
+				// A persistent call: a clone of the object calls its own copy of the target.
+				var target0 = Expression.Parameter(typeof(UnityEngine.Object));
+				var call0 = Expression.Lambda(delegateType, Expression.Call(Expression.Convert(target0, c.GetType()), m, given), args);
+				((UnityEngine.Events.UnityEventBase)ev).AddPersistentListener(c, Expression.Lambda<Func<UnityEngine.Object, Delegate>>(call0, target0).Compile());
 				return;
 			}
 			throw new ArgumentException("no method " + call + " on " + target.name);

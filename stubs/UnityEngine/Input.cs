@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -118,6 +119,10 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
+		// Calls set in the inspector (persistent): they run before the runtime listeners, stay through RemoveAllListeners and go into a clone with their target remapped.
+		internal readonly List<KeyValuePair<Object, Func<Object, Delegate>>> persistent = new List<KeyValuePair<Object, Func<Object, Delegate>>>();
+		public void AddPersistentListener(Object target, Func<Object, Delegate> call) { persistent.Add(new KeyValuePair<Object, Func<Object, Delegate>>(target, call)); }
+		protected List<T> Calls<T>(List<T> runtime) where T : Delegate { var all = persistent.Select(p => (T)p.Value(p.Key)).ToList(); all.AddRange(runtime); return all; }
 	}
 
 	[Serializable]
@@ -127,7 +132,7 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction call) { calls.Add(call); }
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke() { foreach (var c in calls.ToArray()) c(); }
+		public void Invoke() { foreach (var c in Calls(calls)) c(); }
 	}
 
 	[Serializable]
@@ -137,6 +142,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
-		public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
+		public void Invoke(T0 arg0) { foreach (var c in Calls(calls)) c(arg0); }
 	}
 }

@@ -342,13 +342,18 @@ namespace UnityEngine
 					f.SetValue(target, CopySerialized(f.GetValue(target), map, 0));
 		}
 
-		// Unity copies serialised data into a clone: references inside the cloned tree point at the clones, runtime listeners are not copied.
+		// Unity copies serialised data into a clone: references inside the cloned tree point at the clones, persistent listeners are copied with their targets remapped, runtime listeners are not.
 		static object CopySerialized(object v, Dictionary<Object, Object> map, int depth)
 		{
 			if (v == null || v is string || depth > 6) return v;
 			if (v is Object o) return map.TryGetValue(o, out var m) ? m : v;
 			var type = v.GetType();
-			if (v is Events.UnityEventBase) return Activator.CreateInstance(type);
+			if (v is Events.UnityEventBase ev)
+			{
+				var copy = (Events.UnityEventBase)Activator.CreateInstance(type);
+				foreach (var p in ev.persistent) copy.AddPersistentListener(map.TryGetValue(p.Key, out var t) ? t : p.Key, p.Value);
+				return copy;
+			}
 			if (v is Array arr)
 			{
 				var copy = (Array)arr.Clone();

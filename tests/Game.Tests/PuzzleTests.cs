@@ -12,20 +12,7 @@ namespace Game.Tests
 {
 	public class PuzzleTests : GameTest
 	{
-		public PuzzleTests() { SceneManager.sceneLoaded += OnSceneLoaded; }
-
-		public override void Dispose()
-		{
-			SceneManager.sceneLoaded -= OnSceneLoaded;
-			base.Dispose();
-		}
-
-		static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
-		{
-			if (scene.name == "PuzzleMenu") SetSceneValues(GameObject.Find("PuzzleMenu").GetComponent<PuzzleMenu>());
-		}
-
-		/// <summary>A returning player at RootMenu (as BootTests), with the part prefabs shipped.</summary>
+		/// <summary>A returning player at RootMenu (as BootTests).</summary>
 		void Login()
 		{
 			StartUntilScene("Boot");
@@ -33,9 +20,9 @@ namespace Game.Tests
 			ModelManager.SetCoroutine(APIManager.Instance.Login("パズル", r => guid = r.guid));
 			RunUntil(() => guid != null);
 			EngineLoop.Reset();
+			Host.Scenes.Install();
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging);
-			ShipPartPrefabs();
 		}
 
 		/// <summary>Opens the assembly screen for a doll (user doll id) as DollList does, and waits until its board and list are up.</summary>
@@ -50,62 +37,6 @@ namespace Game.Tests
 			RunUntil(() => menu.isInitial());
 			EngineLoop.Frame();
 			return menu;
-		}
-
-		/// <summary>What the scene holds besides its objects and values: references to the screen's root (above the scripts), its sprite
-		/// sets (blank), the stat bullet held as a prefab (inactive, as it is no scene object).</summary>
-		static void SetSceneValues(PuzzleMenu menu)
-		{
-			var root = menu.gameObject;
-			WireRoot(menu.getMotherBoard().GetComponent<MotherBoardInfo2>(), "RootObj", root);
-			WireRoot(root.GetComponentInChildren<pzInfinitItemMulti>(), "rootMenu", root);
-			WireRoot(root.GetComponentInChildren<SkillEffecter>(), "rootMenu", root);
-			WireRoot(root.GetComponentInChildren<pzButtonAutoControl>(), "rootMenu", root);
-			WireRoot(root.GetComponentInChildren<pzAutoSetupDialog>(), "rootMenu", root);
-			root.GetComponentInChildren<PartsBullet>().gameObject.SetActive(false);
-			var blank = Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
-			foreach (var c in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-				for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (f.FieldType == typeof(Sprite[]) && ((Sprite[])f.GetValue(c) ?? new Sprite[0]).Length == 0) f.SetValue(c, blank.ToArray());
-						if (f.FieldType == typeof(List<Sprite>) && ((List<Sprite>)f.GetValue(c) ?? new List<Sprite>()).Count == 0) f.SetValue(c, blank.ToList());
-					}
-		}
-
-		/// <summary>Points a script's reference at the screen's root in place of the blank object the host gave it.</summary>
-		static void WireRoot(Component c, string field, GameObject root)
-		{
-			var f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(c));
-			f.SetValue(c, root);
-		}
-
-		static void Wire(Component c, string field, object value)
-		{
-			c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
-		}
-
-		/// <summary>The part prefabs the screen loads from Resources (not shipped as files), as the code uses them: a part with its
-		/// images, tweens and connector holder, and the link effect it spawns. Held under an inactive root, as an asset is outside the scene.</summary>
-		static void ShipPartPrefabs()
-		{
-			var assets = new GameObject("Prefabs");
-			assets.SetActive(false);
-			UnityEngine.Object.DontDestroyOnLoad(assets);
-			var effect = Make(assets.transform, "pzConnectEffect:PartsConnectEffectResource", "Target:Image", "Target2:Image");
-			Wire(effect.GetComponent<PartsConnectEffectResource>(), "_PartsConnectSpriteTarget", effect.transform.Find("Target").GetComponent<Image>());
-			Wire(effect.GetComponent<PartsConnectEffectResource>(), "_PartsConnectSpriteTarget2", effect.transform.Find("Target2").GetComponent<Image>());
-			foreach (var path in new[] { "Prefabs/Puzzle/pzParts", "Prefabs/Puzzle/pzPartsConnect" })
-			{
-				var part = Make(assets.transform, path.Substring(path.LastIndexOf('/') + 1) + ":Image,Button,PartsStatusInfo,DragParts,EventParts",
-					"parts:uTweenColor", "parts/Image00:Image", "parts/ImageEvent:Image", "floating/Image_a00:Image", "electric:uTweenColor", "electric/Image_a00:Image",
-					"selecting:uTweenColor", "selecting/Image_a00:Image", "partsRare/ImageRare:Image", "Connecting");
-				var info = part.GetComponent<PartsStatusInfo>();
-				info.Connecting = part.transform.Find("Connecting");
-				info.ConnectingEffectS = info.ConnectingEffectM1 = info.ConnectingEffectM2 = info.ConnectingEffectL = effect;
-				Resources.Shipped[path] = part;
-			}
 		}
 
 		/// <summary>An object under a parent from lines "path:Script,Script" (the first line is the object itself), as the host lays out a scene.</summary>
