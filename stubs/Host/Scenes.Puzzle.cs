@@ -11,7 +11,7 @@ namespace Host
 			return new Dictionary<string, string[]>
 			{
 				{ "PuzzleMenu", Join(DollParamPanel("PuzzleMenu/DollParam"), "CommonLoader:CommonLoader",
-					"PuzzleMenu:PuzzleMenu,PartsDataLists(m_ComboDialogIconImageList=" + Blanks(10) + ";m_PartsIconsRarelitySpriteList=" + Blanks(4) + ";m_ComboNameImageList=" + Blanks(9) + ";AreaBonusTypeList=" + Blanks(6) + ";AreaBonusPlusList=" + Blanks(5) + "),PartsAssembly,pzBoardInfo,PuzzleParamControl,PuzzleSortControl,Canvas",
+					"PuzzleMenu:PuzzleMenu(_pzN2_Solo=_ScrollContent/RectItemBase/Node/pzN2_Solo),PartsDataLists(m_ComboDialogIconImageList=" + Blanks(10) + ";m_PartsIconsRarelitySpriteList=" + Blanks(4) + ";m_ComboNameImageList=" + Blanks(9) + ";AreaBonusTypeList=" + Blanks(6) + ";AreaBonusPlusList=" + Blanks(5) + "),PartsAssembly,pzBoardInfo,PuzzleParamControl,PuzzleSortControl,Canvas",
 					"PuzzleMenu/m_Dialog:GeneralDialog", "PuzzleMenu/m_Dialog/{dialog}", "PuzzleMenu/AlertDlg/AlertMsg:Text",
 					// The screen's own buttons: save, back to the doll list (asking to save), all parts off, the selected part off, auto setup, sort, the combo list.
 					"PuzzleMenu/Buttons/Save:Button(onClick=/PuzzleMenu>pushFinishButton)", "PuzzleMenu/Buttons/Back:Button(onClick=/PuzzleMenu>pushBackButton'True')",
@@ -19,13 +19,13 @@ namespace Host
 					"PuzzleMenu/_Button_Auto_Test:pzButtonAutoControl(rootMenu=/PuzzleMenu),Button(onClick=/PuzzleMenu/_Button_Auto_Test>openAutoSetupDialog)",
 					"PuzzleMenu/_Button_Sort_Test:pzButtonSortControl,Button(onClick=/PuzzleMenu/_Button_Sort_Test>openSortDialog)", "PuzzleMenu/_Button_Sort_Test/Text:Text",
 					"PuzzleMenu/ButtonComboList:pzButtonComboList(_NumDigitSprites=" + Blanks(10) + "),Button(onClick=/PuzzleMenu/pzComboGeneralDialog/RootDialog>SetActive'True')",
-					"PuzzleMenu/pzComboGeneralDialog:pzComboGeneralDialog", "PuzzleMenu/pzComboGeneralDialog/{dialog}",
+					"PuzzleMenu/pzComboGeneralDialog:pzComboGeneralDialog", "PuzzleMenu/pzComboGeneralDialog/{dialog}", "PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/ButtonBox!",
 					"PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/ButtonClose:Button(onClick=/PuzzleMenu/pzComboGeneralDialog>Close)",
 					"PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/TextBox/ComboScrollView/Viewport/ComboLists/ComboImage/iconImage:Image",
 					"PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/TextBox/ComboScrollView/Viewport/ComboLists/ComboImage/ComboText:Text",
 					"PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/TextBox/ComboScrollView/Viewport/ComboLists/ComboImage/DetailText:Text",
-					"PuzzleMenu/pzAutoSetupDialog:pzAutoSetupDialog(rootMenu=/PuzzleMenu;_autoObjectContainer=Styles/Melee+Styles/Shot+Styles/Defence)", "PuzzleMenu/pzAutoSetupDialog/{dialog}",
-					new[] { "Melee", "Shot", "Defence" }.Select(a => "PuzzleMenu/pzAutoSetupDialog/Styles/" + a + ":Image,Button(onClick=/PuzzleMenu/pzAutoSetupDialog>OnClickAutoSetup'/PuzzleMenu/pzAutoSetupDialog/Styles/" + a + "')").ToArray(),
+					"PuzzleMenu/pzAutoSetupDialog:pzAutoSetupDialog(rootMenu=/PuzzleMenu;_autoObjectContainer=RootDialog/Dialog/Styles/Melee+RootDialog/Dialog/Styles/Shot+RootDialog/Dialog/Styles/Defence)", "PuzzleMenu/pzAutoSetupDialog/{dialog}",
+					new[] { "Melee", "Shot", "Defence" }.Select(a => "PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/Styles/" + a + ":Image,Button(onClick=/PuzzleMenu/pzAutoSetupDialog>OnClickAutoSetup'/PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/Styles/" + a + "')").ToArray(),
 					SortDialog("PuzzleMenu/SortDialog"), "PuzzleMenu/SetIconEffectObject/setIconEffect:Image,uTweenScale,uTweenAlpha",
 					"PuzzleMenu/PartsBulletManager:PartsBulletManager(m_DontDestroyFlag=False)", "PuzzleMenu/PartsBulletManager/_BulletPrefab!:PartsBullet", "PuzzleMenu/DollParam/DollPartsParamWindow:DollPartsParam(Rares=Rare1+Rare2+Rare3+Rare4;SkillCategorys=" + Blanks(5) + ")",
 					"PuzzleMenu/DollParam:DollParam(types=" + Blanks(4) + ")", "PuzzleMenu/DollParam/LimitOverCount:DollLimitOverCount(_numbers=" + Blanks(10) + ")",
@@ -40,13 +40,8 @@ namespace Host
 					"PuzzleMenu/MotherBoard/ImageOrg:Image", "PuzzleMenu/MotherBoard/ImageOrg/Text:Text",
 					"PuzzleMenu/AreaBonusIconMB/BonusName/ImageBonus:Image", "PuzzleMenu/AreaBonusIconMB/BonusName/ImageNum:Image", "PuzzleMenu/AreaBonusIconMB/onBonusState:Image",
 					"PuzzleMenu/_ScrollContent:InfiniteScroll", "PuzzleMenu/_ScrollContent/RectItemBase:pzInfinitItemMulti(rowNum=2;rootMenu=/PuzzleMenu)",
-					// A row of the parts list: a tap puts the part on the board.
-					"PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo:pzN2_SoloController,NodeController,Image,Button(onClick=/PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo>OnClickItemButton),pzLongTapAxisControl,EventTrigger",
-					"PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/Mask_Text/Name:Text", "PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/Text_Level:Text",
-					"PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/PartsImage:Image", "PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/partsicon_color_base:Image",
-					"PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/icon_status:Image", "PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/icon_equip:Image",
-					"PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/img_pre_combo:Image", "PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/PartsIcons",
-					"PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/icon_lock:Image", "PuzzleMenu/_ScrollContent/RectItemBase/Node/pzN2_Solo/icon_karioki:Image",
+					// A row of the parts list holds two parts (after the node it is copied from, saved inactive).
+					ListNode("PuzzleMenu/_ScrollContent/RectItemBase/Node!"), ListNode("PuzzleMenu/_ScrollContent/RectItemBase/Node0"), ListNode("PuzzleMenu/_ScrollContent/RectItemBase/Node1"),
 					"PuzzleMenu/TextPartsInfo/m_DollMeshGraph_org:MeshController,MeshFilter,MeshRenderer", "PuzzleMenu/TextPartsInfo/m_DollMeshGraph_new:MeshController,MeshFilter,MeshRenderer",
 					"PuzzleMenu/TextPartsInfo/m_PartsMeshGraph_org:MeshController,MeshFilter,MeshRenderer", "PuzzleMenu/TextPartsInfo/m_PartsMeshGraph_new:MeshController,MeshFilter,MeshRenderer") },
 				// The parts list's icons by shape (S, M vertical, M horizontal, L).
@@ -56,6 +51,15 @@ namespace Host
 					"Resources/Prefabs/Puzzle/pzConnectEffect:PartsConnectEffectResource(_PartsConnectSpriteTarget=Target;_PartsConnectSpriteTarget2=Target2)",
 					"Resources/Prefabs/Puzzle/pzConnectEffect/Target:Image", "Resources/Prefabs/Puzzle/pzConnectEffect/Target2:Image") },
 			};
+		}
+
+		/// <summary>A part in the parts list: a tap puts it on the board.</summary>
+		static string[] ListNode(string node)
+		{
+			string path = node.TrimEnd('!') + "/pzN2_Solo";
+			return new[] { node, path + ":pzN2_SoloController,NodeController,Image,Button(onClick=/" + path + ">OnClickItemButton),pzLongTapAxisControl,EventTrigger",
+				path + "/Mask_Text/Name:Text", path + "/Text_Level:Text", path + "/PartsImage:Image", path + "/partsicon_color_base:Image", path + "/icon_status:Image", path + "/icon_equip:Image",
+				path + "/img_pre_combo:Image", path + "/PartsIcons", path + "/icon_lock:Image", path + "/icon_karioki:Image" };
 		}
 
 		static string Blanks(int n) { return string.Join("+", Enumerable.Repeat("blank", n)); }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -30,21 +29,13 @@ namespace Game.Tests
 		{
 			GlobalGameData.ConvertUserDataModel();
 			GlobalGameData.setNowSelectDollID(dollId);
+			EngineLoop.Exceptions.Clear(); // what the screen before left behind is its own
 			SceneChangeManager.Instance.startChangeScene("PuzzleMenu", SceneChangeManager.LoadingType.Image);
 			RunUntil(() => SceneManager.GetActiveScene().name == "PuzzleMenu" && !SceneChangeManager.SceneChanging);
-			EngineLoop.Exceptions.Clear(); // what the screen before left behind is its own
 			var menu = GameObject.Find("PuzzleMenu").GetComponent<PuzzleMenu>();
 			RunUntil(() => menu.isInitial());
 			EngineLoop.Frame();
 			return menu;
-		}
-
-		/// <summary>An object under a parent from lines "path:Script,Script" (the first line is the object itself), as the host lays out a scene.</summary>
-		static GameObject Make(Transform parent, params string[] lines)
-		{
-			var root = Place(parent, lines[0]);
-			foreach (var line in lines.Skip(1)) Place(root, line);
-			return root.gameObject;
 		}
 
 		/// <summary>No exception on this screen; what the home screen's loads left running throw after it is left is their own.</summary>
@@ -57,8 +48,7 @@ namespace Game.Tests
 		/// <summary>Taps the list row of a user part, as the player does; the part goes on the board's centre.</summary>
 		static GameObject TapRow(PuzzleMenu menu, int userPartsId)
 		{
-			menu.GetComponentsInChildren<pzN2_SoloController>().First(r => r.so_partsParam != null && r.so_partsParam.id == userPartsId).OnClickItemButton();
-			EngineLoop.Frame();
+			Tap(menu.GetComponentsInChildren<pzN2_SoloController>().First(r => r.so_partsParam != null && r.so_partsParam.id == userPartsId).transform);
 			return Placed(menu, userPartsId);
 		}
 
@@ -89,10 +79,33 @@ namespace Game.Tests
 			return GlobalGameData.getNowSelectDoll().PartsOnBoard.ToDictionary(p => p.i_PartsID, p => p.i_SetID);
 		}
 
-		static void Click(GameObject button)
+		/// <summary>All parts off the board, confirmed in the dialog.</summary>
+		static void AllOut()
 		{
-			button.GetComponent<Button>().onClick.Invoke();
-			EngineLoop.Frame();
+			Tap("PuzzleMenu/Buttons/AllOut");
+			Tap("PuzzleMenu/m_Dialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+		}
+
+		/// <summary>Auto setup in a style (Melee, Shot, Defence) from its dialog.</summary>
+		static void AutoSetup(string style)
+		{
+			Tap("PuzzleMenu/_Button_Auto_Test");
+			Tap("PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/Styles/" + style);
+			Tap("PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
+		}
+
+		/// <summary>The player's tap on an object of the screen (by its path), then a frame, or a second of frames for a dialog it opens or closes.</summary>
+		static void Tap(Transform t)
+		{
+			string path = t.name;
+			for (var p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+			Tap(path, 1);
+		}
+
+		static void Tap(string path, int frames = 60)
+		{
+			Assert.True(Host.Player.Tap(path), path);
+			for (int i = 0; i < frames; i++) EngineLoop.Frame();
 		}
 
 		[Fact]
@@ -117,7 +130,7 @@ namespace Game.Tests
 			Assert.Equal(2, GlobalGameData.SearchNowListParts(4).i_usedID);
 
 			int served = Server.Served.Count;
-			menu.pushFinishButton();
+			Tap("PuzzleMenu/Buttons/Save");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
 			var doll = ModelManager.UserDataModel.GetDollByUserDollId(2);
 			// blade: (30 + (60 - 30) * 2 / 19) * 1.1 = 36, rifle: 25 * 1.1 = 27
@@ -174,19 +187,18 @@ namespace Game.Tests
 			var menu = Open(2);
 			TapRow(menu, 4);
 			int served = Server.Served.Count;
-			menu.pushFinishButton();
+			Tap("PuzzleMenu/Buttons/Save");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
 
 			menu = Open(2);
-			menu.setAllOutButton();                       // the blade off
+			AllOut();                                     // the blade off
 			TapRow(menu, 5);                              // the rifle on
 			Assert.Equal(new[] { 0, 2 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).used_id));
 
 			served = Server.Served.Count;
-			menu.pushBackButton(true);
-			var dialog = menu.GetComponent<PartsDataLists>().m_Dialog;
-			Assert.Equal("組み立てを保存します。\n現在の状態を保存します。よろしいですか？", dialog.transform.Find("RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text);
-			Click(dialog.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonNo").gameObject);
+			Tap("PuzzleMenu/Buttons/Back");
+			Assert.Equal("組み立てを保存します。\n現在の状態を保存します。よろしいですか？", Host.Player.Find("PuzzleMenu/m_Dialog/RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text);
+			Tap("PuzzleMenu/m_Dialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonNo", 1);
 
 			Assert.Equal(new[] { 2, 0 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).used_id));
 			Assert.Equal(new[] { 1, 0 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).equip_flag));
@@ -203,7 +215,7 @@ namespace Game.Tests
 			var menu = Open(1);
 			Drag(TapRow(menu, 1), 10);                    // バッテリーS to cell 10 (server cell 2)
 			int served = Server.Served.Count;
-			menu.pushFinishButton();
+			Tap("PuzzleMenu/Buttons/Save");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
 
 			menu = Open(1);
@@ -212,16 +224,12 @@ namespace Game.Tests
 
 			menu = Open(2);
 			Assert.Equal(1, GlobalGameData.SearchNowListParts(1).i_usedID);
-			var dialog = menu.GetComponentInChildren<pzAutoSetupDialog>(true);
-			menu.GetComponentInChildren<pzButtonAutoControl>().openAutoSetupDialog();
-			dialog.OnClickAutoSetup(dialog.transform.Find("Styles/Shot").gameObject);
-			Click(dialog.transform.Find("RootDialog/Dialog/ButtonBox/Ok/ButtonOk").gameObject);
+			AutoSetup("Shot");
 			Assert.Equal(GlobalGameData.NodeListAutoType.Shot, GlobalGameData.AutoType);
 			var shot = Board();
 
-			menu.setAllOutButton();
-			GlobalGameData.AutoType = GlobalGameData.NodeListAutoType.Melee;
-			menu.pushTestAutoSetup();
+			AllOut();
+			AutoSetup("Melee");
 			var melee = Board();
 			// Each style places its types in its own order, each part at the first cell it fits (parts: 2 CPU, 3 memory, 4 blade, 5 rifle);
 			// the battery on doll 1 is left out. With Melee the blade takes the bonus cell 16 and links with the rifle beside it.
@@ -302,12 +310,49 @@ namespace Game.Tests
 			Assert.Equal(new[] { 10f, 10f, 25f, 25f, 5f, 10f, 20f, 30f, 5f, 10f, 20f },
 				new[] { 0, 11, 12, 17, 18, 19, 20, 21, 22, 23, 24 }.Select(i => GlobalUtility.skillcombo_up_tbl[i]));
 
-			var lists = MakeComponent<PartsDataLists>("Lists");
-			lists.m_ComboDialogIconImageList.AddRange(Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)));
-			var item = Make(lists.transform, "Item", "iconImage:Image", "ComboText:Text", "DetailText:Text");
-			var row = lists.setComboDialogItem(item, 2);
-			Assert.Equal("トリプルコンボ", row.transform.Find("ComboText").GetComponent<Text>().text);
-			Assert.Equal("同種Ｓ,Ｍ,Ｌパーツ装備で\n能力値25.0%アップ", row.transform.Find("DetailText").GetComponent<Text>().text);
+			// The combo list on the assembly screen: a row a combo, three a line.
+			Open(2);
+			Tap("PuzzleMenu/ButtonComboList");
+			string rows = "PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/TextBox/ComboScrollView/Viewport/ComboLists/";
+			Assert.Equal("トリプルコンボ", Host.Player.Find(rows + "ComboImage_03/ComboText").GetComponent<Text>().text);
+			Assert.Equal("同種Ｓ,Ｍ,Ｌパーツ装備で\n能力値25.0%アップ", Host.Player.Find(rows + "ComboImage_03/DetailText").GetComponent<Text>().text);
+			Assert.Equal(Host.Player.Find(rows + "ComboImage_01").transform.localPosition + new Vector3(298, -92, 0), Host.Player.Find(rows + "ComboImage_05").transform.localPosition);
+			Assert.Null(Host.Player.Find(rows + "ComboImage_11"));
+			Tap("PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/ButtonClose");
+			Assert.Null(Host.Player.Find("PuzzleMenu/pzComboGeneralDialog/RootDialog"));
+			AssertNoFaults();
+		}
+
+		[Fact]
+		public void TheSortDialogFiltersAndSortsThePartsListAndKeepsTheChoice()
+		{
+			Login();
+			Open(2);
+			string dialog = "PuzzleMenu/SortDialog/RootDialog/Dialog/";
+			Tap("PuzzleMenu/_Button_Sort_Test");
+			Tap(dialog + "Filters/PartsModBattery", 1);  // batteries off
+			Tap(dialog + "Sorts/Rarity", 1);
+			Tap(dialog + "ButtonBox/YesNo/ButtonYes");   // the plate slides out, the list is rebuilt, the plate slides back
+			Assert.Equal(new[] { 4, 2, 3, 5 }, Rows());           // grade 3, then grade 2 by id; the battery left out
+			Assert.Equal("グレード順", GameObject.Find("PuzzleMenu/_sortConditonText").GetComponent<Text>().text);
+
+			var settings = new Dictionary<string, object>();
+			APIManager.Instance.LoadData("UserSettings", ref settings);
+			Assert.DoesNotContain("PartsModBattery", (string)settings[pzSortDialog.SavedPuzzleFilterKey]);
+			Open(2);
+			Tap("PuzzleMenu/_Button_Sort_Test");
+			Assert.False(Host.Player.Find(dialog + "Filters/PartsModBattery").GetComponent<PuzzleSortFilterButton>().Highlighted);
+			Assert.True(Host.Player.Find(dialog + "Sorts/Rarity").GetComponent<PuzzleSortFilterButton>().Highlighted);
+			AssertNoFaults();
+		}
+
+		/// <summary>The user parts in the list as shown, row by row.</summary>
+		static int[] Rows()
+		{
+			var content = GameObject.Find("PuzzleMenu/_ScrollContent").transform;
+			return content.Cast<Transform>().Where(r => r.gameObject.activeSelf && r.name.All(char.IsDigit)).OrderBy(r => int.Parse(r.name))
+				.SelectMany(r => new[] { "Node0", "Node1" }.Select(n => r.Find(n)).Where(n => n.gameObject.activeSelf))
+				.Select(n => n.GetComponentInChildren<pzN2_SoloController>().so_partsParam.id).ToArray();
 		}
 	}
 }
