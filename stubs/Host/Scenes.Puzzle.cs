@@ -11,7 +11,7 @@ namespace Host
 			return new Dictionary<string, string[]>
 			{
 				{ "PuzzleMenu", Join(DollParamPanel("PuzzleMenu/DollParam"), "CommonLoader:CommonLoader",
-					"PuzzleMenu:PuzzleMenu(_pzN2_Solo=_ScrollContent/RectItemBase/Node/pzN2_Solo),PartsDataLists(m_ComboDialogIconImageList=" + Blanks(10) + ";m_PartsIconsRarelitySpriteList=" + Blanks(4) + ";m_ComboNameImageList=" + Blanks(9) + ";AreaBonusTypeList=" + Blanks(6) + ";AreaBonusPlusList=" + Blanks(5) + "),PartsAssembly,pzBoardInfo,PuzzleParamControl,PuzzleSortControl,Canvas",
+					"PuzzleMenu:PuzzleMenu(_pzN2_Solo=_ScrollContent/RectItemBase/Node/pzN2_Solo),PartsDataLists(m_ComboDialogIconImageList=" + Blanks(10) + ";m_PartsIconsRarelitySpriteList=" + Blanks(4) + ";m_ComboNameImageList=" + Blanks(9) + ";AreaBonusIconMB=/Prefabs/Puzzle/AreaBonusIconMB;partImageConnectorGameObject=/Prefabs/Puzzle/partImageConnectorGameObject;AreaBonusTypeList=" + Blanks(6) + ";AreaBonusPlusList=" + Blanks(5) + "),PartsAssembly,pzBoardInfo,PuzzleParamControl,PuzzleSortControl,Canvas",
 					"PuzzleMenu/m_Dialog:GeneralDialog", "PuzzleMenu/m_Dialog/{dialog}", "PuzzleMenu/AlertDlg/AlertMsg:Text",
 					// The screen's own buttons: save, back to the doll list (asking to save), all parts off, the selected part off, auto setup, sort, the combo list.
 					"PuzzleMenu/Buttons/Save:Button(onClick=/PuzzleMenu>pushFinishButton)", "PuzzleMenu/Buttons/Back:Button(onClick=/PuzzleMenu>pushBackButton'True')",
@@ -27,18 +27,18 @@ namespace Host
 					"PuzzleMenu/pzAutoSetupDialog:pzAutoSetupDialog(rootMenu=/PuzzleMenu;_autoObjectContainer=RootDialog/Dialog/Styles/Melee+RootDialog/Dialog/Styles/Shot+RootDialog/Dialog/Styles/Defence)", "PuzzleMenu/pzAutoSetupDialog/{dialog}",
 					new[] { "Melee", "Shot", "Defence" }.Select(a => "PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/Styles/" + a + ":Image,Button(onClick=/PuzzleMenu/pzAutoSetupDialog>OnClickAutoSetup'/PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/Styles/" + a + "')").ToArray(),
 					SortDialog("PuzzleMenu/SortDialog"), "PuzzleMenu/SetIconEffectObject/setIconEffect:Image,uTweenScale,uTweenAlpha",
-					"PuzzleMenu/PartsBulletManager:PartsBulletManager(m_DontDestroyFlag=False)", "PuzzleMenu/PartsBulletManager/_BulletPrefab!:PartsBullet", "PuzzleMenu/DollParam/DollPartsParamWindow:DollPartsParam(Rares=Rare1+Rare2+Rare3+Rare4;SkillCategorys=" + Blanks(5) + ")",
+					"PuzzleMenu/PartsBulletManager:PartsBulletManager(m_DontDestroyFlag=False;_BulletPrefab=/Prefabs/Puzzle/PartsBullet)", "Prefabs/Puzzle/PartsBullet:PartsBullet", "PuzzleMenu/DollParam/DollPartsParamWindow:DollPartsParam(Rares=Rare1+Rare2+Rare3+Rare4;SkillCategorys=" + Blanks(5) + ")",
 					"PuzzleMenu/DollParam:DollParam(types=" + Blanks(4) + ")", "PuzzleMenu/DollParam/LimitOverCount:DollLimitOverCount(_numbers=" + Blanks(10) + ")",
 					new[] { "Total", "HP", "AB", "SP", "AT", "SH", "DF" }.Select(g => "PuzzleMenu/DollParam/DollParamGauge" + g + ":DollParamGauge(UpDowns=blank+blank)").ToArray(),
 					"PuzzleMenu/DollParam/DollPartsParamWindow/Rare1", "PuzzleMenu/DollParam/DollPartsParamWindow/Rare2", "PuzzleMenu/DollParam/DollPartsParamWindow/Rare3", "PuzzleMenu/DollParam/DollPartsParamWindow/Rare4", "PuzzleMenu/DollParam/DollPartsParamWindow/DollPartsParamWindow:Image",
-					"PuzzleMenu/partImageConnectorGameObject/pa2_connector_ON_effect:Image,uTweenColor,Animator", "PuzzleMenu/partImageConnectorGameObject/pa2_connector_ON_effect/Light:Image,uTweenColor",
+					"Prefabs/Puzzle/partImageConnectorGameObject/pa2_connector_ON_effect:Image,uTweenColor,Animator", "Prefabs/Puzzle/partImageConnectorGameObject/pa2_connector_ON_effect/Light:Image,uTweenColor",
 					"PuzzleMenu/MotherBoard:MotherBoardInfo2(RootObj=/PuzzleMenu)", "PuzzleMenu/TextPartsInfo:MenuTextInfo", "PuzzleMenu/DollVoiceCtrl:DollVoiceCtrl", "PuzzleMenu/faceIconManager:faceIconManager", "PuzzleMenu/pzIconImageManager:pzIconImageManager",
 					"PuzzleMenu/Message:PuzzleDollMessageControl", "PuzzleMenu/Message/m_DollMessageDlg/AlertMsg:Text", "PuzzleMenu/Message/m_DollMessageDlg/DollImage:Image",
 					// The parts list's plate slides out and back on each sort; its tween's end rebuilds the list.
 					"PuzzleMenu/PlateScroll:pzPlateScrollMove,uTweenPosition(onFinished=/PuzzleMenu/PlateScroll>onFinishUTweenMove'0')", "PuzzleMenu/PlateScroll/Button_Move:Button(onClick=/PuzzleMenu/PlateScroll>onClickMoveButton'0')",
 					"PuzzleMenu/PlateScroll/Button_Move/Image", "PuzzleMenu/SkillEffecter:SkillEffecter(rootMenu=/PuzzleMenu)", "PuzzleMenu/ConnectEffect:PartsConnectEffect",
 					"PuzzleMenu/MotherBoard/ImageOrg:Image", "PuzzleMenu/MotherBoard/ImageOrg/Text:Text",
-					"PuzzleMenu/AreaBonusIconMB/BonusName/ImageBonus:Image", "PuzzleMenu/AreaBonusIconMB/BonusName/ImageNum:Image", "PuzzleMenu/AreaBonusIconMB/onBonusState:Image",
+					"Prefabs/Puzzle/AreaBonusIconMB/BonusName/ImageBonus:Image", "Prefabs/Puzzle/AreaBonusIconMB/BonusName/ImageNum:Image", "Prefabs/Puzzle/AreaBonusIconMB/onBonusState:Image",
 					"PuzzleMenu/_ScrollContent:InfiniteScroll", "PuzzleMenu/_ScrollContent/RectItemBase:pzInfinitItemMulti(rowNum=2;rootMenu=/PuzzleMenu)",
 					// A row of the parts list holds two parts (after the node it is copied from, saved inactive).
 					ListNode("PuzzleMenu/_ScrollContent/RectItemBase/Node!"), ListNode("PuzzleMenu/_ScrollContent/RectItemBase/Node0"), ListNode("PuzzleMenu/_ScrollContent/RectItemBase/Node1"),
