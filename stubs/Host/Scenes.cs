@@ -210,8 +210,9 @@ namespace Host
 					.OrderByDescending(x => argument != null ? (x.GetParameters().Length == 1 ? 1 : 0) : x.GetParameters().Length == args.Length ? 1 : 0).FirstOrDefault();
 				if (m == null) continue;
 				var ps = m.GetParameters();
-				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, argument)
-					: typeof(UnityEngine.Object).IsAssignableFrom(ps[0].ParameterType) ? Referenced(Path(target, argument), ps[0].ParameterType) : Convert.ChangeType(argument, ps[0].ParameterType), ps[0].ParameterType) } : args;
+				var at = ps.Length == 0 ? null : ps[0].ParameterType;
+				Expression[] given = ps.Length == 0 ? new Expression[0] : argument != null ? new Expression[] { Expression.Constant(typeof(UnityEngine.Object).IsAssignableFrom(at) ? Referenced(Path(target, argument), at)
+					: at.IsEnum ? Enum.Parse(at, argument) : Convert.ChangeType(argument, at), at) } : args;
 				// A persistent call: a clone of the object calls its own copy of the target.
 				var target0 = Expression.Parameter(typeof(UnityEngine.Object));
 				var call0 = Expression.Lambda(delegateType, Expression.Call(Expression.Convert(target0, c.GetType()), m, given), args);
