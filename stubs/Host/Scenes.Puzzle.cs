@@ -62,8 +62,6 @@ namespace Host
 				path + "/img_pre_combo:Image", path + "/PartsIcons", path + "/icon_lock:Image", path + "/icon_karioki:Image" };
 		}
 
-		static string Blanks(int n) { return string.Join("+", Enumerable.Repeat("blank", n)); }
-
 		/// <summary>A part on the board: a tap selects it, a drag moves it (DragParts), a link plays the connect effect.</summary>
 		static string[] PartPrefab(string path)
 		{

@@ -175,7 +175,7 @@ namespace Host
 				var element = type.IsArray ? type.GetElementType() : type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) ? type.GetGenericArguments()[0] : null;
 				if (typeof(UnityEngine.Events.UnityEventBase).IsAssignableFrom(type))
 				{
-					// A listener set in the inspector: "path>Method" (or "path>Script.Method", "path>Method'argument'"), joined by "+".
+					// A listener set in the inspector: "path>Method" (or "path>Script.Method", "path>Method'argument'", an object's argument by its path), joined by "+".
 					var ev = f != null ? f.GetValue(script) : p.GetValue(script);
 					foreach (var call in v.Split('+')) Listen(ev, Path(script, call.Split('>')[0]), call.Split('>')[1]);
 					continue;
@@ -233,7 +233,7 @@ namespace Host
 		}
 
 		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material).</summary>
-		static object Blank(Type type) { return Activator.CreateInstance(type, true); }
+		static object Blank(Type type) { return type == typeof(Material) ? new Material((Shader)Blank(typeof(Shader))) : Activator.CreateInstance(type, true); }
 
 		static object Referenced(Transform target, Type type)
 		{
