@@ -212,14 +212,14 @@ namespace Host
 			}
 		}
 
-		/// <summary>Adds a persistent call to an event (kept on Instantiate): the named method of the target's script, taking the event's argument, a fixed argument (an object by its path) or none.</summary>
+		/// <summary>Adds a persistent call to an event (kept on Instantiate): the named method of the target's script (or GameObject), taking the event's argument, a fixed argument (an object by its path) or none.</summary>
 		static void Listen(object ev, Transform target, string call)
 		{
 			string argument = call.Contains('\'') ? call.Split('\'')[1] : null, name = call.Split('\'')[0], script = name.Contains('.') ? name.Split('.')[0] : null;
 			name = name.Split('.').Last();
 			var delegateType = ev.GetType().GetMethod("AddListener").GetParameters()[0].ParameterType;
 			var args = delegateType.GetMethod("Invoke").GetParameters().Select(a => Expression.Parameter(a.ParameterType)).ToArray();
-			foreach (var c in target.GetComponents<Component>())
+			foreach (var c in target.GetComponents<Component>().Cast<UnityEngine.Object>().Append(target.gameObject))
 			{
 				if (script != null && c.GetType().Name != script) continue;
 				var m = c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public).Where(x => x.Name == name)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -12,20 +11,10 @@ namespace Game.Tests
 {
 	public class PuzzleTests : GameTest
 	{
-		public PuzzleTests() { SceneManager.sceneLoaded += OnSceneLoaded; }
+		/// <summary>The auto setup style a new start has (it is static, and a test may leave another).</summary>
+		public PuzzleTests() { GlobalGameData.AutoType = GlobalGameData.NodeListAutoType.Melee; }
 
-		public override void Dispose()
-		{
-			SceneManager.sceneLoaded -= OnSceneLoaded;
-			base.Dispose();
-		}
-
-		static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
-		{
-			if (scene.name == "PuzzleMenu") SetSceneValues(GameObject.Find("PuzzleMenu").GetComponent<PuzzleMenu>());
-		}
-
-		/// <summary>A returning player at RootMenu (as BootTests), with the part prefabs shipped.</summary>
+		/// <summary>A returning player at RootMenu (as BootTests).</summary>
 		void Login()
 		{
 			StartUntilScene("Boot");
@@ -33,9 +22,9 @@ namespace Game.Tests
 			ModelManager.SetCoroutine(APIManager.Instance.Login("パズル", r => guid = r.guid));
 			RunUntil(() => guid != null);
 			EngineLoop.Reset();
+			Host.Scenes.Install();
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging);
-			ShipPartPrefabs();
 		}
 
 		/// <summary>Opens the assembly screen for a doll (user doll id) as DollList does, and waits until its board and list are up.</summary>
@@ -43,77 +32,13 @@ namespace Game.Tests
 		{
 			GlobalGameData.ConvertUserDataModel();
 			GlobalGameData.setNowSelectDollID(dollId);
+			EngineLoop.Exceptions.Clear(); // what the screen before left behind is its own
 			SceneChangeManager.Instance.startChangeScene("PuzzleMenu", SceneChangeManager.LoadingType.Image);
 			RunUntil(() => SceneManager.GetActiveScene().name == "PuzzleMenu" && !SceneChangeManager.SceneChanging);
-			EngineLoop.Exceptions.Clear(); // what the screen before left behind is its own
 			var menu = GameObject.Find("PuzzleMenu").GetComponent<PuzzleMenu>();
 			RunUntil(() => menu.isInitial());
 			EngineLoop.Frame();
 			return menu;
-		}
-
-		/// <summary>What the scene holds besides its objects and values: references to the screen's root (above the scripts), its sprite
-		/// sets (blank), the stat bullet held as a prefab (inactive, as it is no scene object).</summary>
-		static void SetSceneValues(PuzzleMenu menu)
-		{
-			var root = menu.gameObject;
-			WireRoot(menu.getMotherBoard().GetComponent<MotherBoardInfo2>(), "RootObj", root);
-			WireRoot(root.GetComponentInChildren<pzInfinitItemMulti>(), "rootMenu", root);
-			WireRoot(root.GetComponentInChildren<SkillEffecter>(), "rootMenu", root);
-			WireRoot(root.GetComponentInChildren<pzButtonAutoControl>(), "rootMenu", root);
-			WireRoot(root.GetComponentInChildren<pzAutoSetupDialog>(), "rootMenu", root);
-			root.GetComponentInChildren<PartsBullet>().gameObject.SetActive(false);
-			var blank = Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
-			foreach (var c in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
-				for (var t = c.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (f.FieldType == typeof(Sprite[]) && ((Sprite[])f.GetValue(c) ?? new Sprite[0]).Length == 0) f.SetValue(c, blank.ToArray());
-						if (f.FieldType == typeof(List<Sprite>) && ((List<Sprite>)f.GetValue(c) ?? new List<Sprite>()).Count == 0) f.SetValue(c, blank.ToList());
-					}
-		}
-
-		/// <summary>Points a script's reference at the screen's root in place of the blank object the host gave it.</summary>
-		static void WireRoot(Component c, string field, GameObject root)
-		{
-			var f = c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			UnityEngine.Object.DestroyImmediate((GameObject)f.GetValue(c));
-			f.SetValue(c, root);
-		}
-
-		static void Wire(Component c, string field, object value)
-		{
-			c.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(c, value);
-		}
-
-		/// <summary>The part prefabs the screen loads from Resources (not shipped as files), as the code uses them: a part with its
-		/// images, tweens and connector holder, and the link effect it spawns. Held under an inactive root, as an asset is outside the scene.</summary>
-		static void ShipPartPrefabs()
-		{
-			var assets = new GameObject("Prefabs");
-			assets.SetActive(false);
-			UnityEngine.Object.DontDestroyOnLoad(assets);
-			var effect = Make(assets.transform, "pzConnectEffect:PartsConnectEffectResource", "Target:Image", "Target2:Image");
-			Wire(effect.GetComponent<PartsConnectEffectResource>(), "_PartsConnectSpriteTarget", effect.transform.Find("Target").GetComponent<Image>());
-			Wire(effect.GetComponent<PartsConnectEffectResource>(), "_PartsConnectSpriteTarget2", effect.transform.Find("Target2").GetComponent<Image>());
-			foreach (var path in new[] { "Prefabs/Puzzle/pzParts", "Prefabs/Puzzle/pzPartsConnect" })
-			{
-				var part = Make(assets.transform, path.Substring(path.LastIndexOf('/') + 1) + ":Image,Button,PartsStatusInfo,DragParts,EventParts",
-					"parts:uTweenColor", "parts/Image00:Image", "parts/ImageEvent:Image", "floating/Image_a00:Image", "electric:uTweenColor", "electric/Image_a00:Image",
-					"selecting:uTweenColor", "selecting/Image_a00:Image", "partsRare/ImageRare:Image", "Connecting");
-				var info = part.GetComponent<PartsStatusInfo>();
-				info.Connecting = part.transform.Find("Connecting");
-				info.ConnectingEffectS = info.ConnectingEffectM1 = info.ConnectingEffectM2 = info.ConnectingEffectL = effect;
-				Resources.Shipped[path] = part;
-			}
-		}
-
-		/// <summary>An object under a parent from lines "path:Script,Script" (the first line is the object itself), as the host lays out a scene.</summary>
-		static GameObject Make(Transform parent, params string[] lines)
-		{
-			var root = Place(parent, lines[0]);
-			foreach (var line in lines.Skip(1)) Place(root, line);
-			return root.gameObject;
 		}
 
 		/// <summary>No exception on this screen; what the home screen's loads left running throw after it is left is their own.</summary>
@@ -126,8 +51,7 @@ namespace Game.Tests
 		/// <summary>Taps the list row of a user part, as the player does; the part goes on the board's centre.</summary>
 		static GameObject TapRow(PuzzleMenu menu, int userPartsId)
 		{
-			menu.GetComponentsInChildren<pzN2_SoloController>().First(r => r.so_partsParam != null && r.so_partsParam.id == userPartsId).OnClickItemButton();
-			EngineLoop.Frame();
+			Tap(menu.GetComponentsInChildren<pzN2_SoloController>().First(r => r.so_partsParam != null && r.so_partsParam.id == userPartsId).transform);
 			return Placed(menu, userPartsId);
 		}
 
@@ -158,10 +82,33 @@ namespace Game.Tests
 			return GlobalGameData.getNowSelectDoll().PartsOnBoard.ToDictionary(p => p.i_PartsID, p => p.i_SetID);
 		}
 
-		static void Click(GameObject button)
+		/// <summary>All parts off the board, confirmed in the dialog.</summary>
+		static void AllOut()
 		{
-			button.GetComponent<Button>().onClick.Invoke();
-			EngineLoop.Frame();
+			Tap("PuzzleMenu/Buttons/AllOut");
+			Tap("PuzzleMenu/m_Dialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+		}
+
+		/// <summary>Auto setup in a style (Melee, Shot, Defence) from its dialog.</summary>
+		static void AutoSetup(string style)
+		{
+			Tap("PuzzleMenu/_Button_Auto_Test");
+			Tap("PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/Styles/" + style);
+			Tap("PuzzleMenu/pzAutoSetupDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
+		}
+
+		/// <summary>The player's tap on an object of the screen (by its path), then a frame, or a second of frames for a dialog it opens or closes.</summary>
+		static void Tap(Transform t)
+		{
+			string path = t.name;
+			for (var p = t.parent; p != null; p = p.parent) path = p.name + "/" + path;
+			Tap(path, 1);
+		}
+
+		static void Tap(string path, int frames = 60)
+		{
+			Assert.True(Host.Player.Tap(path), path);
+			for (int i = 0; i < frames; i++) EngineLoop.Frame();
 		}
 
 		[Fact]
@@ -186,7 +133,7 @@ namespace Game.Tests
 			Assert.Equal(2, GlobalGameData.SearchNowListParts(4).i_usedID);
 
 			int served = Server.Served.Count;
-			menu.pushFinishButton();
+			Tap("PuzzleMenu/Buttons/Save");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
 			var doll = ModelManager.UserDataModel.GetDollByUserDollId(2);
 			// blade: (30 + (60 - 30) * 2 / 19) * 1.1 = 36, rifle: 25 * 1.1 = 27
@@ -243,19 +190,18 @@ namespace Game.Tests
 			var menu = Open(2);
 			TapRow(menu, 4);
 			int served = Server.Served.Count;
-			menu.pushFinishButton();
+			Tap("PuzzleMenu/Buttons/Save");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
 
 			menu = Open(2);
-			menu.setAllOutButton();                       // the blade off
+			AllOut();                                     // the blade off
 			TapRow(menu, 5);                              // the rifle on
 			Assert.Equal(new[] { 0, 2 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).used_id));
 
 			served = Server.Served.Count;
-			menu.pushBackButton(true);
-			var dialog = menu.GetComponent<PartsDataLists>().m_Dialog;
-			Assert.Equal("組み立てを保存します。\n現在の状態を保存します。よろしいですか？", dialog.transform.Find("RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text);
-			Click(dialog.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonNo").gameObject);
+			Tap("PuzzleMenu/Buttons/Back");
+			Assert.Equal("組み立てを保存します。\n現在の状態を保存します。よろしいですか？", Host.Player.Find("PuzzleMenu/m_Dialog/RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text").GetComponent<Text>().text);
+			Tap("PuzzleMenu/m_Dialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonNo", 1);
 
 			Assert.Equal(new[] { 2, 0 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).used_id));
 			Assert.Equal(new[] { 1, 0 }, new[] { 4, 5 }.Select(id => ModelManager.UserDataModel.GetPartsByUserPartsId(id).equip_flag));
@@ -272,7 +218,7 @@ namespace Game.Tests
 			var menu = Open(1);
 			Drag(TapRow(menu, 1), 10);                    // バッテリーS to cell 10 (server cell 2)
 			int served = Server.Served.Count;
-			menu.pushFinishButton();
+			Tap("PuzzleMenu/Buttons/Save");
 			RunUntil(() => Server.Served.Skip(served).Contains("set-board-info"));
 
 			menu = Open(1);
@@ -281,16 +227,12 @@ namespace Game.Tests
 
 			menu = Open(2);
 			Assert.Equal(1, GlobalGameData.SearchNowListParts(1).i_usedID);
-			var dialog = menu.GetComponentInChildren<pzAutoSetupDialog>(true);
-			menu.GetComponentInChildren<pzButtonAutoControl>().openAutoSetupDialog();
-			dialog.OnClickAutoSetup(dialog.transform.Find("Styles/Shot").gameObject);
-			Click(dialog.transform.Find("RootDialog/Dialog/ButtonBox/Ok/ButtonOk").gameObject);
+			AutoSetup("Shot");
 			Assert.Equal(GlobalGameData.NodeListAutoType.Shot, GlobalGameData.AutoType);
 			var shot = Board();
 
-			menu.setAllOutButton();
-			GlobalGameData.AutoType = GlobalGameData.NodeListAutoType.Melee;
-			menu.pushTestAutoSetup();
+			AllOut();
+			AutoSetup("Melee");
 			var melee = Board();
 			// The blade goes first on the melee bonus cell 16; then each style places its types in its own order, each part at the first
 			// cell it fits (parts: 2 CPU, 3 memory, 4 blade, 5 rifle); the battery on doll 1 is left out. The blade links with the rifle beside it.
@@ -380,12 +322,49 @@ namespace Game.Tests
 			Assert.Equal(new[] { 10f, 10f, 25f, 25f, 5f, 10f, 20f, 30f, 5f, 10f, 20f },
 				new[] { 0, 11, 12, 17, 18, 19, 20, 21, 22, 23, 24 }.Select(i => GlobalUtility.skillcombo_up_tbl[i]));
 
-			var lists = MakeComponent<PartsDataLists>("Lists");
-			lists.m_ComboDialogIconImageList.AddRange(Enumerable.Range(0, 10).Select(_ => Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero)));
-			var item = Make(lists.transform, "Item", "iconImage:Image", "ComboText:Text", "DetailText:Text");
-			var row = lists.setComboDialogItem(item, 2);
-			Assert.Equal("トリプルコンボ", row.transform.Find("ComboText").GetComponent<Text>().text);
-			Assert.Equal("同種Ｓ,Ｍ,Ｌパーツ装備で\n能力値25.0%アップ", row.transform.Find("DetailText").GetComponent<Text>().text);
+			// The combo list on the assembly screen: a row a combo, three a line.
+			Open(2);
+			Tap("PuzzleMenu/ButtonComboList");
+			string rows = "PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/TextBox/ComboScrollView/Viewport/ComboLists/";
+			Assert.Equal("トリプルコンボ", Host.Player.Find(rows + "ComboImage_03/ComboText").GetComponent<Text>().text);
+			Assert.Equal("同種Ｓ,Ｍ,Ｌパーツ装備で\n能力値25.0%アップ", Host.Player.Find(rows + "ComboImage_03/DetailText").GetComponent<Text>().text);
+			Assert.Equal(Host.Player.Find(rows + "ComboImage_01").transform.localPosition + new Vector3(298, -92, 0), Host.Player.Find(rows + "ComboImage_05").transform.localPosition);
+			Assert.Null(Host.Player.Find(rows + "ComboImage_11"));
+			Tap("PuzzleMenu/pzComboGeneralDialog/RootDialog/Dialog/ButtonClose");
+			Assert.Null(Host.Player.Find("PuzzleMenu/pzComboGeneralDialog/RootDialog"));
+			AssertNoFaults();
+		}
+
+		[Fact]
+		public void TheSortDialogFiltersAndSortsThePartsListAndKeepsTheChoice()
+		{
+			Login();
+			Open(2);
+			string dialog = "PuzzleMenu/SortDialog/RootDialog/Dialog/";
+			Tap("PuzzleMenu/_Button_Sort_Test");
+			Tap(dialog + "Filters/PartsModBattery", 1);  // batteries off
+			Tap(dialog + "Sorts/Rarity", 1);
+			Tap(dialog + "ButtonBox/YesNo/ButtonYes");   // the plate slides out, the list is rebuilt, the plate slides back
+			Assert.Equal(new[] { 4, 2, 3, 5 }, Rows());           // grade 3, then grade 2 by id; the battery left out
+			Assert.Equal("グレード順", GameObject.Find("PuzzleMenu/_sortConditonText").GetComponent<Text>().text);
+
+			var settings = new Dictionary<string, object>();
+			APIManager.Instance.LoadData("UserSettings", ref settings);
+			Assert.DoesNotContain("PartsModBattery", (string)settings[pzSortDialog.SavedPuzzleFilterKey]);
+			Open(2);
+			Tap("PuzzleMenu/_Button_Sort_Test");
+			Assert.False(Host.Player.Find(dialog + "Filters/PartsModBattery").GetComponent<PuzzleSortFilterButton>().Highlighted);
+			Assert.True(Host.Player.Find(dialog + "Sorts/Rarity").GetComponent<PuzzleSortFilterButton>().Highlighted);
+			AssertNoFaults();
+		}
+
+		/// <summary>The user parts in the list as shown, row by row.</summary>
+		static int[] Rows()
+		{
+			var content = GameObject.Find("PuzzleMenu/_ScrollContent").transform;
+			return content.Cast<Transform>().Where(r => r.gameObject.activeSelf && r.name.All(char.IsDigit)).OrderBy(r => int.Parse(r.name))
+				.SelectMany(r => new[] { "Node0", "Node1" }.Select(n => r.Find(n)).Where(n => n.gameObject.activeSelf))
+				.Select(n => n.GetComponentInChildren<pzN2_SoloController>().so_partsParam.id).ToArray();
 		}
 	}
 }
