@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -93,7 +94,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 	}
 
-	/// <summary>Missing art is a blank placeholder; a ScriptableObject type gets a new instance; a prefab is not shipped, so none.</summary>
+	/// <summary>Missing art is a blank placeholder; a ScriptableObject type gets a new instance with blank art; a prefab is not shipped, so none.</summary>
 	public static class Placeholder
 	{
 		public static Object Make(Type type, string name)
@@ -104,6 +105,10 @@ namespace UnityEngine
 			else if (type == typeof(AudioClip)) o = AudioClip.Create(name, 1, 1, 44100, false);
 			else if (type == typeof(Material)) o = new Material((Shader)null);
 			else if (typeof(ScriptableObject).IsAssignableFrom(type)) o = ScriptableObject.CreateInstance(type);
+			// A ScriptableObject's own art is blank placeholders too.
+			if (o is ScriptableObject)
+				foreach (var f in type.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+					if (new[] { typeof(Sprite), typeof(Texture), typeof(Texture2D), typeof(AudioClip), typeof(Material) }.Contains(f.FieldType) && f.GetValue(o) as Object == null) f.SetValue(o, Make(f.FieldType, f.Name));
 			if (o != null) o.name = name;
 			return o;
 		}

@@ -12,12 +12,8 @@ namespace Game.Tests
 	/// <summary>The town map, its quest dialogs, the event reward screen and the encyclopedia.</summary>
 	public class TownTests : GameTest
 	{
-		GameObject assets;
-
 		public TownTests()
 		{
-			// The scenes' prefab assets and inspector arrays are not in the host's scene content: each scene gets them as it loads.
-			SceneManager.SceneLoader = (name, mode) => { Host.Scenes.Load(name); Furnish(name); };
 			// A fresh player has taken no tap yet (the shared tap guard keeps the time of the last one, on the engine clock that restarts here).
 			typeof(EventSystemUtil).GetField("_lastTapTime", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, float.MinValue);
 		}
@@ -246,19 +242,26 @@ namespace Game.Tests
 		[Fact]
 		public void ADollOfTheEncyclopediaOpensItsRelationMapWithItsProfileDimmedWhenNeverOwned()
 		{
-			GoHome();
-			SceneChangeManager.Instance.startChangeScene("Encyclopedia", SceneChangeManager.LoadingType.Image);
+			// A first run, as the host's example starts, to home with its assistant's talk (the map reads the talk lists as it is built); then the footer's way in.
+			StartUntilScene("Boot");
+			RunUntil(() => Host.Player.Find("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes") != null);
+			Host.Player.Tap("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+			RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/_nameText") != null);
+			Host.Player.Type("Boot/RootUI/NameRegisterDialog/_nameText", "ミナ");
+			Host.Player.Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
+			RunUntil(() => DramaSystem.Instance != null && DramaSystem.GetScriptOrdersIndexList() != null, 5000);
+			Assert.True(Host.Player.Tap("Common/UI/CommonFooter/Buttons/Home/Encyclopedia"));
 			Encyclopedia book = null;
 			RunUntil(() => (book = UnityEngine.Object.FindObjectOfType<Encyclopedia>()) != null && book.CurrentState == Encyclopedia.DisplayStates.Main);
-			var main = UnityEngine.Object.FindObjectOfType<EncyclopediaMain>();
 			var map = UnityEngine.Object.FindObjectOfType<EncyclopediaMap>();
-			Func<int, EncyclopediaListDoll> icon = id => main.EncyclopediaListDoll.Single(d => d.DollData.doll_id == id);
 			Func<string, GameObject> part = name => map.transform.Find(name).gameObject;
+			Action<string> tap = path => { WaitOutTheTownsTapGuard(); Assert.True(Host.Player.Tap("Encyclopedia/EncyclopediaMain/" + path)); };
 
-			// クララ, owned: her map, centred on her, with the profile of her definition.
+			// クララ, owned: her map, centred on her, with the profile of her definition. The icons' intro plays as they come in;
+			// choosing the rarity shown ends it, and the icon takes taps.
 			EngineLoop.RunFrames(30);
-			icon(1003).SetAnimationEnd(); // the icon's intro animation ends, as its animation event does
-			Click(icon(1003).gameObject);
+			tap("Rarity/Rarity1");
+			tap("List/Content/1003");
 			RunUntil(() => book.CurrentState == Encyclopedia.DisplayStates.RelationMap && map.DollMapGroup.gameObject.activeSelf);
 			Assert.Equal("クララ", part("CharaNameText").GetComponent<Text>().text);
 			Assert.Equal(Color.white, part("CharaImage").GetComponent<Image>().color);
@@ -266,13 +269,13 @@ namespace Game.Tests
 			Assert.Equal(new[] { 0 }, map.EncyclopediaMapDolls.Select(d => d.BasicId));
 			Assert.False(part("ZoomViewFalse").activeSelf);
 
-			// Back to the list, then a doll never owned: drawn dimmed, its zoom and model marked unavailable.
-			book.OnClickBackButton();
+			// Back to the list, then a doll never owned (its icon not played in yet): drawn dimmed, its zoom and model marked unavailable.
+			WaitOutTheTownsTapGuard();
+			Host.Player.Tap("Common/UI/CommonHeader/BackButton");
 			Assert.Equal(Encyclopedia.DisplayStates.Main, book.CurrentState);
 			EngineLoop.RunFrames(30); // the list comes back in one by one; the rarity is changed after that
-			main.OnClickRarityButton(4);
-			icon(1004).SetAnimationEnd();
-			Click(icon(1004).gameObject);
+			tap("Rarity/Rarity4");
+			tap("List/Content/1004");
 			RunUntil(() => book.CurrentState == Encyclopedia.DisplayStates.RelationMap && part("CharaNameText").GetComponent<Text>().text == "紅蓮ドロシー");
 			Assert.Equal(new Color(0.4f, 0.4f, 0.4f, 1f), part("CharaImage").GetComponent<Image>().color);
 			Assert.True(part("ZoomViewFalse").activeSelf && part("ModelViewFalse").activeSelf);
@@ -539,7 +542,7 @@ namespace Game.Tests
 		/// <summary>The shown rows of one of the event reward screen's lists, in data order (each row is named by its data index).</summary>
 		static Transform[] Rows(string list)
 		{
-			return GameObject.Find("EventReward/" + list).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "RectItemBase")
+			return GetField<InfiniteScroll>(UnityEngine.Object.FindObjectOfType<EventReward>(), list).transform.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.name != "RectItemBase")
 				.OrderBy(t => int.Parse(t.name)).ToArray();
 		}
 
@@ -593,211 +596,6 @@ namespace Game.Tests
 		static string HeaderTitle()
 		{
 			return GameObject.Find("Common/UI/CommonHeader/Center/Infos/BackGround/SceneTitle").GetComponent<Text>().text;
-		}
-
-		// ---- what the scenes' inspectors hold ----
-
-		void Furnish(string scene)
-		{
-			assets = assets ? assets : MakeHolder();
-			if (scene == "town_map" || scene == "EventReward" || scene == "Encyclopedia")
-				foreach (var root in SceneRoots(scene)) FillInspector(root);
-			switch (scene)
-			{
-				case "town_map":
-					var town = UnityEngine.Object.FindObjectOfType<Town>();
-					town.town_item = Prefab("TownItem", ":TownItem,Button,uTweenAnchoredPosition", "lock_icon", "OpenEffect:Image", "OpenEffect2:Image");
-					town.town_item.GetComponent<TownItem>().town_button = town.town_item.GetComponent<Button>();
-					town._NewTown._TownItem = Prefab("NewTownItem", ":NewTownItem", "NewTownItemBase", "Line:Image", "LineBG:Image", "SlideArea", "RotateParent");
-					town._QuestGeneralDialog._EnemyItem = Prefab("EnemyItem", ":EnemyItem");
-					town._QuestGeneralDialog._RewardItem = Prefab("RewardItem", ":RewardItem", "_CharaPartsIcon:CharaPartsIcon");
-					var row = Prefab("OldQuestItem", ":OldQuestItem", "Button:Button", "Button/type_icon:Image", "Button/clear_icon", "Button/new_icon");
-					row.GetComponent<OldQuestItem>().quest_button = row.transform.Find("Button").GetComponent<Button>();
-					foreach (var list in new PastQuestGeneralDialog[] { town._PastQuestGeneralDialog, town._FragmentQuestGeneralDialog })
-					{
-						list._OldQuestItem = row.GetComponent<OldQuestItem>();
-						list._QuestScrollRect.verticalScrollbar = new GameObject("Scrollbar").AddComponent<Scrollbar>();
-					}
-					town._OldQuestGeneralDialog._OldQuestItem = row.GetComponent<OldQuestItem>();
-					town._OldQuestGeneralDialog._QuestScrollRect.verticalScrollbar = new GameObject("Scrollbar").AddComponent<Scrollbar>();
-					foreach (var toggle in new[] { town._FragmentQuestGeneralDialog.ToggleBattle, town._FragmentQuestGeneralDialog.ToggleAdventure })
-					{
-						toggle.isOn = true;
-						toggle.targetGraphic = toggle.gameObject.AddComponent<Image>();
-					}
-					town._SeasonSelectGeneralDialog._SeasonListItem = Prefab("SeasonListItem", ":SeasonListItem", "quest_button:Button").GetComponent<SeasonListItem>();
-					town._SeasonSelectGeneralDialog._QuestScrollRect.verticalScrollbar = new GameObject("Scrollbar").AddComponent<Scrollbar>();
-					town._EventQuestItem = Prefab("EventQuestItem", ":EventQuestItem", "button:Button");
-					town._EventEPQuestItem = Prefab("EventEPQuestItem", ":EventQuestItem", "button:Button");
-					town._EventQuestGeneralDialog._QuestScrollRect.verticalScrollbar = new GameObject("Scrollbar").AddComponent<Scrollbar>();
-					break;
-				case "EventReward":
-					var reward = UnityEngine.Object.FindObjectOfType<EventReward>();
-					foreach (var n in new[] { "_infiniteScroll", "_infiniteScroll2", "_infiniteScroll3" })
-						SetField(reward, n, GameObject.Find("EventReward/" + n).GetComponent<InfiniteScroll>());
-					ShipDollArt(((UserDataModel.EventLocaleData)CacheManager.Instance.GetGroupCache("EventLocaleData", false)).doll_prefab);
-					reward._LevelSelectGeneralDialog._LevelSelectItem = Prefab("LevelSelectItem", ":Button,Image", "Text:Text", "type_icon:Image").GetComponent<Button>();
-					break;
-				case "Encyclopedia":
-					var main = UnityEngine.Object.FindObjectOfType<EncyclopediaMain>();
-					SetField(main, "ListDollTemplete", Prefab("ListDoll", ":EncyclopediaListDoll,Button,OnClickSound"));
-					SetField(main, "EventBannerTemplete", Prefab("Banner", ":EncyclopediaBanner"));
-					SetField(UnityEngine.Object.FindObjectOfType<EncyclopediaMap>(), "MapDollTemplete", Prefab("MapDoll", ":EncyclopediaMapDoll,Button,OnClickSound").GetComponent<EncyclopediaMapDoll>());
-					// The relation map's definition asset: the dolls of the master (all of one basic number here) with their profile.
-					var define = ScriptableObject.CreateInstance<DollRelationMap.RelationMapDefine>();
-					define.Dolls = new List<DollRelationMap.DollDefine> { new DollRelationMap.DollDefine { BasicID = 0, displayName = "工房のドール", profileText = "工房で目覚めたドールたち。" } };
-					define.Relations = new List<DollRelationMap.DollRelationDefine>();
-					SetField(UnityEngine.Object.FindObjectOfType<Encyclopedia>(), "_RelationMapDefine", define);
-					// The talk system as the home screen leaves it, with the assistant's talk read (its lists are read before the doll's own talk arrives).
-					if (UnityEngine.Object.FindObjectOfType<DramaSystem>() == null)
-					{
-						new GameObject("DramaSystem").AddComponent<DramaSystem>();
-						DramaSystem.LoadScript(new TextAsset("<Dramascript><ScriptOrders></ScriptOrders></Dramascript>"));
-					}
-					// Each doll's story model, talk and art, as their bundles hold them.
-					foreach (var doll in ModelManager.MasterDataModel.GetDolls())
-					{
-						var model = new GameObject(doll.doll_prefab.Substring(0, 6) + "_adv");
-						model.transform.SetParent(assets.transform, false);
-						model.AddComponent<CharaAdvSetting>();
-						AssetBundle.Shipped["adv/" + model.name + "/" + model.name] = model;
-						AssetBundle.Shipped["commu/CommuScenario_" + doll.doll_prefab] = new TextAsset("<Dramascript><ScriptOrders></ScriptOrders></Dramascript>");
-						ShipDollArt(doll.doll_prefab);
-					}
-					break;
-			}
-		}
-
-		static GameObject MakeHolder()
-		{
-			var holder = new GameObject("Assets");
-			holder.SetActive(false);
-			UnityEngine.Object.DontDestroyOnLoad(holder);
-			return holder;
-		}
-
-		static IEnumerable<GameObject> SceneRoots(string scene)
-		{
-			string[] entries;
-			if (!Host.Scenes.Content.TryGetValue(scene, out entries)) yield break;
-			foreach (var name in entries.Select(e => e.Split(':')[0].Split('/')[0]).Distinct())
-			{
-				var go = GameObject.Find(name);
-				if (go != null) yield return go;
-			}
-		}
-
-		/// <summary>A prefab asset: an object below an inactive holder, so it never wakes, with its children ("path:Script,Script"; "" is the root) and references.</summary>
-		GameObject Prefab(string name, params string[] lines)
-		{
-			var root = new GameObject(name);
-			root.AddComponent<RectTransform>();
-			root.transform.SetParent(assets.transform, false);
-			foreach (var line in lines)
-			{
-				var parts = line.Split(':');
-				var go = root;
-				if (parts[0].Length > 0)
-					foreach (var step in parts[0].Split('/'))
-					{
-						var t = go.transform.Find(step);
-						if (t == null)
-						{
-							t = new GameObject(step).AddComponent<RectTransform>();
-							t.SetParent(go.transform, false);
-						}
-						go = t.gameObject;
-					}
-				if (parts.Length > 1)
-					foreach (var typeName in parts[1].Split(','))
-						go.AddComponent(TypeNamed(typeName));
-			}
-			FillInspector(root);
-			return root;
-		}
-
-		static Type TypeNamed(string name)
-		{
-			return AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null); } })
-				.First(t => t.Name == name && typeof(Component).IsAssignableFrom(t));
-		}
-
-		/// <summary>
-		/// The references an inspector holds: each game script's unset engine references get the child of the field's name (made when missing),
-		/// references to game scripts the object's own script of that type, and empty arrays of sprites or objects a dozen entries.
-		/// </summary>
-		static void FillInspector(GameObject root)
-		{
-			foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))
-			{
-				var type = c.GetType();
-				if (type.Assembly != typeof(MainSystem).Assembly) continue;
-				for (var t = type; t != null && t.Assembly == type.Assembly; t = t.BaseType)
-					foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					{
-						if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-						var value = f.GetValue(c);
-						var ft = f.FieldType;
-						if (ft.IsArray && typeof(UnityEngine.Object).IsAssignableFrom(ft.GetElementType()) && ((Array)value == null || ((Array)value).Length == 0))
-						{
-							var arr = Array.CreateInstance(ft.GetElementType(), 12);
-							for (int i = 0; i < 12; i++) arr.SetValue(Element(ft.GetElementType(), c.gameObject, f.Name + i), i);
-							f.SetValue(c, arr);
-						}
-						else if (ft == typeof(List<Sprite>) && (value == null || ((List<Sprite>)value).Count == 0))
-							f.SetValue(c, Enumerable.Range(0, 12).Select(i => (Sprite)Element(typeof(Sprite), c.gameObject, f.Name + i)).ToList());
-						else if (value as UnityEngine.Object == null && typeof(UnityEngine.Object).IsAssignableFrom(ft) && !ft.IsAbstract)
-						{
-							if (ft.Assembly == type.Assembly) { if (typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, c.GetComponentInChildren(ft, true)); }
-							else if (ft == typeof(Sprite)) f.SetValue(c, Element(ft, c.gameObject, f.Name));
-							else if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft)) f.SetValue(c, Element(ft, c.gameObject, f.Name));
-						}
-					}
-			}
-		}
-
-
-		/// <summary>The doll's art as its bundle "ingame/chara/&lt;prefab&gt;" ships it: a data holder with its cut-in textures.</summary>
-		static void ShipDollArt(string prefab)
-		{
-			var holder = ScriptableObject.CreateInstance<PlayerDataHolder>();
-			SetField(holder, "_cutInTexture", new Texture2D(8, 8));
-			SetField(holder, "_cutInAlphaTexture", new Texture2D(8, 8));
-			AssetBundle.Shipped["ingame/chara/" + prefab + "/" + prefab] = holder;
-		}
-
-		static UnityEngine.Object Element(Type type, GameObject owner, string name)
-		{
-			if (type == typeof(CharaPartsIcon) && owner.transform.Find(name) == null)
-			{
-				// An item icon as the prefab holds it: its frame "Frame" with the item's image "Frame/Image" inside.
-				var icon = new GameObject(name);
-				icon.AddComponent<RectTransform>();
-				icon.transform.SetParent(owner.transform, false);
-				var frame = new GameObject("Frame").AddComponent<Image>();
-				frame.transform.SetParent(icon.transform, false);
-				var image = new GameObject("Image").AddComponent<Image>();
-				image.transform.SetParent(frame.transform, false);
-				var c = icon.AddComponent<CharaPartsIcon>();
-				SetField(c, "_frame", frame);
-				SetField(c, "_image", image);
-				FillInspector(icon);
-				return c;
-			}
-			if (type == typeof(Sprite)) return Sprite.Create(new Texture2D(4, 4), new Rect(0, 0, 4, 4), Vector2.zero);
-			if (!(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) return null;
-			var found = owner.GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == name);
-			GameObject go;
-			if (found != null) go = found.gameObject;
-			else
-			{
-				go = new GameObject(name);
-				go.AddComponent<RectTransform>();
-				go.transform.SetParent(owner.transform, false);
-			}
-			if (type == typeof(GameObject)) return go;
-			if (type == typeof(Transform) || type == typeof(RectTransform)) return go.transform;
-			return go.GetComponent(type) ?? go.AddComponent(type);
 		}
 	}
 }
