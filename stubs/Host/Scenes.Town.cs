@@ -37,7 +37,7 @@ namespace Host
 					TownToggles("town_map/SideStoryGeneralDialog", "changetFilter", "ToggleBattle", "ToggleAdventure"),
 					TownToggles("town_map/SideStoryGeneralDialog/RootDialog/Dialog/TextBox/ToggleSideStoryFilterStatus", "/town_map/SideStoryGeneralDialog>changetFilterSideStorys", "Pulse", "Heat", "Blow", "New"),
 					TownList("town_map/EventQuestGeneralDialog", "EventQuestGeneralDialog", "", "_QuestScrollRect/_Events:VerticalLayoutGroup,ContentSizeFitter"),
-					"town_map/LevelSelectGeneralDialog:LevelSelectGeneralDialog(_LevelSelectItem=/Prefabs/LevelSelectItem;_QuestTypeIcons=" + TownBlanks(4) + ")", "town_map/LevelSelectGeneralDialog/{dialog}",
+					TownLevels("town_map"),
 					"town_map/PastQuestFilterGeneralDialog:PastQuestFilterGeneralDialog", "town_map/PastQuestFilterGeneralDialog/{dialog}") },
 				{ "EventReward", Join("CommonLoader:CommonLoader", "EventReward:EventReward(" + TownArt + ";_infiniteScroll=_RewardOBJ/_ScrollRect/_infiniteScroll;_infiniteScroll2=_ExchangeOBJ/_ScrollRect2/_infiniteScroll2"
 						+ ";_infiniteScroll3=_RakingOBJ/_ScrolRect3/_infiniteScroll3;_ScrollRect=_RewardOBJ/_ScrollRect;_ScrollRect2=_ExchangeOBJ/_ScrollRect2;_ScrolRect3=_RakingOBJ/_ScrolRect3"
@@ -59,11 +59,12 @@ namespace Host
 					"EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase/_changeButton:Image,Button", "EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase/_imageGetMask!:Image",
 					"EventReward/_RakingOBJ!", "EventReward/_RakingOBJ/_ScrolRect3:ScrollRect", "EventReward/_RakingOBJ/_scrollBar3", "EventReward/_RakingOBJ/_ScrolRect3/_infiniteScroll3:InfiniteScroll",
 					"EventReward/_RakingOBJ/_ScrolRect3/_infiniteScroll3/RectItemBase:RankingListItem(_dollIconFreams=" + TownBlanks(5) + ";_rankings=" + TownBlanks(4) + ";_rankingNum=" + TownBlanks(10) + ")",
-					"EventReward/_ChangeGeneralDialog:ChangeGeneralDialog(_rewardIcons=" + TownIcons(4) + ")", "EventReward/_ChangeGeneralDialog/{dialog}",
-					TownRewardIcons("EventReward/_ChangeGeneralDialog", 4),
-					"EventReward/_ChangeErrorGeneralDialog:ChangeErrorGeneralDialog", "EventReward/_ChangeErrorGeneralDialog/{dialog}",
+					TownDialog("EventReward/_ChangeGeneralDialog", "ChangeGeneralDialog", "_rewardIcons=" + TownIcons(4).Replace("Icons/", "RootDialog/Dialog/TextBox/Icons/"), "_ChangePtText:Text", "_ChangeTitleText:Text",
+						"_ChangePtTextBG", "_ChangeNoticeText"),
+					TownRewardIcons("EventReward/_ChangeGeneralDialog/RootDialog/Dialog/TextBox", 4),
+					TownDialog("EventReward/_ChangeErrorGeneralDialog", "ChangeErrorGeneralDialog", "", "_ErrorText:Text"),
 					TownQuestDialog("EventReward", "/EventReward"),
-					"EventReward/LevelSelectGeneralDialog:LevelSelectGeneralDialog(_LevelSelectItem=/Prefabs/LevelSelectItem;_QuestTypeIcons=" + TownBlanks(4) + ")", "EventReward/LevelSelectGeneralDialog/{dialog}") },
+					TownLevels("EventReward")) },
 				{ "Encyclopedia", Join("CommonLoader:CommonLoader", "Encyclopedia:Encyclopedia(_RelationMapDefine=DollRelationMap/RelationMapDefine)",
 					// The list of dolls with a rarity button each (its mark shown when chosen), the gacha banners and their page marks.
 					"Encyclopedia/EncyclopediaMain:EncyclopediaMain(SortButtons=" + string.Join("+", Enumerable.Range(1, 5).Select(i => "Rarity/Rarity" + i + "/Selected")) + ";RaritySprites=" + TownBlanks(5)
@@ -142,6 +143,13 @@ namespace Host
 		static string[] TownList(string path, string script, string values, params string[] parts)
 		{
 			return TownDialog(path, script, values, parts.Concat(new[] { "_QuestScrollRect:ScrollRect(verticalScrollbar=Scrollbar)", "._QuestScrollRect/Scrollbar:Scrollbar" }).ToArray());
+		}
+
+		/// <summary>The dialog choosing a quest's level: a button a level, and the way to the event's stories.</summary>
+		static string[] TownLevels(string scene)
+		{
+			return TownDialog(scene + "/LevelSelectGeneralDialog", "LevelSelectGeneralDialog", "_LevelSelectItem=/Prefabs/LevelSelectItem;_QuestTypeIcons=" + TownBlanks(4), "_LevelSelects:GridLayoutGroup",
+				"_ScenarioArchiveButton:Button(onClick=/" + scene + "/LevelSelectGeneralDialog>OnClickScenarioArchive)");
 		}
 
 		/// <summary>Filter toggles in a dialog's box, on, each drawn by its own image and calling the dialog's filter on a change.</summary>

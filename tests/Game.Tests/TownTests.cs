@@ -180,12 +180,12 @@ namespace Game.Tests
 			Click(stones.Find("_changeButton").gameObject);
 			var change = reward.GetChangeGeneralDialog();
 			RunUntil(() => change.IsOpen);
-			Assert.Equal("ポイントと報酬を交換しますか？", Text("_ChangeGeneralDialog/_ChangeTitleText"));
-			Assert.Equal("      300pt　 →　       200pt", Text("_ChangeGeneralDialog/_ChangePtText"));
+			Assert.Equal("ポイントと報酬を交換しますか？", Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangeTitleText"));
+			Assert.Equal("      300pt　 →　       200pt", Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangePtText"));
 
 			served = Server.Served.Count;
 			Click(change.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonYes").gameObject);
-			RunUntil(() => Text("_ChangeGeneralDialog/_ChangeTitleText") == "ポイントと交換しました。");
+			RunUntil(() => Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangeTitleText") == "ポイントと交換しました。");
 			Assert.Equal("change-eventpoint", Server.Served.Skip(served).Single());
 			Assert.Equal("200pt", Text("_textColumnValue"));
 			Assert.Equal("残り1回", Rows("_infiniteScroll2")[0].Find("_changeCountValue").GetComponent<Text>().text);
@@ -207,7 +207,7 @@ namespace Game.Tests
 			int served = Server.Served.Count;
 			Click(Rows("_infiniteScroll2")[1].Find("_changeButton").gameObject); // a doll for 1000 pt
 			RunUntil(() => reward.GetChangeErrorGeneralDialog().IsOpen);
-			Assert.Equal("ポイントが不足しています。", Text("_ChangeErrorGeneralDialog/_ErrorText"));
+			Assert.Equal("ポイントが不足しています。", Text("_ChangeErrorGeneralDialog/RootDialog/Dialog/TextBox/_ErrorText"));
 			Assert.False(reward.GetChangeGeneralDialog().IsOpen);
 			EngineLoop.RunFrames(10);
 			Assert.Equal(served, Server.Served.Count);
@@ -410,7 +410,7 @@ namespace Game.Tests
 			var reward = enter(ended);
 			reward.OnClickNextButton();
 			RunUntil(() => reward.GetChangeErrorGeneralDialog().IsOpen);
-			Assert.Equal("開催期間ではありません。", Text("_ChangeErrorGeneralDialog/_ErrorText"));
+			Assert.Equal("開催期間ではありません。", Text("_ChangeErrorGeneralDialog/RootDialog/Dialog/TextBox/_ErrorText"));
 			Assert.False(reward._LevelSelectGeneralDialog.IsOpen);
 
 			reward.OnPressedBackButton();
