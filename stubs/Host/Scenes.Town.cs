@@ -81,6 +81,7 @@ namespace Host
 					"Prefabs/ListDoll/Event!", "Prefabs/ListDoll/Event/Move2", "Prefabs/ListDoll/Event/Move3", "Prefabs/ListDoll/Event/Move4", "Prefabs/ListDoll/Event/Move5!", "Prefabs/ListDoll/Event/CharaIcon",
 					"Prefabs/ListDoll/ButtonAnimator!:Animator,EncyclopediaListDollAnimation", "Prefabs/ListDoll/NewIcon!", "Prefabs/ListDoll/UsedIcon!",
 					"Prefabs/Banner:EncyclopediaBanner,Image,Button(onClick=/Prefabs/Banner>OnClickEventBanner)", "Prefabs/Banner/BannerImage:Image",
+					"Prefabs/Banner/GotoGachaButton:Button(onClick=/Prefabs/Banner>OnClickGotoGacha)",
 					// The relation map: its dolls' icons, lines and pages, the chosen doll's profile and art, and its buttons.
 					"Encyclopedia/EncyclopediaMap:EncyclopediaMap(MapDollTemplete=/Prefabs/MapDoll;MapRelationTemplete=/Prefabs/MapRelation;RaritySprites=" + TownBlanks(5)
 						+ ";MapRelationPages=" + string.Join("+", Enumerable.Range(1, 3).Select(i => "Pages/Page" + i)) + ";MapRelationSelectPages=" + string.Join("+", Enumerable.Range(1, 3).Select(i => "Pages/Page" + i + "/Selected")) + ")",

@@ -83,6 +83,12 @@ namespace Host
 		/// <summary>Lets scene loads build the scenes' content, and ships the project's assets (the "assets" lines) for Resources and the asset bundles.</summary>
 		public static void Install() { SceneManager.SceneLoader = (name, mode) => Load(name); Load("assets"); }
 
+		/// <summary>A ScriptableObject asset an inspector refers to by a path that is no object of the scene: its serialised fields, shipped as "path.json" in the program's Resources folder.</summary>
+		static object Asset(Type type, string path)
+		{
+			return System.Text.Json.JsonSerializer.Deserialize(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")), type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
+		}
+
 		/// <summary>
 		/// Puts a scene's objects in place and activates them; a scene not listed gets its script of the same name.
 		/// A path ending in "!" is an object saved inactive. Roots named Prefabs, Resources and Bundles hold assets, not scene objects: they stay inactive,
@@ -161,7 +167,7 @@ namespace Host
 		}
 
 		/// <summary>Serialised values "field=value;…": an enum member, a number or a string, or for a reference the path of the scene's object below the script,
-		/// for an array of references the paths joined by "+", for a ScriptableObject asset the path of its shipped fields (see Asset); an engine component's property (a canvas's worldCamera) is set the same way.</summary>
+		/// for an array of references the paths joined by "+"; an engine component's property (a canvas's worldCamera) is set the same way.</summary>
 		static void SetValues(Component script, string values)
 		{
 			foreach (var value in values.Split(';'))
@@ -187,11 +193,10 @@ namespace Host
 					for (int i = 0; i < paths.Length; i++) array.SetValue(paths[i] == "blank" ? Blank(element) : Referenced(Path(script, paths[i]), element), i);
 					set = type.IsArray ? array : Activator.CreateInstance(type, array);
 				}
-				else if (typeof(ScriptableObject).IsAssignableFrom(type) && v != "blank") set = Asset(type, v);
 				else
 				{
 					var target = typeof(UnityEngine.Object).IsAssignableFrom(type) && v != "blank" ? Path(script, v) : null;
-					set = v == "blank" ? Blank(type) : target != null ? Referenced(target, type) : type.IsEnum ? Enum.Parse(type, v) : Convert.ChangeType(v, type);
+					set = v == "blank" ? Blank(type) : target != null ? Referenced(target, type) : typeof(ScriptableObject).IsAssignableFrom(type) ? Asset(type, v) : type.IsEnum ? Enum.Parse(type, v) : Convert.ChangeType(v, type);
 				}
 				if (f != null) f.SetValue(script, set); else p.SetValue(script, set);
 			}
@@ -227,12 +232,6 @@ namespace Host
 			if (path.Substring(1).Split('/')[0] != root.name) root = loading.Select(r => r.transform).FirstOrDefault(r => r.name == path.Substring(1).Split('/')[0]) ?? root;
 			string rest = path.Substring(root.name.Length + 1).TrimStart('/');
 			return path.Substring(1).Split('/')[0] != root.name ? null : rest.Length == 0 ? root : root.Find(rest);
-		}
-
-		/// <summary>A ScriptableObject asset an inspector refers to ("path"): its serialised fields, shipped as "path.json" in the program's Resources folder.</summary>
-		static object Asset(Type type, string path)
-		{
-			return System.Text.Json.JsonSerializer.Deserialize(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")), type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
 		}
 
 		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material).</summary>
