@@ -51,7 +51,7 @@ namespace Game.Tests
 			Assert.Single(town.icons[2].GetComponentsInChildren<TownItem>());
 
 			// The free-quest layer holds the free quests of get-town-info at their locale.
-			town.OnClickRightButton();
+			Tap("town_map/_RightButton");
 			Assert.Equal("<size=24>フリークエストレイヤー</size>", HeaderTitle()); // ten characters or more are set smaller
 			var free = town._TownItems[3][0];
 			Assert.Equal(30000001, free._EventLocaleData.event_data[0].stage_id);
@@ -97,7 +97,7 @@ namespace Game.Tests
 		{
 			GoHome();
 			var town = OpenTown();
-			town.OnClickRightButton();
+			Tap("town_map/_RightButton");
 			var free = town._TownItems[3][0];
 
 			Click(free.gameObject);
@@ -123,8 +123,8 @@ namespace Game.Tests
 		{
 			GoHome();
 			var town = OpenTown();
-			town.OnClickRightButton();
-			town.OnClickOldQuestButton();
+			Tap("town_map/_RightButton");
+			Tap("town_map/_QuestHistory");
 			var past = town._OldQuestGeneralDialog;
 			RunUntil(() => past.IsOpen);
 
@@ -139,7 +139,7 @@ namespace Game.Tests
 			Assert.Equal("クエストLv 21", rows().First());
 			Assert.Equal("クエストLv 40", rows().Last());
 
-			town.OnClickOldQuestButton();
+			Tap("town_map/_QuestHistory");
 			EngineLoop.Frame();
 			Click(past._OldQuests.GetComponentsInChildren<OldQuestItem>()[2].quest_button.gameObject);
 			RunUntil(() => rows().Length == 5 && rows()[0] == "クエストLv 41");
@@ -173,7 +173,7 @@ namespace Game.Tests
 
 			// The exchange tab: 300 pt to spend; 100 pt buys five stones twice.
 			var reward = UnityEngine.Object.FindObjectOfType<EventReward>();
-			reward.OnClickTab2();
+			Tap("EventReward/_Tab2");
 			Assert.Equal("300pt", Text("_textColumnValue"));
 			var stones = Rows("_infiniteScroll2")[0];
 			Assert.Equal("残り2回", stones.Find("_changeCountValue").GetComponent<Text>().text);
@@ -202,7 +202,7 @@ namespace Game.Tests
 			Click(town._EventQuestGeneralDialog._Events.GetComponentInChildren<EventQuestItem>().button.gameObject);
 			RunUntil(() => SceneManager.GetActiveScene().name == "EventReward" && Text("_textTotalPtValue") == "300pt");
 			var reward = UnityEngine.Object.FindObjectOfType<EventReward>();
-			reward.OnClickTab2();
+			Tap("EventReward/_Tab2");
 
 			int served = Server.Served.Count;
 			Click(Rows("_infiniteScroll2")[1].Find("_changeButton").gameObject); // a doll for 1000 pt
@@ -232,7 +232,7 @@ namespace Game.Tests
 			Assert.Equal("1/1", EncyclopediaText("CollectHaveText") + "/" + EncyclopediaText("CollectMaxText"));
 
 			// Rarity 4: one doll, never owned.
-			main.OnClickRarityButton(4);
+			Tap("Encyclopedia/EncyclopediaMain/Rarity/Rarity4");
 			Assert.Equal("0/1", EncyclopediaText("CollectHaveText") + "/" + EncyclopediaText("CollectMaxText"));
 			Assert.Equal(0f, GameObject.Find("Encyclopedia/EncyclopediaMain/CollectGauge").GetComponent<Image>().fillAmount);
 			Assert.Equal(new[] { false, true, true, true }, main.EncyclopediaListDoll.Select(d => d.IsHave).Reverse());
@@ -408,7 +408,7 @@ namespace Game.Tests
 			};
 
 			var reward = enter(ended);
-			reward.OnClickNextButton();
+			Tap("EventReward/_ButtonNext");
 			RunUntil(() => reward.GetChangeErrorGeneralDialog().IsOpen);
 			Assert.Equal("開催期間ではありません。", Text("_ChangeErrorGeneralDialog/RootDialog/Dialog/TextBox/_ErrorText"));
 			Assert.False(reward._LevelSelectGeneralDialog.IsOpen);
@@ -416,7 +416,7 @@ namespace Game.Tests
 			reward.OnPressedBackButton();
 			RunUntil(() => SceneManager.GetActiveScene().name == "town_map" && UnityEngine.Object.FindObjectOfType<Town>()._TownItems != null);
 			reward = enter(live);
-			reward.OnClickNextButton();
+			Tap("EventReward/_ButtonNext");
 			var levels = reward._LevelSelectGeneralDialog;
 			RunUntil(() => levels.IsOpen);
 			var level = levels._LevelSelects.GetComponentInChildren<Button>();
@@ -445,8 +445,7 @@ namespace Game.Tests
 			Assert.True(rows().All(r => r.transform.Find("Button/clear_icon").gameObject.activeSelf));
 			Assert.Equal("進捗:100%", fragment.progressValue.text);
 
-			fragment.ToggleBattle.isOn = false;
-			fragment.changetFilter();
+			Tap("town_map/FragmentQuestGeneralDialog/RootDialog/Dialog/TextBox/ToggleBattle");
 			EngineLoop.Frame();
 			Assert.Equal(new[] { "第1章 1話" }, rows().Select(r => r.quest_text.text));
 
@@ -490,7 +489,7 @@ namespace Game.Tests
 		{
 			GoHome();
 			var town = OpenTown();
-			town.OnClickSeasonSelectButton();
+			Tap("town_map/_SeasonSelectButton");
 			var seasons = town._SeasonSelectGeneralDialog;
 			RunUntil(() => seasons.IsOpen);
 			var rows = seasons._OldQuests.GetComponentsInChildren<SeasonListItem>();
@@ -501,7 +500,7 @@ namespace Game.Tests
 			Assert.Equal(1, ModelManager.UserDataModel.townStageId);
 			Assert.Equal("<size=24>フリークエストレイヤー</size>", HeaderTitle());
 
-			town.OnClickSeasonSelectButton();
+			Tap("town_map/_SeasonSelectButton");
 			EngineLoop.Frame();
 			Click(seasons._OldQuests.GetComponentsInChildren<SeasonListItem>()[0].quest_button.gameObject);
 			RunUntil(() => town.TownLayer == 0 && HeaderTitle() == "ストーリーレイヤー");
@@ -556,6 +555,9 @@ namespace Game.Tests
 				System.Threading.Thread.Sleep(10);
 			}
 		}
+
+		/// <summary>The player's tap on the object at that path (it must be on the screen).</summary>
+		static void Tap(string path) { Assert.True(Host.Player.Tap(path), path); }
 
 		static void Click(GameObject go)
 		{
