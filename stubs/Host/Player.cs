@@ -40,6 +40,20 @@ namespace Host
 			return true;
 		}
 
+		/// <summary>A drag as the event system delivers it: it begins on the first object from the target upwards that handles it, moves to the screen point (x, y) and ends there.</summary>
+		public static bool Drag(string path, float x, float y)
+		{
+			var go = Find(path);
+			var handler = go == null ? null : ExecuteEvents.GetEventHandler<IBeginDragHandler>(go);
+			if (handler == null) return false;
+			var data = new PointerEventData(EventSystem.current) { button = PointerEventData.InputButton.Left, position = go.transform.position, pointerEnter = go };
+			ExecuteEvents.Execute(handler, data, ExecuteEvents.beginDragHandler);
+			data.position = new Vector2(x, y);
+			ExecuteEvents.Execute(handler, data, ExecuteEvents.dragHandler);
+			ExecuteEvents.Execute(handler, data, ExecuteEvents.endDragHandler);
+			return true;
+		}
+
 		/// <summary>Text entered into the input field at the path: it is selected, takes the text and ends the entry.</summary>
 		public static bool Type(string path, string text)
 		{

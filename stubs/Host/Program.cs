@@ -28,7 +28,7 @@ namespace Host
 			Scenes.Load("init");
 			RunUntilIdle(maxFrames);
 
-			// The player's acts, one a line: "tap <path>", "type <path> <text>", "show".
+			// The player's acts, one a line: "tap <path>", "drag <path> <x> <y>", "type <path> <text>", "show".
 			string line;
 			while ((line = Console.In.ReadLine()) != null)
 			{
@@ -38,8 +38,13 @@ namespace Host
 				string[] words = line.Split(new[] { ' ' }, 3);
 				if (words[0] == "show") foreach (var s in Player.Show()) Console.WriteLine(s);
 				else if (words[0] == "tap" && words.Length > 1) { if (!Player.Tap(line.Substring(4).Trim())) Console.WriteLine("nothing to tap there"); }
+				else if (words[0] == "drag" && words.Length > 2 && line.Split(' ').Length > 3)
+				{
+					string[] d = line.Substring(5).Trim().Split(' ');
+					if (!Player.Drag(string.Join(" ", d.Take(d.Length - 2)), float.Parse(d[d.Length - 2]), float.Parse(d[d.Length - 1]))) Console.WriteLine("nothing to drag there");
+				}
 				else if (words[0] == "type" && words.Length > 2) { if (!Player.Type(words[1], words[2])) Console.WriteLine("no input field there"); }
-				else Console.WriteLine("acts: tap <path> | type <path> <text> | show");
+				else Console.WriteLine("acts: tap <path> | drag <path> <x> <y> | type <path> <text> | show");
 				lastActivity = Time.frameCount;
 				RunUntilIdle(maxFrames);
 			}
