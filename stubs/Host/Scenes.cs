@@ -83,12 +83,6 @@ namespace Host
 		/// <summary>Lets scene loads build the scenes' content, and ships the project's assets (the "assets" lines) for Resources and the asset bundles.</summary>
 		public static void Install() { SceneManager.SceneLoader = (name, mode) => Load(name); Load("assets"); }
 
-		/// <summary>A ScriptableObject asset an inspector refers to by a path that is no object of the scene: its serialised fields, shipped as "path.json" in the program's Resources folder.</summary>
-		static object Asset(Type type, string path)
-		{
-			return System.Text.Json.JsonSerializer.Deserialize(System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".json")), type, new System.Text.Json.JsonSerializerOptions { IncludeFields = true });
-		}
-
 		/// <summary>
 		/// Puts a scene's objects in place and activates them; a scene not listed gets its script of the same name.
 		/// A path ending in "!" is an object saved inactive. Roots named Prefabs, Resources and Bundles hold assets, not scene objects: they stay inactive,
@@ -212,7 +206,7 @@ namespace Host
 				else
 				{
 					var target = typeof(UnityEngine.Object).IsAssignableFrom(type) && v != "blank" ? Path(script, v) : null;
-					set = v == "blank" ? Blank(type) : target != null ? Referenced(target, type) : typeof(ScriptableObject).IsAssignableFrom(type) ? Asset(type, v) : type.IsEnum ? Enum.Parse(type, v) : Convert.ChangeType(v, type);
+					set = v == "blank" ? Blank(type) : target != null ? Referenced(target, type) : typeof(ScriptableObject).IsAssignableFrom(type) ? Resources.Load(v, type) : type.IsEnum ? Enum.Parse(type, v) : Convert.ChangeType(v, type);
 				}
 				if (f != null) f.SetValue(script, set); else p.SetValue(script, set);
 			}
@@ -257,8 +251,9 @@ namespace Host
 		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material), or a setting that holds only such art.</summary>
 		static object Blank(Type type)
 		{
-			var o = type == typeof(Material) ? new Material((Shader)Blank(typeof(Shader))) : Activator.CreateInstance(type, true);
-			if (!(o is UnityEngine.Object)) foreach (var f in type.GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))) f.SetValue(o, Blank(f.FieldType));
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Placeholder.Make(type, "blank") ?? Activator.CreateInstance(type, true);
+			var o = Activator.CreateInstance(type, true);
+			foreach (var f in type.GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))) f.SetValue(o, Blank(f.FieldType));
 			return o;
 		}
 

@@ -2,9 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
-using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -251,7 +248,7 @@ namespace UnityEngine
 			var n = Path.GetFileNameWithoutExtension(asset ?? "");
 			if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
 			{
-				var so = (Object)Read(JsonDocument.Parse(File.ReadAllText(file)).RootElement, type, null);
+				var so = (Object)Serialization.ReadJson(File.ReadAllText(file), type, LoadAsset);
 				so.name = n;
 				return so;
 			}
@@ -267,37 +264,6 @@ namespace UnityEngine
 				return s;
 			}
 			return Placeholder.Make(type, n);
-		}
-		/// <summary>
-		/// A ScriptableObject ships as a file of its serialised fields in JSON, as the editor's text form holds them: numbers, strings, enum members by name,
-		/// arrays, nested classes and embedded ScriptableObjects as objects, and a reference to another asset as its name in this bundle ("blank" for missing art).
-		/// </summary>
-		object Read(JsonElement e, Type type, object into)
-		{
-			if (typeof(Object).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String) return LoadAsset(e.GetString(), type);
-			if (type == typeof(string)) return e.GetString();
-			if (type.IsEnum) return Enum.Parse(type, e.GetString());
-			if (type == typeof(bool)) return e.GetBoolean();
-			if (type.IsPrimitive) return Convert.ChangeType(e.GetDouble(), type);
-			var element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
-			if (element != null)
-			{
-				var items = e.EnumerateArray().Select(i => Read(i, element, null)).ToArray();
-				var array = Array.CreateInstance(element, items.Length);
-				Array.Copy(items, array, items.Length);
-				return type.IsArray ? array : Activator.CreateInstance(type, array);
-			}
-			var v = into ?? (typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
-				: type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true)
-				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
-			if (into == null && !type.IsValueType && !(v is Object)) Serialization.FillDefaults(v);
-			foreach (var p in e.EnumerateObject())
-			{
-				FieldInfo f = null;
-				for (var t = type; f == null && t != null; t = t.BaseType) f = t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				f.SetValue(v, Read(p.Value, f.FieldType, f.GetValue(v)));
-			}
-			return v;
 		}
 		static bool IsImage(string f) { var e = Path.GetExtension(f).ToLowerInvariant(); return e == ".png" || e == ".jpg" || e == ".jpeg"; }
 		public AssetBundleRequest LoadAssetAsync<T>(string asset) where T : Object { return LoadAssetAsync(asset, typeof(T)); }

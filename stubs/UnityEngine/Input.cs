@@ -67,6 +67,12 @@ namespace UnityEngine
 			if (Shipped.TryGetValue(path, out shipped) && shipped && type.IsInstanceOfType(shipped)) return shipped;
 			var file = FindFile(path);
 			var name = Path.GetFileName(path);
+			if (file != null && typeof(ScriptableObject).IsAssignableFrom(type))
+			{
+				var so = (Object)Serialization.ReadJson(File.ReadAllText(file), type, Load);
+				so.name = name;
+				return so;
+			}
 			if (file != null && (type == typeof(TextAsset) || type == typeof(Object) && !file.EndsWith(".png")))
 				return new TextAsset(File.ReadAllBytes(file)) { name = name };
 			return Placeholder.Make(type, name);

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -551,6 +552,39 @@ namespace UnityEngine
 	// Unity fills the serialised fields of a new component or asset: strings "", arrays and lists empty, [Serializable] classes new.
 	internal static class Serialization
 	{
+		/// <summary>
+		/// A ScriptableObject ships as a file of its serialised fields in JSON, as the editor's text form holds them: numbers, strings, enum members by name,
+		/// arrays, nested classes and embedded ScriptableObjects as objects, and a reference to another asset as its name where the file was found (its bundle, or Resources; "blank" for missing art).
+		/// </summary>
+		internal static object ReadJson(string json, Type type, Func<string, Type, Object> asset) { return ReadJson(JsonDocument.Parse(json).RootElement, type, null, asset); }
+		static object ReadJson(JsonElement e, Type type, object into, Func<string, Type, Object> asset)
+		{
+			if (typeof(Object).IsAssignableFrom(type) && e.ValueKind == JsonValueKind.String) return asset(e.GetString(), type);
+			if (type == typeof(string)) return e.GetString();
+			if (type.IsEnum) return Enum.Parse(type, e.GetString());
+			if (type == typeof(bool)) return e.GetBoolean();
+			if (type.IsPrimitive) return Convert.ChangeType(e.GetDouble(), type);
+			var element = type.IsArray ? type.GetElementType() : type.IsGenericType ? type.GetGenericArguments()[0] : null;
+			if (element != null)
+			{
+				var items = e.EnumerateArray().Select(i => ReadJson(i, element, null, asset)).ToArray();
+				var array = Array.CreateInstance(element, items.Length);
+				Array.Copy(items, array, items.Length);
+				return type.IsArray ? array : Activator.CreateInstance(type, array);
+			}
+			var v = into ?? (typeof(ScriptableObject).IsAssignableFrom(type) ? ScriptableObject.CreateInstance(type)
+				: type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null ? Activator.CreateInstance(type, true)
+				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type));
+			if (into == null && !type.IsValueType && !(v is Object)) FillDefaults(v);
+			foreach (var p in e.EnumerateObject())
+			{
+				FieldInfo f = null;
+				for (var t = type; f == null && t != null; t = t.BaseType) f = t.GetField(p.Name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+				f.SetValue(v, ReadJson(p.Value, f.FieldType, f.GetValue(v), asset));
+			}
+			return v;
+		}
+
 		public static void FillDefaults(object target) { Fill(target, 0); }
 
 		static void Fill(object target, int depth)

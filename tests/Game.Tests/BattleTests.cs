@@ -26,12 +26,7 @@ namespace Game.Tests
 		/// </summary>
 		void EnterBattle(int timeLimit, bool tutorial = false)
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("バトル", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
-			Host.Scenes.Install();
+			Registered("バトル");
 			StartUntilScene("RootMenu");
 			EngineLoop.RunFrames(100);
 			EngineLoop.Exceptions.Clear();

@@ -10,11 +10,7 @@ namespace Game.Tests
 		[Fact]
 		public void AReturningPlayerLogsInLoadsMasterAndListsThenGoesHome()
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
+			Registered("テスト");
 			int served = Server.Served.Count;
 
 			StartUntilScene("RootMenu");
@@ -28,11 +24,7 @@ namespace Game.Tests
 		[Fact]
 		public void ALaterStartTakesTheMasterTablesFromTheCacheAndFetchesOnlyOneThatFailsItsHash()
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
+			Registered("テスト");
 			StartUntilScene("RootMenu");
 
 			// The server sends only the hashes to a client at its version: a cached table that no longer matches is asked for by name.

@@ -15,11 +15,7 @@ namespace Game.Tests
 		/// <summary>A returning player on the home screen, with the lists the start loads.</summary>
 		void AtHome()
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("ドール", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
+			Registered("ドール");
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging);
 			EngineLoop.RunFrames(60); // the home screen's loading overlay fades out

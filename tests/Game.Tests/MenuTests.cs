@@ -598,11 +598,7 @@ namespace Game.Tests
 		/// <summary>A new player registers, then starts again and reaches home; returns the count of requests served before home.</summary>
 		int GoHome()
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
+			Registered("テスト");
 			int served = Server.Served.Count;
 			StartUntilScene("RootMenu");
 			// Home has settled: the scene change is over and the home talk has asked for its badges.

@@ -17,12 +17,7 @@ namespace Game.Tests
 		/// <summary>A returning player at RootMenu (as BootTests).</summary>
 		void Login()
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("パズル", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
-			Host.Scenes.Install();
+			Registered("パズル");
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging);
 		}

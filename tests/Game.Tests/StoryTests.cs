@@ -30,13 +30,7 @@ namespace Game.Tests
 		/// <summary>A returning player at home (RootMenu), with the scene change done and the home's requests answered.</summary>
 		void AtHome(Action beforeStart = null)
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			if (beforeStart != null) beforeStart();
-			EngineLoop.Reset();
-			Host.Scenes.Load("assets");
+			Registered("テスト", beforeStart);
 			int served = Server.Served.Count;
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging && Server.Served.Skip(served).Contains("get-user-data") && !APIManager.Instance.IsConnect());

@@ -582,11 +582,7 @@ namespace Game.Tests
 		/// <summary>A returning player at home; returns the count of requests served before the home screen.</summary>
 		int GoHome()
 		{
-			StartUntilScene("Boot");
-			string guid = null;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("町の住人", r => guid = r.guid));
-			RunUntil(() => guid != null);
-			EngineLoop.Reset();
+			Registered("町の住人");
 			StartUntilScene("RootMenu");
 			RunUntil(() => !SceneChangeManager.SceneChanging);
 			return Server.Served.Count;
