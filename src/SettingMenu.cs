@@ -38,9 +38,9 @@ public class SettingMenu : MonoBehaviour {
         PlayerPrefs.SetInt(PUSH_KEY, PlayerPrefs.GetInt(PUSH_KEY, PUSH_DEFAULT));
 
         // Setting slider values may fire their change events, which write the same value back.
-        SliderBGM.value = PlayerPrefs.GetFloat(BGM_VOL_KEY, BGM_VOL_DEFAULT);
-        SliderEffect.value = PlayerPrefs.GetFloat(EFFECT_VOL_KEY, EFFECT_VOL_DEFAULT);
-        SliderVoice.value = PlayerPrefs.GetFloat(VOICE_VOL_KEY, VOICE_VOL_DEFAULT);
+        SliderBGM.value = SoundManager.MasterBGMVolume;
+        SliderEffect.value = SoundManager.MasterSEVolume;
+        SliderVoice.value = SoundManager.MasterVoiceVolume;
 
         // Any stored value other than 1 is drawn as off.
         ChangedPushButton(PlayerPrefs.GetInt(PUSH_KEY, PUSH_DEFAULT));

@@ -77,6 +77,7 @@ namespace Host
 				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) yield return "text   " + PathOf(c.transform) + ": " + text.text.Replace("\n", " / ");
 				else if (selectable != null && (c is Button || c is Toggle || c is InputField) && selectable.IsActive() && selectable.IsInteractable())
 					yield return (c is InputField ? "input  " : c is Toggle ? "toggle " : "button ") + PathOf(c.transform);
+				else if (c is Slider slider && slider.IsActive()) yield return "slider " + PathOf(c.transform) + ": " + slider.value;
 			}
 		}
 

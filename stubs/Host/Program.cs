@@ -16,7 +16,7 @@ namespace Host
 		public static int Main(string[] args)
 		{
 			int maxFrames = args.Length > 0 ? int.Parse(args[0]) : 20000;
-			var server = new GameServer();
+			var server = new GameServer(null, Path.Combine(Application.persistentDataPath, "server-players.json"));
 			string url = server.Start();
 			Environment.SetEnvironmentVariable("GAME_SERVER_URL", url);
 			Console.WriteLine("stand-in server at " + url);

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the API methods the client calls, answered from the data files and a little in-memory state.
+// Stand-in for the game's server: the API methods the client calls, answered from the data files and a little state (its players, kept in a file when it is given one).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,6 +33,7 @@ namespace StandInServer
         readonly Dictionary<string, Func<Req, JsonNode>> api;
         readonly Random rng = new Random(1);
         JsonObject userTemplate, town, shop, eventPoints;
+        JsonObject version;
         JsonArray dollsTemplate, partsTemplate, teamsTemplate, presentsTemplate, progressTemplate, news, loginBonus, gachas, eventBanners;
         int nextContactId = 100001;
 
@@ -63,6 +64,7 @@ namespace StandInServer
             town = (JsonObject)Read("town.json");
             shop = (JsonObject)Read("shop.json");
             eventPoints = (JsonObject)Read("event_points.json");
+            version = (JsonObject)Read("version.json");
         }
 
         JsonObject Dispatch(string method, JsonObject p)
@@ -82,7 +84,7 @@ namespace StandInServer
         {
             return new Dictionary<string, Func<Req, JsonNode>>
             {
-                ["get-version-info"] = r => new JsonObject { ["status"] = 0 },
+                ["get-version-info"] = VersionInfo,
                 ["login"] = Login,
                 ["data-migration"] = Migrate,
                 ["get-master"] = GetMaster,
@@ -138,6 +140,15 @@ namespace StandInServer
         }
 
         // ---- account ----
+
+        /// <summary>get-version-info: 1008 while version.json's maintenance flag is set, 1005 to a client whose version_name is below its required_version.</summary>
+        JsonNode VersionInfo(Req r)
+        {
+            if (Int(version, "maintenance") != 0) throw new ApiError(1008, "ただいまメンテナンス中です。");
+            if (!System.Version.TryParse(Str(r.P, "version_name"), out var v) || v < System.Version.Parse(Str(version, "required_version")))
+                throw new ApiError(1005, "新しいバージョンのアプリがあります。");
+            return new JsonObject { ["status"] = 0 };
+        }
 
         JsonNode Login(Req r)
         {
@@ -373,10 +384,10 @@ namespace StandInServer
         {
             int id = Int(r.P, "doll_id");
             var d = Doll(r.U, id, true);
-            var m = Mst("mst_doll", "doll_id", Int(d, "doll_id"));
             var o = new JsonObject { ["board_info"] = r.U.Boards.TryGetValue(id, out string b) ? b : null };
             foreach (string s in new[] { "hp", "ability", "melee", "shot", "speed", "defence" }) o["doll_" + s] = Int(d, s);
-            foreach (string s in new[] { "melee", "shot", "speed", "defence" }) o["base_doll_" + s] = Int(m, "base_" + s);
+            // The stats a power-up step is priced from (DollPowerupMenu: doll_* less base_doll_* is left out of the price): the doll's own, as set-doll-bonus prices them.
+            foreach (string s in new[] { "melee", "shot", "speed", "defence" }) o["base_doll_" + s] = Int(d, s);
             return o;
         }
 
@@ -448,6 +459,9 @@ namespace StandInServer
             var d = Doll(r.U, Int(r.P, "doll_id"), true);
             int rarity = Int(d, "rarity"), gauge = Int(d, "limit_over_gauge"), count = Int(d, "limit_over_count");
             int limit = Int(Mst("mst_limit_over_limit", "rarity", rarity), "limit", 5);
+            // Only dolls of the base doll's kind (its basic_num) are material, as the composition list offers them.
+            if (Ints(r.P, "material_doll_ids").Any(mid => Doll(r.U, mid, false) is JsonObject x && Int(x, "basic_num") != Int(d, "basic_num")))
+                throw new ApiError(1002, "同じドールのみ素材にできます。");
             foreach (int mid in Ints(r.P, "material_doll_ids"))
             {
                 var m = Doll(r.U, mid, false);
@@ -473,40 +487,57 @@ namespace StandInServer
             return new JsonObject { ["data_doll"] = d.DeepClone() };
         }
 
+        static readonly string[] ExStats = { "melee", "shot", "speed", "defence" };
+
+        /// <summary>sell-doll: each doll gives every point the sum of its four stats over the coefficient (config 200), as the sell screen previews (Sell.CalcSellExp).</summary>
         JsonNode SellDoll(Req r)
         {
-            int n = 0, gain = 0;
+            int n = 0;
+            var gain = new int[4];
             foreach (int id in Ints(r.P, "doll_ids"))
             {
                 var d = Doll(r.U, id, false);
                 if (d == null) continue;
                 if (Int(d, "assistant_flag") == 1) throw new ApiError(3020003, "サポート中のドールは売却できません。");
-                gain += 10 * Math.Max(1, Int(d, "rarity")) * (int)Config(200, 1);
+                int g = (int)Math.Floor(ExStats.Sum(s => Int(d, s)) / Config(200, 1));
+                for (int i = 0; i < 4; i++) gain[i] += g;
                 RemoveDoll(r.U, id);
                 n++;
             }
             return ExGain(r.U, gain, "doll_num", n);
         }
 
+        /// <summary>sell-parts: (base + level + (base + 2) × level / 4) × the coefficient (config 201), shared out by the part type's bonus rates, as the sell screen previews (Sell.CalcSellExp).</summary>
         JsonNode SellParts(Req r)
         {
-            int n = 0, gain = 0;
+            int n = 0;
+            var gain = new int[4];
             foreach (int id in Ints(r.P, "parts_ids"))
             {
                 var p = Find(r.U.Parts, id);
                 if (p == null) continue;
                 var sell = Mst("mst_sell_base_value", "parts_shape_type", Int(p, "shape_type"));
-                gain += Int(sell, "base_value_rarity_0" + Math.Clamp(Int(p, "rarity"), 1, 4), 10) * (int)Config(201, 1);
+                int b = Int(sell, "base_value_rarity_0" + Math.Clamp(Int(p, "rarity"), 1, 4)), level = Int(p, "level");
+                int g = (int)Math.Floor((b + level + (b + 2.0) * level / 4.0) * Config(201, 1));
+                var rate = Mst("mst_bonus_rate", "parts_type", Int(p, "type"));
+                for (int i = 0; i < 4; i++) gain[i] += (int)Math.Floor(g * (Int(rate, ExStats[i] + "_rate") / 100.0));
                 r.U.Parts.Remove(p);
                 n++;
             }
             return ExGain(r.U, gain, "parts_num", n);
         }
 
-        static JsonObject ExGain(User u, int gain, string countKey, int count)
+        /// <summary>Adds the gains to the points, each up to the cap (config 108) the sell screen cuts its preview at.</summary>
+        JsonObject ExGain(User u, int[] gain, string countKey, int count)
         {
             var o = new JsonObject { [countKey] = count };
-            foreach (string s in new[] { "ex_melee", "ex_shot", "ex_speed", "ex_defence" }) { Add(u.P, s, gain); o[s] = Int(u.P, s); }
+            int cap = (int)Config(108, int.MaxValue);
+            for (int i = 0; i < 4; i++)
+            {
+                string s = "ex_" + ExStats[i];
+                u.P[s] = Math.Max(Int(u.P, s), Math.Min(cap, Int(u.P, s) + gain[i]));
+                o[s] = Int(u.P, s);
+            }
             return o;
         }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Security.Cryptography;
@@ -9,6 +10,7 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using System.Text.Json.Serialization;
 using System.Text.RegularExpressions;
 using System.Threading;
 
@@ -26,9 +28,11 @@ namespace StandInServer
         // The literal key the client encrypts with (APIBase.Encrypt): AES-128-CBC, PKCS7.
         static readonly byte[] Key = Encoding.UTF8.GetBytes("YOUR_16BYTE_KEY_");
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+        static readonly JsonSerializerOptions Saved = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping, IncludeFields = true, PreferredObjectCreationHandling = JsonObjectCreationHandling.Populate };
 
         static readonly byte[] BlankPng = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGNgAAIAAAUAAXpeqz8AAAAASUVORK5CYII=");
         readonly object gate = new object();
+        readonly string playersFile;
         HttpListener listener;
         Thread thread;
 
@@ -39,7 +43,8 @@ namespace StandInServer
         /// <summary>The base URL returned by Start ("http://127.0.0.1:port/"), null before.</summary>
         public string BaseUrl { get; private set; }
 
-        public GameServer(string dataDir = null)
+        /// <summary>A server on the data files in dataDir (default: "data" beside it), keeping its players in playersFile across starts when one is given.</summary>
+        public GameServer(string dataDir = null, string playersFile = null)
         {
             if (dataDir == null)
             {
@@ -48,6 +53,10 @@ namespace StandInServer
             }
             LoadData(dataDir);
             api = BuildApi();
+            this.playersFile = playersFile;
+            if (playersFile != null && File.Exists(playersFile))
+                foreach (var u in JsonSerializer.Deserialize<List<User>>(File.ReadAllText(playersFile), Saved)) users[u.Guid] = u;
+            nextContactId = Math.Max(nextContactId, users.Values.Select(u => u.ContactId + 1).DefaultIfEmpty().Max());
         }
 
         /// <summary>Listens on 127.0.0.1 on a free port; returns the base URL ending in "/".</summary>
@@ -122,7 +131,11 @@ namespace StandInServer
             try
             {
                 JsonObject p = DecodeRequest(body);
-                lock (gate) envelope = Envelope(0, "", Dispatch(method, p));
+                lock (gate)
+                {
+                    envelope = Envelope(0, "", Dispatch(method, p));
+                    if (playersFile != null) File.WriteAllText(playersFile, JsonSerializer.Serialize(users.Values, Saved));
+                }
             }
             catch (ApiError e) { envelope = Envelope(e.Status, e.Message, null); }
             catch (Exception e) { envelope = Envelope(1001, "stand-in server: " + e.Message, null); }

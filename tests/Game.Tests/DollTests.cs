@@ -192,7 +192,7 @@ namespace Game.Tests
 			UserDataModel.UserParam user = null;
 			ModelManager.SetCoroutine(APIManager.Instance.GetUserData(false, r => user = r.user_param));
 			RunUntil(() => user != null);
-			Assert.True(user.ex_speed > 100);
+			Assert.Equal(new[] { 500, 500, 500, 500 }, new[] { user.ex_speed, user.ex_melee, user.ex_shot, user.ex_defence }); // what was announced: 100 + 400
 			Assert.Equal("0/30", TextAt("DollSell/UI/RootUI/SelectedBoard/SelectedNum/TextSelectedNum").text);
 			AssertNoFaults();
 		}
@@ -221,6 +221,10 @@ namespace Game.Tests
 			ClickDialog(dialog, "ButtonClose");
 			RunUntil(() => Find<PartsListView>().Initialized && Find<PartsListView>().SortedNodeList.Count == 3);
 			Assert.Equal(new[] { 2, 3, 5 }, ServerParts().Select(p => p.id).OrderBy(i => i));
+			UserDataModel.UserParam user = null;
+			ModelManager.SetCoroutine(APIManager.Instance.GetUserData(false, r => user = r.user_param));
+			RunUntil(() => user != null);
+			Assert.Equal(new[] { 114, 201, 100, 100 }, new[] { user.ex_speed, user.ex_melee, user.ex_shot, user.ex_defence }); // what was announced, by the parts' types
 			AssertNoFaults();
 		}
 
@@ -228,28 +232,41 @@ namespace Game.Tests
 		public void PowerUpSpendsPointsOnAStatAndSendsSetDollBonus()
 		{
 			AtHome();
+			Action save = () =>
+			{
+				int served = Server.Served.Count;
+				Tap("DollPowerupMenu/Common_Panel01/Button_powerup");
+				ClickDialog(GameObject.Find("DollPowerupMenu/m_Dialog").GetComponent<GeneralDialog>(), "ButtonBox/YesNo/ButtonYes");
+				RunUntil(() => Server.Served.Skip(served).Contains("set-doll-bonus") && GameObject.Find("DollPowerupMenu/m_Complete") != null && GameObject.Find("DollPowerupMenu/m_Complete").activeSelf);
+				RunUntil(() => SceneManager.GetActiveScene().name == "DollList");
+			};
 			GlobalGameData.ConvertUserDataModel();
-			GlobalGameData.setNowSelectDollID(3);
-			Open("DollPowerupMenu", () => GameObject.Find("DollPowerupMenu/ParamInput/Param_SP/Text_rest") != null && TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text != "");
+			GlobalGameData.setNowSelectDollID(2);
+			Open("DollPowerupMenu", () => GameObject.Find("DollPowerupMenu/ParamInput/Param_SH/Text_rest") != null && TextAt("DollPowerupMenu/ParamInput/Param_SH/Text_rest").text != "");
 			Assert.Contains("get-board-info", Server.Served);
-			Assert.Equal("0090", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SP/Text_Now_SP").text);
+			Assert.Equal("0140", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SH/Text_Now_SH").text);
 
-			// Each step below 150 costs one point: three up and one back leave 98 of 100.
-			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
-			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
-			Tap("DollPowerupMenu/ParamInput/Param_SP/Button");
-			Tap("DollPowerupMenu/ParamInput/Param_SP/Button_minus");
-			Assert.Equal("0092", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SP/Text_Now_SP").text);
-			Assert.Equal("98", TextAt("DollPowerupMenu/ParamInput/Param_SP/Text_rest").text);
+			// Each step below 150 costs one point, from 150 two: twelve up and one back leave 88 of 100.
+			for (int i = 0; i < 12; i++) Tap("DollPowerupMenu/ParamInput/Param_SH/Button");
+			Tap("DollPowerupMenu/ParamInput/Param_SH/Button_minus");
+			Assert.Equal("0151", TextAt("DollPowerupMenu/Graph_Mask/PowerupGraph/pup_SH/Text_Now_SH").text);
+			Assert.Equal("88", TextAt("DollPowerupMenu/ParamInput/Param_SH/Text_rest").text);
+			save();
+			Assert.Equal(151, ModelManager.UserDataModel.GetDollByUserDollId(2).shot);
+			Assert.Equal(88, ModelManager.UserDataModel.user_param.ex_shot);
+			Assert.Equal(151, ServerDolls().First(d => d.id == 2).shot);
 
-			int served = Server.Served.Count;
-			Tap("DollPowerupMenu/Common_Panel01/Button_powerup");
-			ClickDialog(GameObject.Find("DollPowerupMenu/m_Dialog").GetComponent<GeneralDialog>(), "ButtonBox/YesNo/ButtonYes");
-			RunUntil(() => Server.Served.Skip(served).Contains("set-doll-bonus") && GameObject.Find("DollPowerupMenu/m_Complete") != null && GameObject.Find("DollPowerupMenu/m_Complete").activeSelf);
-			Assert.Equal(92, ModelManager.UserDataModel.GetDollByUserDollId(3).speed);
-			Assert.Equal(98, ModelManager.UserDataModel.user_param.ex_speed);
-			Assert.Equal(92, ServerDolls().First(d => d.id == 3).speed);
-			RunUntil(() => SceneManager.GetActiveScene().name == "DollList");
+			// Reopened from the list after the save, a step still costs two, and the server charges what the screen showed.
+			RunUntil(() => Filtered(Find<DollListView>()));
+			Click(Nodes<ScrollNodeDoll>(Find<DollListView>()).First(n => n.DollData.id == 2).transform);
+			Click(GameObject.Find("DollList/_glow").transform);
+			RunUntil(() => SceneManager.GetActiveScene().name == "DollPowerupMenu" && !SceneChangeManager.SceneChanging && TextAt("DollPowerupMenu/ParamInput/Param_SH/Text_rest").text != "");
+			EngineLoop.RunFrames(5);
+			Tap("DollPowerupMenu/ParamInput/Param_SH/Button");
+			Assert.Equal("86", TextAt("DollPowerupMenu/ParamInput/Param_SH/Text_rest").text);
+			save();
+			Assert.Equal(86, ModelManager.UserDataModel.user_param.ex_shot);
+			Assert.Equal(152, ServerDolls().First(d => d.id == 2).shot);
 			AssertNoFaults();
 		}
 
@@ -258,33 +275,33 @@ namespace Game.Tests
 		{
 			AtHome();
 			Open("DollList", () => Filtered(Find<DollListView>()));
-			Click(GameObject.Find("DollList/_composition").transform); // the first doll shown (user doll 3, ★1)
+			Click(Nodes<ScrollNodeDoll>(Find<DollListView>()).First(n => n.DollData.id == 4).transform); // user doll 4, a ★1 クララ
+			Click(GameObject.Find("DollList/_composition").transform);
 			RunUntil(() => SceneManager.GetActiveScene().name == "DollComposition");
 			var composition = Find<DollComposition>();
 			var preview = Find<DollCompositionPreview>();
 			RunUntil(() => preview.IsInitialized);
 			var list = Find<DollListView>();
-			Assert.Equal(new[] { 4, 6, 1, 2, 5 }, Ids(list)); // the others of its kind
+			Assert.Equal(new[] { 3, 6 }, Ids(list)); // the others of its kind (basic_num), no other doll
 			var nodes = Nodes<ScrollNodeDoll>(list).ToDictionary(n => n.DollData.id);
 
-			// The assistant and team dolls are refused; a ★1 material fills the ★1 gauge once: one break, +10% of each cap to the stat, +5% to the cap.
-			composition.CheckComposition(nodes[1]);
-			composition.CheckComposition(nodes[2]);
-			Click(nodes[4].transform);
-			Assert.Equal(new[] { 4 }, composition.CompositionDollIds);
+			// A team doll is refused; a ★1 material fills the ★1 gauge once: one break, +10% of each cap to the stat, +5% to the cap.
+			Click(nodes[3].transform);
+			Click(nodes[6].transform);
+			Assert.Equal(new[] { 6 }, composition.CompositionDollIds);
 			RunUntil(() => preview.LimitOverAfterCount == 1); // the gauge runs up to it
 			Assert.Equal("114/252", GameObject.Find("DollComposition/_preview/_sp").GetComponent<DollCompositionParam>().PreviewParam);
 
 			var dialog = Find<DollLimitOverDialog>();
 			Tap("DollComposition/Submit");
-			Assert.Equal(4, dialog.transform.Find("RootDialog/Dialog/Dolls/Doll0").GetComponent<ScrollNodeDoll>().DollData.id);
+			Assert.Equal(6, dialog.transform.Find("RootDialog/Dialog/Dolls/Doll0").GetComponent<ScrollNodeDoll>().DollData.id);
 			int served = Server.Served.Count;
 			ClickDialog(dialog, "ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => SceneManager.GetActiveScene().name == "DollCompositionAnim");
 			RunUntil(() => !Find<DollCompositionAssetLoader>()._AudioListener.enabled); // its assets are loaded
 			Assert.Contains("doll-limit-over", Server.Served.Skip(served));
-			Assert.DoesNotContain(ModelManager.UserDataModel.doll_params, d => d.id == 4);
-			var after = ServerDolls().First(d => d.id == 3);
+			Assert.DoesNotContain(ModelManager.UserDataModel.doll_params, d => d.id == 6);
+			var after = ServerDolls().First(d => d.id == 4);
 			Assert.Equal((1, 114), (after.limit_over_count, after.speed));
 
 			Tap("DollCompositionAnim/Anim/Skip");
@@ -477,19 +494,31 @@ namespace Game.Tests
 			var composition = Find<DollComposition>();
 			var nodes = Nodes<ScrollNodeDoll>(Find<DollListView>()).ToDictionary(n => n.DollData.id);
 
-			// A ★1 doll breaks its limit twice at most: two ★1 materials reach it and the rest cannot be picked.
+			// A ★1 doll breaks its limit twice at most: two ★1 materials reach it.
 			Click(nodes[4].transform);
 			Click(nodes[6].transform);
 			Assert.True(composition.IsLimitOverMax);
-			Assert.False(nodes[5].GetComponent<Button>().interactable);
-			Click(nodes[5].transform);
 			Assert.Equal(new[] { 4, 6 }, composition.CompositionDollIds);
-
-			// Taking one back frees the rest; a ★3 material makes the confirmation ask once more.
 			Click(nodes[6].transform);
-			Assert.True(nodes[5].GetComponent<Button>().interactable);
-			Click(nodes[5].transform);
+			Assert.False(composition.IsLimitOverMax);
+
+			// The server refuses a doll of another kind as material (ベル for クララ): nothing is spent.
 			int served = Server.Served.Count;
+			bool answered = false;
+			ModelManager.SetCoroutine(APIManager.Instance.DollLimitOver(3, new List<int> { 5 }, r => answered = true));
+			RunUntil(() => Server.Served.Skip(served).Contains("doll-limit-over"));
+			EngineLoop.RunFrames(10);
+			Assert.False(answered);
+			var dolls = ServerDolls();
+			Assert.Contains(dolls, d => d.id == 5);
+			Assert.Equal(0, dolls.First(d => d.id == 3).limit_over_count);
+			SystemDialog.Instance.Close();
+
+			// A ★3 material (ベル's for ベル) makes the confirmation ask once more.
+			CacheManager.Instance.SetGroupCache("userDoll", ModelManager.UserDataModel.GetDollByUserDollId(2));
+			Open("DollComposition", () => Find<DollCompositionPreview>() != null && Find<DollCompositionPreview>().IsInitialized);
+			Click(Nodes<ScrollNodeDoll>(Find<DollListView>()).First(n => n.DollData.id == 5).transform);
+			served = Server.Served.Count;
 			Tap("DollComposition/Submit");
 			ClickDialog(Find<DollLimitOverDialog>(), "ButtonBox/YesNo/ButtonYes");
 			var warning = Find<DollComposition>().transform.Find("_warningDialog").GetComponent<GeneralDialog>();
@@ -498,7 +527,7 @@ namespace Game.Tests
 			Assert.DoesNotContain("doll-limit-over", Server.Served.Skip(served));
 
 			// No material, or more than ten, is never sent.
-			bool answered = false;
+			answered = false;
 			ModelManager.SetCoroutine(APIManager.Instance.DollLimitOver(3, new List<int>(), r => answered = true));
 			ModelManager.SetCoroutine(APIManager.Instance.DollLimitOver(3, Enumerable.Range(10, 11).ToList(), r => answered = true));
 			EngineLoop.RunFrames(10);

@@ -169,7 +169,9 @@ namespace Game.Tests
 			GoHome();
 			var setting = MakeSettingMenu();
 			Frames(2);
-			Assert.Equal(0.8f, setting.SliderBGM.value);
+			// The page opens on the volumes the sound uses, and leaves them so.
+			Assert.Equal((1f, 1f, 1f), (setting.SliderBGM.value, setting.SliderEffect.value, setting.SliderVoice.value));
+			Assert.Equal((1f, 1f, 1f), (SoundManager.MasterBGMVolume, SoundManager.MasterSEVolume, SoundManager.MasterVoiceVolume));
 			setting.SliderBGM.value = 0.3f;
 			setting.ChangedBGM();
 			setting.ChangedPush(setting.Toggle.Find("Off").gameObject);
@@ -181,10 +183,10 @@ namespace Game.Tests
 			PlayerPrefsReload();
 			StartUntilScene("RootMenu");
 			Assert.Equal(0.3f, SoundManager.MasterBGMVolume);
-			SoundManager.MasterBGMVolume = 1f;
 			setting = MakeSettingMenu();
 			Frames(2);
 			Assert.Equal(0.3f, setting.SliderBGM.value);
+			SoundManager.MasterBGMVolume = 1f;
 			Assert.Equal("<color=white>OFF</color>", setting.Toggle.Find("Off/OffText").GetComponent<Text>().text);
 		}
 

@@ -167,9 +167,9 @@ namespace Game.Tests
 			Assert.False(menu.getNode(4, menu.searchNodeIndex(4)).isCreated);
 			Assert.Equal(0, GlobalGameData.SearchNowListParts(4).i_usedID);
 
-			// Parts limited to a doll (series, id, least rarity, type; -1 is none), against the doll ベル: series 0, id 1002, rarity 3, type 2.
+			// Parts limited to a doll (series, id, least rarity, type; -1 is none), against the doll ベル: series 2, id 1002, rarity 3, type 2.
 			Assert.True(PartsAssembly.CheckParts(-1, -1, -1, -1));
-			Assert.True(PartsAssembly.CheckParts(0, 1002, 3, 2));
+			Assert.True(PartsAssembly.CheckParts(2, 1002, 3, 2));
 			Assert.True(PartsAssembly.CheckParts(-1, -1, 2, -1));
 			Assert.False(PartsAssembly.CheckParts(5, -1, -1, -1));
 			Assert.False(PartsAssembly.CheckParts(-1, 1001, -1, -1));

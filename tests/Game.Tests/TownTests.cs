@@ -269,8 +269,8 @@ namespace Game.Tests
 			RunUntil(() => book.CurrentState == Encyclopedia.DisplayStates.RelationMap && map.DollMapGroup.gameObject.activeSelf);
 			Assert.Equal("クララ", part("CharaNameText").GetComponent<Text>().text);
 			Assert.Equal(Color.white, part("CharaImage").GetComponent<Image>().color);
-			Assert.Equal("工房で目覚めたドールたち。", part("CharaProfileText").GetComponent<Text>().text);
-			Assert.Equal(new[] { 0 }, map.EncyclopediaMapDolls.Select(d => d.BasicId));
+			Assert.Equal("工房で目覚めた守りのドール。", part("CharaProfileText").GetComponent<Text>().text);
+			Assert.Equal(new[] { 3 }, map.EncyclopediaMapDolls.Select(d => d.BasicId));
 			Assert.False(part("ZoomViewFalse").activeSelf);
 
 			// Back to the list, then a doll never owned (its icon not played in yet): drawn dimmed, its zoom and model marked unavailable.
