@@ -159,6 +159,8 @@ public class EventTransitionIcon : MonoBehaviour
             }
             );
         }
+        // 最初のバナーから上下移動を始める
+        if (eventTransitionList.Count > 0) MoveUpAnimation();
     }
 
 

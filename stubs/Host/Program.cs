@@ -45,6 +45,8 @@ namespace Host
 				}
 				else if (words[0] == "type" && words.Length > 2) { if (!Player.Type(words[1], words[2])) Console.WriteLine("no input field there"); }
 				else Console.WriteLine("acts: tap <path> | drag <path> <x> <y> | type <path> <text> | show");
+				// What the act sounded at once (a button's click), as the player's speakers give it.
+				foreach (var s in UnityEngine.Object.FindObjectsOfType<AudioSource>()) if (s.isPlaying && !s.loop && s.clip != null) Console.WriteLine("[sound] " + s.clip.name);
 				lastActivity = Time.frameCount;
 				RunUntilIdle(maxFrames);
 			}

@@ -12,9 +12,9 @@ namespace Host
 			return new Dictionary<string, string[]>
 			{
 				// The home footer's buttons to the doll, parts and team screens.
-				{ "common", new[] { "Common/UI/CommonFooter/Buttons/Home/DollList:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'DollList')",
-					"Common/UI/CommonFooter/Buttons/Home/PartsList:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'PartsList')",
-					"Common/UI/CommonFooter/Buttons/Home/DollTeamEdit:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'DollTeamEdit')",
+				{ "common", new[] { "Common/UI/CommonFooter/Buttons/Home/DollList:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'DollList'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Home/PartsList:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'PartsList'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Home/DollTeamEdit:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'DollTeamEdit'),OnClickSound",
 					// The doll detail prefab UIManager opens (kept in the common scene, under an inactive holder): its buttons, its 2D image and model.
 					"Common/UI:UIManager(_dollDetailPrefab=/Common/Prefabs/DollDetail)", "Common/Prefabs!", "Common/Prefabs/DollDetail:DollDetail(locks=blank+blank;LockButton=DollDetailWindow/LockButton;AssistantButton=DollDetailWindow/AssistantButton)",
 					"Common/Prefabs/DollDetail/_Image2D:Image", "Common/Prefabs/DollDetail/ModelCotroller:DollModelControl", "Common/Prefabs/DollDetail/DollDetailCharacter",
@@ -23,10 +23,10 @@ namespace Host
 					.Concat(new[] { "Common/Prefabs/DollDetail/DollDetailWindow/CloseButton:Button(onClick=/Common/Prefabs/DollDetail>CloseDollWindow)" }).ToArray() },
 				// The dolls' story models (the doll detail shows them).
 				{ "assets", Enumerable.Range(1, 4).Select(i => "Bundles/adv/ch000" + i + "_adv/ch000" + i + "_adv:CharaAdvSetting").ToArray() },
-				{ "DollList", Join("CommonLoader:CommonLoader", "DollList:DollList", DollListView("DollList/UI/DollListView", "DollListData", ",DollListClickActionList"),
+				{ "DollList", Join("CommonLoader:CommonLoader", "DollList:DollList", DollListView("DollList/UI/DollListView", "DollListData", ",DollListClickActionList,OnClickSound"),
 					DollParamPanel("DollList/UI/DollParam")) },
 				{ "PartsList", Join("CommonLoader:CommonLoader", "PartsList:PartsList", PartsListView("PartsList/UI/ListView", "PartsListData"),
-					"PartsList/UI/PartsParam:DollPartsParam(Rares=Rare1+Rare2+Rare3+Rare4;SkillCategorys=blank+blank+blank+blank+blank)", "PartsList/UI/LockButton:Button,Image", Rares("PartsList/UI/PartsParam")) },
+					"PartsList/UI/PartsParam:DollPartsParam(Rares=Rare1+Rare2+Rare3+Rare4;SkillCategorys=blank+blank+blank+blank+blank;SkillName=Skill/SkillName)", "PartsList/UI/LockButton:Button,Image", Rares("PartsList/UI/PartsParam"), "PartsList/UI/PartsParam/Skill/SkillName:Text") },
 				{ "DollSell", Join(SellScreen("DollSell", "Sell"), DollListView("DollSell/UI/RootUI/List/ListView", "itemDollSell", "")) },
 				{ "PartsSell", Join(SellScreen("PartsSell", "Sell(sellType=Parts)"), PartsListView("PartsSell/UI/RootUI/List/ListView", "itemPartsSell")) },
 				{ "DollPowerupMenu", PowerupScreen() },
@@ -46,14 +46,15 @@ namespace Host
 					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams:InfiniteScroll", "PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/TeamData",
 					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/RectItemBase:TeamListData", TeamInfo("PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/RectItemBase"),
 					Enumerable.Range(1, 5).SelectMany(i => new[] { "Selected", "NonSelected" }.Select(m => "PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Pages/" + i + "/" + m)).ToArray()) },
-				{ "DollTeamEdit", Join("CommonLoader:CommonLoader", "DollTeamEdit:DollTeamEdit", DollListView("DollTeamEdit/UI/DollListView", "DollListData", ",DollListClickActionTeam"), TeamPages("DollTeamEdit/UI/TeamListView/ScrollTeams")) },
-				{ "DollComposition", Join("CommonLoader:CommonLoader", "DollComposition:DollComposition", DollListView("DollComposition/UI/DollListView", "DollCompositionListData", ",DollListClickActionComposition"),
+				{ "DollTeamEdit", Join("CommonLoader:CommonLoader", "DollTeamEdit:DollTeamEdit", DollListView("DollTeamEdit/UI/DollListView", "DollListData", ",DollListClickActionTeam,OnClickSound"), TeamPages("DollTeamEdit/UI/TeamListView/ScrollTeams")) },
+				{ "DollComposition", Join("CommonLoader:CommonLoader", "DollComposition:DollComposition", DollListView("DollComposition/UI/DollListView", "DollCompositionListData", ",DollListClickActionComposition,OnClickSound"),
 					CompositionPreview("DollComposition/_preview"), "DollComposition/Submit:Button(onClick=/DollComposition>OnClickSubmit)", "DollComposition/Cancel:Button(onClick=/DollComposition>OnClickCancel)", "DollComposition/_warningDialog:GeneralDialog", "DollComposition/_warningDialog/{dialog}",
 					"DollComposition/_limitOverDialog:DollLimitOverDialog(_dollNodes=" + string.Join("+", Enumerable.Range(0, 10).Select(i => "RootDialog/Dialog/Dolls/Doll" + i)) + ")",
 					"DollComposition/_limitOverDialog/{dialog}", Enumerable.Range(0, 10).SelectMany(i => DollNode("DollComposition/_limitOverDialog/RootDialog/Dialog/Dolls/Doll" + i, "")).ToArray()) },
 				{ "DollCompositionAnim", Join("CommonLoader:CommonLoader", "DollCompositionAnim:DollCompositionAssetLoader(rares=blank+blank+blank+blank;_Icons=" + string.Join("+", Enumerable.Range(0, 10).Select(i => "Icons/Icon" + i)) + ")",
 					Enumerable.Range(0, 10).SelectMany(i => new[] { "DollCompositionAnim/Icons/Icon" + i + ":Image", "DollCompositionAnim/Icons/Icon" + i + "/chara_icon:Image" }).ToArray(),
-					"DollCompositionAnim/Anim:DollCompositionAnim", "DollCompositionAnim/Anim/Skip:Button(onClick=/DollCompositionAnim/Anim>OnSkipTouch)", "DollCompositionAnim/Anim/_Buttons!",
+					"DollCompositionAnim/Anim!:DollCompositionAnim(_animator=/DollCompositionAnim/Anim),Animator(runtimeAnimatorController=Synthesis_1 2 PlaySE02@1+Synthesis_2 1 OnCompositionAnimEnd@1+Synthesis_result 1 OnSlideEnd@0.5)",
+					"DollCompositionAnim/Anim/_LevelUp!", "DollCompositionAnim/Anim/Skip:Button(onClick=/DollCompositionAnim/Anim>OnSkipTouch)", "DollCompositionAnim/Anim/_Buttons!",
 					"DollCompositionAnim/Anim/_Buttons/DollList:Button(onClick=/DollCompositionAnim/Anim>ClickDollListButton)",
 					"DollCompositionAnim/Anim/_Buttons/Powerup:Button(onClick=/DollCompositionAnim/Anim>ClickDollPowerupButton)", CompositionPreview("DollCompositionAnim/Anim/_DollCompositionPreview")) },
 			};
@@ -71,7 +72,7 @@ namespace Host
 		/// <summary>A doll node (icon, grade, stats text, status icons, limit-break count) with its click scripts.</summary>
 		static string[] DollNode(string node, string scripts)
 		{
-			return new[] { node + ":ScrollNodeDoll(_status=Status;_checkIcon=Status/Check),Button" + scripts, node + "/_paramTextBase/BackGround:Image", node + "/_lockIcon:Image",
+			return new[] { node + ":ScrollNodeDoll(_status=Status;_checkIcon=Status/Check;_paramText=_paramTextBase/_paramText),Button" + scripts, node + "/_paramTextBase/BackGround:Image", node + "/_paramTextBase/_paramText:Text", node + "/_lockIcon:Image",
 				node + "/_usedIcon:Image", node + "/_newIcon:Image", LimitOverCount(node + "/_limitOverCount"), node + "/Status/Check!" };
 		}
 
@@ -81,7 +82,7 @@ namespace Host
 			string row = path + "/Teams/RectItemBase/";
 			var lines = new List<string> { path + ":DollTeamEditScroll(_moveTarget=Teams;_moveTargetPosion=Pages)", path + "/Teams:InfiniteScroll", path + "/Teams/ExpandTeamData",
 				row.TrimEnd('/') + ":TeamListData", row + "TeamName:Text", row + "Total/TeamPower:Text" };
-			for (int i = 1; i <= 3; i++) lines.AddRange(DollNode(row + "TeamMember" + i, "").Concat(new[] { row + "PartsMod" + i + ":TeamMemberPartsMod" }));
+			for (int i = 1; i <= 3; i++) lines.AddRange(DollNode(row + "TeamMember" + i, ",OnClickSound").Concat(new[] { row + "PartsMod" + i + ":TeamMemberPartsMod" }));
 			for (int i = 1; i <= 5; i++) lines.AddRange(new[] { path + "/Pages/" + i + "/Selected", path + "/Pages/" + i + "/NonSelected" });
 			return lines.ToArray();
 		}

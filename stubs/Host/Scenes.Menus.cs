@@ -30,10 +30,10 @@ namespace Host
 				{ "common", Join(
 					// Beside the option button, the notice and present buttons with their badges; the option menu opens below them.
 					"Common/UI/CommonOption:OptionManager(_messageBadge=NoticeButton/Badge;_presentBadge=PresentButton/Badge;_optionDialog=_optionDialog)",
-					"Common/UI/CommonOption/OptionButton:Button(onClick=/Common/UI/CommonOption>OpenDialog)",
-					"Common/UI/CommonOption/NoticeButton:Button,OnClickSceneChange(sceneName=NoticeMenu)", "Common/UI/CommonOption/NoticeButton/Badge",
-					"Common/UI/CommonOption/PresentButton:Button,OnClickSceneChange(sceneName=PresentMenu)", "Common/UI/CommonOption/PresentButton/Badge",
-					"Common/UI/CommonOption/_optionDialog!:OptionMenu", "Common/UI/CommonOption/_optionDialog/CloseButton:Button(onClick=/Common/UI/CommonOption>CloseDialog)",
+					"Common/UI/CommonOption/OptionButton:Button(onClick=/Common/UI/CommonOption>OpenDialog),OnClickSound",
+					"Common/UI/CommonOption/NoticeButton:Button,OnClickSceneChange(sceneName=NoticeMenu),OnClickSound", "Common/UI/CommonOption/NoticeButton/Badge",
+					"Common/UI/CommonOption/PresentButton:Button,OnClickSceneChange(sceneName=PresentMenu),OnClickSound", "Common/UI/CommonOption/PresentButton/Badge",
+					"Common/UI/CommonOption/_optionDialog!:OptionMenu", "Common/UI/CommonOption/_optionDialog/CloseButton:Button(onClick=/Common/UI/CommonOption>CloseDialog),OnClickSound",
 					// The help window: rarity marks of dolls and parts (1 to 4), type icons by doll type, the parameters.
 					"Common/UI/HelpWindow:HelpWindow(HelpWindowDialog=Dialog;Doll=Dialog/Doll;Parts=Dialog/Parts;_DollName=Dialog/Doll/Name;_DOLL_TYPE=Dialog/Doll/Type;"
 						+ "_PartsName=Dialog/Parts/Name;_PartsDesc=Dialog/Parts/Desc;_PartsImage=Dialog/Parts/Image;_PARTS_CATEGORY=Dialog/Parts/Category;"

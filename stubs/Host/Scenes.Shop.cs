@@ -25,6 +25,8 @@ namespace Host
 				// The crane: a touch anywhere plays it, then goes on to the reveal; skip goes to the results.
 				{ "GachaAnim", new[] { "CommonLoader:CommonLoader", "GachaAnim:GachaAnim(_craneImages=blank+blank;_craneArmImages=blank+blank;_gachaStageBgs=" + Blanks(6)
 						+ ";_dollItems=Stage/DollItem;_partsItems=Stage/PartsItem)", "GachaAnim/Stage/DollItem", "GachaAnim/Stage/PartsItem",
+					// The crane's animator: a touch plays its clip; its end state's behaviour goes on to the reveal.
+					"GachaAnim/_animator:Animator(runtimeAnimatorController=idle 1+gacha_anim 3 >end+end 1 GachaAnimEnd)",
 					"GachaAnim/ScreenTouch:Button(onClick=/GachaAnim>OnScreenTouch)", "GachaAnim/ButtonSkip:Button(onClick=/GachaAnim>OnSkipTouch)" } },
 				// The reveal: a box by rarity (doll boxes, then parts boxes), the prize drawn twice, seven stars.
 				{ "GachaAnimResult", new[] { "CommonLoader:CommonLoader", "GachaAnimResult:GachaAnimResult(_boxes=" + Blanks(6) + ";_separateMaterial=blank;_images=Images/Image0+Images/Image1;_stars="

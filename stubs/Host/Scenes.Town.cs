@@ -11,7 +11,7 @@ namespace Host
 			return new Dictionary<string, string[]>
 			{
 				// The home footer's way to the encyclopedia.
-				{ "common", new[] { "Common/UI/CommonFooter/Buttons/Home/Encyclopedia:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'Encyclopedia')" } },
+				{ "common", new[] { "Common/UI/CommonFooter/Buttons/Home/Encyclopedia:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'Encyclopedia'),OnClickSound" } },
 				{ "town_map", Join("CommonLoader:CommonLoader", "town_map:Town(" + TownArt + ")",
 					Enumerable.Range(1, 10).Select(i => "town_map/Icons/Icon" + i).ToArray(),
 					"town_map/_LeftButton:Button(onClick=/town_map>OnClickLeftButton)", "town_map/_RightButton:Button(onClick=/town_map>OnClickRightButton)",
@@ -34,11 +34,15 @@ namespace Host
 						"_FilterButton:Button(onClick=/town_map/SideStoryGeneralDialog>OnClickQuestFilter)", "NothingText:Text", "progressBG", "progressValue:Text", "progressPer:Image",
 						"ToggleBattle", "ToggleAdventure", "ToggleSideStoryFilterStatus", "_TitleCharacter", "_TitleCharacter/_TitleCharaIcon:Image", "_TitleCharacter/_TitleAttlibIcon:Image",
 						"._TitleCharacter/ImageTitle/TextTitle:Text", "ReturnDollListButton:Button(onClick=/town_map/SideStoryGeneralDialog>ReturnSideStoryButton)"),
-					TownToggles("town_map/SideStoryGeneralDialog", "changetFilter", "ToggleBattle", "ToggleAdventure"),
-					TownToggles("town_map/SideStoryGeneralDialog/RootDialog/Dialog/TextBox/ToggleSideStoryFilterStatus", "/town_map/SideStoryGeneralDialog>changetFilterSideStorys", "Pulse", "Heat", "Blow", "New"),
+					TownToggles("town_map/SideStoryGeneralDialog", "changetFilterSideStorys", "ToggleBattle", "ToggleAdventure"),
+					TownToggles("town_map/SideStoryGeneralDialog/RootDialog/Dialog/TextBox/ToggleSideStoryFilterStatus", "/town_map/SideStoryGeneralDialog>changetFilterCharacter", "Pulse", "Heat", "Blow", "New"),
 					TownList("town_map/EventQuestGeneralDialog", "EventQuestGeneralDialog", "", "_QuestScrollRect/_Events:VerticalLayoutGroup,ContentSizeFitter"),
 					TownLevels("town_map"),
-					"town_map/PastQuestFilterGeneralDialog:PastQuestFilterGeneralDialog", "town_map/PastQuestFilterGeneralDialog/{dialog}") },
+					"town_map/PastQuestFilterGeneralDialog:PastQuestFilterGeneralDialog", "town_map/PastQuestFilterGeneralDialog/{dialog}",
+					// The event widget: a banner an event (its picture, frames, balloon and time left), made from the prefab below it.
+					"town_map/_EventTransition:EventTransitionIcon(EventTransition=/Prefabs/EventTransition)", "Prefabs/EventTransition:Image,Button,EventTrigger",
+					"Prefabs/EventTransition/EventTransitionIcon:Image", "Prefabs/EventTransition/EventTransitionFlame:Image", "Prefabs/EventTransition/EventTransitionFlameToge:Image",
+					"Prefabs/EventTransition/EventTransitionTextFlame:Image", "Prefabs/EventTransition/EventTransitionTextFlame/EventTransitionAnnouncement:Text", "Prefabs/EventTransition/EventIcon:Image") },
 				{ "EventReward", Join("CommonLoader:CommonLoader", "EventReward:EventReward(" + TownArt + ";_infiniteScroll=_RewardOBJ/_ScrollRect/_infiniteScroll;_infiniteScroll2=_ExchangeOBJ/_ScrollRect2/_infiniteScroll2"
 						+ ";_infiniteScroll3=_RakingOBJ/_ScrolRect3/_infiniteScroll3;_ScrollRect=_RewardOBJ/_ScrollRect;_ScrollRect2=_ExchangeOBJ/_ScrollRect2;_ScrolRect3=_RakingOBJ/_ScrolRect3"
 						+ ";_scrollBar=_RewardOBJ/_scrollBar;_scrollBar2=_ExchangeOBJ/_scrollBar2;_scrollBar3=_RakingOBJ/_scrollBar3;_TabNotSelected1=_Tab1/_TabNotSelected1;_TabSelected1=_Tab1/_TabSelected1"
@@ -54,37 +58,38 @@ namespace Host
 					TownRewardIcons("EventReward/_RewardOBJ/_ScrollRect/_infiniteScroll/RectItemBase", 4),
 					"EventReward/_RewardOBJ/_ScrollRect/_infiniteScroll/RectItemBase/_needPtText:Text", "EventReward/_RewardOBJ/_ScrollRect/_infiniteScroll/RectItemBase/_imageGetMask!:Image",
 					"EventReward/_ExchangeOBJ!", "EventReward/_ExchangeOBJ/_ScrollRect2:ScrollRect", "EventReward/_ExchangeOBJ/_scrollBar2", "EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2:InfiniteScroll",
-					"EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase:RewardExchangeListItem(_iconSprites=" + TownBlanks(12) + ";_rewardIcons=" + TownIcons(4) + ")",
+					"EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase:RewardExchangeListItem(_iconSprites=" + TownBlanks(12) + ";_rewardIcons=" + TownIcons(4) + ";_changeCountValue=_ChangeLimitBG/_changeCountValue)",
+					"EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase/_ChangeLimitBG/_changeCountValue:Text",
 					TownRewardIcons("EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase", 4),
 					"EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase/_changeButton:Image,Button", "EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/RectItemBase/_imageGetMask!:Image",
 					"EventReward/_RakingOBJ!", "EventReward/_RakingOBJ/_ScrolRect3:ScrollRect", "EventReward/_RakingOBJ/_scrollBar3", "EventReward/_RakingOBJ/_ScrolRect3/_infiniteScroll3:InfiniteScroll",
 					"EventReward/_RakingOBJ/_ScrolRect3/_infiniteScroll3/RectItemBase:RankingListItem(_dollIconFreams=" + TownBlanks(5) + ";_rankings=" + TownBlanks(4) + ";_rankingNum=" + TownBlanks(10) + ")",
-					TownDialog("EventReward/_ChangeGeneralDialog", "ChangeGeneralDialog", "_rewardIcons=" + TownIcons(4).Replace("Icons/", "RootDialog/Dialog/TextBox/Icons/"), "_ChangePtText:Text", "_ChangeTitleText:Text",
+					TownDialog("EventReward/_ChangeGeneralDialog", "ChangeGeneralDialog", "_rewardIcons=" + TownIcons(4).Replace("Icons/", "RootDialog/Dialog/TextBox/Icons/"), "_ChangePtTextBG/_ChangePtText:Text", "_ChangeTitleText:Text",
 						"_ChangePtTextBG", "_ChangeNoticeText"),
 					TownRewardIcons("EventReward/_ChangeGeneralDialog/RootDialog/Dialog/TextBox", 4),
 					TownDialog("EventReward/_ChangeErrorGeneralDialog", "ChangeErrorGeneralDialog", "", "_ErrorText:Text"),
 					TownQuestDialog("EventReward", "/EventReward"),
 					TownLevels("EventReward")) },
-				{ "Encyclopedia", Join("CommonLoader:CommonLoader", "Encyclopedia:Encyclopedia(_RelationMapDefine=DollRelationMap/RelationMapDefine)",
+				{ "Encyclopedia", Join("CommonLoader:CommonLoader", "Encyclopedia:Encyclopedia(_RelationMapDefine=DollRelationMap/RelationMapDefine;MainCanvasGroup=EncyclopediaMain;MapCanvasGroup=EncyclopediaMap)",
 					// The list of dolls with a rarity button each (its mark shown when chosen), the gacha banners and their page marks.
 					"Encyclopedia/EncyclopediaMain:EncyclopediaMain(SortButtons=" + string.Join("+", Enumerable.Range(1, 5).Select(i => "Rarity/Rarity" + i + "/Selected")) + ";RaritySprites=" + TownBlanks(5)
 						+ ";EventBannerPage=Banners/Page0+Banners/Page1+Banners/Page2;ListDollTemplete=/Prefabs/ListDoll;EventBannerTemplete=/Prefabs/Banner;ListScrollRect=List;ListScrollContent=List/Content"
-						+ ";ListScrollRectCanvasGroup=List;EventScrollContent=Banners/Content)",
+						+ ";ListScrollRectCanvasGroup=List;EventScrollContent=Banners/Content),CanvasGroup",
 					Enumerable.Range(1, 5).SelectMany(i => new[] { "Encyclopedia/EncyclopediaMain/Rarity/Rarity" + i + ":Image,Button(onClick=/Encyclopedia/EncyclopediaMain>OnClickRarityButton'" + i + "')",
 						"Encyclopedia/EncyclopediaMain/Rarity/Rarity" + i + "/Selected" }).ToArray(),
 					"Encyclopedia/EncyclopediaMain/List:ScrollRect,CanvasGroup", "Encyclopedia/EncyclopediaMain/List/Content", "Encyclopedia/EncyclopediaMain/Banners/Content",
 					"Encyclopedia/EncyclopediaMain/Banners/Page0", "Encyclopedia/EncyclopediaMain/Banners/Page1", "Encyclopedia/EncyclopediaMain/Banners/Page2",
 					// A doll's icon: its face, its rest and pressed poses (normal and event), its intro animator (saved off) and its marks.
 					"Prefabs/ListDoll:EncyclopediaListDoll(NoneMove=None/Move2+None/Move3+None/Move4+None/Move5;SelectMove=Event/Move2+Event/Move3+Event/Move4+Event/Move5;NoneCharaIcon=None/CharaIcon"
-						+ ";SelectCharaIcon=Event/CharaIcon;NoneIcon=None;EventIcon=Event;NoneController=blank;SelectController=blank;FrameAnimationSpeed=2;DotAnimationSpeed=3),Image,Button,OnClickSound",
+						+ ";SelectCharaIcon=Event/CharaIcon;NoneIcon=None;EventIcon=Event;NoneController=intro 0.5 SetAnimationEnd@0.5;SelectController=intro 0.5 SetAnimationEnd@0.5;FrameAnimationSpeed=2;DotAnimationSpeed=3),Image,Button,OnClickSound",
 					"Prefabs/ListDoll/None/Move2", "Prefabs/ListDoll/None/Move3", "Prefabs/ListDoll/None/Move4", "Prefabs/ListDoll/None/Move5!", "Prefabs/ListDoll/None/CharaIcon",
 					"Prefabs/ListDoll/Event!", "Prefabs/ListDoll/Event/Move2", "Prefabs/ListDoll/Event/Move3", "Prefabs/ListDoll/Event/Move4", "Prefabs/ListDoll/Event/Move5!", "Prefabs/ListDoll/Event/CharaIcon",
 					"Prefabs/ListDoll/ButtonAnimator!:Animator,EncyclopediaListDollAnimation", "Prefabs/ListDoll/NewIcon!", "Prefabs/ListDoll/UsedIcon!",
 					"Prefabs/Banner:EncyclopediaBanner,Image,Button(onClick=/Prefabs/Banner>OnClickEventBanner)", "Prefabs/Banner/BannerImage:Image",
 					"Prefabs/Banner/GotoGachaButton:Button(onClick=/Prefabs/Banner>OnClickGotoGacha)",
 					// The relation map: its dolls' icons, lines and pages, the chosen doll's profile and art, and its buttons.
-					"Encyclopedia/EncyclopediaMap:EncyclopediaMap(MapDollTemplete=/Prefabs/MapDoll;MapRelationTemplete=/Prefabs/MapRelation;RaritySprites=" + TownBlanks(5)
-						+ ";MapRelationPages=" + string.Join("+", Enumerable.Range(1, 3).Select(i => "Pages/Page" + i)) + ";MapRelationSelectPages=" + string.Join("+", Enumerable.Range(1, 3).Select(i => "Pages/Page" + i + "/Selected")) + ")",
+					"Encyclopedia/EncyclopediaMap!:EncyclopediaMap(MapDollTemplete=/Prefabs/MapDoll;MapRelationTemplete=/Prefabs/MapRelation;RaritySprites=" + TownBlanks(5)
+						+ ";MapRelationPages=" + string.Join("+", Enumerable.Range(1, 3).Select(i => "Pages/Page" + i)) + ";MapRelationSelectPages=" + string.Join("+", Enumerable.Range(1, 3).Select(i => "Pages/Page" + i + "/Selected")) + "),CanvasGroup",
 					Enumerable.Range(1, 3).SelectMany(i => new[] { "Encyclopedia/EncyclopediaMap/Pages/Page" + i + "!:Button(onClick=/Encyclopedia/EncyclopediaMap>OnClickPageButton'" + i + "')",
 						"Encyclopedia/EncyclopediaMap/Pages/Page" + i + "/Selected" }).ToArray(),
 					"Encyclopedia/EncyclopediaMap/_DollModelController:DollModelControl", "Encyclopedia/EncyclopediaSoundManager:EncyclopediaSoundManager",
@@ -168,7 +173,7 @@ namespace Host
 				"_RewardScrollRect/_Rewards:HorizontalLayoutGroup,ContentSizeFitter", "_APValue:Text", "_Title:Text", "_TeamEnemyPowerValue:Text", "_NoEnemyData", "_ProgressBG",
 				"_ProgressBG/_ProgressValue:Text", "_ProgressBG/_ProgressPer:Image", "_OKButtonText:Text", "_RewardTitle:Text", "_ShowLevel", "_ShowLevel/_TextShowLevel:Text",
 				"_ButtonLevelSelect:Button(onClick=" + town + ">OnClickLevelSelect)", "_ButtonLevelSelect/_TextLevelSelect:Text", "_ButtonEventPage:Button(onClick=" + town + ">OnClickButtonEventPage)",
-				"_RewardWebView:Button(onClick=/" + d + ">OnClickRewardWebView)");
+				"_RewardWebView:Button(onClick=/" + d + ">OnClickRewardWebView),OnClickSound");
 		}
 
 		/// <summary>Blank placeholders for an inspector's array of art.</summary>

@@ -13,8 +13,8 @@ namespace Host
 	{
 		const string DialogTree = "RootDialog/BackGround/ImageBlackBack:Image|RootDialog/BackGround/ImageClearBack:Image|RootDialog/Dialog/TextBox/ImageTitle:Image"
 			+ "|RootDialog/Dialog/TextBox/ImageTitle/TextTitle:Text|RootDialog/Dialog/TextBox/TextScrollView:ScrollRect|RootDialog/Dialog/TextBox/TextScrollView/ScrollbarVertical|RootDialog/Dialog/TextBox/TextScrollView/Viewport/Text:Text"
-			+ "|RootDialog/Dialog/ButtonClose:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text"
-			+ "|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text|RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button|RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text";
+			+ "|RootDialog/Dialog/ButtonClose:Button,OnClickSound|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button,OnClickSound|RootDialog/Dialog/ButtonBox/YesNo/ButtonYes/Text:Text"
+			+ "|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button,OnClickSound|RootDialog/Dialog/ButtonBox/YesNo/ButtonNo/Text:Text|RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button,OnClickSound|RootDialog/Dialog/ButtonBox/Ok/ButtonOk/Text:Text";
 
 		/// <summary>
 		/// Each scene's objects: "path[:Script,Script(field=value;…)]". A path may hold "{dialog}", the tree every dialog looks up.
@@ -38,21 +38,21 @@ namespace Host
 					"Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/rank/gauge/light/frame/Num:Text", "Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText/Ap:Text",
 					"Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApText/Recover:Text", "Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/UserName:Text",
 					"Common/UI/CommonHeader/Center/Infos/BackGround/UserStatus/ApGaugeBg/ApGauge:Image", "Common/UI/CommonHeader/Center/Infos/BackGround/SceneTitle:Text",
-					"Common/UI/CommonHeader/BackButton:Button,OnClickSceneChange", "Common/UI/CommonHeader/HomeButton:Button",
+					"Common/UI/CommonHeader/BackButton:Button,OnClickSceneChange,OnClickSound", "Common/UI/CommonHeader/HomeButton:Button,OnClickSound",
 					"Common/UI/CommonFooter/Buttons/home_ef",
 					// The footer's button groups, one shown per screen (home, town, shop); each button changes to its screen.
-					"Common/UI/CommonFooter/Buttons/Home/Town:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'town_map')",
-					"Common/UI/CommonFooter/Buttons/Home/Shop:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'ShopTop')",
-					"Common/UI/CommonFooter/Buttons/Town/Home:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'RootMenu')",
-					"Common/UI/CommonFooter/Buttons/Town/Shop:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'ShopTop')",
-					"Common/UI/CommonFooter/Buttons/Shop/Home:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'RootMenu')",
-					"Common/UI/CommonFooter/Buttons/Shop/Town:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'town_map')",
+					"Common/UI/CommonFooter/Buttons/Home/Town:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'town_map'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Home/Shop:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'ShopTop'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Town/Home:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'RootMenu'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Town/Shop:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'ShopTop'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Shop/Home:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'RootMenu'),OnClickSound",
+					"Common/UI/CommonFooter/Buttons/Shop/Town:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'town_map'),OnClickSound",
 					"Common/UI/HelpWindow:HelpWindow", "Common/UI/GeneralDialog:GeneralDialog", "Common/UI/GeneralDialog/{dialog}",
 					"Common/SystemDialog:SystemDialog", "Common/SystemDialog/{dialog}", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/Retry",
 					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/AppUpdate", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/Maintenance",
 					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/LoginInvalidId", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/UnknownError",
 					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/Warning", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/BanUser",
-					"Common/SoundManager:SoundManager", "Common/SoundManager/BGMChannelPrimary:BGMChannel", "Common/SoundManager/BGMChannelSecondary:BGMChannel",
+					"Common/SoundManager:SoundManager(InitLoadSE=blank se001+blank se002)", "Common/SoundManager/BGMChannelPrimary:BGMChannel", "Common/SoundManager/BGMChannelSecondary:BGMChannel",
 					"Common/SoundManager/SEChannel:SEChannel", "Common/SoundManager/VOICEChannel:VOICEChannel",
 					"Common/LoadAssetBundleManager:LoadAssetBundleManager", "Common/CacheManager:CacheManager", "Common/CommonManager:CommonManager", "Common/PurchaseManager:PurchaseManager",
 					"Common/UI/CommonOption:OptionManager",
@@ -66,15 +66,15 @@ namespace Host
 					"Common/UI/DialogPayStone:PayStoneDialog", "Common/UI/DialogPayStone/{dialog}",
 					"Common/UI/DialogPossesionOver:PossesionOverDialog", "Common/UI/DialogPossesionOver/{dialog}",
 					"Common/UI/DialogPossesionOver/RootDialog/Dialog/ButtonBox/CharaOver", "Common/UI/DialogPossesionOver/RootDialog/Dialog/ButtonBox/PartsOver",
-					"EventSystem:EventSystem" } },
+					"Common/EventSystem:EventSystem" } },
 				{ "Boot", new[] { "CommonLoader:CommonLoader", "Boot:Boot", "Boot/RootUI/Gauge/ExpGaugeBg/ExpGauge:Image", "Boot/RootUI/Gauge/ExpGaugeBg/GaugeText:Text",
 					"Boot/RootUI/TermForUseDialog:GeneralDialog", "Boot/RootUI/TermForUseDialog/{dialog}",
 					"Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes:Button(onClick=/Boot>OnTermForUseButton)",
 					"Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonNo:Button(onClick=/Boot>OnTermForUseOpen)",
-					"Boot/RootUI/NameRegisterDialog:NameRegisterDialog", "Boot/RootUI/NameRegisterDialog/{dialog}",
+					"Boot/RootUI/NameRegisterDialog:NameRegisterDialog(_nameText=RootDialog/Dialog/TextBox/_nameText)", "Boot/RootUI/NameRegisterDialog/{dialog}",
 					"Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button(onClick=/Boot/RootUI/NameRegisterDialog>OnClick_ButtonOk)",
-					"Boot/RootUI/NameRegisterDialog/_nameText:InputField(m_TextComponent=Text;onValueChanged=/Boot/RootUI/NameRegisterDialog>OnTextChanged)",
-					"Boot/RootUI/NameRegisterDialog/_nameText/Text:Text(font=blank)" } },
+					"Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText:InputField(m_TextComponent=Text;onValueChanged=/Boot/RootUI/NameRegisterDialog>OnTextChanged)",
+					"Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText/Text:Text(font=blank)" } },
 			};
 		}
 
@@ -161,7 +161,7 @@ namespace Host
 		}
 
 		/// <summary>Serialised values "field=value;…": an enum member, a number or a string (numbers joined by "+" for an array, "x y z" for a vector), or for a reference the path of the scene's object below the script,
-		/// for an array of references the paths joined by "+"; an engine component's property (a canvas's worldCamera) is set the same way.</summary>
+		/// for an array of references the paths joined by "+", for an animator controller its states (see Controller); an engine component's property (a canvas's worldCamera) is set the same way.</summary>
 		static void SetValues(Component script, string values)
 		{
 			foreach (var value in values.Split(';'))
@@ -192,7 +192,7 @@ namespace Host
 				{
 					var paths = v.Split('+');
 					var array = Array.CreateInstance(element, paths.Length);
-					for (int i = 0; i < paths.Length; i++) array.SetValue(paths[i] == "blank" ? Blank(element) : Referenced(Path(script, paths[i]), element), i);
+					for (int i = 0; i < paths.Length; i++) array.SetValue(paths[i].StartsWith("blank") ? Blank(element, paths[i].Length > 5 ? paths[i].Substring(6) : "blank") : Referenced(Path(script, paths[i]), element), i);
 					set = type.IsArray ? array : Activator.CreateInstance(type, array);
 				}
 				else if (type.IsArray || type == typeof(Vector3))
@@ -206,7 +206,7 @@ namespace Host
 				else
 				{
 					var target = typeof(UnityEngine.Object).IsAssignableFrom(type) && v != "blank" ? Path(script, v) : null;
-					set = v == "blank" ? Blank(type) : target != null ? Referenced(target, type) : typeof(ScriptableObject).IsAssignableFrom(type) ? Resources.Load(v, type) : type.IsEnum ? Enum.Parse(type, v) : Convert.ChangeType(v, type);
+					set = v == "blank" ? Blank(type) : type == typeof(RuntimeAnimatorController) ? Controller(v) : target != null ? Referenced(target, type) : typeof(ScriptableObject).IsAssignableFrom(type) ? Resources.Load(v, type) : type.IsEnum ? Enum.Parse(type, v) : Convert.ChangeType(v, type);
 				}
 				if (f != null) f.SetValue(script, set); else p.SetValue(script, set);
 			}
@@ -248,13 +248,30 @@ namespace Host
 			return path.Substring(1).Split('/')[0] != root.name ? null : rest.Length == 0 ? root : root.Find(rest);
 		}
 
-		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material), or a setting that holds only such art.</summary>
-		static object Blank(Type type)
+		/// <summary>"blank": a blank placeholder for art the project does not hold (a sprite, font, texture, material, sound; "blank se001" one named se001), or a setting that holds only such art.</summary>
+		static object Blank(Type type, string name = "blank")
 		{
-			if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Placeholder.Make(type, "blank") ?? Activator.CreateInstance(type, true);
+			if (typeof(UnityEngine.Object).IsAssignableFrom(type)) return Placeholder.Make(type, name) ?? Activator.CreateInstance(type, true);
 			var o = Activator.CreateInstance(type, true);
 			foreach (var f in type.GetFields().Where(f => typeof(UnityEngine.Object).IsAssignableFrom(f.FieldType))) f.SetValue(o, Blank(f.FieldType));
 			return o;
+		}
+
+		/// <summary>An animator's controller as its asset holds it: its states joined by "+", the default first, each "name length" followed by its clip's events "Function@time",
+		/// its behaviours (by script name) and "&gt;next" for the state it moves on to once played.</summary>
+		static RuntimeAnimatorController Controller(string states)
+		{
+			var controller = new RuntimeAnimatorController();
+			foreach (var words in states.Split('+').Select(s => s.Split(' ')))
+			{
+				var state = new RuntimeAnimatorController.State { clip = new AnimationClip { name = words[0], length = float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) } };
+				foreach (var w in words.Skip(2))
+					if (w.StartsWith(">")) state.next = w.Substring(1);
+					else if (!w.Contains('@')) state.behaviours.Add((StateMachineBehaviour)ScriptableObject.CreateInstance(game.GetType(w)));
+				state.clip.events = words.Where(w => w.Contains('@')).Select(w => new AnimationEvent { functionName = w.Split('@')[0], time = float.Parse(w.Split('@')[1], System.Globalization.CultureInfo.InvariantCulture) }).ToArray();
+				controller.states.Add(state);
+			}
+			return controller;
 		}
 
 		static object Referenced(Transform target, Type type)

@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator and legacy Animation: they hold the state played, its parameters and the time spent in it; no curve is evaluated and no transition runs by itself.
+// Stand-in for Unity's Animator and legacy Animation: they hold the state played, its parameters and the time spent in it, and raise the clip events and state behaviours a controller declares; no curve is evaluated.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -8,13 +8,28 @@ namespace UnityEngine
 	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
 	public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
 
-	public class RuntimeAnimatorController : Object { }
+	/// <summary>
+	/// A controller. Controller assets are not shipped, so the scene content declares what one holds: its states, the first the default, each with its clip
+	/// (named as the state), the behaviours on it and the state an exit-time transition leads to once its clip has played.
+	/// </summary>
+	public class RuntimeAnimatorController : Object
+	{
+		public class State { public AnimationClip clip; public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>(); public string next; }
+		public readonly List<State> states = new List<State>();
+	}
+
+	public class AnimationEvent
+	{
+		public string functionName { get; set; }
+		public float time { get; set; }
+	}
 
 	public class AnimationClip : Object
 	{
 		/// <summary>Settable here, since clip data is not shipped.</summary>
 		public float length { get; set; } = 1f;
 		public WrapMode wrapMode { get; set; }
+		public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
 	}
 
 	public struct AnimatorStateInfo
@@ -38,23 +53,29 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// The state is what Play or CrossFade last named (per layer); its time runs each frame while the component is enabled and active,
-	/// by Time.deltaTime (or unscaled time) times speed. The controller's clips are not shipped, so every state lasts DefaultStateLength seconds.
-	/// Parameters are stored and read back. Deactivating the object restarts the state and clears the parameters, as in Unity.
+	/// The state is what Play or CrossFade last named (per layer), else the controller's default; its time runs each frame while the component is enabled and active,
+	/// by Time.deltaTime (or unscaled time) times speed. A state the controller declares lasts its clip's length, sends each of the clip's events to the object
+	/// as its time passes, calls its behaviours' OnStateEnter when entered and moves on to its next state at the end; any other state lasts DefaultStateLength seconds.
+	/// Parameters are stored and read back. Deactivating the object restarts the state (a declared controller from its default) and clears the parameters, as in Unity.
 	/// </summary>
 	public class Animator : Behaviour
 	{
 		/// <summary>How long a state lasts, in seconds, since the controller's clips are not here.</summary>
 		public static float DefaultStateLength = 1f;
 
-		class Layer { public string state; public float time; }
+		class Layer { public string state; public float time; public bool entered; }
 		Dictionary<int, Layer> layers = new Dictionary<int, Layer>();
 		Dictionary<string, object> parameters = new Dictionary<string, object>();
 		bool stopped;
 
 		public float speed { get; set; } = 1f;
 		public AnimatorUpdateMode updateMode { get; set; }
-		public RuntimeAnimatorController runtimeAnimatorController { get; set; }
+		RuntimeAnimatorController controller;
+		/// <summary>A new controller starts again from its default state.</summary>
+		public RuntimeAnimatorController runtimeAnimatorController { get { return controller; } set { if (controller != value) layers.Clear(); controller = value; } }
+
+		RuntimeAnimatorController.State Declared(string state) { return controller == null ? null : controller.states.FirstOrDefault(s => s.clip.name == state); }
+		float Length(string state) { var s = Declared(state); return s != null ? s.clip.length : DefaultStateLength; }
 
 		Layer GetLayer(int index)
 		{
@@ -70,8 +91,8 @@ namespace UnityEngine
 			if (stateName == null) return;
 			var l = GetLayer(layer);
 			string shortName = stateName.Substring(stateName.LastIndexOf('.') + 1);
-			if (float.IsNegativeInfinity(normalizedTime)) { if (l.state != shortName) l.time = 0f; }
-			else l.time = normalizedTime * DefaultStateLength;
+			if (float.IsNegativeInfinity(normalizedTime)) { if (l.state != shortName) { l.time = 0f; l.entered = false; } }
+			else { l.time = normalizedTime * Length(shortName); l.entered = false; }
 			l.state = shortName;
 			stopped = false;
 		}
@@ -79,7 +100,7 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			var l = GetLayer(layer);
-			if (!float.IsNegativeInfinity(normalizedTime)) l.time = normalizedTime * DefaultStateLength;
+			if (!float.IsNegativeInfinity(normalizedTime)) l.time = normalizedTime * Length(l.state);
 			stopped = false;
 		}
 		public void CrossFade(string stateName, float transitionDuration) { CrossFade(stateName, transitionDuration, -1, float.NegativeInfinity); }
@@ -93,7 +114,7 @@ namespace UnityEngine
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
 			var l = GetLayer(layerIndex);
-			return new AnimatorStateInfo { stateName = l.state, time = l.time, stateLength = DefaultStateLength };
+			return new AnimatorStateInfo { stateName = l.state, time = l.time, stateLength = Length(l.state) };
 		}
 
 		T GetParam<T>(string name) { return parameters.TryGetValue(name, out var v) && v is T t ? t : default(T); }
@@ -107,20 +128,36 @@ namespace UnityEngine
 		{
 			if (stopped) return;
 			float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
-			foreach (var l in layers.Values) if (l.state != null) l.time += dt;
+			if (controller != null && controller.states.Count > 0 && GetLayer(0).state == null) GetLayer(0).state = controller.states[0].clip.name;
+			foreach (var p in layers.ToList())
+			{
+				var l = p.Value;
+				if (l.state == null) continue;
+				var s = Declared(l.state);
+				if (!l.entered)
+				{
+					l.entered = true;
+					if (s != null) foreach (var b in s.behaviours) b.OnStateEnter(this, GetCurrentAnimatorStateInfo(p.Key), p.Key);
+				}
+				float from = l.time;
+				l.time += dt;
+				if (s == null) continue;
+				foreach (var e in s.clip.events) if (from <= e.time && e.time < l.time) gameObject.SendMessage(e.functionName);
+				if (s.next != null && l.time >= s.clip.length) { l.state = s.next; l.time -= s.clip.length; l.entered = false; }
+			}
 		}
 
 		internal override void OnDisabled()
 		{
 			if (gameObject.activeInHierarchy) return;
-			foreach (var l in layers.Values) l.time = 0f;
+			foreach (var l in layers.Values) { l.time = 0f; l.entered = false; if (controller != null && controller.states.Count > 0) l.state = null; }
 			parameters.Clear();
 		}
 
 		internal override Component CloneComponent()
 		{
 			var c = (Animator)base.CloneComponent();
-			c.layers = layers.ToDictionary(p => p.Key, p => new Layer { state = p.Value.state, time = p.Value.time });
+			c.layers = layers.ToDictionary(p => p.Key, p => new Layer { state = p.Value.state, time = p.Value.time, entered = p.Value.entered });
 			c.parameters = new Dictionary<string, object>(parameters);
 			return c;
 		}

@@ -287,7 +287,8 @@ namespace Game.Tests
 			var after = ServerDolls().First(d => d.id == 3);
 			Assert.Equal((1, 114), (after.limit_over_count, after.speed));
 
-			Tap("DollCompositionAnim/Anim/Skip");
+			// Its clips' events play it through (a tick a material, the whiteout, the end) to the result, and the slide of the count to the level up.
+			RunUntil(() => GameObject.Find("DollCompositionAnim/Anim/_LevelUp") != null);
 			Assert.Equal("1", GameObject.Find("DollCompositionAnim/Anim/_DollCompositionPreview/_limitOverAfterCount").GetComponent<Text>().text);
 			Tap("DollCompositionAnim/Anim/_Buttons/DollList");
 			RunUntil(() => SceneManager.GetActiveScene().name == "DollList");
@@ -304,8 +305,10 @@ namespace Game.Tests
 			Assert.Equal("4550", TextAt(team + "Total/TeamPower").text); // 1520 + 1450 + 1580
 
 			// Tapping a member takes it out; tapping a doll of the list puts it in the first empty place.
+			Assert.Equal("総合1450", TextAt(team + "TeamMember2/_paramTextBase/_paramText").text);
 			Click(GameObject.Find(team + "TeamMember2").transform);
 			Assert.Equal("3100", TextAt(team + "Total/TeamPower").text);
+			Assert.Null(GameObject.Find(team + "TeamMember2/_paramTextBase/_paramText"));
 			var nodes = Nodes<ScrollNodeDoll>(Find<DollListView>()).ToDictionary(n => n.DollData.id);
 			Click(nodes[5].transform);
 			Click(nodes[1].transform); // already in: no change

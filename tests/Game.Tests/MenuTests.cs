@@ -485,14 +485,13 @@ namespace Game.Tests
 			}
 			RunUntil(() => ModelManager.UserDataModel.doll_params.Length == dolls + 10);
 
-			// The crane shows the doll stage the server's junk level picks (stone crane, doll props); two taps go on to the reveal.
+			// The crane shows the doll stage the server's junk level picks (stone crane, doll props); one tap plays it, and its end goes on to the reveal.
 			var anim = UnityEngine.Object.FindObjectOfType<GachaAnim>();
 			Frames(2);
 			Assert.Same(((Sprite[])GetField<object>(anim, "_gachaStageBgs"))[data.playGachaReponse.junk], ((Image)GetField<object>(anim, "_imageGachaStageFront")).sprite);
 			Assert.Same(((Sprite[])GetField<object>(anim, "_craneImages"))[1], ((Image)GetField<object>(anim, "ImageCraneBody")).sprite);
 			Assert.True(((GameObject[])GetField<object>(anim, "_dollItems"))[0].activeSelf);
 			Assert.False(((GameObject[])GetField<object>(anim, "_partsItems"))[0].activeSelf);
-			Press("GachaAnim/ScreenTouch");
 			Press("GachaAnim/ScreenTouch");
 			RunUntil(() => SceneManager.GetActiveScene().name == "GachaAnimResult");
 

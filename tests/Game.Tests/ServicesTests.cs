@@ -195,9 +195,9 @@ namespace Game.Tests
 			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => guid = r.guid));
 			RunUntil(() => guid != null && !SceneChangeManager.SceneChanging);
 			var manager = SceneChangeManager.Instance;
-			// The scene's event system.
-			var eventSystem = MakeComponent<EventSystem>("EventSystem");
-			EventSystem.current = eventSystem;
+			// The common scene's event system.
+			var eventSystem = GameObject.Find("Common/EventSystem").GetComponent<EventSystem>();
+			RunUntil(() => eventSystem.enabled);
 			var listener = MakeComponent<ChangeListener>("Listener");
 			SceneManager.History.Clear();
 
@@ -224,6 +224,7 @@ namespace Game.Tests
 			Assert.False(SceneChangeManager.SceneChanging);
 			Assert.Equal(new[] { "empty", SceneChangeManager.TITLE_SCENE }, SceneManager.History);
 			Assert.Single(UnityEngine.Object.FindObjectsOfType<SceneChangeManager>());
+			Assert.Same(eventSystem, EventSystem.current); // kept, as the common scene's other objects
 			Assert.Null(GameObject.Find("CommonLoader"));
 
 			// A switch with a loading wait keeps the view up until the new scene ends it.

@@ -260,8 +260,8 @@ namespace Game.Tests
 				StartUntilScene("Boot");
 				RunUntil(() => Host.Player.Find("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes") != null);
 				Tap("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
-				RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/_nameText") != null);
-				Assert.True(Host.Player.Type("Boot/RootUI/NameRegisterDialog/_nameText", "ミナ"));
+				RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText") != null);
+				Assert.True(Host.Player.Type("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText", "ミナ"));
 				Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
 				ReadTutorialStory("ようこそ、ミナさん。今日からあなたが工房の主です。", "まずはホームから、工房の中を見てみましょう。", "RootMenu");
 

@@ -175,20 +175,22 @@ namespace Game.Tests
 			var reward = UnityEngine.Object.FindObjectOfType<EventReward>();
 			Tap("EventReward/_Tab2");
 			Assert.Equal("300pt", Text("_textColumnValue"));
-			var stones = Rows("_infiniteScroll2")[0];
-			Assert.Equal("残り2回", stones.Find("_changeCountValue").GetComponent<Text>().text);
-			Click(stones.Find("_changeButton").gameObject);
+			Assert.Equal("残り2回", Text("_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/0/_ChangeLimitBG/_changeCountValue"));
+			Assert.Null(Text("_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/1/_ChangeLimitBG/_changeCountValue")); // no limit, no count
+			Tap("EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/0/_changeButton");
 			var change = reward.GetChangeGeneralDialog();
 			RunUntil(() => change.IsOpen);
 			Assert.Equal("ポイントと報酬を交換しますか？", Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangeTitleText"));
-			Assert.Equal("      300pt　 →　       200pt", Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangePtText"));
+			Assert.Equal("      300pt　 →　       200pt", Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangePtTextBG/_ChangePtText"));
 
+			// The result shows what was received, its points no more (they are counted already).
 			served = Server.Served.Count;
-			Click(change.transform.Find("RootDialog/Dialog/ButtonBox/YesNo/ButtonYes").gameObject);
+			Tap("EventReward/_ChangeGeneralDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangeTitleText") == "ポイントと交換しました。");
 			Assert.Equal("change-eventpoint", Server.Served.Skip(served).Single());
+			Assert.Null(Text("_ChangeGeneralDialog/RootDialog/Dialog/TextBox/_ChangePtTextBG/_ChangePtText"));
 			Assert.Equal("200pt", Text("_textColumnValue"));
-			Assert.Equal("残り1回", Rows("_infiniteScroll2")[0].Find("_changeCountValue").GetComponent<Text>().text);
+			Assert.Equal("残り1回", Text("_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/0/_ChangeLimitBG/_changeCountValue"));
 			AssertNoFaultsHere();
 		}
 
@@ -249,22 +251,25 @@ namespace Game.Tests
 			// A first run, as the host's example starts, to home with its assistant's talk (the map reads the talk lists as it is built); then the footer's way in.
 			StartUntilScene("Boot");
 			RunUntil(() => Host.Player.Find("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes") != null);
+			Assert.False(Host.Player.Type("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText", "ミナ")); // not while the terms are up
 			Host.Player.Tap("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
-			RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/_nameText") != null);
-			Host.Player.Type("Boot/RootUI/NameRegisterDialog/_nameText", "ミナ");
+			RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText") != null);
+			Host.Player.Type("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText", "ミナ");
 			Host.Player.Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
 			RunUntil(() => DramaSystem.Instance != null && DramaSystem.GetScriptOrdersIndexList() != null, 5000);
 			Assert.True(Host.Player.Tap("Common/UI/CommonFooter/Buttons/Home/Encyclopedia"));
+			Assert.Contains(UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip.name == "se001"); // the tap's sound
 			Encyclopedia book = null;
 			RunUntil(() => (book = UnityEngine.Object.FindObjectOfType<Encyclopedia>()) != null && book.CurrentState == Encyclopedia.DisplayStates.Main);
-			var map = UnityEngine.Object.FindObjectOfType<EncyclopediaMap>();
+			var map = book.transform.Find("EncyclopediaMap").GetComponent<EncyclopediaMap>();
 			Func<string, GameObject> part = name => map.transform.Find(name).gameObject;
 			Action<string> tap = path => { WaitOutTheTownsTapGuard(); Assert.True(Host.Player.Tap("Encyclopedia/EncyclopediaMain/" + path)); };
+			Assert.False(map.gameObject.activeSelf); // the list alone
 
 			// クララ, owned: her map, centred on her, with the profile of her definition. The icons' intro plays as they come in;
-			// choosing the rarity shown ends it, and the icon takes taps.
-			EngineLoop.RunFrames(30);
-			tap("Rarity/Rarity1");
+			// its clip's end lets the icon take taps, and the first opens her map.
+			var klara = UnityEngine.Object.FindObjectOfType<EncyclopediaMain>().EncyclopediaListDoll.Single(d => d.DollData.doll_id == 1003);
+			RunUntil(() => !GetField<Animator>(klara, "ButtonAnimator").gameObject.activeSelf);
 			tap("List/Content/1003");
 			RunUntil(() => book.CurrentState == Encyclopedia.DisplayStates.RelationMap && map.DollMapGroup.gameObject.activeSelf);
 			Assert.Equal("クララ", part("CharaNameText").GetComponent<Text>().text);
@@ -277,12 +282,60 @@ namespace Game.Tests
 			WaitOutTheTownsTapGuard();
 			Host.Player.Tap("Common/UI/CommonHeader/BackButton");
 			Assert.Equal(Encyclopedia.DisplayStates.Main, book.CurrentState);
+			Assert.False(map.gameObject.activeSelf);
+			Assert.True(Host.Player.Find("Encyclopedia/EncyclopediaMain/List") != null);
 			EngineLoop.RunFrames(30); // the list comes back in one by one; the rarity is changed after that
 			tap("Rarity/Rarity4");
 			tap("List/Content/1004");
 			RunUntil(() => book.CurrentState == Encyclopedia.DisplayStates.RelationMap && part("CharaNameText").GetComponent<Text>().text == "紅蓮ドロシー");
 			Assert.Equal(new Color(0.4f, 0.4f, 0.4f, 1f), part("CharaImage").GetComponent<Image>().color);
 			Assert.True(part("ZoomViewFalse").activeSelf && part("ModelViewFalse").activeSelf);
+			AssertNoFaultsHere();
+		}
+
+		[Fact]
+		public void TheSideStoriesAreFilteredByTheDollsTypeAndADollsQuestsByKind()
+		{
+			GoHome();
+			var town = OpenTown();
+			var side = town._SideStoryQuestGeneralDialog;
+			string box = "town_map/SideStoryGeneralDialog/RootDialog/Dialog/TextBox/";
+			Func<string[]> dolls = () => side._CharaGridQuests.GetComponentsInChildren<SideStoryQuestItem>().Select(r => r.quest_text.text).ToArray();
+			Func<string[]> quests = () => side._OldQuests.GetComponentsInChildren<OldQuestItem>().Select(r => r.quest_text.text).ToArray();
+			Action<string> tap = path => { Tap(box + path); EngineLoop.Frame(); };
+
+			// The dolls with side stories, by type: ベル's is a Pulse doll's.
+			Tap("town_map/Icons/Icon5/TownItem(Clone)");
+			RunUntil(() => side.IsOpen && dolls().Length == 1);
+			Assert.Equal(new[] { "ベルの休日" }, dolls());
+			tap("ToggleSideStoryFilterStatus/Pulse");
+			Assert.Empty(dolls());
+			tap("ToggleSideStoryFilterStatus/Pulse");
+			Assert.Equal(new[] { "ベルの休日" }, dolls());
+
+			// Her quests, by kind: one battle.
+			tap("_SideStoryCharaScrollRect/_CharaGridQuests/SideStoryQuestItem(Clone)/Button");
+			Assert.Equal(new[] { "第1章 バトル1" }, quests());
+			tap("ToggleBattle");
+			Assert.Empty(quests());
+			tap("ToggleBattle");
+			Assert.Equal(new[] { "第1章 バトル1" }, quests());
+			AssertNoFaultsHere();
+		}
+
+		[Fact]
+		public void TheTownsEventWidgetShowsItsBannerMovingAndATapOpensTheEvent()
+		{
+			GoHome();
+			OpenTown();
+			string banner = "town_map/_EventTransition/EventTransition(Clone)";
+			RunUntil(() => Host.Player.Find(banner) != null);
+			var moving = new HashSet<float>();
+			for (int i = 0; i < 30; i++) { EngineLoop.Frame(); moving.Add(Host.Player.Find(banner).transform.localPosition.y); }
+			Assert.True(moving.Count > 1); // it bobs up and down
+
+			Tap(banner);
+			RunUntil(() => SceneManager.GetActiveScene().name == "EventReward" && Text("_titleValue") == "お祭りレース");
 			AssertNoFaultsHere();
 		}
 
