@@ -132,7 +132,7 @@ public class DollMaintenanceMenu : UIBase
             // high-speed button, HP bar and timer restored here.
             if (GlobalGameData.gData.m_gmdata.l_RepairList[i].i_RepairStatus == 3)
             {
-                SO_DollBoardParams DollData = GlobalGameData.SearchBaseDollParam(GlobalGameData.gData.m_gmdata.l_RepairList[i].i_DollID);
+                SO_DollBoardParams DollData = GlobalGameData.gData.m_gmdata.l_DollList[i];
 
                 //ドール表示
                 {

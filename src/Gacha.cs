@@ -281,8 +281,6 @@ public class Gacha : MonoBehaviour
             case Defs.PayType.MATERIAL02: return Defs.NAME_MATERIAL02;
             case Defs.PayType.MATERIAL03: return Defs.NAME_MATERIAL03;
             case Defs.PayType.MATERIAL04: return Defs.NAME_MATERIAL04;
-            case Defs.PayType.MONEY: return "ガールズ";
-            case Defs.PayType.TICKET: return "ギフト券";
             case Defs.PayType.REALMONEY:
             case Defs.PayType.STONE: return Defs.NAME_STONE;
         }

@@ -117,8 +117,9 @@ public class PanelCtrl00 : MonoBehaviour , IDragHandler, IBeginDragHandler, IEnd
 		bool end = false;
 		if (nIvStatus == 0)
 		{
-			// Snaps to the end values and stops once the angle reaches xRotEd.
-			if (x >= xRotEd)
+			// Snaps to the end values and stops after the first step whose angle is below xRotEd,
+			// so in the usual case this runs on the first tick.
+			if (x < xRotEd)
 			{
 				transform.localScale = new Vector3(sCalEd, sCalEd, sCalEd);
 				transform.localEulerAngles = new Vector3(xRotEd, 0f, 0f);
@@ -129,7 +130,7 @@ public class PanelCtrl00 : MonoBehaviour , IDragHandler, IBeginDragHandler, IEnd
 		}
 		else
 		{
-			if (x <= xRotSt)
+			if (x > xRotSt)
 			{
 				transform.localScale = new Vector3(sCalSt, sCalSt, sCalSt);
 				transform.localEulerAngles = new Vector3(xRotSt, 0.0f, 0.0f);
