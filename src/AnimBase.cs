@@ -950,19 +950,16 @@ public class AnimBase : MonoBehaviour
     {
         EyeLaugh();
         LipLaughLoop();
-        DoEyeBlink();
     }
     public void TalkLaughSlowBlink()
     {
         EyeLaugh();
         LipLaughLoopSlow();
-        DoEyeBlink();
     }
     public void TalkLaughFastBlink()
     {
         EyeLaugh();
         LipLaughLoopFast();
-        DoEyeBlink();
     }
 
     public void TalkShy()
