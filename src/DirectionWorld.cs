@@ -383,7 +383,7 @@ public class DirectionWorld : IngameSingletonBase<DirectionWorld>
     if (PsychicParam.baseParam.EffectSettings[0].Target == IngameDefs.PsychicTarget.Enemy ||
         PsychicParam.baseParam.EffectSettings[0].Target == IngameDefs.PsychicTarget.EnemyTeam)
     {
-      if (this.PsychicParam.baseParam.EffectSettings[0].Type == IngameDefs.PsychicType.DamageHP && !TargetPlayer.Status.IsAlive)
+      if (this.PsychicParam.baseParam.EffectSettings[0].Type == IngameDefs.PsychicType.DamageHP)
       {
         // Runs after the wait so a defeated target stays on screen until the cinematic ends. A
         // negative index means no switch happened.
