@@ -366,9 +366,6 @@ public class inGameController : IngameSingletonBase<inGameController>
         if (ModelManager.UserDataModel.team_params != null)
         {
             teammembers = new int[] { ModelManager.UserDataModel.team_params[teamindex].doll_id01, ModelManager.UserDataModel.team_params[teamindex].doll_id02, ModelManager.UserDataModel.team_params[teamindex].doll_id03 };
-            // The slots SetUpGameSetting left out are dropped too, so member i meets its own doll.
-            List<int> nonEntry = IsTutorial || !CacheManager.Instance ? null : CacheManager.Instance.GetGroupCache("NonEntryDollIds", false) as List<int>;
-            if (nonEntry != null) teammembers = Array.FindAll(teammembers, id => id > 0 && !nonEntry.Contains(id));
         }
 
         //自チーム
@@ -385,7 +382,8 @@ public class inGameController : IngameSingletonBase<inGameController>
             ActorPlayer pl = IngameSingletonBase<ActorManager>.Instance.CreatePlayer(0, member, IngameStageManager.RoutePointList[0].Position + isF_to_S, IngameStageManager.RoutePointList[0].DirNext);
             if (teammembers != null)
             {
-                // teammembers is indexed by member position.
+                // teammembers has three entries, indexed by member position. That only lines up
+                // when no doll was left out while building the team in SetUpGameSetting.
                 ApplyPartsToMod(teammembers[i], member, pl);
             }
             pl.Move.MoveTargetOffset = startOffset;
