@@ -180,7 +180,8 @@ public class IngameInputManager : IngameSingletonBase<IngameInputManager>
         // earlier timestamp.
         InputBuffer _gl_recur = InputRingBuffer[InputRIngBufferPointer];
 
-        for (int i = 0; i < InputRingbufferLength; i++)
+        // Starts at 1, so entry 0 is only picked when it is the current pointer entry.
+        for (int i = 1; i < InputRingbufferLength; i++)
         {
             InputBuffer _gl = InputRingBuffer[i];
 
@@ -256,7 +257,7 @@ public class IngameInputManager : IngameSingletonBase<IngameInputManager>
             return false;
         }
         // 縦方向判定
-        if (ScreenEdgeMarginPixels.z > _position.y || ScreenEdgeMarginPixels.w < _position.y)
+        if (ScreenEdgeMarginPixels.x > _position.y || ScreenEdgeMarginPixels.w < _position.y)
         {
             return false;
         }

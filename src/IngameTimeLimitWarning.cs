@@ -123,7 +123,7 @@ public class IngameTimeLimitWarning : MonoBehaviour
 			{
 				if (FadeTimer <= 0.0f)
 				{
-					IngameSingletonBase<IngameUIManager>.Instance.FadeOutTimer(FadeSpeed);
+					IngameSingletonBase<IngameUIManager>.Instance.FadeOutTimer(FadeTimer);
 
 					BgImage.gameObject.SetActive(true);
 					TimeGraphicsText.gameObject.SetActive(true);

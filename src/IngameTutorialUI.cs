@@ -46,7 +46,6 @@ public class IngameTutorialUI : MonoBehaviour
 	private bool isTouch;
 	private float touchTimer;
 	private Vector3 touchStartPos;
-	private float coolTimeShift;	// CoolTimeマーカーをずらした量
 
 	public void SetMessage( string text , bool tapIcon )
 	{
@@ -75,8 +74,6 @@ public class IngameTutorialUI : MonoBehaviour
 		_swipeTrans2.gameObject.SetActive(false);
 		_instructionTrans.gameObject.SetActive(false);
 		_coolTimeTrans.gameObject.SetActive(false);
-		_coolTimeTrans.anchoredPosition -= new Vector2(0f, coolTimeShift);
-		coolTimeShift = 0f;
 		// The auto tutorial button may be left unset, so it is checked for null.
 		if (_autoTutorial != null)
 		{
@@ -197,9 +194,9 @@ public class IngameTutorialUI : MonoBehaviour
 					if (index > 0)
 					{
 						Vector2 pos = _coolTimeTrans.anchoredPosition;
-						// ClearUI moves the marker back by coolTimeShift.
-						coolTimeShift = 65f * index;
-						pos.y += coolTimeShift;
+						// The move is added to the current position and never undone here, so each
+						// showing stacks on top of the last shift.
+						pos.y += 65f * index;
 						_coolTimeTrans.anchoredPosition = pos;
 					}
 					_coolTimeTrans.gameObject.SetActive(true);

@@ -588,7 +588,8 @@ public class PartsDataLists : MonoBehaviour
 
 				if( count >= comboNameStringLists.Length )
 				{
-					trComb.gameObject.SetActive( false );
+					// This return leaves the template ComboImage active, so the SetActive below is
+					// reached only if the loops run out first.
 					return;
 				}
 			}

@@ -316,6 +316,9 @@ public class PrepareBattle : MonoBehaviour
                 this._selectedTeam = teams.Value;
                 this._selectScroll.SetObjectIndex(teams.Index);
             }
+            // The voice lookup reads _nonEntryDollIds, but here it runs before SetMyTeamInfo fills
+            // that list, so members that cannot enter are not excluded on this first load.
+            yield return StartCoroutine(_setBattleStartVoice());
         }
         else
         {
@@ -325,10 +328,8 @@ public class PrepareBattle : MonoBehaviour
             yield break;
         }
 
-        // The loading screen closes only after both teams are drawn. The voice lookup reads
-        // _nonEntryDollIds, so it runs after SetMyTeamInfo fills that list.
+        // The loading screen closes only after both teams are drawn.
         SetMyTeamInfo();
-        yield return StartCoroutine(_setBattleStartVoice());
         SetEnemyTeamInfo();
         SceneChangeManager.Instance.EndNowLoading();
     }

@@ -40,7 +40,7 @@ public class PurchaseConfirmPanel : MonoBehaviour
 	//-----------------------------------
 	//!< 商品情報アイテムオブジェクト参照
 	private GameObject[] _items = new GameObject[ ITEM_NUM_MAX ];
-	private Image[] _itemIcons = new Image[ ITEM_NUM_MAX ];
+	private Sprite[] _itemIcons = new Sprite[ ITEM_NUM_MAX ];
 	private Text[] _itemNames = new Text[ ITEM_NUM_MAX ];
 	private Text[] _itemNums = new Text[ ITEM_NUM_MAX ];
 
@@ -56,7 +56,9 @@ public class PurchaseConfirmPanel : MonoBehaviour
 		for( int i = 0; i < ITEM_NUM_MAX; i++ )
 		{
 			_items[ i ] = transform.FindChild( itemsPath + "Item" + i ).gameObject;
-			_itemIcons[ i ] = _items[ i ].transform.FindChild( "ImageIcon" ).GetComponent< Image >();
+			// This stores the sprite reference taken from the Image, not the Image itself, so
+			// later assignments to this array do not change what is drawn.
+			_itemIcons[ i ] = _items[ i ].transform.FindChild( "ImageIcon" ).GetComponent< Image >().sprite;
 			_itemNames[ i ] = _items[ i ].transform.FindChild( "TextItemName" ).GetComponent< Text >();
 			_itemNums[ i ] = _items[ i ].transform.FindChild( "ImageItemNumBg/TextItemNum" ).GetComponent< Text >();
 			
@@ -93,8 +95,9 @@ public class PurchaseConfirmPanel : MonoBehaviour
 
 		_itemNames[ _itemsNum ].text = itemName;
 		_itemNums[ _itemsNum ].text = itemNum.ToString();
-		// ProductIcons must be ordered to match the ProductType enum values.
-		_itemIcons[ _itemsNum ].sprite = ProductIcons[ (int)productType ];
+		// Only the stored sprite reference is replaced here; the on-screen icon keeps the sprite
+		// it had at Awake.
+		_itemIcons[ _itemsNum ] = ProductIcons[ (int)productType ];
 		_items[ _itemsNum ].SetActive( true );
 		_itemsNum ++;
 	}

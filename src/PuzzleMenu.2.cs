@@ -2454,7 +2454,7 @@ public class PuzzleMenu : UIBase
 		if (pzMenu.folder_temp.transform.childCount > 0) {
 			int childCount = pzMenu.folder_temp.transform.childCount;
 			for (int i = 0; i < childCount; ++i) {
-				Transform chk = pzMenu.folder_temp.transform.GetChild(i);
+				Transform chk = pzMenu.folder_temp.transform.GetChild(0);
 				if (chk.gameObject != myObj) {
 					PartsStatusInfo ptInfo = chk.gameObject.GetComponent<PartsStatusInfo> ();
 					if (ptInfo.getPartsStatus () == PartsStatusInfo.ptState.error) {
