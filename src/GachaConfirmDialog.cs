@@ -55,10 +55,4 @@ public class GachaConfirmDialog : GeneralDialog
 		if (!EventSystemUtil.CheckTapAvailable()) { return; }
 		this.Close();
 	}
-
-	public void OnClick_BackGround()
-	{
-		if (!EventSystemUtil.CheckTapAvailable()) { return; }
-		this.Close();
-	}
 }

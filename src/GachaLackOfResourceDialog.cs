@@ -31,9 +31,4 @@ public class GachaLackOfResourceDialog : GeneralDialog
 	{
 		base.Close();
 	}
-
-	public void OnClick_BackGround()
-	{
-		base.Close();
-	}
 }

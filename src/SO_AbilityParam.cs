@@ -40,7 +40,6 @@ public class SO_AbilityParam : ScriptableObject
     [SerializeField]
     [Multiline]
     private string _abilityInstruction;
-    public string AbilityInstruction { get {return this._abilityInstruction;} }
 
     // 種類
     [SerializeField]
