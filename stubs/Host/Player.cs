@@ -54,15 +54,13 @@ namespace Host
 			return true;
 		}
 
-		/// <summary>Text entered into the input field at the path: it is selected, takes the text and ends the entry.</summary>
+		/// <summary>Text entered into the input field at the path.</summary>
 		public static bool Type(string path, string text)
 		{
 			var go = Find(path);
 			var field = go == null ? null : go.GetComponent<InputField>();
 			if (field == null) return false;
-			field.OnSelect(new BaseEventData(EventSystem.current));
 			field.text = text;
-			field.DeactivateInputField();
 			return true;
 		}
 

@@ -1,5 +1,4 @@
-// Stand-in for the Adjust SDK (com.adjust.sdk, the part src/ calls): tracked events are recorded in a list; nothing is sent.
-using System.Collections.Generic;
+// Stand-in for the Adjust SDK (com.adjust.sdk, the part src/ calls): nothing is sent.
 
 namespace com.adjust.sdk
 {
@@ -20,9 +19,6 @@ namespace com.adjust.sdk
 
 	public static class Adjust
 	{
-		/// <summary>Every event passed to trackEvent, in order.</summary>
-		public static readonly List<AdjustEvent> TrackedEvents = new List<AdjustEvent>();
-
-		public static void trackEvent(AdjustEvent adjustEvent) { TrackedEvents.Add(adjustEvent); }
+		public static void trackEvent(AdjustEvent adjustEvent) { }
 	}
 }

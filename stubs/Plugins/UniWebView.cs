@@ -1,4 +1,4 @@
-// Stand-in for the UniWebView plug-in (a native web view): no browser; it keeps the URL and state it is given and raises the events the game waits for (load complete after the next frame, finish actions of Show/Hide).
+// Stand-in for the UniWebView plug-in (a native web view): no browser; it keeps the URL it loads and raises the events the game waits for (load complete after the next frame, finish actions of Show/Hide).
 using System;
 using System.Collections;
 using UnityEngine;
@@ -55,10 +55,8 @@ public class UniWebView : MonoBehaviour
 	public bool backButtonEnable = true;
 	public UniWebViewEdgeInsets insets = new UniWebViewEdgeInsets(0, 0, 0, 0);
 
-	/// <summary>The URL last loaded.</summary>
-	public string currentUrl { get; private set; }
-	public bool isShowing { get; private set; }
-	public bool showSpinnerWhenLoading { get; private set; }
+	// The URL last loaded.
+	string currentUrl;
 
 	/// <summary>Loads url: the page counts as loaded on the next frame, when OnLoadComplete is raised with success.</summary>
 	public void Load()
@@ -93,18 +91,15 @@ public class UniWebView : MonoBehaviour
 
 	public void SetShowSpinnerWhenLoading(bool show)
 	{
-		showSpinnerWhenLoading = show;
 	}
 
 	public void Show(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
 	{
-		isShowing = true;
 		if (finishAction != null) finishAction();
 	}
 
 	public void Hide(bool fade = false, UniWebViewTransitionEdge direction = UniWebViewTransitionEdge.None, float duration = 0.4f, Action finishAction = null)
 	{
-		isShowing = false;
 		if (finishAction != null) finishAction();
 	}
 }

@@ -56,11 +56,9 @@ namespace UnityEngine
 
 	public static class Handheld
 	{
-		/// <summary>Movies the program asked the device to play (none is shown; playing returns at once, as if it ended).</summary>
-		public static readonly List<string> PlayedMovies = new List<string>();
+		/// <summary>No movie is shown; playing returns at once, as if it ended.</summary>
 		public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
 		{
-			PlayedMovies.Add(path);
 			EngineLoop.Report("movie " + path);
 			return true;
 		}

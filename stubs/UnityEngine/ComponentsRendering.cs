@@ -19,20 +19,10 @@ namespace UnityEngine
 		public int sortingOrder { get; set; }
 		public string sortingLayerName { get; set; } = "Default";
 
-		public Material sharedMaterial
-		{
-			get { return shared.Length == 0 ? null : shared[0]; }
-			set { if (shared.Length == 0) shared = new Material[1]; else shared = (Material[])shared.Clone(); shared[0] = value; instanced = false; }
-		}
-		public Material[] sharedMaterials
-		{
-			get { return (Material[])shared.Clone(); }
-			set { shared = value == null ? new Material[0] : (Material[])value.Clone(); instanced = false; }
-		}
 		public Material material
 		{
 			get { return materials.FirstOrDefault(); }
-			set { sharedMaterial = value; instanced = true; }
+			set { shared = shared.Length == 0 ? new Material[1] : (Material[])shared.Clone(); shared[0] = value; instanced = true; }
 		}
 		public Material[] materials
 		{
@@ -46,7 +36,7 @@ namespace UnityEngine
 				}
 				return (Material[])shared.Clone();
 			}
-			set { sharedMaterials = value; instanced = true; }
+			set { shared = value == null ? new Material[0] : (Material[])value.Clone(); instanced = true; }
 		}
 		static Material Instance(Material m)
 		{
@@ -145,51 +135,37 @@ namespace UnityEngine
 		/// <summary>The camera rendering now: none, since nothing renders.</summary>
 		public static Camera current { get { return null; } }
 
-		public Rect pixelRect
+		// The part of the screen the viewport rect covers.
+		Rect PixelRect()
 		{
-			get
-			{
-				var r = rect;
-				float x0 = Mathf.Clamp01(r.x), y0 = Mathf.Clamp01(r.y), x1 = Mathf.Clamp01(r.x + r.width), y1 = Mathf.Clamp01(r.y + r.height);
-				return new Rect(x0 * Screen.width, y0 * Screen.height, (x1 - x0) * Screen.width, (y1 - y0) * Screen.height);
-			}
-		}
-		public float aspect
-		{
-			get { var p = pixelRect; return p.height == 0f ? 1f : p.width / p.height; }
+			var r = rect;
+			float x0 = Mathf.Clamp01(r.x), y0 = Mathf.Clamp01(r.y), x1 = Mathf.Clamp01(r.x + r.width), y1 = Mathf.Clamp01(r.y + r.height);
+			return new Rect(x0 * Screen.width, y0 * Screen.height, (x1 - x0) * Screen.width, (y1 - y0) * Screen.height);
 		}
 
 		// Half width and height of the view at a distance in front of the camera.
 		Vector2 HalfExtent(float distance)
 		{
+			var p = PixelRect();
 			float h = distance * (float)Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
-			return new Vector2(h * aspect, h);
+			return new Vector2(h * (p.height == 0f ? 1f : p.width / p.height), h);
 		}
 
-		public Vector3 WorldToViewportPoint(Vector3 position)
+		public Vector3 WorldToScreenPoint(Vector3 position)
 		{
 			var t = transform;
 			var local = Quaternion.Inverse(t.rotation) * (position - t.position);
 			var e = HalfExtent(local.z);
-			return new Vector3(0.5f + 0.5f * local.x / e.x, 0.5f + 0.5f * local.y / e.y, local.z);
+			var p = PixelRect();
+			return new Vector3(p.x + (0.5f + 0.5f * local.x / e.x) * p.width, p.y + (0.5f + 0.5f * local.y / e.y) * p.height, local.z);
 		}
-		public Vector3 ViewportToWorldPoint(Vector3 position)
+		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
+			var p = PixelRect();
+			float x = p.width == 0f ? 0f : (position.x - p.x) / p.width, y = p.height == 0f ? 0f : (position.y - p.y) / p.height;
 			var e = HalfExtent(position.z);
-			var local = new Vector3((position.x * 2f - 1f) * e.x, (position.y * 2f - 1f) * e.y, position.z);
+			var local = new Vector3((x * 2f - 1f) * e.x, (y * 2f - 1f) * e.y, position.z);
 			return transform.position + transform.rotation * local;
-		}
-		public Vector3 WorldToScreenPoint(Vector3 position) { return ViewportToScreenPoint(WorldToViewportPoint(position)); }
-		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			var p = pixelRect;
-			return new Vector3(p.x + position.x * p.width, p.y + position.y * p.height, position.z);
-		}
-		public Vector3 ScreenToViewportPoint(Vector3 position)
-		{
-			var p = pixelRect;
-			return new Vector3(p.width == 0f ? 0f : (position.x - p.x) / p.width, p.height == 0f ? 0f : (position.y - p.y) / p.height, position.z);
 		}
 
 		public void RenderWithShader(Shader shader, string replacementTag) { }

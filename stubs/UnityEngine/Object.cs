@@ -277,11 +277,6 @@ namespace UnityEngine
 			foreach (var c in components.ToList())
 				if (!c.destroyed) EngineLoop.CallByName(c, methodName, value);
 		}
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, value, options);
-			foreach (Transform child in tr.children.ToList()) child.gameObject.BroadcastMessage(methodName, value, options);
-		}
 
 		public static GameObject Find(string name)
 		{
@@ -434,7 +429,6 @@ namespace UnityEngine
 		public void SendMessage(string methodName) { go.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(methodName, value, options); }
 	}
 
 	public class Behaviour : Component

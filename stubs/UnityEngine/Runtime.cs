@@ -46,25 +46,12 @@ namespace UnityEngine
 		}
 	}
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
 		public object Current { get { return null; } }
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return !predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> predicate;
-		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-		public override bool keepWaiting { get { return predicate(); } }
 	}
 	public class AsyncOperation : YieldInstruction
 	{
@@ -105,10 +92,8 @@ namespace UnityEngine
 		public static event LogCallback logMessageReceived;
 
 		/// <summary>URLs the program asked the platform to open (no browser here).</summary>
-		public static readonly List<string> OpenedURLs = new List<string>();
-		public static void OpenURL(string url) { OpenedURLs.Add(url); EngineLoop.Report("open URL " + url); }
-		public static bool QuitRequested { get; private set; }
-		public static void Quit() { QuitRequested = true; EngineLoop.Report("quit"); }
+		public static void OpenURL(string url) { EngineLoop.Report("open URL " + url); }
+		public static void Quit() { EngineLoop.Report("quit"); }
 
 		public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		public static void LoadLevelAdditive(string name) { SceneManagement.SceneManager.LoadScene(name, SceneManagement.LoadSceneMode.Additive); }

@@ -42,16 +42,6 @@ namespace UnityEngine.EventSystems
 		public BaseEventData(EventSystem eventSystem) { system = eventSystem; }
 	}
 
-	public struct RaycastResult
-	{
-		public GameObject gameObject;
-		public float distance;
-		public int depth;
-		public int index;
-		public Vector3 worldPosition;
-		public Vector2 screenPosition;
-	}
-
 	/// <summary>A pointer event: where, which button, and which objects it entered, pressed and dragged.</summary>
 	public class PointerEventData : BaseEventData
 	{
@@ -169,43 +159,6 @@ namespace UnityEngine.EventSystems
 				ExecuteEvents.Execute(this.selected, pointer, ExecuteEvents.selectHandler);
 			}
 			finally { selecting = false; }
-		}
-
-		/// <summary>UI graphics that take raycasts under the event's screen position, topmost first (later in the hierarchy and higher canvas sortingOrder on top).</summary>
-		public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
-		{
-			raycastResults.Clear();
-			var hits = new List<KeyValuePair<UI.Graphic, int>>();
-			int order = 0;
-			foreach (var root in GameObject.All.Where(g => !g.destroyed && g.transform.parent == null).ToList())
-				foreach (var g in root.GetComponentsInChildren<UI.Graphic>())
-				{
-					order++;
-					if (!g.raycastTarget || !g.isActiveAndEnabled || g.canvas == null || !UI.Graphic.BlocksRaycasts(g)) continue;
-					if (g.canvas.GetComponent<UI.GraphicRaycaster>() == null) continue;
-					var cam = g.canvas.renderMode == RenderMode.ScreenSpaceOverlay ? null : g.canvas.worldCamera;
-					if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, cam)) continue;
-					hits.Add(new KeyValuePair<UI.Graphic, int>(g, order + g.canvas.sortingOrder * 100000));
-				}
-			int i = 0;
-			foreach (var h in hits.OrderByDescending(h => h.Value))
-				raycastResults.Add(new RaycastResult { gameObject = h.Key.gameObject, depth = h.Value, index = i++, screenPosition = eventData.position, worldPosition = eventData.position });
-		}
-
-		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
-		/// <summary>Whether the pointer (the mouse, or the touch with that finger id) is over a UI graphic that takes raycasts.</summary>
-		public bool IsPointerOverGameObject(int pointerId)
-		{
-			Vector2 pos = Input.mousePosition;
-			if (pointerId >= 0)
-			{
-				var touch = Input.touches.Where(t => t.fingerId == pointerId).ToList();
-				if (touch.Count == 0) return false;
-				pos = touch[0].position;
-			}
-			var results = new List<RaycastResult>();
-			RaycastAll(new PointerEventData(this) { position = pos }, results);
-			return results.Count > 0;
 		}
 	}
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI canvas and graphics (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, text enums, Graphic, Image, RawImage, Text, GraphicRaycaster): they hold colour, sprite, text and settings; nothing is drawn.
+// Stand-in for Unity's UI canvas and graphics (Canvas, CanvasGroup, CanvasRenderer, RectTransformUtility, text enums, Graphic, Image, RawImage, Text): they hold colour, sprite, text and settings; nothing is drawn.
 using System.Linq;
 using UnityEngine.EventSystems;
 
@@ -68,15 +68,6 @@ namespace UnityEngine
 			localPoint = rect.InverseTransformPoint(world);
 			return true;
 		}
-
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint) { return RectangleContainsScreenPoint(rect, screenPoint, null); }
-		public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
-		{
-			Vector2 local;
-			if (!ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out local)) return false;
-			var r = rect.rect;
-			return local.x >= r.x && local.x <= r.x + r.width && local.y >= r.y && local.y <= r.y + r.height;
-		}
 	}
 }
 
@@ -129,19 +120,6 @@ namespace UnityEngine.UI
 		protected override void Awake() { UIRect.Ensure(gameObject); }
 
 		public virtual void SetNativeSize() { }
-
-		// A CanvasGroup above with blocksRaycasts off hides the graphic from raycasts (up to a group that ignores its parents).
-		internal static bool BlocksRaycasts(Graphic g)
-		{
-			for (var t = g.transform; t != null; t = t.parent)
-			{
-				var group = t.GetComponent<CanvasGroup>();
-				if (group == null || !group.enabled) continue;
-				if (!group.blocksRaycasts) return false;
-				if (group.ignoreParentGroups) break;
-			}
-			return true;
-		}
 	}
 
 	public abstract class MaskableGraphic : Graphic
@@ -154,25 +132,22 @@ namespace UnityEngine.UI
 		public enum Type { Simple, Sliced, Tiled, Filled }
 
 		[SerializeField] Sprite m_Sprite;
-		Sprite m_OverrideSprite;
 		[SerializeField] Type m_Type = Type.Simple;
 		[SerializeField] bool m_PreserveAspect;
 		[SerializeField] float m_FillAmount = 1f;
 
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
-		/// <summary>Shown instead of sprite while set; reads as the sprite shown.</summary>
-		public Sprite overrideSprite { get { return m_OverrideSprite != null ? m_OverrideSprite : m_Sprite; } set { m_OverrideSprite = value; } }
 		public Type type { get { return m_Type; } set { m_Type = value; } }
 		public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 		public override Texture mainTexture
 		{
-			get { var s = overrideSprite; return s != null ? s.texture : whiteTexture; }
+			get { var s = m_Sprite; return s != null ? s.texture : whiteTexture; }
 		}
-		/// <summary>Sizes the rectangle to the shown sprite's pixel size.</summary>
+		/// <summary>Sizes the rectangle to the sprite's pixel size.</summary>
 		public override void SetNativeSize()
 		{
-			var s = overrideSprite;
+			var s = m_Sprite;
 			if (s == null) return;
 			var rt = rectTransform;
 			rt.anchorMax = rt.anchorMin;
@@ -180,13 +155,11 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>A texture shown through a UV rectangle.</summary>
+	/// <summary>A texture.</summary>
 	public class RawImage : MaskableGraphic
 	{
 		[SerializeField] Texture m_Texture;
-		[SerializeField] Rect m_UVRect = new Rect(0f, 0f, 1f, 1f);
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
-		public Rect uvRect { get { return m_UVRect; } set { m_UVRect = value; } }
 		public override Texture mainTexture { get { return m_Texture != null ? m_Texture : whiteTexture; } }
 		public override void SetNativeSize()
 		{
@@ -194,7 +167,7 @@ namespace UnityEngine.UI
 			if (tex == null) return;
 			var rt = rectTransform;
 			rt.anchorMax = rt.anchorMin;
-			rt.sizeDelta = new Vector2(tex.width * uvRect.width, tex.height * uvRect.height);
+			rt.sizeDelta = new Vector2(tex.width, tex.height);
 		}
 	}
 
@@ -213,10 +186,5 @@ namespace UnityEngine.UI
 		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		public float lineSpacing { get { return m_LineSpacing; } set { m_LineSpacing = value; } }
 		public TextAnchor alignment { get { return m_Alignment; } set { m_Alignment = value; } }
-	}
-
-	/// <summary>Lets the EventSystem find the graphics of its canvas under the pointer.</summary>
-	public class GraphicRaycaster : UIBehaviour
-	{
 	}
 }

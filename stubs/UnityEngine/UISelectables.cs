@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI controls (Selectable, Button, Toggle, ToggleGroup, Slider, Scrollbar, Dropdown, InputField): their values and events with Unity's rules (clamping, interactable, groups); pointer events come through ExecuteEvents.
+// Stand-in for Unity's UI controls (Selectable, Button, Toggle, Slider, Scrollbar, Dropdown, InputField): their values and events with Unity's rules (clamping, interactable); pointer events come through ExecuteEvents.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -109,7 +109,7 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>An on/off switch; a click flips it when interactable; a change fires onValueChanged; a group keeps one on.</summary>
+	/// <summary>An on/off switch; a click flips it when interactable; a change fires onValueChanged.</summary>
 	public class Toggle : Selectable, IPointerClickHandler
 	{
 		public enum ToggleTransition { None, Fade }
@@ -117,39 +117,15 @@ namespace UnityEngine.UI
 
 		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
-		[SerializeField] ToggleGroup m_Group;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 		[SerializeField] bool m_IsOn;
 
-		public ToggleGroup group { get { return m_Group; } set { SetToggleGroup(value, true); PlayEffect(true); } }
 		public bool isOn { get { return m_IsOn; } set { Set(value, true); } }
-		public void SetIsOnWithoutNotify(bool value) { Set(value, false); }
-
-		ToggleGroup registered;
-		// Moves the toggle's registration to the new group; joining a different group while on turns the group's others off.
-		void SetToggleGroup(ToggleGroup newGroup, bool setMemberValue)
-		{
-			var old = m_Group;
-			if (registered != null) registered.UnregisterToggle(this);
-			registered = null;
-			if (setMemberValue) m_Group = newGroup;
-			if (newGroup != null && isActiveAndEnabled) { newGroup.RegisterToggle(this); registered = newGroup; }
-			if (newGroup != null && newGroup != old && m_IsOn && isActiveAndEnabled) newGroup.NotifyToggleOn(this);
-		}
-		internal override void ResetClone() { base.ResetClone(); registered = null; }
 
 		void Set(bool value, bool sendCallback)
 		{
 			if (m_IsOn == value) return;
 			m_IsOn = value;
-			if (m_Group != null && m_Group.isActiveAndEnabled && IsActive())
-			{
-				if (m_IsOn || (!m_Group.AnyTogglesOn() && !m_Group.allowSwitchOff))
-				{
-					m_IsOn = true;
-					m_Group.NotifyToggleOn(this, sendCallback);
-				}
-			}
 			PlayEffect(toggleTransition == ToggleTransition.None);
 			if (sendCallback) onValueChanged.Invoke(m_IsOn);
 		}
@@ -160,43 +136,13 @@ namespace UnityEngine.UI
 			if (graphic != null) graphic.canvasRenderer.SetAlpha(m_IsOn ? 1f : 0f);
 		}
 
-		protected override void OnEnable() { base.OnEnable(); SetToggleGroup(m_Group, false); PlayEffect(true); }
-		protected override void OnDisable() { SetToggleGroup(null, false); base.OnDisable(); }
+		protected override void OnEnable() { base.OnEnable(); PlayEffect(true); }
 
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData.button != PointerEventData.InputButton.Left) return;
 			if (!IsActive() || !IsInteractable()) return;
 			isOn = !isOn;
-		}
-	}
-
-	/// <summary>Keeps at most one of its toggles on (exactly one unless allowSwitchOff).</summary>
-	public class ToggleGroup : UIBehaviour
-	{
-		[SerializeField] bool m_AllowSwitchOff;
-		List<Toggle> toggles = new List<Toggle>();
-		public bool allowSwitchOff { get { return m_AllowSwitchOff; } set { m_AllowSwitchOff = value; } }
-
-		protected override void Start() { EnsureValidState(); base.Start(); }
-		internal override void ResetClone() { base.ResetClone(); toggles = new List<Toggle>(); }
-
-		public void RegisterToggle(Toggle toggle) { if (!toggles.Contains(toggle)) toggles.Add(toggle); }
-		public void UnregisterToggle(Toggle toggle) { toggles.Remove(toggle); }
-		public void NotifyToggleOn(Toggle toggle) { NotifyToggleOn(toggle, true); }
-		public void NotifyToggleOn(Toggle toggle, bool sendCallback)
-		{
-			if (!toggles.Contains(toggle)) throw new ArgumentException("Toggle " + toggle + " is not part of ToggleGroup " + this);
-			foreach (var t in toggles.ToList())
-			{
-				if (t == toggle) continue;
-				if (sendCallback) t.isOn = false; else t.SetIsOnWithoutNotify(false);
-			}
-		}
-		public bool AnyTogglesOn() { return toggles.Any(t => t.isOn); }
-		public void EnsureValidState()
-		{
-			if (!m_AllowSwitchOff && !AnyTogglesOn() && toggles.Count != 0) toggles[0].isOn = true;
 		}
 	}
 
@@ -408,26 +354,20 @@ namespace UnityEngine.UI
 			var data = options.Count > 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : null;
 			if (m_CaptionText != null) m_CaptionText.text = data != null && data.text != null ? data.text : "";
 		}
-		public void AddOptions(List<OptionData> options) { this.options.AddRange(options); RefreshShownValue(); }
-		public void AddOptions(List<string> options) { this.options.AddRange(options.Select(o => new OptionData(o))); RefreshShownValue(); }
 	}
 
-	/// <summary>An editable text: setting text updates the label and placeholder and fires onValueChanged; deactivating fires onEndEdit.</summary>
-	public class InputField : Selectable, IPointerClickHandler
+	/// <summary>An editable text: setting text updates the label and placeholder and fires onValueChanged.</summary>
+	public class InputField : Selectable
 	{
-		[Serializable] public class SubmitEvent : UnityEvent<string> { }
 		[Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
 		[SerializeField] protected Text m_TextComponent;
 		[SerializeField] protected Graphic m_Placeholder;
-		[SerializeField] SubmitEvent m_OnEndEdit = new SubmitEvent();
 		[SerializeField] OnChangeEvent m_OnValueChanged = new OnChangeEvent();
 		[SerializeField] protected string m_Text = "";
-		bool focused;
 
 		public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
 		public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-		public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
 		public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
 
 		public string text
@@ -450,21 +390,5 @@ namespace UnityEngine.UI
 		}
 
 		protected override void OnEnable() { base.OnEnable(); UpdateLabel(); }
-		protected override void OnDisable() { focused = false; base.OnDisable(); }
-
-		public void ActivateInputField() { if (IsActive() && IsInteractable() && m_TextComponent != null) focused = true; }
-		public void DeactivateInputField()
-		{
-			if (!focused) return;
-			focused = false;
-			m_OnEndEdit.Invoke(m_Text);
-		}
-		public override void OnSelect(BaseEventData eventData) { base.OnSelect(eventData); ActivateInputField(); }
-		public override void OnDeselect(BaseEventData eventData) { DeactivateInputField(); base.OnDeselect(eventData); }
-		public virtual void OnPointerClick(PointerEventData eventData)
-		{
-			if (eventData.button != PointerEventData.InputButton.Left) return;
-			ActivateInputField();
-		}
 	}
 }
