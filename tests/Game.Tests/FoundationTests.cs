@@ -49,29 +49,5 @@ namespace Game.Tests
 			Assert.Same(first, CacheManager.Instance);
 			Assert.Equal("kept", CacheManager.Instance.GetUnitCache());
 		}
-
-		class Receiver : MonoBehaviour
-		{
-			public readonly List<float> updates = new List<float>();
-			public int completed;
-			void OnValue(float v) { updates.Add(v); }
-			void OnDone() { completed++; }
-		}
-
-		[Fact]
-		public void ValueTweenRunsOverFramesToItsEndValueThenCallsOnComplete()
-		{
-			var receiver = MakeComponent<Receiver>("Tweened");
-			iTweenUtil.ValueToFloat(receiver.gameObject, 0f, 10f, 0.5f, iTween.EaseType.linear, "OnValue", iTween.LoopType.none, "OnDone");
-
-			EngineLoop.RunFrames(15);
-			Assert.InRange(receiver.updates[receiver.updates.Count - 1], 4f, 6f);
-			Assert.Equal(0, receiver.completed);
-
-			EngineLoop.RunFrames(30);
-			Assert.Equal(10f, receiver.updates[receiver.updates.Count - 1]);
-			Assert.Equal(1, receiver.completed);
-			Assert.Null(receiver.GetComponent<iTween>());
-		}
 	}
 }

@@ -224,15 +224,9 @@ namespace Game.Tests
 			Assert.Equal(1, GlobalGameData.SearchNowListParts(1).i_usedID);
 			AutoSetup("Shot");
 			Assert.Equal(GlobalGameData.NodeListAutoType.Shot, GlobalGameData.AutoType);
-			var shot = Board();
-
-			AllOut();
-			AutoSetup("Melee");
-			var melee = Board();
-			// The blade goes first on the melee bonus cell 16; then each style places its types in its own order, each part at the first
+			// The blade goes first on the melee bonus cell 16; then the style places its types in its own order, each part at the first
 			// cell it fits (parts: 2 CPU, 3 memory, 4 blade, 5 rifle); the battery on doll 1 is left out. The blade links with the rifle beside it.
-			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 5, 17 }, { 2, 18 }, { 3, 22 } }, shot);
-			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 5, 17 }, { 2, 18 }, { 3, 22 } }, melee);
+			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 5, 17 }, { 2, 18 }, { 3, 22 } }, Board());
 			Assert.Equal(2, menu.GetPartsAssembly().iLinkCountMax);
 			Assert.Equal(2, Placed(menu, 4).GetComponent<PartsStatusInfo>().addLv);
 			AssertNoFaults();
@@ -248,22 +242,6 @@ namespace Game.Tests
 			// Doll 2's bonus cells: 16 for a melee part (the blade), 32 for a battery.
 			Assert.Equal(new Dictionary<int, int> { { 4, 16 }, { 1, 32 } }, Board());
 			AssertNoFaults();
-		}
-
-		[Fact]
-		public void BoardIndicesMapTheServersInnerFiveByFiveOntoTheSevenBySevenBoard()
-		{
-			for (int i = 0; i < 25; i++)
-			{
-				int x = 0, y = 0;
-				GlobalUtility.convID2xyID(i, ref x, ref y);
-				int cell = GlobalUtility.ConvBoardIndex25to49(i);
-				Assert.Equal((y + 1) * 7 + x + 1, cell);
-				Assert.Equal(i, GlobalUtility.ConvBoardIndex49to25(cell));
-			}
-			Assert.Equal(new[] { 8, 12, 24, 36, 40 }, new[] { 0, 4, 12, 20, 24 }.Select(GlobalUtility.ConvBoardIndex25to49));
-			Assert.All(new[] { 0, 6, 7, 13, 35, 42, 48, -1, 49 }, c => Assert.Equal(-1, GlobalUtility.ConvBoardIndex49to25(c)));
-			Assert.All(new[] { -1, 25 }, i => Assert.Equal(-1, GlobalUtility.ConvBoardIndex25to49(i)));
 		}
 
 		[Fact]

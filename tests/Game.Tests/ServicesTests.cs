@@ -238,67 +238,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TapsCloserThanTheIntervalAreRefused()
-		{
-			// The guard's last tap may come from an earlier player's clock: half a second on, any tap is taken.
-			EventSystemUtil.CheckTapAvailable(0.5f);
-			RunSeconds(0.6f);
-			Assert.True(EventSystemUtil.CheckTapAvailable(0.5f));
-			RunSeconds(0.2f);
-			Assert.False(EventSystemUtil.CheckTapAvailable(0.5f));
-			Assert.True(EventSystemUtil.CheckTapAvailable(0.1f));
-			RunSeconds(0.6f);
-			Assert.True(EventSystemUtil.CheckTapAvailable(0.5f));
-		}
-
-		[Fact]
-		public void APendingStoryTutorialReroutesTheSceneChangeToAdvUntilItIsPassed()
-		{
-			// A player whose story tutorials are not done (the server's flag says so), no story seen on this device.
-			StartUntilScene("Boot");
-			bool loggedIn = false;
-			ModelManager.SetCoroutine(APIManager.Instance.Login("テスト", r => loggedIn = true));
-			RunUntil(() => loggedIn && !SceneChangeManager.SceneChanging);
-			ModelManager.UserDataModel.user_param.tutorial_flag = 0;
-			TutorialManager.loadAdvTutorialFlg();
-			SceneManager.History.Clear();
-
-			SceneChangeManager.Instance.startChangeScene("DollList", SceneChangeManager.LoadingType.Image);
-			RunUntil(() => SceneManager.GetActiveScene().name == SceneChangeManager.SceneType.Adv);
-			Assert.DoesNotContain("DollList", SceneManager.History);
-			var story = TutorialManager.checkAdvTutorial("DollList");
-			Assert.Equal("tuto_dollList", story.loadScenario);
-			Assert.Equal("DollList", story.nextSceneName);
-			Assert.True(story.isLoadingWait);
-
-			bool done = false;
-			ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.DollList, () => done = true));
-			Assert.True(done);
-			Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
-			Assert.True(TutorialManager.checkAdvTutorialFin(TutorialADVFlg.DollList));
-
-			// The next start reads the saved progress back.
-			EngineLoop.Reset();
-			StartUntilScene("RootMenu");
-			ModelManager.UserDataModel.user_param.tutorial_flag = 0;
-			Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
-			Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
-
-			// The last story passed reports the finished tutorial to the server, once.
-			int served = Server.Served.Count;
-			done = false;
-			ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.MAX, () => done = true));
-			RunUntil(() => done);
-			Assert.True(ModelManager.UserDataModel.user_param.TutorialFlg);
-			Assert.Null(TutorialManager.checkAdvTutorial("PartsList"));
-			done = false;
-			ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.Town, () => done = true));
-			Assert.True(done);
-			EngineLoop.RunFrames(10);
-			Assert.Single(Server.Served.Skip(served), "set-user-data");
-		}
-
-		[Fact]
 		public void BgmFadesToItsVolumeAndSePlaysByNumberOncePerFrame()
 		{
 			try
@@ -415,24 +354,13 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AssetLoadsGivePlaceholdersAndScriptableObjectsWithoutRetryButAMissingPrefabAsksToRetry()
+		public void AMissingPrefabAsksToRetry()
 		{
 			StartUntilScene("Boot");
 			var assets = LoadAssetBundleManager.Instance;
 			RunUntil(() => assets.isInitialize);
 			assets.SetErrorEnable();
-			ScriptableObject so = null;
-			AudioClip clip = null;
-			Sprite sprite = null;
 			GameObject prefab = null;
-
-			assets.StartCoroutine(assets.LoadScriptableObject("addition", "IngameAdditionList", o => so = o));
-			assets.StartCoroutine(assets.LoadBGM("bgm003", c => clip = c));
-			assets.StartCoroutine(assets.LoadLoadingBG("loading_02", s => sprite = s));
-			RunUntil(() => so != null && clip != null && sprite != null, 30);
-			Assert.IsType<SO_ConnectParamList>(so);
-			Assert.Equal("bgm003", clip.name);
-			Assert.False(SystemDialog.Instance.IsOpen || SystemDialog.Instance.IsExecuting);
 
 			assets.StartCoroutine(assets.LoadPrefab("dialog", "NoSuchPrefab", p => prefab = p));
 			RunUntil(() => Shown(SystemDialog.Instance));

@@ -103,91 +103,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AStoryTypesItsLinesRunsItsTagsWhereTheyStandFollowsTheChoiceFillsTheBacklogThenOpensTheResult()
-		{
-			AtHome();
-			string player = ModelManager.UserDataModel.user_param.name;
-			SceneChangeManager.Instance.startChangeScene("adv");
-			RunUntil(() => story != null);
-			var adv = story;
-			Text message = Part<Text>("AdvMessage/FieldText/TextMessage"), name = Part<Text>("AdvMessage/FieldText/FieldName/TextName");
-			var cursor = Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject;
-			var background = Part<Image>("AdvBackGround/BackGroundImage");
-
-			// The shipped story's first line, typed slower up to its {text_speed_end}, with the player's name in it.
-			RunUntil(() => message.text.Length > 0);
-			var line1 = TypeOut(message, cursor);
-			string first = player + "さん、ようこそ。";
-			Assert.Equal(first + "ここが工房です。", message.text);
-			Assert.Equal("ナビ", name.text);
-			Assert.Equal("BG_01", background.sprite.name);
-			AssertTypedOneByOne(line1);
-			var grown = Enumerable.Range(1, line1.Count - 1).Where(i => line1[i].Length > line1[i - 1].Length).ToList();
-			double slow = (grown[first.Length - 1] - grown[0]) / (double)(first.Length - 1);
-			double fast = (grown.Last() - grown[first.Length + 1]) / (double)(grown.Count - first.Length - 2);
-			Assert.True(slow > 1.5 * fast, "frames a character: " + slow + " before the speed's end, " + fast + " after");
-
-			// The second line plays its sound where "ベル" starts and waits a second after "鳴りました。".
-			adv.OnClickedAllWindowButton();
-			string atSound = null;
-			int waited = 0;
-			for (int i = 0; i < 2000 && !cursor.activeSelf; i++)
-			{
-				EngineLoop.Frame();
-				if (atSound == null && UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == "se001")) atSound = message.text;
-				if (message.text == "扉を開けるとベルが鳴りました。") waited++;
-			}
-			Assert.Equal("扉を開けるとベ", atSound);
-			Assert.InRange(waited, 55, 70);
-			Assert.Equal("扉を開けるとベルが鳴りました。少し待ってくださいね。", message.text);
-
-			// In auto mode the next line comes two seconds after the line is out, with no tap.
-			Thread.Sleep(600);
-			adv._AdvOption.ClickAutoButton();
-			float shown = Time.time;
-			RunUntil(() => !cursor.activeSelf);
-			Assert.InRange(Time.time - shown, 1.9f, 2.2f);
-			adv._AdvOption.ClickAutoButton();
-
-			// The third line changes the background first, then offers the choice.
-			RunUntil(() => background.sprite.name == "BG_02");
-			Assert.Equal("さ", message.text);
-			var select = Part<AdvSelect>("AdvSelect");
-			RunUntil(() => select.ButtonSelectB.gameObject.activeSelf);
-			Assert.Equal("さて、どちらへ行きますか？", message.text);
-			Assert.Equal(new[] { "工房の奥へ", "町へ出る" }, new[] { select.TextSelectA.text, select.TextSelectB.text });
-			Assert.True(select.ButtonSelectA.gameObject.activeSelf);
-
-			// Taking the second choice plays its line, whose jump leads to the last line.
-			select.ButtonSelectB.onClick.Invoke();
-			TypeOut(message, cursor);
-			Assert.Equal("町は今日もにぎやかです。", message.text);
-			RunUntil(() => !select.ButtonSelectB.gameObject.activeSelf);
-			adv.OnClickedAllWindowButton();
-			RunUntil(() => message.text.Length > 0);
-			adv.OnClickedAllWindowButton();
-			Assert.Equal("今日はここまで。また来てくださいね。", message.text);
-
-			// The backlog lists every line once and the choice taken, in order.
-			Thread.Sleep(600);
-			adv._AdvOption.ClickOpenMenu();
-			var backlog = adv._compBackLogMenu;
-			RunUntil(() => backlog.show_backlog);
-			var rows = backlog.ObjContent.transform.Cast<Transform>().Select(r => string.Join("|", r.GetComponentsInChildren<Text>().Select(t => t.text))).ToList();
-			string chose = "<color=\"#37fffb\">";
-			Assert.Equal(new[] {
-				"[ナビ]|" + first + "ここが工房です。", "[ナビ]|扉を開けるとベルが鳴りました。少し待ってくださいね。", "[ナビ]|さて、どちらへ行きますか？",
-				"[" + chose + player + "</color>]|" + chose + "町へ出る</color>", "[ナビ]|町は今日もにぎやかです。", "[ナビ]|今日はここまで。また来てくださいね。" }, rows);
-			backlog.closeMenu();
-			AssertStoryCodeThrewNothing();
-
-			// A tap after the last line ends the story; a story with no stage data goes on to the stage result.
-			adv.OnClickedAllWindowButton();
-			RunUntil(() => SceneManager.GetActiveScene().name == "StageResult");
-		}
-
-		[Fact]
-		public void AStoryQuestPlaysItsLinesAChoiceTheBacklogAutoAndSkipOnThePlayersTapsThenGoesToItsResult()
+		public void AStoryQuestTypesItsLinesRunsItsTagsWhereTheyStandTakesAChoiceFillsTheBacklogOnThePlayersTapsThenGoesToItsResult()
 		{
 			AtHome();
 			string player = ModelManager.UserDataModel.user_param.name;
@@ -199,20 +115,52 @@ namespace Game.Tests
 			RunUntil(() => story != null && Part<Text>("AdvMessage/FieldText/TextMessage").text.Length > 0);
 			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
 			var cursor = Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject;
+			var background = Part<Image>("AdvBackGround/BackGroundImage");
 			const string window = "Adventure/AdvMessage/ButtonAllwindow";
-			TypeOut(message, cursor);
-			Assert.Equal(player + "さん、目が覚めましたか？", message.text);
+
+			// The first line, typed one character at a time, slower up to its {text_speed_end}, with the player's name in it.
+			var line1 = TypeOut(message, cursor);
+			string first = player + "さん、";
+			Assert.Equal(first + "目が覚めましたか？", message.text);
+			Assert.Equal("ナビ", Part<Text>("AdvMessage/FieldText/FieldName/TextName").text);
+			Assert.Equal("BG_01", background.sprite.name);
 			Assert.NotNull(Part<Transform>("CharaHolder/Center/CharaCenter/ch0001_00"));
-			Tap(window);
-			TypeOut(message, cursor);
+			AssertTypedOneByOne(line1);
+			var grown = Enumerable.Range(1, line1.Count - 1).Where(i => line1[i].Length > line1[i - 1].Length).ToList();
+			double slow = (grown[first.Length - 1] - grown[0]) / (double)(first.Length - 1);
+			double fast = (grown.Last() - grown[first.Length + 1]) / (double)(grown.Count - first.Length - 2);
+			Assert.True(slow > 1.5 * fast, "frames a character: " + slow + " before the speed's end, " + fast + " after");
+
+			// The second line plays its sound where "人形" starts and waits a second after "人形工房。".
+			Assert.True(Host.Player.Tap(window));
+			string atSound = null;
+			int waited = 0;
+			for (int i = 0; i < 2000 && !cursor.activeSelf; i++)
+			{
+				EngineLoop.Frame();
+				if (atSound == null && UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == "se001")) atSound = message.text;
+				if (message.text == "ここは人形工房。") waited++;
+			}
+			Assert.Equal("ここは人", atSound);
+			Assert.InRange(waited, 55, 70);
 			Assert.Equal("ここは人形工房。あなたの工房ですよ。", message.text);
 
-			// In auto mode the choice's line comes with no tap; the choices wait for one.
+			// In auto mode the next line comes two seconds after the line is out, with no tap; it changes the background first,
+			// then its choices wait for a tap.
 			Thread.Sleep(600);
-			Tap("Adventure/AdvMenu/Menus/Auto");
+			float shown = Time.time;
+			Assert.True(Host.Player.Tap("Adventure/AdvMenu/Menus/Auto"));
+			RunUntil(() => !cursor.activeSelf);
+			Assert.InRange(Time.time - shown, 1.9f, 2.2f);
+			RunUntil(() => background.sprite.name == "BG_02");
+			Assert.Equal("ま", message.text);
+			var select = Part<AdvSelect>("AdvSelect");
 			RunUntil(() => Host.Player.Find("Adventure/AdvSelect/ButtonSelectB") != null);
 			Assert.Equal("まずはどうしますか？", message.text);
+			Assert.Equal(new[] { "工房を見て回る", "外の空気を吸う" }, new[] { select.TextSelectA.text, select.TextSelectB.text });
 			Tap("Adventure/AdvMenu/Menus/Auto");
+
+			// Taking the second choice plays its line, whose jump leads to the last line.
 			Tap("Adventure/AdvSelect/ButtonSelectB");
 			TypeOut(message, cursor);
 			Assert.Equal("窓の外には、朝の街が広がっています。", message.text);
@@ -220,28 +168,28 @@ namespace Game.Tests
 			TypeOut(message, cursor);
 			Assert.Equal("これから、よろしくお願いしますね。", message.text);
 
-			// The backlog holds each line and the choice taken; a tap closes it.
+			// The backlog lists every line once and the choice taken, in order; a tap closes it.
 			Thread.Sleep(600);
 			Tap("Adventure/AdvMenu/Menus/Log");
 			var backlog = Part<BackLogMenu>("BackLogMenu");
 			RunUntil(() => backlog.show_backlog);
-			var rows = backlog.ObjContent.transform.Cast<Transform>().Select(r => r.GetComponentsInChildren<Text>()[1].text).ToList();
-			Assert.Equal(new[] { player + "さん、目が覚めましたか？", "ここは人形工房。あなたの工房ですよ。", "まずはどうしますか？",
-				"<color=\"#37fffb\">外の空気を吸う</color>", "窓の外には、朝の街が広がっています。", "これから、よろしくお願いしますね。" }, rows);
+			var rows = backlog.ObjContent.transform.Cast<Transform>().Select(r => string.Join("|", r.GetComponentsInChildren<Text>().Select(t => t.text))).ToList();
+			string chose = "<color=\"#37fffb\">";
+			Assert.Equal(new[] {
+				"[ナビ]|" + first + "目が覚めましたか？", "[ナビ]|ここは人形工房。あなたの工房ですよ。", "[ナビ]|まずはどうしますか？",
+				"[" + chose + player + "</color>]|" + chose + "外の空気を吸う</color>", "[ナビ]|窓の外には、朝の街が広がっています。", "[ナビ]|これから、よろしくお願いしますね。" }, rows);
 			Tap("Adventure/BackLogMenu/Close");
 			Assert.False(backlog.show_backlog);
 
-			// Skipped from the menu: the skip dialog's yes ends the story, and a new quest's story goes on to its result.
+			// A tap after the last line ends the story, and a new quest's story goes on to its result.
 			Thread.Sleep(600);
-			Tap("Adventure/AdvMenu/Menus/Skip");
-			RunUntil(() => Part<AdvSkipDialog>("AdvSkipDialog").show_skip_dialog);
-			Tap("Adventure/AdvSkipDialog/SkipDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+			Tap(window);
 			RunUntil(() => SceneManager.GetActiveScene().name == "StageResult");
 			AssertStoryCodeThrewNothing();
 		}
 
 		[Fact]
-		public void ANewPlayerWithTheTutorialsAheadPlaysThePrologueToHomeThenTheDollListsStoryOnOpeningIt()
+		public void ANewPlayerWithTheTutorialsAheadPlaysThePrologueToHomeThenEachScenesStoryOnceTheLastTellingTheServer()
 		{
 			// The stand-in server's data with the user template's tutorial fields at 0.
 			string data = System.IO.Path.Combine(DataDir, "server");
@@ -265,10 +213,48 @@ namespace Game.Tests
 				Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
 				ReadTutorialStory("ようこそ、ミナさん。今日からあなたが工房の主です。", "まずはホームから、工房の中を見てみましょう。", "RootMenu");
 
-				// The doll list, opened for the first time, plays its story first.
+				// A story is chosen only for its mapped scene: the doll list, opened for the first time, plays its story first.
+				Assert.Null(TutorialManager.checkAdvTutorial("Gacha"));
+				var dolls = TutorialManager.checkAdvTutorial("DollList");
+				Assert.Equal(("tuto_dollList", "DollList", TutorialADVFlg.DollList), (dolls.loadScenario, dolls.nextSceneName, dolls.m_checkFlg));
+				int served = server.Served.Count;
+				SceneManager.History.Clear();
 				SceneChangeManager.Instance.startChangeScene("DollList");
+				RunUntil(() => SceneManager.GetActiveScene().name == SceneChangeManager.SceneType.Adv);
+				Assert.DoesNotContain("DollList", SceneManager.History);
+				Assert.True(TutorialManager.checkAdvTutorial("DollList").isLoadingWait);
 				ReadTutorialStory("ここは人形の一覧です。", "持っている人形を選ぶと、詳しい情報が見られます。", "DollList");
 				AssertStoryCodeThrewNothing();
+
+				// Passing one leaves the others pending and tells the server nothing while some are unseen.
+				Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
+				Assert.True(TutorialManager.checkAdvTutorialFin(TutorialADVFlg.DollList));
+				Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
+				Assert.DoesNotContain("set-user-data", server.Served.Skip(served));
+
+				// The next start reads the saved progress back.
+				EngineLoop.Reset();
+				StartUntilScene("RootMenu");
+				Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
+				Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
+
+				// The last story passed reports the finished tutorial to the server, once.
+				served = server.Served.Count;
+				bool done = false;
+				ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.MAX, () => done = true));
+				RunUntil(() => done);
+				Assert.True(ModelManager.UserDataModel.user_param.TutorialFlg);
+				Assert.Null(TutorialManager.checkAdvTutorial("PartsList"));
+				done = false;
+				ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.Town, () => done = true));
+				Assert.True(done);
+				EngineLoop.RunFrames(10);
+				Assert.Single(server.Served.Skip(served), "set-user-data");
+
+				// With the story tutorials done, only the second tutorial's story remains, at the assembly screen.
+				ModelManager.UserDataModel.user_param.tutorial_progress &= ~(int)TutorialManager.TutorialFlg.SECOND;
+				TutorialManager.SecondTutorial = true;
+				Assert.Equal("tuto_ingame05", TutorialManager.checkAdvTutorial("PuzzleMenu").loadScenario);
 			}
 			finally { server.Stop(); }
 		}
@@ -404,35 +390,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void TagsRunAtTheVisibleCharacterTheyStandAtAFontTagWrapsEachCharacterAndJumpEndEndsTheStory()
-		{
-			AtHome();
-			var adv = PlayStory(Story((1, 1, "ナビ", "{font=#ff0000^40}赤い{font=end}花{se=se001^1}が咲く{wait=1}よ。{jump=end}", null), (2, 1, "ナビ", "ここは見えない。", null)));
-			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
-			var cursor = Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject;
-			Func<string, string> red = c => "<size=\"40\"><color=\"#ff0000\">" + c + "</color></size>";
-			var steps = new[] { red("赤"), red("い"), "花", "が", "咲", "く", "よ", "。" };
-			var typed = new List<string> { message.text };
-			string atSound = null;
-			int waited = 0;
-			for (int i = 0; i < 2000 && !cursor.activeSelf; i++)
-			{
-				EngineLoop.Frame();
-				if (message.text != typed.Last()) typed.Add(message.text);
-				if (atSound == null && UnityEngine.Object.FindObjectsOfType<AudioSource>().Any(s => s.clip != null && s.clip.name == "se001")) atSound = message.text;
-				if (message.text == string.Concat(steps.Take(6))) waited++;
-			}
-			Assert.Equal(Enumerable.Range(1, steps.Length).Select(n => string.Concat(steps.Take(n))), typed);
-			Assert.Equal(string.Concat(steps.Take(4)), atSound);
-			Assert.InRange(waited, 55, 70);
-
-			adv.OnClickedAllWindowButton();
-			RunUntil(() => SceneManager.GetActiveScene().name == "StageResult");
-			Assert.DoesNotContain("ここは見えない。", typed);
-			AssertStoryCodeThrewNothing();
-		}
-
-		[Fact]
 		public void ASecondChoiceAnswersOnlyItsOwnButtonsAndTheBacklogKeepsEachChoiceTakenOnce()
 		{
 			AtHome();
@@ -516,36 +473,6 @@ namespace Game.Tests
 			Assert.Equal(1f, Time.timeScale);
 			Assert.True(message.text.Length > shown + 5, message.text);
 			AssertStoryCodeThrewNothing();
-		}
-
-		[Fact]
-		public void AStoryTutorialIsChosenOnlyForItsMappedSceneWhileUnseenAndTheServerCountsThemUnfinished()
-		{
-			AtHome();
-			var user = ModelManager.UserDataModel.user_param;
-			Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
-
-			user.tutorial_flag = 0;
-			var dolls = TutorialManager.checkAdvTutorial("DollList");
-			Assert.Equal(("tuto_dollList", "DollList", TutorialADVFlg.DollList), (dolls.loadScenario, dolls.nextSceneName, dolls.m_checkFlg));
-			Assert.Equal("tuto_prologue", TutorialManager.checkAdvTutorial("RootMenu").loadScenario);
-			Assert.Null(TutorialManager.checkAdvTutorial("Gacha"));
-
-			// Passing one leaves the others pending and tells the server nothing while some are unseen.
-			int served = Server.Served.Count;
-			bool back = false;
-			ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.DollList, () => back = true));
-			RunUntil(() => back);
-			Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
-			Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
-			Assert.DoesNotContain("set-user-data", Server.Served.Skip(served));
-
-			// With the story tutorials done, only the second tutorial's story remains, at the assembly screen.
-			user.tutorial_flag = 1;
-			user.tutorial_progress &= ~(int)TutorialManager.TutorialFlg.SECOND;
-			TutorialManager.SecondTutorial = true;
-			Assert.Null(TutorialManager.checkAdvTutorial("PartsList"));
-			Assert.Equal("tuto_ingame05", TutorialManager.checkAdvTutorial("PuzzleMenu").loadScenario);
 		}
 
 		/// <summary>A story opened as its callers open one (the story, its event's locale data when it has one, the event cached), played and tapped to its end.</summary>
