@@ -16,9 +16,6 @@
   {
  
    object result = null;
-
-   // Unity's runtime serialises null as null; .NET's BinaryFormatter throws on it.
-   if (target == null) return null;
  
  
   BinaryFormatter mF =new BinaryFormatter();

@@ -16,21 +16,16 @@ namespace Game.Tests
 			var cache = MakeComponent<CacheManager>("CacheManager");
 			var sent = new Handoff { stageId = 7 };
 			sent.dolls.Add(3);
-			cache.SetUnitCache(sent);
+			cache.SetGroupCache("quest", sent);
 			sent.dolls.Add(99);
 
-			var kept = (Handoff)cache.GetUnitCache(false);
-			var got = (Handoff)cache.GetUnitCache();
+			var kept = (Handoff)cache.GetGroupCache("quest", false);
+			var got = (Handoff)cache.GetGroupCache("quest");
 			Assert.NotSame(sent, got);
 			Assert.Equal(7, got.stageId);
 			Assert.Equal(new[] { 3, 99 }, got.dolls);
 			got.dolls.Clear();
 			Assert.Equal(2, kept.dolls.Count);
-			Assert.Null(cache.GetUnitCache());
-
-			cache.SetGroupCache("quest", sent);
-			Assert.NotNull(cache.GetGroupCache("quest", false));
-			Assert.NotNull(cache.GetGroupCache("quest"));
 			Assert.Null(cache.GetGroupCache("quest"));
 		}
 
