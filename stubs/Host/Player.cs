@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -12,14 +13,20 @@ namespace Host
 {
 	public static class Player
 	{
-		/// <summary>The active object at "Root/child/…" in the loaded scenes, or null.</summary>
+		/// <summary>The active object at "Root/child/…" in the loaded scenes, or null; a step "name[n]" is the n-th child of that name (from 1), "name" the first.</summary>
 		public static GameObject Find(string path)
 		{
-			string root = path.Split('/')[0], rest = path.Length > root.Length ? path.Substring(root.Length + 1) : "";
+			string[] steps = path.Split('/');
 			foreach (var t in Object.FindObjectsOfType<Transform>())
 			{
-				if (t.parent != null || t.name != root) continue;
-				var found = rest.Length == 0 ? t : t.Find(rest);
+				if (t.parent != null || t.name != steps[0]) continue;
+				var found = t;
+				for (int i = 1; i < steps.Length && found != null; i++)
+				{
+					var m = Regex.Match(steps[i], @"^(.*)\[(\d+)\]$");
+					string name = m.Success ? m.Groups[1].Value : steps[i];
+					found = Enumerable.Range(0, found.childCount).Select(found.GetChild).Where(c => c.name == name).Skip(m.Success ? int.Parse(m.Groups[2].Value) - 1 : 0).FirstOrDefault();
+				}
 				if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
 			}
 			return null;
@@ -74,12 +81,18 @@ namespace Host
 			{
 				var text = c as Text;
 				var selectable = c as Selectable;
-				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) yield return "text   " + PathOf(c.transform) + ": " + text.text.Replace("\n", " / ");
+				if (text != null && text.enabled && !string.IsNullOrEmpty(text.text)) yield return "text   " + PathOf(c.transform) + ": " + Regex.Replace(text.text, "\r\n|\r|\n", " / ");
 				else if (selectable != null && (c is Button || c is Toggle || c is InputField) && selectable.IsActive() && selectable.IsInteractable())
 					yield return (c is InputField ? "input  " : c is Toggle ? "toggle " : "button ") + PathOf(c.transform);
 			}
 		}
 
-		static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
+		/// <summary>The path Find takes: a child after others of its name gets "[n]".</summary>
+		static string PathOf(Transform t)
+		{
+			if (t.parent == null) return t.name;
+			int n = Enumerable.Range(0, t.GetSiblingIndex()).Count(i => t.parent.GetChild(i).name == t.name) + 1;
+			return PathOf(t.parent) + "/" + t.name + (n > 1 ? "[" + n + "]" : "");
+		}
 	}
 }

@@ -28,7 +28,7 @@ namespace Host
 			Scenes.Load("init");
 			RunUntilIdle(maxFrames);
 
-			// The player's acts, one a line: "tap <path>", "drag <path> <x> <y>", "type <path> <text>", "show".
+			// The player's acts, one a line: "tap <path>", "drag <path> <x> <y>", "type <path> <text>", "show"; and "server stop", "server start".
 			string line;
 			while ((line = Console.In.ReadLine()) != null)
 			{
@@ -44,7 +44,10 @@ namespace Host
 					if (!Player.Drag(string.Join(" ", d.Take(d.Length - 2)), float.Parse(d[d.Length - 2]), float.Parse(d[d.Length - 1]))) Console.WriteLine("nothing to drag there");
 				}
 				else if (words[0] == "type" && words.Length > 2) { if (!Player.Type(words[1], words[2])) Console.WriteLine("no input field there"); }
-				else Console.WriteLine("acts: tap <path> | drag <path> <x> <y> | type <path> <text> | show");
+				// Not the player's act: the server goes out of reach and comes back.
+				else if (line == "server stop") server.Stop();
+				else if (line == "server start") server.Start();
+				else Console.WriteLine("acts: tap <path> | drag <path> <x> <y> | type <path> <text> | show | server stop | server start");
 				lastActivity = Time.frameCount;
 				RunUntilIdle(maxFrames);
 			}

@@ -33,7 +33,7 @@ namespace Host
 				{ "StageResult", Join("CommonLoader:CommonLoader", "StageResult:StageResult(currentRewardItem=Rewards/Item0+Rewards/Item1+Rewards/Item2;NewCurrentRewardItem=FirstRewards/Item0+FirstRewards/Item1;"
 						+ "DollStatus=DollStatus/Doll0+DollStatus/Doll1+DollStatus/Doll2;ResultAnimation=blank+blank+blank;cutinCharacter=Cutin0+Cutin1;SpriteCount=" + Blanks(10) + ")",
 					"StageResult/Cutin0:Image", "StageResult/Cutin1:Image", "StageResult/NextButton:Button(onClick=/StageResult>OnClickNextButton)", "StageResult/SkipButton:Button(onClick=/StageResult>OnClickSkipButton)",
-					new[] { "Rewards/Item0", "Rewards/Item1", "Rewards/Item2", "FirstRewards/Item0", "FirstRewards/Item1" }.SelectMany(i => new[] { "StageResult/" + i + ":RewardItem(animations=blank+blank)",
+					new[] { "Rewards/Item0", "Rewards/Item1", "Rewards/Item2", "FirstRewards/Item0", "FirstRewards/Item1" }.SelectMany(i => new[] { "StageResult/" + i + ":RewardItem(animations=blank+blank),Button(onClick=/StageResult/" + i + ">OnClickHelp)",
 						"StageResult/" + i + "/_CharaPartsIcon:CharaPartsIcon(_icons=" + Blanks(11) + ")" }).ToArray(),
 					Enumerable.Range(0, 3).SelectMany(i => LevelupItem("StageResult/DollStatus/Doll" + i)).ToArray(),
 					Digits("StageResult/_MasterRankExpDigits"), Digits("StageResult/_NextMasterRankDigits"), Digits("StageResult/_PartsExpDigits"),
@@ -43,7 +43,10 @@ namespace Host
 					"PrepareBattle/UI/BattleInfo/PlayerTeamInfo/ChangeTeamButton:Button", "PrepareBattle/UI/BattleStartButton:Button", "PrepareBattle/UI/BattleStartButton/Stamina:Text",
 					new[] { "_attentionEntryDialog", "_teamMemberEmptyDialog", "_changeTeamDialog", "_attentionTutorialDialog" }.SelectMany(d => new[] { "PrepareBattle/" + d + ":GeneralDialog", "PrepareBattle/" + d + "/{dialog}" }).ToArray(),
 					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams:DollTeamSelectScroll(_moveTarget=Teams;_moveTargetPosion=Pages;_cacheScene=/PrepareBattle)",
-					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams:InfiniteScroll", "PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/TeamData",
+					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams:InfiniteScroll", "PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/TeamData:RectTransform(sizeDelta=800 400)",
+					// The arrows to the team before and after.
+					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Left:Button(onClick=/PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams>MoveLeft)",
+					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Right:Button(onClick=/PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams>MoveRight)",
 					"PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/RectItemBase:TeamListData", TeamInfo("PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Teams/RectItemBase"),
 					Enumerable.Range(1, 5).SelectMany(i => new[] { "Selected", "NonSelected" }.Select(m => "PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Pages/" + i + "/" + m)).ToArray()) },
 				{ "DollTeamEdit", Join("CommonLoader:CommonLoader", "DollTeamEdit:DollTeamEdit", DollListView("DollTeamEdit/UI/DollListView", "DollListData", ",DollListClickActionTeam"), TeamPages("DollTeamEdit/UI/TeamListView/ScrollTeams")) },
@@ -75,11 +78,12 @@ namespace Host
 				node + "/_usedIcon:Image", node + "/_newIcon:Image", LimitOverCount(node + "/_limitOverCount"), node + "/Status/Check!" };
 		}
 
-		/// <summary>The five team pages: a scroll of team rows (three member nodes, their mod marks, name and power) and the page markers.</summary>
+		/// <summary>The five team pages: a scroll of team rows (three member nodes, their mod marks, name and power), the arrows to the next and previous and the page markers.</summary>
 		static string[] TeamPages(string path)
 		{
 			string row = path + "/Teams/RectItemBase/";
-			var lines = new List<string> { path + ":DollTeamEditScroll(_moveTarget=Teams;_moveTargetPosion=Pages)", path + "/Teams:InfiniteScroll", path + "/Teams/ExpandTeamData",
+			var lines = new List<string> { path + ":DollTeamEditScroll(_moveTarget=Teams;_moveTargetPosion=Pages)", path + "/Teams:InfiniteScroll", path + "/Teams/ExpandTeamData:RectTransform(sizeDelta=600 400)",
+				path + "/Left:Button(onClick=/" + path + ">MoveLeft)", path + "/Right:Button(onClick=/" + path + ">MoveRight)",
 				row.TrimEnd('/') + ":TeamListData", row + "TeamName:Text", row + "Total/TeamPower:Text" };
 			for (int i = 1; i <= 3; i++) lines.AddRange(DollNode(row + "TeamMember" + i, "").Concat(new[] { row + "PartsMod" + i + ":TeamMemberPartsMod" }));
 			for (int i = 1; i <= 5; i++) lines.AddRange(new[] { path + "/Pages/" + i + "/Selected", path + "/Pages/" + i + "/NonSelected" });

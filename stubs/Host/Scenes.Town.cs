@@ -111,7 +111,7 @@ namespace Host
 			"Prefabs/TownItem/OpenEffect:Image", "Prefabs/TownItem/OpenEffect2:Image",
 			"Prefabs/NewTownItem:NewTownItem", "Prefabs/NewTownItem/NewTownItemBase", "Prefabs/NewTownItem/Line:Image", "Prefabs/NewTownItem/LineBG:Image",
 			"Prefabs/NewTownItem/SlideArea", "Prefabs/NewTownItem/RotateParent",
-			"Prefabs/EnemyItem:EnemyItem", "Prefabs/RewardItem:RewardItem", "Prefabs/RewardItem/_CharaPartsIcon:CharaPartsIcon",
+			"Prefabs/EnemyItem:EnemyItem", "Prefabs/RewardItem:RewardItem,Button(onClick=/Prefabs/RewardItem>OnClickHelp)", "Prefabs/RewardItem/_CharaPartsIcon:CharaPartsIcon",
 			"Prefabs/OldQuestItem:OldQuestItem(quest_button=Button)", "Prefabs/OldQuestItem/Button:Button,Image", "Prefabs/OldQuestItem/Button/type_icon:Image",
 			"Prefabs/OldQuestItem/Button/clear_icon!", "Prefabs/OldQuestItem/Button/new_icon!",
 			"Prefabs/SeasonListItem:SeasonListItem(imageList=" + TownBlanks(3) + ")", "Prefabs/SeasonListItem/quest_button:Button,Image",
@@ -125,7 +125,7 @@ namespace Host
 		/// <summary>Item icons below a row ("Icons/Icon0"…): the frame with the item's image inside.</summary>
 		static string[] TownRewardIcons(string path, int n)
 		{
-			return Enumerable.Range(0, n).SelectMany(i => new[] { path + "/Icons/Icon" + i + ":CharaPartsIcon(_frame=Frame;_image=Frame/Image;_frames=" + TownBlanks(6) + ";_icons=" + TownBlanks(12) + ")",
+			return Enumerable.Range(0, n).SelectMany(i => new[] { path + "/Icons/Icon" + i + ":CharaPartsIcon(_frame=Frame;_image=Frame/Image;_frames=" + TownBlanks(6) + ";_icons=" + TownBlanks(12) + "),Button",
 				path + "/Icons/Icon" + i + "/Frame:Image", path + "/Icons/Icon" + i + "/Frame/Image:Image" }).ToArray();
 		}
 

@@ -28,7 +28,10 @@ namespace Host
 		{
 			return new Dictionary<string, string[]>
 			{
-				{ "init", new[] { "CommonLoader:CommonLoader", "MainSystem:MainSystem(m_DontDestroyFlag=False)", "StartupSceneLoader:StartupSceneLoaderScript" } },
+				// The splash canvases, the logo then the notice, before the loader (saved off) goes on to Boot.
+				{ "init", new[] { "CommonLoader:CommonLoader", "MainSystem:MainSystem(m_DontDestroyFlag=False)", "StartupSceneLoader!:StartupSceneLoaderScript",
+					"Logo:Canvas,CanvasGroup,LogoWindow(PlayOnAwake=True;Group=/Logo;NextEvent=/Notice>StartSequence)",
+					"Notice!:Canvas,CanvasGroup,NoticeWindow(Group=/Notice;NextEvent=/StartupSceneLoader>SetActive'True')" } },
 				{ "common", new[] {
 					"Common/SceneChangeManager:SceneChangeManager",
 					"Common/UI:UIManager", "Common/UI/CommonHeader:CommonHeader", "Common/UI/CommonFooter:CommonFooter",
@@ -48,10 +51,15 @@ namespace Host
 					"Common/UI/CommonFooter/Buttons/Shop/Home:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'RootMenu')",
 					"Common/UI/CommonFooter/Buttons/Shop/Town:Button(onClick=/Common/UI/CommonFooter>OnclickButton_ChangeScene'town_map')",
 					"Common/UI/HelpWindow:HelpWindow", "Common/UI/GeneralDialog:GeneralDialog", "Common/UI/GeneralDialog/{dialog}",
-					"Common/SystemDialog:SystemDialog", "Common/SystemDialog/{dialog}", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/Retry",
-					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/AppUpdate", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/Maintenance",
-					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/LoginInvalidId", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/UnknownError",
-					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/Warning", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/BanUser",
+					// The system dialog shows one button group a type: retry or back to the title, the app's update, and one button for each other type.
+					"Common/SystemDialog:SystemDialog", "Common/SystemDialog/{dialog}", "Common/SystemDialog/RootDialog/Dialog/ButtonBox/Retry/ButtonRetry:Button(onClick=/Common/SystemDialog>OnRetry)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/Retry/ButtonTitle:Button(onClick=/Common/SystemDialog>OnTitle)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/AppUpdate/ButtonAppUpdate:Button(onClick=/Common/SystemDialog>OnAppUpdate)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/Maintenance/ButtonOk:Button(onClick=/Common/SystemDialog>OnMaintenance)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/LoginInvalidId/ButtonOk:Button(onClick=/Common/SystemDialog>OnLoginInvalidId)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/UnknownError/ButtonOk:Button(onClick=/Common/SystemDialog>OnUnknownError)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/Warning/ButtonOk:Button(onClick=/Common/SystemDialog>OnWarning)",
+					"Common/SystemDialog/RootDialog/Dialog/ButtonBox/BanUser/ButtonOk:Button(onClick=/Common/SystemDialog>OnBanUser)",
 					"Common/SoundManager:SoundManager", "Common/SoundManager/BGMChannelPrimary:BGMChannel", "Common/SoundManager/BGMChannelSecondary:BGMChannel",
 					"Common/SoundManager/SEChannel:SEChannel", "Common/SoundManager/VOICEChannel:VOICEChannel",
 					"Common/LoadAssetBundleManager:LoadAssetBundleManager", "Common/CacheManager:CacheManager", "Common/CommonManager:CommonManager", "Common/PurchaseManager:PurchaseManager",
@@ -75,6 +83,8 @@ namespace Host
 					"Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk:Button(onClick=/Boot/RootUI/NameRegisterDialog>OnClick_ButtonOk)",
 					"Boot/RootUI/NameRegisterDialog/_nameText:InputField(m_TextComponent=Text;onValueChanged=/Boot/RootUI/NameRegisterDialog>OnTextChanged)",
 					"Boot/RootUI/NameRegisterDialog/_nameText/Text:Text(font=blank)" } },
+				// The title: a tap starts the game again from Boot.
+				{ "TitleMenu", new[] { "CommonLoader:CommonLoader", "TitleMenu:Image,Button,OnClickSceneChange(sceneName=Boot)" } },
 			};
 		}
 
@@ -134,7 +144,7 @@ namespace Host
 			}
 			foreach (var r in roots)
 				if (r.name == "Resources" || r.name == "Bundles") UnityEngine.Object.DontDestroyOnLoad(r);
-				else if (r.name != "Prefabs") r.SetActive(true);
+				else if (r.name != "Prefabs" && !placed.Any(p => p.Item2 == r && p.Item1.EndsWith("!"))) r.SetActive(true);
 		}
 
 		/// <summary>The roots of the scene being loaded, where a reference "/Root/…" to another of its roots is found.</summary>
@@ -160,7 +170,7 @@ namespace Host
 			return node;
 		}
 
-		/// <summary>Serialised values "field=value;…": an enum member, a number or a string (numbers joined by "+" for an array, "x y z" for a vector), or for a reference the path of the scene's object below the script,
+		/// <summary>Serialised values "field=value;…": an enum member, a number or a string (numbers joined by "+" for an array, "x y z" or "x y" for a vector), or for a reference the path of the scene's object below the script,
 		/// for an array of references the paths joined by "+"; an engine component's property (a canvas's worldCamera) is set the same way.</summary>
 		static void SetValues(Component script, string values)
 		{
@@ -195,13 +205,13 @@ namespace Host
 					for (int i = 0; i < paths.Length; i++) array.SetValue(paths[i] == "blank" ? Blank(element) : Referenced(Path(script, paths[i]), element), i);
 					set = type.IsArray ? array : Activator.CreateInstance(type, array);
 				}
-				else if (type.IsArray || type == typeof(Vector3))
+				else if (type.IsArray || type == typeof(Vector3) || type == typeof(Vector2))
 				{
-					// numbers joined by "+" for an array, "x y z" for a vector
+					// numbers joined by "+" for an array, "x y z" (or "x y") for a vector
 					var items = v.Split(type.IsArray ? '+' : ' ').Select(i => Convert.ChangeType(i, element ?? typeof(float), System.Globalization.CultureInfo.InvariantCulture)).ToArray();
 					var array = Array.CreateInstance(element ?? typeof(float), items.Length);
 					Array.Copy(items, array, items.Length);
-					set = type.IsArray ? array : new Vector3((float)items[0], (float)items[1], (float)items[2]);
+					set = type.IsArray ? array : type == typeof(Vector2) ? (object)new Vector2((float)items[0], (float)items[1]) : new Vector3((float)items[0], (float)items[1], (float)items[2]);
 				}
 				else
 				{

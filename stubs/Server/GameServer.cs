@@ -50,7 +50,7 @@ namespace StandInServer
             api = BuildApi();
         }
 
-        /// <summary>Listens on 127.0.0.1 on a free port; returns the base URL ending in "/".</summary>
+        /// <summary>Listens on 127.0.0.1 on a free port (started again after Stop, on the same port); returns the base URL ending in "/".</summary>
         public string Start()
         {
             if (listener != null) return BaseUrl;
@@ -58,7 +58,7 @@ namespace StandInServer
             {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                int port = BaseUrl != null ? new Uri(BaseUrl).Port : ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
                 var l = new HttpListener();
                 l.Prefixes.Add("http://127.0.0.1:" + port + "/");

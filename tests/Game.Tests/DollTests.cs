@@ -313,6 +313,13 @@ namespace Game.Tests
 			Assert.Equal((1, 5, 3), (t1.doll_id01, t1.doll_id02, t1.doll_id03));
 			Assert.True(nodes[5].UsedIcon.activeSelf);
 
+			// The arrow to the next page: team 2 takes the doll tapped, and is saved as the main team.
+			Tap("DollTeamEdit/UI/TeamListView/ScrollTeams/Right");
+			EngineLoop.RunFrames(15);
+			Click(nodes[4].transform);
+			var t2 = ModelManager.UserDataModel.team_params[1];
+			Assert.Equal((2, 4, 0), (t2.doll_id01, t2.doll_id02, t2.doll_id03));
+
 			int served = Server.Served.Count;
 			SceneChangeManager.Instance.startChangeScene("RootMenu");
 			RunUntil(() => SceneManager.GetActiveScene().name == "RootMenu");
@@ -321,6 +328,8 @@ namespace Game.Tests
 			ModelManager.SetCoroutine(APIManager.Instance.GetTeamList(r => teams = r.teams));
 			RunUntil(() => teams != null);
 			Assert.Equal((1, 5, 3, 4550), (teams[0].doll_id01, teams[0].doll_id02, teams[0].doll_id03, teams[0].team_param));
+			Assert.Equal((2, 4, 0), (teams[1].doll_id01, teams[1].doll_id02, teams[1].doll_id03));
+			Assert.Equal(2, ModelManager.UserDataModel.user_param.main_team_no);
 			AssertNoFaults();
 		}
 
@@ -536,10 +545,10 @@ namespace Game.Tests
 			Open("PrepareBattle", () => GameObject.Find("PrepareBattle/UI/BattleInfo/EnemyTeamInfo/Total/TeamPower") != null && TextAt("PrepareBattle/UI/BattleInfo/EnemyTeamInfo/Total/TeamPower").text != "");
 			var prepare = Find<PrepareBattle>();
 
-			// Team 3 has no doll.
+			// Team 3 (two arrows on) has no doll.
 			Click(GameObject.Find("PrepareBattle/UI/BattleInfo/PlayerTeamInfo/ChangeTeamButton").transform);
 			var change = prepare.transform.Find("_changeTeamDialog").GetComponent<GeneralDialog>();
-			change.GetComponentInChildren<DollTeamSelectScroll>().SetObjectIndex(2);
+			for (int i = 0; i < 2; i++) { Tap("PrepareBattle/_changeTeamDialog/RootDialog/Dialog/ScrollTeams/Right"); EngineLoop.RunFrames(15); }
 			int served = Server.Served.Count;
 			ClickDialog(change, "ButtonBox/YesNo/ButtonYes");
 			RunUntil(() => ModelManager.UserDataModel.user_param.main_team_no == 3); // set-team answered

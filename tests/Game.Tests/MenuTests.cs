@@ -231,6 +231,17 @@ namespace Game.Tests
 			Assert.True(Host.Player.Tap("Common/UI/CommonWebView/RootDialog/Dialog/ButtonClose"));
 			OptionPage<OptionPages>("TermForUseButton");
 			RunUntil(() => WebViewUrl() != null && WebViewUrl().Contains("/kiyaku.html?"));
+			Assert.True(Host.Player.Tap("Common/UI/CommonWebView/RootDialog/Dialog/ButtonClose"));
+
+			// The title: a tap on it starts again from Boot and comes home.
+			Tap(); Assert.True(Host.Player.Tap("Common/UI/CommonHeader/BackButton"));
+			RunUntil(() => SceneManager.GetActiveScene().name == "RootMenu" && !SceneChangeManager.SceneChanging);
+			Press("Common/UI/CommonOption/_optionDialog/TitleButton");
+			RunUntil(() => SceneManager.GetActiveScene().name == "TitleMenu" && !SceneChangeManager.SceneChanging);
+			SceneManager.History.Clear();
+			Press("TitleMenu");
+			RunUntil(() => SceneManager.GetActiveScene().name == "RootMenu" && !SceneChangeManager.SceneChanging);
+			Assert.Equal(new[] { "empty", "Boot", "empty", "RootMenu" }, SceneManager.History);
 			Assert.Empty(EngineLoop.Exceptions);
 		}
 
@@ -239,21 +250,29 @@ namespace Game.Tests
 		{
 			GoHome();
 			var help = UIManager.Instance.HelpWindow;
-			// アリス: rarity 2, type 1.
-			UIManager.Instance.ShowHelp(Vector3.zero, 1, 1001);
-			Assert.True(help.HelpWindowDialog.gameObject.activeSelf && help.Doll.activeSelf && !help.Parts.activeSelf);
-			Assert.Equal("アリス", help._DollName.text);
-			Assert.True(help.DollRares[1].activeSelf);
-			Assert.Same(help.types[1], help._DOLL_TYPE.sprite);
-			Assert.Equal("  1000", help._HP.text);
-			Assert.True(Host.Player.Tap("Common/UI/HelpWindow/Dialog/ButtonClose"));
-			Assert.False(help.HelpWindowDialog.gameObject.activeSelf);
+			// An event's rewards (town → the events → the event): the 500 pt milestone's second item.
+			Press("Common/UI/CommonFooter/Buttons/Home/Town");
+			RunUntil(() => !SceneChangeManager.SceneChanging && Host.Player.Find("town_map/Icons/Icon3/TownItem(Clone)") != null);
+			Press("town_map/Icons/Icon3/TownItem(Clone)");
+			Press("town_map/EventQuestGeneralDialog/RootDialog/Dialog/TextBox/_QuestScrollRect/_Events/EventEPQuestItem(Clone)/button");
+			RunUntil(() => !SceneChangeManager.SceneChanging && Host.Player.Find("EventReward/_RewardOBJ/_ScrollRect/_infiniteScroll/1/Icons/Icon1") != null);
 
-			// バッテリーS: rarity 1, the first shape's icon.
-			UIManager.Instance.ShowHelp(Vector3.zero, 2, 101);
-			Assert.True(help.Parts.activeSelf && !help.Doll.activeSelf && help.PartsRares[0].activeSelf && !help.DollRares[1].activeSelf);
+			// バッテリーS: rarity 1, the first shape's icon; the close button closes it.
+			Press("EventReward/_RewardOBJ/_ScrollRect/_infiniteScroll/1/Icons/Icon1");
+			Assert.True(help.HelpWindowDialog.gameObject.activeSelf && help.Parts.activeSelf && !help.Doll.activeSelf && help.PartsRares[0].activeSelf);
 			Assert.Equal("バッテリーS", help._PartsName.text);
 			Assert.Same(SingletonMonoBehaviour<CommonManager>.Instance.m_cmn_partsicon_List[0], help._PartsImage.sprite);
+			Press("Common/UI/HelpWindow/Dialog/ButtonClose");
+			Assert.False(help.HelpWindowDialog.gameObject.activeSelf);
+
+			// The exchange of クララ: rarity 1, type 3.
+			Press("EventReward/_Tab2");
+			Press("EventReward/_ExchangeOBJ/_ScrollRect2/_infiniteScroll2/1/Icons/Icon0");
+			Assert.True(help.HelpWindowDialog.gameObject.activeSelf && help.Doll.activeSelf && !help.Parts.activeSelf && help.DollRares[0].activeSelf && !help.PartsRares[0].activeSelf);
+			Assert.Equal("クララ", help._DollName.text);
+			Assert.Same(help.types[3], help._DOLL_TYPE.sprite);
+			Assert.Equal("  1100", help._HP.text);
+			Assert.Empty(EngineLoop.Exceptions);
 		}
 
 		[Fact]

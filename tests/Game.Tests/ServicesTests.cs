@@ -14,6 +14,7 @@ namespace Game.Tests
 	public class ServicesTests : GameTest
 	{
 		const string SystemDialogBox = "Common/SystemDialog/RootDialog/Dialog/TextBox/";
+		const string SystemDialogButtons = "Common/SystemDialog/RootDialog/Dialog/ButtonBox/";
 		const string GeneralDialogBox = "Common/UI/GeneralDialog/RootDialog/Dialog/";
 
 		public ServicesTests()
@@ -82,7 +83,7 @@ namespace Game.Tests
 			RunUntil(() => Shown(SystemDialog.Instance));
 			Assert.Equal(Defs.SystemDialogType.Warning, SystemDialog.Instance.CurrentType);
 			Assert.Equal("名前を入力してください。", TextAt(SystemDialogBox + "TextScrollView/Viewport/Text"));
-			SystemDialog.Instance.OnWarning();
+			Assert.True(Host.Player.Tap(SystemDialogButtons + "Warning/ButtonOk"));
 			RunUntil(() => !SystemDialog.Instance.IsOpen);
 			Assert.Equal(served, Server.Served.Count);
 
@@ -120,7 +121,7 @@ namespace Game.Tests
 			Assert.Equal(Defs.SystemDialogType.Warning, SystemDialog.Instance.CurrentType);
 			Assert.Equal("データ移行失敗", TextAt(SystemDialogBox + "ImageTitle/TextTitle"));
 			Assert.Equal("IDまたはパスワードが正しくありません。", TextAt(SystemDialogBox + "TextScrollView/Viewport/Text"));
-			SystemDialog.Instance.OnWarning();
+			Assert.True(Host.Player.Tap(SystemDialogButtons + "Warning/ButtonOk"));
 			RunUntil(() => !SystemDialog.Instance.IsOpen && !SystemDialog.Instance.IsExecuting);
 			Assert.False(migrated);
 
@@ -134,7 +135,7 @@ namespace Game.Tests
 
 			int served = Server.Served.Count;
 			SceneManager.History.Clear();
-			SystemDialog.Instance.OnUnknownError();
+			Assert.True(Host.Player.Tap(SystemDialogButtons + "UnknownError/ButtonOk"));
 			RunUntil(() => SceneManager.History.Contains("init"));
 			RunUntil(() => SceneManager.GetActiveScene().name == "Boot");
 			Assert.Equal("init", SceneManager.History.First());
@@ -145,11 +146,23 @@ namespace Game.Tests
 		[Fact]
 		public void AConnectionErrorOpensTheRetryDialogAndRetryResendsTheRequest()
 		{
-			StartUntilScene("Boot");
+			// The server out of reach at the start: the version check asks to retry and nothing goes on; the retry once it is back goes on to Boot.
 			string serverUrl = MainSystem.SERVER_API_URL;
+			MainSystem.SERVER_API_URL = ClosedPortUrl();
+			LoadScene("init");
+			RunUntil(() => SystemDialog.Instance != null && Shown(SystemDialog.Instance));
+			Assert.Equal(Defs.SystemDialogType.Retry, SystemDialog.Instance.CurrentType);
+			RunSeconds(10);
+			Assert.Equal("init", SceneManager.GetActiveScene().name);
+			MainSystem.SERVER_API_URL = serverUrl;
 			int served = Server.Served.Count;
-			UserDataModel.LoginResponse reply = null;
+			Assert.True(Host.Player.Tap(SystemDialogButtons + "Retry/ButtonRetry"));
+			RunUntil(() => SceneManager.GetActiveScene().name == "Boot");
+			Assert.Equal("get-version-info", Server.Served.Skip(served).First());
+			Assert.False(SystemDialog.Instance.IsOpen);
 
+			served = Server.Served.Count;
+			UserDataModel.LoginResponse reply = null;
 			MainSystem.SERVER_API_URL = ClosedPortUrl();
 			ModelManager.SetCoroutine(APIManager.Instance.Login("リトライ", r => reply = r));
 			RunUntil(() => Shown(SystemDialog.Instance));
@@ -159,7 +172,7 @@ namespace Game.Tests
 			Assert.Equal(served, Server.Served.Count);
 
 			MainSystem.SERVER_API_URL = serverUrl;
-			SystemDialog.Instance.OnRetry();
+			Assert.True(Host.Player.Tap(SystemDialogButtons + "Retry/ButtonRetry"));
 			RunUntil(() => reply != null && !SystemDialog.Instance.IsOpen);
 
 			Assert.Equal(new[] { "login" }, Server.Served.Skip(served));
@@ -405,7 +418,7 @@ namespace Game.Tests
 			SystemDialog.Instance.OpenLoginInvalidId();
 			RunUntil(() => Shown(SystemDialog.Instance));
 			Assert.Equal("ログインエラー", TextAt(SystemDialogBox + "ImageTitle/TextTitle"));
-			SystemDialog.Instance.OnLoginInvalidId();
+			Assert.True(Host.Player.Tap(SystemDialogButtons + "LoginInvalidId/ButtonOk"));
 			Assert.Null(APIManager.Instance.Guid);
 
 			EngineLoop.Reset();

@@ -52,7 +52,7 @@ namespace Game.Tests
 		/// <summary>No exception was thrown in the story player, the home talk, the tutorials' bookkeeping or the splash (other screens' faults are theirs).</summary>
 		static void AssertStoryCodeThrewNothing()
 		{
-			var story = new System.Text.RegularExpressions.Regex(@"^\s*at (Adventure|Adv\w+|BackLogMenu|DramaSystem|Communication|TutorialManager|AutoSequenceWindow|LogoWindow)[.<]");
+			var story = new System.Text.RegularExpressions.Regex(@"^\s*at (Adventure|Adv\w+|BackLogMenu|DramaSystem|Communication|TutorialManager|AutoSequenceWindow|LogoWindow|NoticeWindow)[.<]");
 			Assert.DoesNotContain(EngineLoop.Exceptions, e => story.IsMatch(e.StackTrace.Split('\n')[0]));
 		}
 
@@ -361,46 +361,42 @@ namespace Game.Tests
 			AssertStoryCodeThrewNothing();
 		}
 
-		/// <summary>A splash screen as its scene holds it: played on start, its next event counted.</summary>
-		static LogoWindow Splash(Action next)
-		{
-			var go = new GameObject("Logo");
-			go.SetActive(false);
-			var logo = go.AddComponent<LogoWindow>();
-			SetField(logo, "Group", go.AddComponent<CanvasGroup>());
-			SetField(logo, "PlayOnAwake", true);
-			GetField<UnityEngine.Events.UnityEvent>(logo, "NextEvent").AddListener(() => next());
-			go.SetActive(true);
-			return logo;
-		}
-
 		[Fact]
-		public void TheLogoShowsASecondFadesOutThenFiresItsNextEventOnceAndATapCutsItShort()
+		public void TheSplashShowsTheLogoThenTheNoticeBeforeBootAndATapCutsItShort()
 		{
-			int fired = 0;
-			var logo = Splash(() => fired++);
+			// The start's first scene: the logo shows a second and fades out, then the notice fades in.
+			LoadScene("init");
+			var logo = UnityEngine.Object.FindObjectOfType<LogoWindow>();
 			var group = GetField<CanvasGroup>(logo, "Group");
 			EngineLoop.RunFrames(60);
 			Assert.Equal(1f, group.alpha);
 			EngineLoop.RunFrames(30);
 			Assert.InRange(group.alpha, 0.4f, 0.6f);
-			Assert.Equal(0, fired);
-			RunUntil(() => fired > 0, 60);
+			Assert.Null(UnityEngine.Object.FindObjectOfType<NoticeWindow>());
+			RunUntil(() => UnityEngine.Object.FindObjectOfType<NoticeWindow>() != null, 60);
 			Assert.Equal(0f, group.alpha);
 			Assert.False(logo.gameObject.activeSelf);
-			EngineLoop.RunFrames(60);
-			Assert.Equal(1, fired);
+			var notice = GetField<CanvasGroup>(UnityEngine.Object.FindObjectOfType<NoticeWindow>(), "Group");
+			EngineLoop.RunFrames(30);
+			Assert.InRange(notice.alpha, 0.4f, 0.6f);
 
-			int cut = 0;
-			var tapped = Splash(() => cut++);
+			// The start has loaded, yet Boot waits for the notice's end.
+			RunUntil(() => MainSystem.Loaded && notice.alpha == 1f);
+			EngineLoop.RunFrames(120);
+			Assert.Equal("init", SceneManager.GetActiveScene().name);
+			RunUntil(() => SceneManager.GetActiveScene().name == "Boot", 300);
+
+			// Started again, a tap ends the logo at once, and another the notice.
+			EngineLoop.Reset();
+			Host.Scenes.Install();
+			LoadScene("init");
 			EngineLoop.RunFrames(20);
-			Input.SetMouseButton(0, true);
-			EngineLoop.Frame();
-			Input.SetMouseButton(0, false);
-			EngineLoop.Frame();
-			Assert.Equal(1, cut);
-			Assert.Equal(0f, GetField<CanvasGroup>(tapped, "Group").alpha);
-			Assert.False(tapped.gameObject.activeSelf);
+			Assert.True(Host.Player.Tap("Logo"));
+			RunUntil(() => Host.Player.Find("Notice") != null, 3);
+			EngineLoop.RunFrames(20);
+			Assert.True(Host.Player.Tap("Notice"));
+			RunUntil(() => SceneManager.GetActiveScene().name == "Boot", 150);
+			AssertStoryCodeThrewNothing();
 		}
 
 		[Fact]
