@@ -25,7 +25,10 @@ namespace Host
 					"inGame/UI/EnemyTeamStatus/SelectedStatus:IngameSelectedEnemyStatus(_attributeIconTable=blank+blank+blank)", "inGame/UI/EnemyTeamStatus/SelectedStatus/_hpGauge:IngamePlayerHpGauge",
 					"inGame/UI/EnemyTeamStatus/SelectedStatus/_stateIcones:IngamePlayerStateIcones",
 					"inGame/UI/EnemyTeamStatus/Simple0:IngameSimpleEnemyStatus", "inGame/UI/EnemyTeamStatus/Simple1:IngameSimpleEnemyStatus", "inGame/UI/EnemyTeamStatus/Simple2:IngameSimpleEnemyStatus",
-					"inGame/UI/FlickTimeGauge:IngameFlickCoolTimeGauge", "inGame/UI/TimeText:IngameTimeText", "inGame/UI/ComboCounter:IngameComboCounter",
+					"inGame/UI/FlickTimeGauge:IngameFlickCoolTimeGauge", "inGame/UI/TimeText:IngameTimeText",
+					// The combo counter's three digits: shown (N), their flash (E) and the next number's (X, its flash XE).
+					"inGame/UI/ComboCounter:IngameComboCounter(_numberSettings=" + Blanks(10) + ";_numberImage=N0+N1+N2;_numberTrans=N0+N1+N2;_numberEffectImage=E0+E1+E2;_numberAlpha=N0+N1+N2;"
+						+ "_numberEffectAlpha=E0+E1+E2;_nextNumberImage=X0+X1+X2;_nextNumberTrans=X0+X1+X2;_nextNumberTweens=X0&X0&XE0&XE0+X1&X1&XE1&XE1+X2&X2&XE2&XE2)",
 					"inGame/UI/VersusDirection:IngameVersusDirectionController", "inGame/UI/WinOrLoseDirection:IngameWinOrLoseDirectionController",
 					"inGame/UI/CountDownDirection:IngameCountDownDirection",
 					"inGame/UI/_tutorialUI:IngameTutorialUI", "inGame/UI/_tutorialUI/_touchTrans!:EventTrigger(PointerDown=/inGame/UI/_tutorialUI>OnPointerDown;PointerUp=/inGame/UI/_tutorialUI>OnPointerUp)", "inGame/UI/_tutorialUI/_messageWindow:IngameTutorialMessageWindow",
@@ -45,7 +48,10 @@ namespace Host
 					"Prefabs/ShootingBullet:ShootingBullet(tag=Bullet;_scollider=/Prefabs/ShootingBullet;_ccollider=/Prefabs/ShootingBullet;_bcollider=/Prefabs/ShootingBullet),SphereCollider,CapsuleCollider,BoxCollider",
 					"Prefabs/ExplosionBullet:ExplosionBullet(tag=Bullet;_scollider=/Prefabs/ExplosionBullet;_ccollider=/Prefabs/ExplosionBullet;_bcollider=/Prefabs/ExplosionBullet),SphereCollider,CapsuleCollider,BoxCollider",
 				}.Concat(Enumerable.Range(0, 6).Select(i => "inGame/UI/CoolTimeGauge" + i
-					+ ":IngameCoolTimeGauge(_wrestleGaugeSprite=blank+blank+blank;_shootingGaugeSprite=blank+blank+blank;_wrestleSprite=blank;_shootingSprite=blank)")).ToArray() },
+					+ ":IngameCoolTimeGauge(_wrestleGaugeSprite=blank+blank+blank;_shootingGaugeSprite=blank+blank+blank;_wrestleSprite=blank;_shootingSprite=blank;_iconEffectImage=IconEffect)"))
+					.Concat(Enumerable.Range(0, 6).Select(i => "inGame/UI/CoolTimeGauge" + i + "/IconEffect:Image"))
+					.Concat(Enumerable.Range(0, 3).SelectMany(i => new[] { "inGame/UI/ComboCounter/N" + i + ":Image,uTweenAlpha", "inGame/UI/ComboCounter/E" + i + ":Image,uTweenAlpha",
+						"inGame/UI/ComboCounter/X" + i + ":Image,uTweenAlpha,uTweenScale", "inGame/UI/ComboCounter/XE" + i + ":Image,uTweenAlpha,uTweenScale" })).ToArray() },
 				// The race's prefabs in their bundles (src/StreamingAssets/AssetBundles holds the parameter assets that name them).
 				{ "assets", Join(
 					"Bundles/ingame/effect/effect_resource/VSDirection:Animator,IngameVersusDirectionController",

@@ -195,6 +195,20 @@ namespace Host
 					for (int i = 0; i < paths.Length; i++) array.SetValue(paths[i] == "blank" ? Blank(element) : Referenced(Path(script, paths[i]), element), i);
 					set = type.IsArray ? array : Activator.CreateInstance(type, array);
 				}
+				else if (element != null && v.Contains('&'))
+				{
+					// settings whose fields are references: each one's paths joined by "&", in the fields' order, the settings joined by "+"
+					var refs = element.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Where(x => typeof(UnityEngine.Object).IsAssignableFrom(x.FieldType)).ToArray();
+					var array = Array.CreateInstance(element, v.Split('+').Length);
+					for (int i = 0; i < array.Length; i++)
+					{
+						var item = Activator.CreateInstance(element, true);
+						var paths = v.Split('+')[i].Split('&');
+						for (int j = 0; j < paths.Length; j++) refs[j].SetValue(item, Referenced(Path(script, paths[j]), refs[j].FieldType));
+						array.SetValue(item, i);
+					}
+					set = type.IsArray ? array : Activator.CreateInstance(type, array);
+				}
 				else if (type.IsArray || type == typeof(Vector3))
 				{
 					// numbers joined by "+" for an array, "x y z" for a vector

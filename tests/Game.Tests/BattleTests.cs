@@ -24,9 +24,9 @@ namespace Game.Tests
 		/// A returning player at the menu picks stage 10000102 (race 1: course01, one enemy doll) with team 1, as PrepareBattle does:
 		/// the stage cached, start-game sent (for a tutorial inGame sends it), then the "inGame" scene loaded.
 		/// </summary>
-		void EnterBattle(int timeLimit, bool tutorial = false)
+		void EnterBattle(int timeLimit, bool tutorial = false, Action beforeRestart = null)
 		{
-			Registered("バトル");
+			Registered("バトル", beforeRestart);
 			StartUntilScene("RootMenu");
 			EngineLoop.RunFrames(100);
 			EngineLoop.Exceptions.Clear();
@@ -130,15 +130,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void PartsOnTheLeaderArmItWithTheirAdditionsAndAMemberDownAtZeroHpIsReplacedByTheNext()
+		{
+			// ブレードL (addition 1, rarity 3) and ライフルM (addition 2, rarity 2) saved on the leader's board, as the assembly's save sends them
+			EnterBattle(180, beforeRestart: () =>
+			{
+				bool saved = false;
+				ModelManager.SetCoroutine(APIManager.Instance.SetBoardInfo(1, "{\"partsList\":[{\"i_PartsID\":4},{\"i_PartsID\":5}]}", () => saved = true));
+				RunUntil(() => saved);
+			});
+			RunBattle(() => State == "Game");
+			var me = ActorManager.Instance.GetActivePlayer(0);
+
+			// the shipped addition list's rarity entries: the blade's hits x1.75, the rifle's shot x1.2
+			Assert.Equal(175f, me.AI.WrestleParam.Single().WrestleParam.HitParameters.Single().Attack, 3);
+			Assert.Equal(96f, me.AI.ShootingParam.Single().ShootingParam._attack, 3);
+
+			// at HP 0 the member plays the death action, then the next member races
+			me.Status.AddDamage(me.Status.MaxHP, null);
+			RunBattle(() => me.Attacker.IsDeathAction);
+			RunBattle(() => ActorManager.Instance.GetActivePlayerIndex(0) == 1);
+			Assert.True(me.Status.IsDead);
+			Assert.True(ActorManager.Instance.GetActivePlayer(0).Status.IsAlive);
+		}
+
+		[Fact]
 		public void ARaceWithoutATimeLimitRunsToTheGoalWhichLosesUnderTheDestroyRule()
 		{
 			EnterBattle(0);
 			RunBattle(() => State == "Game");
 			Assert.False(GetField<IngameTimeText>(IngameUIManager.Instance, "TimeText").gameObject.activeSelf);
-			var me = ActorManager.Instance.GetActivePlayer(0);
 
+			// members downed by the enemy on the way are replaced; the one racing reaches the goal
 			RunBattle(() => inGameController.Instance.IsDecideWinner);
-			Assert.True(me.Move.IsGoal, "no time-out with a limit of 0");
+			Assert.True(ActorManager.Instance.GetActivePlayer(0).Move.IsGoal, "no time-out with a limit of 0");
 
 			RunBattle(() => Scene == "town_map");
 			Assert.Contains("end-game", Calls);
