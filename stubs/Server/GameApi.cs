@@ -51,6 +51,9 @@ namespace StandInServer
                 masterJson[table] = new JsonObject { ["json"] = json, ["hash"] = Md5Hex(json) };
             }
             userTemplate = (JsonObject)Read("user.json");
+            // GAME_SERVER_TUTORIAL=1: a new player starts the tutorials (the template's tutorial fields at 0).
+            if (Environment.GetEnvironmentVariable("GAME_SERVER_TUTORIAL") == "1")
+                foreach (string key in new[] { "tutorial_flag", "tutorial_progress", "ingame_tutorial_flag", "ingame_tutorial_progress" }) userTemplate[key] = 0;
             dollsTemplate = (JsonArray)Read("dolls.json");
             partsTemplate = (JsonArray)Read("parts.json");
             teamsTemplate = (JsonArray)Read("teams.json");
@@ -88,7 +91,7 @@ namespace StandInServer
                 ["get-master"] = GetMaster,
                 ["get-user-data"] = r => new JsonObject { ["user_param"] = UserParam(r.U), ["present_count"] = r.U.Presents.Count },
                 ["set-user-data"] = SetUserData,
-                ["set-tutorial-flag"] = r => { if (Int(r.P, "progress") != 0) r.U.P["tutorial_progress"] = Int(r.U.P, "tutorial_progress") | 1 << 7; return null; },
+                ["set-tutorial-flag"] = r => { if (Int(r.P, "progress") != 0) Step(r.U, 7); return null; },
                 ["get-inherit-code"] = InheritCode,
                 ["get-doll-list"] = r => new JsonObject { ["dolls"] = r.U.Dolls.DeepClone() },
                 ["get-parts-list"] = r => new JsonObject { ["parts"] = r.U.Parts.DeepClone() },
@@ -198,6 +201,8 @@ namespace StandInServer
             if (Str(r.P, "name") is string name && name.Length > 0) p["name"] = name;
             foreach (string key in new[] { "tutorial_flag", "ingame_tutorial_flag", "ingame_tutorial_progress" })
                 if (r.P[key] != null) p[key] = Int(r.P, key);
+            // The in-game tutorial ends with its flag set (Adventure), which is Step3 (IN_GAME).
+            if (Int(r.P, "ingame_tutorial_flag") == 1) Step(r.U, 5);
             return new JsonObject { ["dummy"] = "" };
         }
 
@@ -219,6 +224,9 @@ namespace StandInServer
             u.P["ap_time"] = Time(u.ApTime);
             return (JsonObject)u.P.DeepClone();
         }
+
+        /// <summary>Records a tutorial step done (a bit of tutorial_progress, TutorialManager.TutorialFlg).</summary>
+        static void Step(User u, int bit) { u.P["tutorial_progress"] = Int(u.P, "tutorial_progress") | 1 << bit; }
 
         void SpendAp(User u, int cost)
         {
@@ -393,6 +401,7 @@ namespace StandInServer
             foreach (var p in r.U.Parts.OfType<JsonObject>())
                 if (placed.Contains(Int(p, "id"))) { p["used_id"] = id; p["equip_flag"] = 1; }
                 else if (Int(p, "used_id") == id) { p["used_id"] = 0; p["equip_flag"] = 0; }
+            Step(r.U, 6); // the assembly's save is Step2 (PARTS_EQUIP), as pzBoardInfo marks it
             return null;
         }
 
@@ -518,6 +527,7 @@ namespace StandInServer
             var cat = (g["category"] as JsonArray)?.FirstOrDefault(x => Int(x, "category_id") == Int(r.P, "category_id")) ?? throw new ApiError(1002, "no such category");
             var order = (cat["order"] as JsonArray)?.FirstOrDefault() ?? throw new ApiError(1002, "no order");
             Pay(r.U, Int(order, "price_type"), Int(order, "price"));
+            if (Int(g, "gacha_id") == (int)Config(10, 0)) Step(r.U, 0); // the first gacha (game config TUTORIAL_GACHA_ID) is Step1 (START)
             int type = Int(g, "goods_type", 1);
             var pool = master[type == 2 ? "mst_parts" : "mst_doll"];
             var results = new JsonArray();

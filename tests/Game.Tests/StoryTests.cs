@@ -243,17 +243,7 @@ namespace Game.Tests
 		[Fact]
 		public void ANewPlayerWithTheTutorialsAheadPlaysThePrologueToHomeThenTheDollListsStoryOnOpeningIt()
 		{
-			// The stand-in server's data with the user template's tutorial fields at 0.
-			string data = System.IO.Path.Combine(DataDir, "server");
-			foreach (var f in System.IO.Directory.GetFiles(System.IO.Path.Combine(AppContext.BaseDirectory, "data"), "*", System.IO.SearchOption.AllDirectories))
-			{
-				string to = System.IO.Path.Combine(data, System.IO.Path.GetRelativePath(System.IO.Path.Combine(AppContext.BaseDirectory, "data"), f));
-				System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(to));
-				System.IO.File.WriteAllText(to, System.IO.File.ReadAllText(f).Replace("\"ingame_tutorial_flag\":1", "\"ingame_tutorial_flag\":0")
-					.Replace("\"tutorial_flag\":1,\"tutorial_progress\":511", "\"tutorial_flag\":0,\"tutorial_progress\":0"));
-			}
-			var server = new StandInServer.GameServer(data);
-			MainSystem.SERVER_API_URL = server.Start();
+			var server = TutorialServer();
 			try
 			{
 				// A first run: the terms, a name, then the prologue instead of home.
@@ -269,6 +259,61 @@ namespace Game.Tests
 				SceneChangeManager.Instance.startChangeScene("DollList");
 				ReadTutorialStory("ここは人形の一覧です。", "持っている人形を選ぶと、詳しい情報が見られます。", "DollList");
 				AssertStoryCodeThrewNothing();
+			}
+			finally { server.Stop(); }
+		}
+
+		/// <summary>The stand-in server as GAME_SERVER_TUTORIAL=1 starts it (a new player's tutorial fields at 0), the program pointed at it.</summary>
+		static StandInServer.GameServer TutorialServer()
+		{
+			Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", "1");
+			var server = new StandInServer.GameServer();
+			Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", null);
+			MainSystem.SERVER_API_URL = server.Start();
+			return server;
+		}
+
+		[Fact]
+		public void TheFootersStepsAreRecordedOnTheRequestsThatCompleteThemAndKeptAcrossGetUserData()
+		{
+			var server = TutorialServer();
+			try
+			{
+				StartUntilScene("Boot");
+				bool done = false;
+				ModelManager.SetCoroutine(APIManager.Instance.Login("ミナ", r => done = true));
+				RunUntil(() => done);
+				Func<TutorialManager.TutorialFlg, bool> afterGetUserData = step =>
+				{
+					bool got = false;
+					ModelManager.SetCoroutine(APIManager.Instance.GetUserData(false, r => got = true));
+					RunUntil(() => got);
+					return TutorialManager.checkEndTutorial(step);
+				};
+
+				// Step1 is the first gacha (game config TUTORIAL_GACHA_ID), not another one
+				ModelManager.SetCoroutine(APIManager.Instance.PlayGacha(2, 3, r => done = false));
+				RunUntil(() => !done);
+				Assert.False(afterGetUserData(TutorialManager.TutorialFlg.GACHA));
+				ModelManager.SetCoroutine(APIManager.Instance.PlayGacha(1, 1, r => done = true));
+				RunUntil(() => done);
+				Assert.True(afterGetUserData(TutorialManager.TutorialFlg.GACHA));
+
+				// Step2: the assembly's save marks it on the client (pzBoardInfo) and sends the board
+				TutorialManager.addEndTutorial(TutorialManager.TutorialFlg.PUZZLE);
+				ModelManager.SetCoroutine(APIManager.Instance.SetBoardInfo(1, "", () => done = false));
+				RunUntil(() => !done);
+				Assert.True(afterGetUserData(TutorialManager.TutorialFlg.PUZZLE));
+
+				// Step3: the in-game tutorial's last story sets its flag and the step, then saves the user (Adventure)
+				Assert.False(TutorialManager.checkEndTutorial(TutorialManager.TutorialFlg.INGAME));
+				var user = ModelManager.UserDataModel.user_param;
+				user.ingame_tutorial_flag = 1;
+				TutorialManager.addEndTutorial(TutorialManager.TutorialFlg.INGAME);
+				ModelManager.SetCoroutine(APIManager.Instance.setUserData(user, r => done = true));
+				RunUntil(() => done);
+				Assert.True(afterGetUserData(TutorialManager.TutorialFlg.INGAME));
+				Assert.True(TutorialManager.checkEndTutorial(TutorialManager.TutorialFlg.GACHA | TutorialManager.TutorialFlg.PUZZLE));
 			}
 			finally { server.Stop(); }
 		}
