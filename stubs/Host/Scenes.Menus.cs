@@ -34,6 +34,7 @@ namespace Host
 					"Common/UI/CommonOption/NoticeButton:Button,OnClickSceneChange(sceneName=NoticeMenu),OnClickSound", "Common/UI/CommonOption/NoticeButton/Badge",
 					"Common/UI/CommonOption/PresentButton:Button,OnClickSceneChange(sceneName=PresentMenu),OnClickSound", "Common/UI/CommonOption/PresentButton/Badge",
 					"Common/UI/CommonOption/_optionDialog!:OptionMenu", "Common/UI/CommonOption/_optionDialog/CloseButton:Button(onClick=/Common/UI/CommonOption>CloseDialog),OnClickSound",
+					new[] { "Setting", "Profile", "TermChange", "PaymentLog", "Help", "Invite", "TermForUse", "Contact", "Credit", "Title" }.Select(b => "Common/UI/CommonOption/_optionDialog/" + b + "Button:Button,OnClickSound").ToArray(),
 					// The help window: rarity marks of dolls and parts (1 to 4), type icons by doll type, the parameters.
 					"Common/UI/HelpWindow:HelpWindow(HelpWindowDialog=Dialog;Doll=Dialog/Doll;Parts=Dialog/Parts;_DollName=Dialog/Doll/Name;_DOLL_TYPE=Dialog/Doll/Type;"
 						+ "_PartsName=Dialog/Parts/Name;_PartsDesc=Dialog/Parts/Desc;_PartsImage=Dialog/Parts/Image;_PARTS_CATEGORY=Dialog/Parts/Category;"
