@@ -192,116 +192,106 @@ namespace Game.Tests
 		public void ANewPlayerWithTheTutorialsAheadPlaysThePrologueToHomeThenEachScenesStoryOnceTheLastTellingTheServer()
 		{
 			var server = TutorialServer();
-			try
-			{
-				// A first run: the terms, a name, then the prologue instead of home.
-				StartUntilScene("Boot");
-				RunUntil(() => Host.Player.Find("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes") != null);
-				Tap("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
-				RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText") != null);
-				Assert.True(Host.Player.Type("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText", "ミナ"));
-				Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
-				ReadTutorialStory("ようこそ、ミナさん。今日からあなたが工房の主です。", "まずはホームから、工房の中を見てみましょう。", "RootMenu");
+			// A first run: the terms, a name, then the prologue instead of home.
+			StartUntilScene("Boot");
+			RunUntil(() => Host.Player.Find("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes") != null);
+			Tap("Boot/RootUI/TermForUseDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes");
+			RunUntil(() => Host.Player.Find("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText") != null);
+			Assert.True(Host.Player.Type("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/TextBox/_nameText", "ミナ"));
+			Tap("Boot/RootUI/NameRegisterDialog/RootDialog/Dialog/ButtonBox/Ok/ButtonOk");
+			ReadTutorialStory("ようこそ、ミナさん。今日からあなたが工房の主です。", "まずはホームから、工房の中を見てみましょう。", "RootMenu");
 
-				// A story is chosen only for its mapped scene: the doll list, opened for the first time, plays its story first.
-				Assert.Null(TutorialManager.checkAdvTutorial("Gacha"));
-				var dolls = TutorialManager.checkAdvTutorial("DollList");
-				Assert.Equal(("tuto_dollList", "DollList", TutorialADVFlg.DollList), (dolls.loadScenario, dolls.nextSceneName, dolls.m_checkFlg));
-				int served = server.Served.Count;
-				SceneManager.History.Clear();
-				SceneChangeManager.Instance.startChangeScene("DollList");
-				RunUntil(() => SceneManager.GetActiveScene().name == SceneChangeManager.SceneType.Adv);
-				Assert.DoesNotContain("DollList", SceneManager.History);
-				Assert.True(TutorialManager.checkAdvTutorial("DollList").isLoadingWait);
-				ReadTutorialStory("ここは人形の一覧です。", "持っている人形を選ぶと、詳しい情報が見られます。", "DollList");
-				AssertStoryCodeThrewNothing();
+			// A story is chosen only for its mapped scene: the doll list, opened for the first time, plays its story first.
+			Assert.Null(TutorialManager.checkAdvTutorial("Gacha"));
+			var dolls = TutorialManager.checkAdvTutorial("DollList");
+			Assert.Equal(("tuto_dollList", "DollList", TutorialADVFlg.DollList), (dolls.loadScenario, dolls.nextSceneName, dolls.m_checkFlg));
+			int served = server.Served.Count;
+			SceneManager.History.Clear();
+			SceneChangeManager.Instance.startChangeScene("DollList");
+			RunUntil(() => SceneManager.GetActiveScene().name == SceneChangeManager.SceneType.Adv);
+			Assert.DoesNotContain("DollList", SceneManager.History);
+			Assert.True(TutorialManager.checkAdvTutorial("DollList").isLoadingWait);
+			ReadTutorialStory("ここは人形の一覧です。", "持っている人形を選ぶと、詳しい情報が見られます。", "DollList");
+			AssertStoryCodeThrewNothing();
 
-				// Passing one leaves the others pending and tells the server nothing while some are unseen.
-				Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
-				Assert.True(TutorialManager.checkAdvTutorialFin(TutorialADVFlg.DollList));
-				Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
-				Assert.DoesNotContain("set-user-data", server.Served.Skip(served));
+			// Passing one leaves the others pending and tells the server nothing while some are unseen.
+			Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
+			Assert.True(TutorialManager.checkAdvTutorialFin(TutorialADVFlg.DollList));
+			Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
+			Assert.DoesNotContain("set-user-data", server.Served.Skip(served));
 
-				// The next start reads the saved progress back.
-				EngineLoop.Reset();
-				StartUntilScene("RootMenu");
-				Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
-				Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
+			// The next start reads the saved progress back.
+			EngineLoop.Reset();
+			StartUntilScene("RootMenu");
+			Assert.Null(TutorialManager.checkAdvTutorial("DollList"));
+			Assert.Equal("tuto_partsList", TutorialManager.checkAdvTutorial("PartsList").loadScenario);
 
-				// The last story passed reports the finished tutorial to the server, once.
-				served = server.Served.Count;
-				bool done = false;
-				ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.MAX, () => done = true));
-				RunUntil(() => done);
-				Assert.True(ModelManager.UserDataModel.user_param.TutorialFlg);
-				Assert.Null(TutorialManager.checkAdvTutorial("PartsList"));
-				done = false;
-				ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.Town, () => done = true));
-				Assert.True(done);
-				EngineLoop.RunFrames(10);
-				Assert.Single(server.Served.Skip(served), "set-user-data");
+			// The last story passed reports the finished tutorial to the server, once.
+			served = server.Served.Count;
+			bool done = false;
+			ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.MAX, () => done = true));
+			RunUntil(() => done);
+			Assert.True(ModelManager.UserDataModel.user_param.TutorialFlg);
+			Assert.Null(TutorialManager.checkAdvTutorial("PartsList"));
+			done = false;
+			ModelManager.SetCoroutine(TutorialManager.savePassAdvTutorial(TutorialADVFlg.Town, () => done = true));
+			Assert.True(done);
+			EngineLoop.RunFrames(10);
+			Assert.Single(server.Served.Skip(served), "set-user-data");
 
-				// With the story tutorials done, only the second tutorial's story remains, at the assembly screen.
-				ModelManager.UserDataModel.user_param.tutorial_progress &= ~(int)TutorialManager.TutorialFlg.SECOND;
-				TutorialManager.SecondTutorial = true;
-				Assert.Equal("tuto_ingame05", TutorialManager.checkAdvTutorial("PuzzleMenu").loadScenario);
-			}
-			finally { server.Stop(); }
+			// With the story tutorials done, only the second tutorial's story remains, at the assembly screen.
+			ModelManager.UserDataModel.user_param.tutorial_progress &= ~(int)TutorialManager.TutorialFlg.SECOND;
+			TutorialManager.SecondTutorial = true;
+			Assert.Equal("tuto_ingame05", TutorialManager.checkAdvTutorial("PuzzleMenu").loadScenario);
 		}
 
-		/// <summary>The stand-in server as GAME_SERVER_TUTORIAL=1 starts it (a new player's tutorial fields at 0), the program pointed at it.</summary>
-		static StandInServer.GameServer TutorialServer()
+		/// <summary>A server of the test's own as GAME_SERVER_TUTORIAL=1 starts it (a new player's tutorial fields at 0), the program pointed at it.</summary>
+		StandInServer.GameServer TutorialServer()
 		{
 			Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", "1");
-			var server = new StandInServer.GameServer();
-			Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", null);
-			MainSystem.SERVER_API_URL = server.Start();
-			return server;
+			try { return OwnServer(null); }
+			finally { Environment.SetEnvironmentVariable("GAME_SERVER_TUTORIAL", null); }
 		}
 
 		[Fact]
 		public void TheFootersStepsAreRecordedOnTheRequestsThatCompleteThemAndKeptAcrossGetUserData()
 		{
-			var server = TutorialServer();
-			try
+			TutorialServer();
+			StartUntilScene("Boot");
+			bool done = false;
+			ModelManager.SetCoroutine(APIManager.Instance.Login("ミナ", r => done = true));
+			RunUntil(() => done);
+			Func<TutorialManager.TutorialFlg, bool> afterGetUserData = step =>
 			{
-				StartUntilScene("Boot");
-				bool done = false;
-				ModelManager.SetCoroutine(APIManager.Instance.Login("ミナ", r => done = true));
-				RunUntil(() => done);
-				Func<TutorialManager.TutorialFlg, bool> afterGetUserData = step =>
-				{
-					bool got = false;
-					ModelManager.SetCoroutine(APIManager.Instance.GetUserData(false, r => got = true));
-					RunUntil(() => got);
-					return TutorialManager.checkEndTutorial(step);
-				};
+				bool got = false;
+				ModelManager.SetCoroutine(APIManager.Instance.GetUserData(false, r => got = true));
+				RunUntil(() => got);
+				return TutorialManager.checkEndTutorial(step);
+			};
 
-				// Step1 is the first gacha (game config TUTORIAL_GACHA_ID), not another one
-				ModelManager.SetCoroutine(APIManager.Instance.PlayGacha(2, 3, r => done = false));
-				RunUntil(() => !done);
-				Assert.False(afterGetUserData(TutorialManager.TutorialFlg.GACHA));
-				ModelManager.SetCoroutine(APIManager.Instance.PlayGacha(1, 1, r => done = true));
-				RunUntil(() => done);
-				Assert.True(afterGetUserData(TutorialManager.TutorialFlg.GACHA));
+			// Step1 is the first gacha (game config TUTORIAL_GACHA_ID), not another one
+			ModelManager.SetCoroutine(APIManager.Instance.PlayGacha(2, 3, r => done = false));
+			RunUntil(() => !done);
+			Assert.False(afterGetUserData(TutorialManager.TutorialFlg.GACHA));
+			ModelManager.SetCoroutine(APIManager.Instance.PlayGacha(1, 1, r => done = true));
+			RunUntil(() => done);
+			Assert.True(afterGetUserData(TutorialManager.TutorialFlg.GACHA));
 
-				// Step2: the assembly's save marks it on the client (pzBoardInfo) and sends the board
-				TutorialManager.addEndTutorial(TutorialManager.TutorialFlg.PUZZLE);
-				ModelManager.SetCoroutine(APIManager.Instance.SetBoardInfo(1, "", () => done = false));
-				RunUntil(() => !done);
-				Assert.True(afterGetUserData(TutorialManager.TutorialFlg.PUZZLE));
+			// Step2: the assembly's save marks it on the client (pzBoardInfo) and sends the board
+			TutorialManager.addEndTutorial(TutorialManager.TutorialFlg.PUZZLE);
+			ModelManager.SetCoroutine(APIManager.Instance.SetBoardInfo(1, "", () => done = false));
+			RunUntil(() => !done);
+			Assert.True(afterGetUserData(TutorialManager.TutorialFlg.PUZZLE));
 
-				// Step3: the in-game tutorial's last story sets its flag and the step, then saves the user (Adventure)
-				Assert.False(TutorialManager.checkEndTutorial(TutorialManager.TutorialFlg.INGAME));
-				var user = ModelManager.UserDataModel.user_param;
-				user.ingame_tutorial_flag = 1;
-				TutorialManager.addEndTutorial(TutorialManager.TutorialFlg.INGAME);
-				ModelManager.SetCoroutine(APIManager.Instance.setUserData(user, r => done = true));
-				RunUntil(() => done);
-				Assert.True(afterGetUserData(TutorialManager.TutorialFlg.INGAME));
-				Assert.True(TutorialManager.checkEndTutorial(TutorialManager.TutorialFlg.GACHA | TutorialManager.TutorialFlg.PUZZLE));
-			}
-			finally { server.Stop(); }
+			// Step3: the in-game tutorial's last story sets its flag and the step, then saves the user (Adventure)
+			Assert.False(TutorialManager.checkEndTutorial(TutorialManager.TutorialFlg.INGAME));
+			var user = ModelManager.UserDataModel.user_param;
+			user.ingame_tutorial_flag = 1;
+			TutorialManager.addEndTutorial(TutorialManager.TutorialFlg.INGAME);
+			ModelManager.SetCoroutine(APIManager.Instance.setUserData(user, r => done = true));
+			RunUntil(() => done);
+			Assert.True(afterGetUserData(TutorialManager.TutorialFlg.INGAME));
+			Assert.True(TutorialManager.checkEndTutorial(TutorialManager.TutorialFlg.GACHA | TutorialManager.TutorialFlg.PUZZLE));
 		}
 
 		/// <summary>A story tutorial taking over the scene: its first and last lines read with the player's taps, then the scene it stood for.</summary>
