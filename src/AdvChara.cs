@@ -59,10 +59,13 @@ public class AdvChara : MonoBehaviour
 	//キャラ演出
 	public void ShowChara (string param1, string param2, System.Action finish = null, string finish_arg = "")
 	{
-		// A null finish keeps the callback from the previous command, so it can fire again when
-		// this command ends.
+		// A null finish clears the callback from the previous command, so it cannot fire again
+		// when this command ends.
 		if (finish != null) {
 			finish_action = finish;
+			action_arg = finish_arg;
+		} else {
+			finish_action = null;
 			action_arg = finish_arg;
 		}
 		ShowCharaCoroutine (param1 + '^' + param2);
@@ -259,14 +262,17 @@ public class AdvChara : MonoBehaviour
 		if (chara_params [1] == "delete") {
 			CharaDeleteStatus [GetImageTarget (chara_params [0])] = true;
 			// The fade-out tween runs only without "_direct"; the "_direct" branch sets alpha to 0
-			// at once and starts no tween, so no Finish method runs and the finish callback is not
-			// called.
+			// at once and starts no tween, so no Finish method runs and the finish callback is
+			// called here instead.
 			if (chara_params [0].IndexOf ("_direct") == -1) {
 				iTween.ValueTo (gameObject, iTween.Hash ("from", 1, "to", 0, "time", GetTweenTime (chara_params [0]), "onupdate", GetUpdateTarget (chara_params [0]), "oncomplete", GetFinishTarget (chara_params [0])));
 			} else {
 				_targetColor = GetImageTarget (chara_params [0]).color;
 				_targetColor.a = 0;
 				GetImageTarget (chara_params [0]).color = _targetColor;
+				if (finish_action != null) {
+					finish_action ();
+				}
 			}
 		} else {
 			CharaDeleteStatus [GetImageTarget (chara_params [0])] = false;
