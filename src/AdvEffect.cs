@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using LitJson;
+using System.Globalization;
 
 /// <summary>
 /// Background effects: colour fades, directional wipes and camera pans. All tween callbacks are
@@ -65,8 +66,8 @@ public class AdvEffect : MonoBehaviour
 	{
 		image.gameObject.SetActive (true);
 		_TargetImage = image;
-		// float.Parse uses the current culture and throws on text it cannot read.
-		_time = float.Parse (time);
+		// float.Parse uses the invariant culture and throws on text it cannot read.
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 0, "to", 1, "time", _time, "onupdate", "UpdateHandler", "oncomplete", "FadeOutFinish"));
 
@@ -80,7 +81,7 @@ public class AdvEffect : MonoBehaviour
 	{
 		image.gameObject.SetActive (true);
 		_TargetImage = image;
-		_time = float.Parse (time);
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 1, "to", 0, "time", _time, "onupdate", "UpdateHandler", "oncomplete", "Finish"));
 
 		if (finish != null) {
@@ -93,7 +94,7 @@ public class AdvEffect : MonoBehaviour
 	{
 		image.gameObject.SetActive (true);
 		_TargetImage = image;
-		_time = float.Parse (time);
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 0, "to", 1, "time", _time, "onupdate", "UpdateHandler", "oncomplete", "Finish"));
 
 		if (finish != null) {
@@ -109,7 +110,7 @@ public class AdvEffect : MonoBehaviour
 	/// </summary>
 	public void WipeIn (string param, string time, System.Action finish = null, string finish_arg = "")
 	{
-		_time = float.Parse (time);
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		ChangeWipe (param);
 		if (finish != null) {
 			finish_action = finish;
@@ -132,7 +133,7 @@ public class AdvEffect : MonoBehaviour
 
 	public void WipeOut (string param, string time, System.Action finish = null, string finish_arg = "")
 	{
-		_time = float.Parse (time);
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		ChangeWipe (param);
 		if (finish != null) {
 			finish_action = finish;
@@ -153,7 +154,7 @@ public class AdvEffect : MonoBehaviour
 
 	public void CameraIn (string param, string time, System.Action finish = null, string finish_arg = "")
 	{
-		_time = float.Parse (time);
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		if (finish != null) {
 			finish_action = finish;
 			action_arg = finish_arg;
@@ -163,7 +164,7 @@ public class AdvEffect : MonoBehaviour
 
 	public void CameraOut (string param, string time, System.Action finish = null, string finish_arg = "")
 	{
-		_time = float.Parse (time);
+		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		if (finish != null) {
 			finish_action = finish;
 			action_arg = finish_arg;
