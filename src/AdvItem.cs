@@ -46,6 +46,8 @@ public class AdvItem : MonoBehaviour {
 		if (finish != null) {
 			this.finish_action = finish;
 			this.action_arg = finish_arg;
+		} else {
+			this.finish_action = null;
 		}
 
 		// '^' joins the two parts, so neither part may contain '^' or the split in
@@ -238,8 +240,8 @@ public class AdvItem : MonoBehaviour {
 
 	/// <summary>
 	/// Forces alpha to exactly 0 or 1, as the delete flag says, in case the tween ended short of
-	/// its target. The finish callback is shared by all six slots and is not cleared, so it can
-	/// fire again on a later tween.
+	/// its target. The finish callback is shared by all six slots and is replaced, or cleared,
+	/// by each call to ShowItem.
 	/// </summary>
 	public void FinishLeft() {
 		if(ItemDeleteStatus[ItemLeft]) {
