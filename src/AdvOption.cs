@@ -86,7 +86,7 @@ public class AdvOption : MonoBehaviour {
 
 	/// <summary>
 	/// Timed version: hides the arrow, background and menus during the slide and skips the click
-	/// throttle. It tweens from the world x to an absolute ToX, while UpdateHandler writes local x.
+	/// throttle. It tweens the local x by ToX in the same direction as the untimed version.
 	/// </summary>
 	public void ClickAdvMenu(float time) {
 		if(!_compAdventurePartMenu.OptionMenuEnable()) {
@@ -101,7 +101,7 @@ public class AdvOption : MonoBehaviour {
 			ObjMenuBG.SetActive (false);
 			ObjMenus.SetActive (false);
 
-			iTween.ValueTo(gameObject, iTween.Hash("from", rect.position.x, "to", ToX, "time", time, "onupdate", "UpdateHandler", "oncomplete", "AdvMenuFinish2"));
+			iTween.ValueTo(gameObject, iTween.Hash("from", org_transform.x, "to", isShow ? org_transform.x + ToX : org_transform.x - ToX, "time", time, "onupdate", "UpdateHandler", "oncomplete", "AdvMenuFinish2"));
 		}
 	}
 
