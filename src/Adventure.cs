@@ -108,6 +108,7 @@ public class Adventure : MonoBehaviour {
 	protected bool _isLastScene;
 
 	protected bool _isTouchExclusive;
+	private bool _isSceneChanging;
 	protected int  _showMessageStrIndex;
     protected int _showMessageStrIndexProcess;
 	protected bool _showMessageEnd;
@@ -526,9 +527,11 @@ public class Adventure : MonoBehaviour {
     public void ChangeScene(string scene_name) {
 
         // 二重にシーン遷移しないようにする
-        if (_isTouchExclusive)
+        if (_isSceneChanging)
             return;
+        _isSceneChanging = true;
         _isTouchExclusive = true;
+        CancelInvoke("StopExclusive");
 
         // チュートリアルの場合は保存したのち切り替える
         if (tutorialData != null)
@@ -3298,7 +3301,11 @@ public class Adventure : MonoBehaviour {
 		}
 		else if (rs [0] == "defaultbg")
 		{
-
+			this.SetWaiting(false);
+			SetWindow(true);
+			if (finish != null) {
+				finish(finish_arg);
+			}
 		}
         else
         {
