@@ -310,9 +310,9 @@ public class AnimBase : MonoBehaviour
 
     private void ChangeFace(string shapeName, float weight, bool skip_blink=true)
     {
-        // While a blink is the current eye shape, requests to zero any other shape are dropped.
-        // Only nonzero writes and writes to the blink shape get through.
-        if(skip_blink && CurrentEyeShape == Defs.EyeShapeName.EyeBlink && shapeName!=Defs.EyeShapeName.EyeBlink.ToString() && weight==0f){
+        // While a blink is the current eye shape, requests to zero any other non-lip shape are
+        // dropped. Only nonzero writes, lip writes and writes to the blink shape get through.
+        if(skip_blink && CurrentEyeShape == Defs.EyeShapeName.EyeBlink && shapeName!=Defs.EyeShapeName.EyeBlink.ToString() && weight==0f && !System.Enum.IsDefined(typeof(Defs.LipShapeName), shapeName)){
             return;
         }
         // A shape named None has no blend shape, so it is skipped.
@@ -650,6 +650,7 @@ public class AnimBase : MonoBehaviour
         }
         else
         {
+            _lipWeight = 100;
             InvokeRepeating("PlayLip", 0f, CurrentLipSetting.rate);
         }
     }
@@ -950,16 +951,19 @@ public class AnimBase : MonoBehaviour
     {
         EyeLaugh();
         LipLaughLoop();
+        DoEyeBlink();
     }
     public void TalkLaughSlowBlink()
     {
         EyeLaugh();
         LipLaughLoopSlow();
+        DoEyeBlink();
     }
     public void TalkLaughFastBlink()
     {
         EyeLaugh();
         LipLaughLoopFast();
+        DoEyeBlink();
     }
 
     public void TalkShy()
