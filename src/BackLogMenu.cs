@@ -134,6 +134,10 @@ public class BackLogMenu : MonoBehaviour {
 	public	void	removeLastLog() {
 		// The buffer must not be empty, or RemoveAt(-1) throws.
 		_logBuff.RemoveAt(_logBuff.Count - 1);
+		if (_setLogCnt > _logBuff.Count) {
+			_setLogCnt--;
+			Destroy(ObjContent.transform.GetChild(_setLogCnt).gameObject);
+		}
 	}
 
     public	void	setLog(string name, string message) {
