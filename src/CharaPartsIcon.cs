@@ -56,6 +56,11 @@ public class CharaPartsIcon : MonoBehaviour
     /// </summary>
     private static Dictionary<string, Sprite> IconCache = null;
 
+    /// <summary>
+    /// Names whose first load is still running.
+    /// </summary>
+    private static HashSet<string> LoadingIconNames = new HashSet<string>();
+
     public static Coroutine LoadCharaSpriteUsingCache(string _charaName, System.Action<Sprite> _callback)
     {
         return NORVIRIX.CoroutineManager.StartCR(LoadSpriteUsingCacheCR(_charaName, _callback, LoadAssetBundleManager.Instance.LoadCharaIcon));
@@ -93,9 +98,12 @@ public class CharaPartsIcon : MonoBehaviour
                 float timeoutCount = 0.0f;
                 while (IconCache[_spriteName] == null)
                 {
-                    timeoutCount += Time.unscaledDeltaTime;
-                    // Waits at most about 1 second of real time, then calls back with null;
-                    // callers must handle a null sprite.
+                    if (!LoadingIconNames.Contains(_spriteName))
+                    {
+                        timeoutCount += Time.unscaledDeltaTime;
+                    }
+                    // Waits while the first load runs, then at most about 1 second of real time,
+                    // then calls back with null; callers must handle a null sprite.
                     if (timeoutCount > 1f)
                     {
                         if (_callback != null)
@@ -119,10 +127,12 @@ public class CharaPartsIcon : MonoBehaviour
             // A null placeholder is added before loading so concurrent requests for the same name
             // wait instead of starting a duplicate load.
             IconCache.Add(_spriteName, null);
+            LoadingIconNames.Add(_spriteName);
             yield return NORVIRIX.CoroutineManager.StartCR(_loadMethod(_spriteName, new System.Action<Sprite>((_s) =>
             {
                 IconCache[_spriteName] = _s;
             }), true));
+            LoadingIconNames.Remove(_spriteName);
 
             if (_callback != null)
             {
