@@ -39,7 +39,7 @@ public class ColorPointer : MonoBehaviour,IPointerDownHandler
             var bl = invTranRot * eventData.enterEventCamera.WorldToScreenPoint(worldCorners[0]);
             var tr = invTranRot * eventData.enterEventCamera.WorldToScreenPoint(worldCorners[2]);
 
-            var waPos = (Vector3)Input.mousePosition - bl;
+            var waPos = invTranRot * (Vector3)Input.mousePosition - bl;
             // Each axis is divided by the image's screen size; with bl.x 100, tr.x 300 and a click
             // at x 200 the result is 0.5.
             waPos.x = waPos.x / (tr.x - bl.x);
