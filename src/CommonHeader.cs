@@ -124,7 +124,6 @@ public class CommonHeader : UIBase {
 				if (gameConfig == null) {
 					flg = false;
 				} else {				
-					m_ap = ModelManager.UserDataModel.user_param.ap;
 					if(ModelManager.UserDataModel.user_param.ap < ModelManager.UserDataModel.user_param.max_ap){
 						UserDataModel.UserParam.RecoveryAp recoveryap = ModelManager.UserDataModel.user_param.GetRecoveryTimeAp(0);
 						DateTime nextTime = recoveryap.nextTime;
@@ -191,6 +190,9 @@ public class CommonHeader : UIBase {
 		// マジックストーンの表示を取得
 		m_magic_stone = ModelManager.UserDataModel.user_param.magic_stone;
 		_textMagicStone.text = m_magic_stone.ToString();
+
+		m_ap = ModelManager.UserDataModel.user_param.ap;
+		m_max_ap = ModelManager.UserDataModel.user_param.max_ap;
 
 		// Without the material limit config the method returns early, so material counts and the
 		// user status are left unrefreshed.
