@@ -28,6 +28,9 @@ public class DialogBase : MonoBehaviour {
 	protected bool _isExecuting;
 	protected bool _unuseAnim;
 
+	private Coroutine _closeCallbackCR;
+	private Coroutine _closeStatusCR;
+
 	protected float _showSpeed = 0.4f;
 	protected bool _headerMove = true;
 
@@ -266,9 +269,20 @@ public class DialogBase : MonoBehaviour {
 	protected virtual void OpenDialogRoutine()
 	{
 		_rootDialog.SetActive (true);
-		// Cancelling invokes stops the repeating scroll check too, so that check ends after the
-		// first open.
+		// Cancelling invokes stops the repeating scroll check too, so that check is started again
+		// here.
 		CancelInvoke ();
+		if (_scrollRect != null) {
+			InvokeRepeating ("CheckScrollEnable", 0.5f, 1.0f);
+		}
+		if (_closeCallbackCR != null) {
+			StopCoroutine (_closeCallbackCR);
+			_closeCallbackCR = null;
+		}
+		if (_closeStatusCR != null) {
+			StopCoroutine (_closeStatusCR);
+			_closeStatusCR = null;
+		}
 		// Stopping any running tween keeps a pending close shrink from fighting the open grow.
 		iTween.Stop (_dialog);
 		float _time = 0.0f;
@@ -305,7 +319,7 @@ public class DialogBase : MonoBehaviour {
 			CloseCallback ();
 		} else {
 			iTween.ScaleTo (_dialog, iTween.Hash ("x", 0, "y", 0, "time", _showSpeed));
-			InvokeAction (CloseCallback, _showSpeed, true);
+			_closeCallbackCR = InvokeAction (CloseCallback, _showSpeed, true);
 			_time = _showSpeed;
 		}
 
@@ -323,7 +337,7 @@ public class DialogBase : MonoBehaviour {
 		}
 		// The closed state is set after the same delay rule as opening, so Open and Close stay
 		// blocked until then.
-		InvokeAction (_setCloseStatus, _time, true);
+		_closeStatusCR = InvokeAction (_setCloseStatus, _time, true);
 	}
 
 	protected void CloseCallback()
