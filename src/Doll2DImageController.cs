@@ -71,9 +71,9 @@ public class Doll2DImageController : MonoBehaviour
         // below.
         vp.y = _Image2D.transform.localScale.x + diff + image_value * -_Image2D.transform.localScale.x;
 
-        // The whole vector is scaled, so x and z are multiplied by 155 * scale each call as well,
-        // not just y.
-        _Image2D.transform.localPosition = vp * 155 * _Image2D.transform.localScale.x;
+        // Only y is scaled by 155 * scale; x and z keep their current values.
+        vp.y = vp.y * 155 * _Image2D.transform.localScale.x;
+        _Image2D.transform.localPosition = vp;
     }
 
 }
