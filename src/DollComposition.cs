@@ -425,7 +425,8 @@ public class DollComposition : MonoBehaviour
             }
         }
         this._compositionDollIds.Clear();
-        this._nodeExclusive(true);
+        this.IsLimitOverMax = this._baseDoll.limit_over_count == this._limitOverMaxCount;
+        this._nodeExclusive(!this.IsLimitOverMax);
 
         // Restarts the preview from a fresh copy of the base. The incremental stat updates depend
         // on _afterDoll matching the selection.
