@@ -372,6 +372,7 @@ public class DollDetail : MonoBehaviour
         for (var i = 0; i < count; i++)
         {
             org_str = DramaSystem.ScriptOrders[i].s_message;
+            ProcessCount = 0;
 
             for (var str_i = 0; str_i < org_str.Length; str_i++)
             {
@@ -444,8 +445,8 @@ public class DollDetail : MonoBehaviour
 
                     ProcessCount++;
 
-                    // ProcessCount is never reset, so the limit of 100 covers the whole scenario,
-                    // not each line.
+                    // ProcessCount is reset for each line, so the limit of 100 covers each line,
+                    // not the whole scenario.
                     if (ProcessCount > 100)
                     {
                         break;
