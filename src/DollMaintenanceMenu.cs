@@ -132,7 +132,8 @@ public class DollMaintenanceMenu : UIBase
             // high-speed button, HP bar and timer restored here.
             if (GlobalGameData.gData.m_gmdata.l_RepairList[i].i_RepairStatus == 3)
             {
-                SO_DollBoardParams DollData = GlobalGameData.gData.m_gmdata.l_DollList[i];
+                int dollID = GlobalGameData.gData.m_gmdata.l_RepairList[i].i_DollID;
+                SO_DollBoardParams DollData = GlobalGameData.gData.m_gmdata.l_DollList.Find(d => d.i_id == dollID);
 
                 //ドール表示
                 {
