@@ -128,9 +128,12 @@ public class DollModelControl : MonoBehaviour {
         }
         else 
         {
-            // This runs every frame with no touches, so the tap test compares against the last
-            // StartTap time. A short press is reported once, and later idle frames go over 0.2 s.
-            EndTap();
+            // This runs once when a single drag ends, so the tap test compares against the last
+            // StartTap time. A short press is reported once.
+            if( DraggingState == DraggingStates.Single )
+            {
+                EndTap();
+            }
         }
         
         
