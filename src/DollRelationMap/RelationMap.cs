@@ -41,7 +41,7 @@ namespace DollRelationMap
 
             foreach (int _relationID in allRelations)
             {
-                if (Relations.Count > _relationID)
+                if (Relations != null && Relations.Count > _relationID)
                 {
                     var relation = Relations[_relationID];
 
