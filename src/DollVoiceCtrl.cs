@@ -42,8 +42,12 @@ public class DollVoiceCtrl : MonoBehaviour
 
     void OnDestroy()
     {
+        if(_instance != this) {
+            return;
+        }
         // シーン遷移から参照を外す
         _instance = null;
+        initialized = false;
 		
 		// キャッシュをクリア
         _Voices.Clear();
@@ -122,8 +126,7 @@ public class DollVoiceCtrl : MonoBehaviour
 	//初期化完了したか
 	public bool isInitialized()
 	{
-		// Static and never reset here, so it stays true after a scene change even though OnDestroy
-		// clears the cache.
+		// Static; OnDestroy of the live instance resets it together with the cache.
 		return initialized;
 	}
 }
