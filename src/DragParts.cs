@@ -263,6 +263,7 @@ public class DragParts : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
     /// <param name="eventData"></param>
     public void OnEndDrag(PointerEventData eventData)
     {
+        m_DraggingIcon = null;
 
 
         GameObject parent = GameObject.Find("PuzzleMenu");
