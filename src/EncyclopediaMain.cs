@@ -152,9 +152,9 @@ public partial class EncyclopediaMain : MonoBehaviour
             eventIndexMax++;
         }
 
-        // With banners present, the current index starts at 1 rather than 0.
-        if (eventIndexMax > 0) eventIndex = 1;
-        EncyclopediaBanner[eventIndex].SetBannerList();
+        // With more than one banner, the current index starts at 1 rather than 0.
+        if (eventIndexMax > 1) eventIndex = 1;
+        if (eventIndexMax > 0) EncyclopediaBanner[eventIndex].SetBannerList();
         SetEventBannerPage(0);
     }
 
