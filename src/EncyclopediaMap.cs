@@ -195,14 +195,16 @@ public class EncyclopediaMap : MonoBehaviour
 		List<int> dollRelatedRelationID = Encyclopedia.RelationMapDefine.GetDollRelatedRelationID(_centerDollBasicID);
 		foreach (int dollRelation in dollRelatedRelationID)
 		{
-			// Relation IDs index Relations, which holds only relations built for the current
-			// center; IDs past its end are skipped rather than thrown on.
-			if (Relations.Count <= dollRelation)
+			// Relation IDs index the global relation table; each is matched to its entry in
+			// Relations, which holds only relations built for the current center, and skipped if absent.
+			DollRelationDefine relationDefine = Encyclopedia.RelationMapDefine.Relations[dollRelation];
+			int relationIndex = Relations.FindIndex((MapRelation r) => r != null && r.Define != null && r.Define.BasicID_A == relationDefine.BasicID_A && r.Define.BasicID_B == relationDefine.BasicID_B);
+			if (relationIndex < 0)
 			{
 				continue;
 			}
-			MapRelation mapRelation = Relations[dollRelation];
-			_relations.Add(dollRelation);
+			MapRelation mapRelation = Relations[relationIndex];
+			_relations.Add(relationIndex);
 			int num;
 			// The relation list can name the center on either end, so the other end is taken as
 			// the related doll.
