@@ -169,6 +169,11 @@ public class EncyclopediaMapDoll : MonoBehaviour, IPointerDownHandler, IPointerU
     private bool isMoveNextScene;
 
     /// <summary>
+    /// 遷移コルーチン実行中か
+    /// </summary>
+    private bool isClickRunning;
+
+    /// <summary>
     /// 移動時次フレーム回転角度
     /// </summary>
     private float nextrotateZ;
@@ -332,6 +337,12 @@ public class EncyclopediaMapDoll : MonoBehaviour, IPointerDownHandler, IPointerU
             return;
         }
 
+        if (isClickRunning)
+        {
+            return;
+        }
+
+        isClickRunning = true;
         // The next scene is opened only after the release animation has finished.
         StartCoroutine(MoveNextScene());
     }
@@ -352,6 +363,10 @@ public class EncyclopediaMapDoll : MonoBehaviour, IPointerDownHandler, IPointerU
         // Invoking onClick by hand runs the real transition listeners now that the Button is
         // enabled.
         this.gameObject.GetComponent<Button>().onClick.Invoke();
+
+        this.gameObject.GetComponent<Button>().enabled = false;
+        this.gameObject.GetComponent<OnClickSound>().enabled = false;
+        isClickRunning = false;
     }
     #endregion
 
@@ -484,6 +499,7 @@ public class EncyclopediaMapDoll : MonoBehaviour, IPointerDownHandler, IPointerU
     {
         // Snaps to the centre so the glide always starts from the same point.
         transform.localPosition = RelationPositionCenter;
+        isClickRunning = false;
         MoveStartPosition = RelationPositionCenter;
         TargetPosition = BasicPosition;
         FloatingState = FloatingStates.StartMoveToFixedPosition;
