@@ -231,9 +231,8 @@ public class EncyclopediaSoundManager : MonoBehaviour
     /// <returns>true = サウンドあり</returns>
     public bool IsVoiceList()
     {
-        // GetCommuIndex returns at least 1 when there are orders, so this is false only when the
-        // list is empty.
-        return 0 < GetCommuIndex();
+        // This is false only when the order list is empty.
+        return 0 < DramaSystem.GetScriptOrdersIndexList().Count;
     }
 
     /// <summary>
@@ -256,6 +255,7 @@ public class EncyclopediaSoundManager : MonoBehaviour
         for (int i = 0; i < count; i++)
         {
             org_str = DramaSystem.ScriptOrders[i].s_message;
+            ProcessCount = 0;
 
             int str_i = 0;
             for (; str_i < org_str.Length; str_i++)
@@ -334,7 +334,7 @@ public class EncyclopediaSoundManager : MonoBehaviour
 
                     ProcessCount += 1;
 
-                    // Stops after 100 passes over all orders, so a '{' that never matches cannot
+                    // Stops after 100 passes in one order, so a '{' that never matches cannot
                     // hang the loop.
                     if (ProcessCount > 100)
                     {
@@ -359,10 +359,9 @@ public class EncyclopediaSoundManager : MonoBehaviour
         // exclusive.
         rand_index = Random.Range(1, DramaSystem.GetScriptOrdersIndexList().Count + 1);
 
-        if (rand_index == lastIndex)
+        if (rand_index == lastIndex && DramaSystem.GetScriptOrdersIndexList().Count > 1)
         {
-            // Rerolls to avoid the same line twice in a row; with only one order and lastIndex 1
-            // this recursion never ends.
+            // Rerolls to avoid the same line twice in a row, unless there is only one order.
             return GetCommuIndex();
         }
         return rand_index;
