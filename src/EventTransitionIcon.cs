@@ -84,8 +84,7 @@ public class EventTransitionIcon : MonoBehaviour
                     {
                         eventBanner.transitionObject.transform.SetParent(transform, false);
 
-                        // With an empty image name or a failed load, transitionImage stays null
-                        // and SetValue and NextBanner would throw on that banner.
+                        // With an empty image name or a failed load, transitionImage stays null.
                         if (data.banner_img != string.Empty && texture != null)
                         {
                             eventBanner.transitionImage = eventBanner.transitionObject.transform.FindChild("EventTransitionIcon").GetComponent<Image>();
@@ -523,13 +522,20 @@ public class EventTransitionIcon : MonoBehaviour
 
     void SetValue(float alpha)
     {
-        eventTransitionList[animationCount].transitionImage.color = new Color(1, 1, 1, alpha);
+        if (eventTransitionList[animationCount].transitionImage != null)
+        {
+            eventTransitionList[animationCount].transitionImage.color = new Color(1, 1, 1, alpha);
+        }
         eventTransitionList[animationCount].transitionFlame.color = new Color(1, 1, 1, alpha);
         eventTransitionList[animationCount].eventIcon.color = new Color(1, 1, 1, alpha);
 
-        var _color = eventTransitionList[animationCount].announcement.color;
-        _color.a = alpha;
-        eventTransitionList[animationCount].announcement.color = _color;
+        var _color = new Color(1, 1, 1, alpha);
+        if (eventTransitionList[animationCount].announcement != null)
+        {
+            _color = eventTransitionList[animationCount].announcement.color;
+            _color.a = alpha;
+            eventTransitionList[animationCount].announcement.color = _color;
+        }
         // The balloon tail gets the text colour rather than white, with the same alpha.
         eventTransitionList[animationCount].ballonFlameImage.color = _color;
     }
@@ -575,15 +581,21 @@ public class EventTransitionIcon : MonoBehaviour
                 // Resets the chosen banner to full alpha before it animates, since the previous
                 // fade may have left it at 0.
                 eventTransitionList[animationCount].transitionObject.SetActive(true);
-                eventTransitionList[animationCount].transitionImage.color = new Color(1, 1, 1, 1f);
+                if (eventTransitionList[animationCount].transitionImage != null)
+                {
+                    eventTransitionList[animationCount].transitionImage.color = new Color(1, 1, 1, 1f);
+                }
                 eventTransitionList[animationCount].transitionFlame.color = new Color(1, 1, 1, 1f);
                 eventTransitionList[animationCount].ballonFlameImage.color = new Color(1, 1, 1, 1f);
                 eventTransitionList[animationCount].eventIcon.color = new Color(1, 1, 1, 1f);
 
-                var _color = eventTransitionList[animationCount].announcement.color;
-                _color.a = 1;
-                eventTransitionList[animationCount].announcement.color = _color;
-                eventTransitionList[animationCount].ballonFlameImage.color = _color;
+                if (eventTransitionList[animationCount].announcement != null)
+                {
+                    var _color = eventTransitionList[animationCount].announcement.color;
+                    _color.a = 1;
+                    eventTransitionList[animationCount].announcement.color = _color;
+                    eventTransitionList[animationCount].ballonFlameImage.color = _color;
+                }
 
                 MoveUpAnimation();
             }
