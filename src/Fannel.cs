@@ -188,9 +188,9 @@ public class Fannel : MonoBehaviour
   public void UpdateColliderPos()
   {
     // スパインの位置からコライダー位置の算出
-    BodyCollider.center = SpineTrans.position - transform.position;
+    BodyCollider.center = transform.InverseTransformPoint(SpineTrans.position);
     // The collider position is in the parent's space, using the local rotation.
-    this.ColliderPos = this.transform.localPosition + this.transform.localRotation * BodyCollider.center;
+    this.ColliderPos = this.transform.localPosition + this.transform.localRotation * Vector3.Scale(this.transform.localScale, BodyCollider.center);
   }
 
   public void SetPause(bool sw)
