@@ -225,8 +225,13 @@ public class GachaAnim : MonoBehaviour
 
     public void OnGachaAnimEnd()
     {
-        // This is set without checking the flag, so the animation end wins even if a tap already
-        // started the same scene change.
+        // The flag is checked first, so the animation end does nothing if a tap or skip already
+        // started a scene change.
+        if (_exclusiveFlag)
+        {
+            return;
+        }
+
         _exclusiveFlag = true;
 
         SoundManager.SEStopAll();
