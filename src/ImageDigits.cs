@@ -98,7 +98,7 @@ public class ImageDigits : MonoBehaviour
         set
         {
             // 変化がない時は無視
-            if (value == _CurrentDisplayingValue)
+            if (value == _CurrentDisplayingValue && InitialValue != -1)
             {
                 return;
             }
@@ -174,6 +174,7 @@ public class ImageDigits : MonoBehaviour
             // Values too long for the images are clamped to all nines. With three images, 12345
             // shows as 999.
             workValue = Power(10, DigitImages.Count) - 1;
+            total_digit = DigitImages.Count;
         }
 
         // Index 0 is the ones place, and higher indexes are higher places. Images beyond the
