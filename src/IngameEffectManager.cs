@@ -121,6 +121,7 @@ public class IngameEffectManager : IngameSingletonBase<IngameEffectManager>
         }
         var p = AttributeEffect.InstantiateEffect(param, false, atr);
         if(p != null) {
+            p.SetParam(param.IsAutoDestroy, true, delay);
             var t = p.transform;
 
             if(parent == null){
