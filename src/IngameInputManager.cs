@@ -241,6 +241,10 @@ public class IngameInputManager : IngameSingletonBase<IngameInputManager>
                 // タッチ終了
                 PadTapEnd(_touch.position);
             }
+            else if (_touch.phase == TouchPhase.Canceled)
+            {
+                ResetStates();
+            }
             else
             {
                 // タッチ継続
