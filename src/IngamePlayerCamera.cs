@@ -434,8 +434,8 @@ public class IngamePlayerCamera : IngameCameraBase
 	/// <returns>計算結果</returns>
 	private float GetAtan2Radian(float _v1, float _v2)
 	{
-		// Adds π when the first argument is zero or positive.
-		return Mathf.Atan2(_v1, _v2) + (_v1 < 0 ? 0 : Mathf.PI);
+		// Atan2 already covers all four quadrants, so the result is used as is.
+		return Mathf.Atan2(_v1, _v2);
 	}
 
 
@@ -764,8 +764,8 @@ public class IngamePlayerCamera : IngameCameraBase
 	/// <returns>インチに直った座標</returns>
 	private Vector2 PixelToInces(Vector2 _pixelCoord)
 	{
-		// Screen.dpi can be 0 where the density is unknown.
-		return _pixelCoord / Screen.dpi;
+		// Screen.dpi can be 0 where the density is unknown; 100 is assumed then.
+		return _pixelCoord / (Screen.dpi > 0 ? Screen.dpi : 100f);
 	}
 
 	#endregion
