@@ -311,14 +311,16 @@ public class IngameResourceManager : IngameSingletonBase<IngameResourceManager>
     void UnloadCharacterInternal()
     {
         // This also runs Destroy on the null entry under CharaCommonID, and on any entry whose
-        // load hasn't finished yet.
-        foreach (var chara in charaResources)
+        // load hasn't finished yet. Nothing is there if no character was ever loaded, because
+        // charaResources stays null until the first LoadCharacter.
+        if (charaResources != null)
         {
-            Destroy(chara.Value);
+            foreach (var chara in charaResources)
+            {
+                Destroy(chara.Value);
+            }
+            charaResources.Clear();
         }
-        // Throws if no character was ever loaded, because charaResources stays null until the
-        // first LoadCharacter.
-        charaResources.Clear();
 
         if(CharaCommonResource != null)
         {
@@ -431,12 +433,15 @@ public class IngameResourceManager : IngameSingletonBase<IngameResourceManager>
     }
 
     /// <summary>
-    /// Throws if no broom was ever loaded, because broomResources stays null until the first
+    /// Does nothing if no broom was ever loaded, because broomResources stays null until the first
     /// LoadBroom.
     /// </summary>
     void UnloadBroomInternal()
     {
-        broomResources.Clear();
+        if (broomResources != null)
+        {
+            broomResources.Clear();
+        }
     }
 
     /// <summary>
