@@ -45,7 +45,10 @@ public class IngameSingletonBase<T> : MonoBehaviour where T : MonoBehaviour
     protected virtual void OnDestroy()
     {
         // Clearing on destroy lets the next scene's copy register itself in its own Awake.
-        instance = null;
+        if (instance == this)
+        {
+            instance = null;
+        }
     }
 
     /// <summary>
