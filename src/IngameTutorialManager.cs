@@ -163,8 +163,12 @@ public class IngameTutorialManager : IngameSingletonBase<IngameTutorialManager>
 			return;
 		}
 
-		// progress indexes the next event, so after the last event has started this lookup runs
-		// past the end of EventData.
+		// progress indexes the next event, so once the last event has started there is nothing
+		// left to check.
+		if (progress >= eventData.EventData.Length)
+		{
+			return;
+		}
 		SO_TutorialEventData.TutorialTriggerSetting trigData = eventData.EventData[progress].TrigData;
 
 		if (trigData.Trig == trig)
