@@ -740,8 +740,8 @@ public class MenuSortControl : UIBase {
 			idxList.Sort(_comparePartsByType);
 			break;
 		case Defs.NodeListSortType.Total:
-			// Total shares the name ordering here.
-			idxList.Sort(_comparePartsMix_ByName);
+			// Total orders by the total value.
+			idxList.Sort(_comparePartsByTotal);
 			break;
 		case Defs.NodeListSortType.Hp:
 			idxList.Sort(_comparePartsMix_ByHP);
