@@ -226,12 +226,11 @@ public class MenuTextInfo : MonoBehaviour
                 int nEnergyOffset = getEnergyOffset(objComp, nDoll, m_EType_Suply);
                 int nEnergyUse = getEnergyOffset(objComp, nDoll, m_EType_Use);
 
-                // Efficiency is supply divided by use as floats, so 0/0 gives NaN, and a nonzero
-                // supply over zero use gives Infinity.
+                // Efficiency is supply divided by use as floats; with zero use it shows "-".
                 pPartsText.text = sBoardText00_00 + nDoll.s_dollName 
 					+ sBoardText01_00_01 + "<color=white>" + nEnergyOffset + "</color>" 
 					+ sBoardText01_00_02 + "<color=white>" + nEnergyUse + "</color>" 
-					+ sBoardText01_00_05 + "<color=white>" + (float)nEnergyOffset / (float)nEnergyUse + "</color>" 
+					+ sBoardText01_00_05 + "<color=white>" + (nEnergyUse != 0 ? ((float)nEnergyOffset / (float)nEnergyUse).ToString() : "-") + "</color>" 
 					+ sBoardText01_00_03;
 
                 break;
