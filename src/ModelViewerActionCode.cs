@@ -39,9 +39,11 @@ public class itemPartsSell : itemSellBase{
 				// A checked row is unchecked only while the minimum selection is not reached. An
 				// unchecked row is checked only while the maximum is not reached, so otherwise a
 				// click does nothing.
-				if (!_sellManager.isMinSelect && _sellManager.CheckedNumbers.Contains(viewNumber)){
-					_sellManager.OnDeSelect(exParam);	//選択解除
-					iconObj.SetCheck(false);
+				if (_sellManager.CheckedNumbers.Contains(viewNumber)){
+					if (!_sellManager.isMinSelect){
+						_sellManager.OnDeSelect(exParam);	//選択解除
+						iconObj.SetCheck(false);
+					}
 				} else if (!_sellManager.isMaxSelect){
 					_sellManager.OnSelect(exParam);	//選択可能
 					iconObj.SetCheck(true);
