@@ -235,6 +235,7 @@ public class MotherBoardInfo2 : MonoBehaviour
 
 		//設定されたドールパラメーターを使用してMB情報をロードする
 		SO_DollBoardParams so_DollBoardParams = GlobalGameData.GetBaseDollParam(mbLayoutID);
+		int x1Min = (int)partsXYWidth - 1, x2Max = 0, y1Min = (int)partsXYWidth - 1, y2Max = 0;
 
 		for (i = 0; i < partsXYWidth; i++)
 		{
@@ -243,16 +244,34 @@ public class MotherBoardInfo2 : MonoBehaviour
 				mbBox[i, j] = int.Parse(so_DollBoardParams.MBLayout[i].Substring(j, 1));
 				ecBox[i, j] = mbBox[i, j];
 
+				int idx = i * (int)partsXYWidth + j;
+				layout[idx] = mbBox[i, j];
+				orgLayout[idx] = mbBox[i, j];
+				mbLayout[idx].layout = mbBox[i, j];
+
+				if (mbBox[i, j] == 1)
+				{
+					x1Min = Math.Min(x1Min, j);
+					x2Max = Math.Max(x2Max, j);
+					y1Min = Math.Min(y1Min, i);
+					y2Max = Math.Max(y2Max, i);
+				}
+
 				if (mbBox[i, j] == 0)
 				{
 					mbGmBox[i, j].SetActive(false);
+					mbGmBox[i, j].GetComponent<Image>().raycastTarget = false;
 				}
 				else
 				{
 					mbGmBox[i, j].SetActive(true);
+					mbGmBox[i, j].GetComponent<Image>().raycastTarget = true;
 				}
 			}
 		}
+
+		boardXsize = (x2Max - x1Min) + 1;
+		boardYsize = (y2Max - y1Min) + 1;
 	}
 	/// <summary>
 	/// 基盤のXサイズ取得
