@@ -117,9 +117,9 @@ public class PanelCtrl00 : MonoBehaviour , IDragHandler, IBeginDragHandler, IEnd
 		bool end = false;
 		if (nIvStatus == 0)
 		{
-			// Snaps to the end values and stops after the first step whose angle is below xRotEd,
-			// so in the usual case this runs on the first tick.
-			if (x < xRotEd)
+			// Snaps to the end values and stops once the angle is within half a step of xRotEd,
+			// so in the usual case this runs on the last tick.
+			if (x >= xRotEd - rtAdd * 0.5f)
 			{
 				transform.localScale = new Vector3(sCalEd, sCalEd, sCalEd);
 				transform.localEulerAngles = new Vector3(xRotEd, 0f, 0f);
@@ -130,7 +130,7 @@ public class PanelCtrl00 : MonoBehaviour , IDragHandler, IBeginDragHandler, IEnd
 		}
 		else
 		{
-			if (x > xRotSt)
+			if (x <= xRotSt - rtAdd * 0.5f)
 			{
 				transform.localScale = new Vector3(sCalSt, sCalSt, sCalSt);
 				transform.localEulerAngles = new Vector3(xRotSt, 0.0f, 0.0f);
