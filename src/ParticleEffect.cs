@@ -168,8 +168,18 @@ public class ParticleEffect : MonoBehaviour
 			}
 		}
 
-		// Steps the root system by real time; with only child systems Particle is null here.
-		if(WorksUnscaledTime) Particle.Simulate(Time.unscaledDeltaTime, true, false);
+		// Steps the root system, or each child system when the root has none, by real time.
+		if(WorksUnscaledTime)
+		{
+			if (IsSingleParticle) Particle.Simulate(Time.unscaledDeltaTime, true, false);
+			else
+			{
+				foreach (var particle in ChildParticles)
+				{
+					particle.Simulate(Time.unscaledDeltaTime, false, false);
+				}
+			}
+		}
 	}
 
 	//------使いまわすしかないから1度でも使われたエフェクトは破棄無しとやんなきゃだめとかめんどい
