@@ -358,13 +358,10 @@ public class PartsAssembly :MonoBehaviour {
 
                     if (Group.Check) 
                     {
-                        // List<int>.Find yields 0 when nothing matches, so a nonzero result means
-                        // this part was already collected. This stops a part with several
-                        // connectors from being listed twice.
-                        int check =  MBIdCheck.Find(f =>  
-                            f == Group.Info.setMBID);
-                        
-                        if (check != 0) {
+                        // A setMBID already held in MBIdCheck means this part was already
+                        // collected. This stops a part with several connectors from being listed
+                        // twice.
+                        if (MBIdCheck.Contains(Group.Info.setMBID)) {
                             continue;
                         }
                         MBIdCheck.Add(Group.Info.setMBID);
