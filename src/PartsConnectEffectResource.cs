@@ -32,9 +32,10 @@ public class PartsConnectEffectResource : MonoBehaviour {
     //ビュー変更
     public void ChangeSprite(SO_PartsBaseParam param)
     {
-        // Each case sets only the fields it needs. The rotation and the second target are never
-        // reset here, so a Defence or shape-2 call followed by a different part type keeps the
-        // earlier rotation and leaves the second image shown.
+        // Each case sets only the fields it needs. The rotation and the second target are reset
+        // first, so an earlier Defence or shape-2 call does not carry over to a different part type.
+        _PartsConnectSpriteTarget.transform.localRotation = Quaternion.identity;
+        _PartsConnectSpriteTarget2.gameObject.SetActive(false);
         switch(param.i_type)
         {
             //格闘パーツ
