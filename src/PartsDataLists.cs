@@ -588,8 +588,9 @@ public class PartsDataLists : MonoBehaviour
 
 				if( count >= comboNameStringLists.Length )
 				{
-					// This return leaves the template ComboImage active, so the SetActive below is
-					// reached only if the loops run out first.
+					// The template ComboImage is hidden here before returning, since the SetActive
+					// below is reached only if the loops run out first.
+					trComb.gameObject.SetActive( false );
 					return;
 				}
 			}
