@@ -110,8 +110,8 @@ public class PastQuestGeneralDialog : GeneralDialog
 
 
 	/// <summary>
-	/// Despite the season_no argument, the loop below walks every season from 1 to
-	/// GetNumSeasenInfo(). season_no is used only for the title and for reading local_data_list.
+	/// The loop below walks only the season given by season_no, provided it is within
+	/// GetNumSeasenInfo(). season_no is also used for the title and for reading local_data_list.
 	/// </summary>
 	public void ShowQuestSeasonDetail(int season_no)
 	{
@@ -144,7 +144,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 		list_max = 0;
 
 		int count_insert_quest_layer = _town.GetNumSeasenInfo();
-		for(int i = 0;i < count_insert_quest_layer;i++){
+		for(int i = season_no - 1;i < season_no && i < count_insert_quest_layer;i++){
 			// Fetches every Main-story fragment for season i+1. The null and UNKNOWN arguments are
 			// passed unchanged.
 			List<UserDataModel.QuestData> season_all = _town.PrevQuest.GetSeasonFragments( TownInfoCreater.StoryType.Main, (i+1), null, Defs.QuestCategory.UNKNOWN, true, null, null);
@@ -383,7 +383,20 @@ public class PastQuestGeneralDialog : GeneralDialog
 							int level = i + 1 + start_level * list_max;
 							CurrentOldQuestItem.SetQuestText("クエストLv " + level );
 
-							UserDataModel.EventLocaleData eventData = FreeQuestBase;
+							UserDataModel.EventLocaleData eventData = new UserDataModel.EventLocaleData()
+							{
+								event_type = FreeQuestBase.event_type,
+								sub_type = FreeQuestBase.sub_type,
+								locale = FreeQuestBase.locale,
+								difficulty = FreeQuestBase.difficulty,
+								doll_prefab = FreeQuestBase.doll_prefab,
+								rarity = FreeQuestBase.rarity,
+								type = FreeQuestBase.type,
+								new_flag = FreeQuestBase.new_flag,
+								lock_flag = FreeQuestBase.lock_flag,
+								event_page = FreeQuestBase.event_page,
+								event_data = new UserDataModel.EventData[1]
+							};
 							eventData.event_data[0] = questData;
 							CurrentOldQuestItem.quest_button.onClick.AddListener( _town.GetQuestEvent(eventData) );
 							
