@@ -148,7 +148,7 @@ public class PlayerAbility : PlayerComponentBase
 			break;
 
 		case IngameDefs.AbilityType.ReduceShootingCoolTime:
-			Status.Ailments.SetStatusAilment(IngameDefs.StatusAilments.ResistEnd, param.EffectTime, param.EffectValue);
+			Status.Ailments.SetStatusAilment(IngameDefs.StatusAilments.ReduceShootingCoolTime, param.EffectTime, param.EffectValue);
 			SoundManager.PlaySE(SeNo.se266, 0.0f, 1.0f);
 			break;
 
