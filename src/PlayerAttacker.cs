@@ -293,11 +293,12 @@ public class PlayerAttacker
 						Player.Status.SetWrestleCoolTime(
 								nowReqInfo.actionIndex, wParam.CoolTime);
 					}
+					return;
 				}
 				break;
 		}
 
-		// This loop runs after the state switch, even on the frame the attack stopped. It reads
+		// This loop runs after the state switch, except on the frame the attack stopped. It reads
 		// wParam, which is a local copy, not the cleared field.
 		for(int i = 0; i < wParam.HitParameters.Count; ++i){
 			UpdateWrestleParam(wParam, i);
@@ -1734,10 +1735,13 @@ public class PlayerAttacker
 			CreateFannel(fannelAttackManager, isNoRun);
 		}
 		
-		CurrentActionKind = param.ActionKind;
-		Player.Damager.Patience = param.Patience;
-		if(CurrentActionKind != IngameDefs.ActionKind.Shooting){
-			Player.Broom.SetBurnerEffect(false);
+		if(!IsAttacking)
+		{
+			CurrentActionKind = param.ActionKind;
+			Player.Damager.Patience = param.Patience;
+			if(CurrentActionKind != IngameDefs.ActionKind.Shooting){
+				Player.Broom.SetBurnerEffect(false);
+			}
 		}
 	}
 
@@ -2119,10 +2123,11 @@ public class PlayerAttacker
 					break;
 			}
 			
-			// The aura is a one-shot action: the effect is created once, and the action then ends
-			// on its own.
-			IsAttacking = false;
 		}
+
+		// The aura is a one-shot action: the effect is created once, and the action then ends
+		// on its own.
+		IsAttacking = false;
 	}
 
 	private void UpdateAuraPosition()
