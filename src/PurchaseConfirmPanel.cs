@@ -95,9 +95,10 @@ public class PurchaseConfirmPanel : MonoBehaviour
 
 		_itemNames[ _itemsNum ].text = itemName;
 		_itemNums[ _itemsNum ].text = itemNum.ToString();
-		// Only the stored sprite reference is replaced here; the on-screen icon keeps the sprite
-		// it had at Awake.
+		// The stored sprite reference is replaced here and the on-screen icon is updated to
+		// match it.
 		_itemIcons[ _itemsNum ] = ProductIcons[ (int)productType ];
+		_items[ _itemsNum ].transform.FindChild( "ImageIcon" ).GetComponent< Image >().sprite = _itemIcons[ _itemsNum ];
 		_items[ _itemsNum ].SetActive( true );
 		_itemsNum ++;
 	}
