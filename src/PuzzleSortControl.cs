@@ -383,8 +383,8 @@ public class PuzzleSortControl : MenuSortControl
 			}
 			
 			//Gen1 or Gen2
-			if(_filterCondition.PartsGen1 == false && tempMasterParts.connector_id == 0) continue;
-			if(_filterCondition.PartsGen2 == false && tempMasterParts.connector_id != 0) continue;
+			if(_filterCondition.PartsGen1 == false && _filterCondition.PartsGen2 == true && tempMasterParts.connector_id == 0) continue;
+			if(_filterCondition.PartsGen2 == false && _filterCondition.PartsGen1 == true && tempMasterParts.connector_id != 0) continue;
 			
 			pickupIndexList.Add(i);
 		}
