@@ -127,6 +127,7 @@ public class RewardExchangeListItem : InfiniteItemBase
             _rewardIcons[i].setActive(true);
         }
 
+        _needPtText.gameObject.SetActive(true);
         if (_needPtText.text != data.change_ep.ToString() + "pt")
             _needPtText.text = data.change_ep.ToString() + "pt";
 
