@@ -48,6 +48,7 @@ public class RewardListItem : InfiniteItemBase
             return;
         }
 
+        _needPtText.gameObject.SetActive(true);
         // accept_flag 1 marks a threshold reward as already received.
         _imageGetMask.gameObject.SetActive(data.accept_flag == 1);
 
