@@ -61,7 +61,9 @@ public class SEChannel : MonoBehaviour
 		{
 			yield break;
 		}
-		yield return SoundManager.SetCoroutine(this.SEFadeCoroutine(source, _fadeTime, source.volume, _volume));
+		float scale = SoundManager.MasterSEVolume * this.SEVolumeLimit;
+		float startVolume = (scale > 0f) ? (source.volume / scale) : 0f;
+		yield return SoundManager.SetCoroutine(this.SEFadeCoroutine(source, _fadeTime, startVolume, _volume));
 		yield break;
 	}
 
