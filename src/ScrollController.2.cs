@@ -34,12 +34,12 @@ public class ScrollController : MonoBehaviour, IEndDragHandler, IInitializePoten
 
 	void Update()
 	{
-		// While dragging, returns to Wait as soon as the scrollbar value stops changing between
-		// frames.
+		// While dragging, returns to Wait once the pointer is released and the scrollbar value
+		// stops changing between frames.
 		if(state == ScrollState.BeginDrag){
 			if(size != scrollRect.verticalScrollbar.value){
 				size = scrollRect.verticalScrollbar.value;
-			}else{
+			}else if(Input.touchCount == 0 && !Input.GetMouseButton(0)){
 				state = ScrollState.Wait;
 			}
 		}
