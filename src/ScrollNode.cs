@@ -51,9 +51,9 @@ public class ScrollNode : MonoBehaviour {
 					_nodeManager.OnCharaSelect(this);
 				}
 
-				// _onClickMethod stays null until SetOnClickMethod is called, so this line needs
-				// that call first.
-				if(_onClickMethod.Length>0 && _onClickSender!=null){
+				// _onClickMethod stays null until SetOnClickMethod is called, so this line checks
+				// for null as well as empty.
+				if(!string.IsNullOrEmpty(_onClickMethod) && _onClickSender!=null){
 					// SendMessage passes this node's GameObject, the shape
 					// OnClickedItem(GameObject) expects.
 					_onClickSender.SendMessage(_onClickMethod,this.gameObject);
