@@ -427,7 +427,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Ten passes with start 0 to 9 and interval 10 together cover every index of the SE list. The
     /// callback receives _totalPercent * 0.5 three times, for example 40 when _totalPercent is 80.
-    /// A null callback throws at the first call.
+    /// A null callback is not called.
     /// </summary>
     IEnumerator LoadBootAssetBundles(System.Action<int> callback, int _totalPercent)
     {
@@ -438,7 +438,7 @@ public class SoundManager : MonoBehaviour
         yield return SetCoroutine(LoadBootSE(0, _SEinterval));
         yield return SetCoroutine(LoadBootSE(1, _SEinterval));
 
-        callback((int)((float)_totalPercent * divSE));
+        if (callback != null) callback((int)((float)_totalPercent * divSE));
 
         yield return SetCoroutine(LoadBootSE(2, _SEinterval));
         yield return SetCoroutine(LoadBootSE(3, _SEinterval));
@@ -449,7 +449,7 @@ public class SoundManager : MonoBehaviour
         yield return SetCoroutine(LoadBootSE(8, _SEinterval));
         yield return SetCoroutine(LoadBootSE(9, _SEinterval));
 
-        callback((int)((float)_totalPercent * divSE));
+        if (callback != null) callback((int)((float)_totalPercent * divSE));
 
         // 再生リストにbgm005が残ってるぽい。
         LoadAssetBundleManager.Instance.UnLoadSE(bgmDataTables.Count + seDataTables.Count - 1);
@@ -472,7 +472,7 @@ public class SoundManager : MonoBehaviour
         }
         //BGM
         yield return SetCoroutine(LoadBootBGM());
-        callback((int)((float)_totalPercent * divSE));
+        if (callback != null) callback((int)((float)_totalPercent * divSE));
     }
 
 
