@@ -138,7 +138,7 @@ public class StageCarController : MonoBehaviour
 
 	/// <summary>
 	/// Rolls a random speed, car kinds and time offsets for each lane. A lane with a car count of 0
-	/// throws when it reads its last car time.
+	/// gets no cars and a loop period of 0.
 	/// </summary>
 	public void Initialize()
 	{
@@ -182,7 +182,7 @@ public class StageCarController : MonoBehaviour
 		}
 
 		// 到着しなかった車は新たに登場し、再度到着する時まで待つ
-		arriveTimeLeft = leftCarTime[leftCars.Length - 1] + _intervalLeft / speedLeft;
+		arriveTimeLeft = leftCars.Length > 0 ? leftCarTime[leftCars.Length - 1] + _intervalLeft / speedLeft : 0f;
 
 
 		// 右車線初期化
@@ -220,7 +220,7 @@ public class StageCarController : MonoBehaviour
 		}
 
 		// 到着しなかった車は新たに登場し、再度到着する時まで待つ
-		arriveTimeRight = rightCarTime[rightCars.Length - 1] + _intervalRight / speedRight;
+		arriveTimeRight = rightCars.Length > 0 ? rightCarTime[rightCars.Length - 1] + _intervalRight / speedRight : 0f;
 
 		initialized = true;
 	}
