@@ -40,7 +40,9 @@ public class TouchEffect : MonoBehaviour {
 	}
 
 	void OnDestroy(){
-		instance = null;
+		if (instance == this) {
+			instance = null;
+		}
 	}
 
 	// Use this for initialization
