@@ -141,8 +141,8 @@ public class TownInfoGenerater {
         List<int> dispCounts = _layerDispCount[type];
         int localDataCount = townLocalData.Count;
         // Only the trailing remainder is kept: with 10 main stories and 4 slots, 10 % 4 = 2, so
-        // only the last 2 are returned. A count that divides evenly returns an empty list.
-        int noDispCount = localDataCount % dispCounts.Count;
+        // only the last 2 are returned. A count that divides evenly keeps the last full set of slots.
+        int noDispCount = (localDataCount - 1) % dispCounts.Count + 1;
 
         List<TownLocaleData> dispData = new List<TownLocaleData>() { };
         for (int cnt = 0; cnt < noDispCount; cnt++) {
