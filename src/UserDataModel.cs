@@ -415,9 +415,9 @@ public class UserDataModel : APIBase
 		friend_request_params = null;
 		towninfo_params = null;
 		campaign_title = null;
-		// The dictionary is set to null, not emptied. SetStageProgress needs it reassigned before
-		// it is called again.
-		stageprogress_list = null;
+		// The dictionary is replaced with an empty one, matching its initial state, so
+		// SetStageProgress can store into it again.
+		stageprogress_list = new Dictionary<int, StageProgressParam>();
 		current_mainstory_stage_id = 0;
 		current_sidestory_stage_id = 0;
 		news_data = null;
