@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -11,8 +12,7 @@ public class WrestleBullet : BulletBase
 
 	public ActionParamWrestleHitParameter HitParam { get; private set; }
 
-	private ActorPlayer hitPlayer;
-	private float hitInterval;
+	private readonly Dictionary<ActorPlayer, float> hitPlayers = new Dictionary<ActorPlayer, float>();
 
 	// ---------------------------------------------------------------
 
@@ -30,14 +30,17 @@ public class WrestleBullet : BulletBase
 			return;
 		}
 
-		// While the interval runs, hitPlayer blocks a repeat hit on the same player. Clearing it
+		// While a player's interval runs, hitPlayers blocks a repeat hit on that player. Removing it
 		// lets a multi-hit volume hit again.
-		if (hitPlayer != null)
+		if (hitPlayers.Count > 0)
 		{
-			hitInterval -= Time.deltaTime;
-			if (hitInterval <= 0.0f)
+			foreach (ActorPlayer key in new List<ActorPlayer>(hitPlayers.Keys))
 			{
-				hitPlayer = null;
+				hitPlayers[key] -= Time.deltaTime;
+				if (hitPlayers[key] <= 0.0f)
+				{
+					hitPlayers.Remove(key);
+				}
 			}
 		}
 	}
@@ -64,12 +67,11 @@ public class WrestleBullet : BulletBase
 				break;
 		}
 
-		hitPlayer = null;
-		hitInterval = 0.0f;
+		hitPlayers.Clear();
 	}
 
 	/// <summary>
-	/// Same-team players are never hit. A single-hit volume never records hitPlayer, so this method
+	/// Same-team players are never hit. A single-hit volume never fills hitPlayers, so this method
 	/// alone does not stop it hitting a player again.
 	/// </summary>
 	public override bool IsHit(ActorPlayer player)
@@ -82,13 +84,12 @@ public class WrestleBullet : BulletBase
 		// 多段ヒットの場合はインターバルに応じて再ヒットを許す
 		if (HitParam.MultipleHit)
 		{
-			if (hitPlayer == player)
+			if (hitPlayers.ContainsKey(player))
 			{
 				return false;
 			}
 
-			hitPlayer = player;
-			hitInterval = HitParam.HitInterval;
+			hitPlayers[player] = HitParam.HitInterval;
 		}
 
 		return true;
