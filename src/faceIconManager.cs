@@ -43,6 +43,7 @@ public class faceIconManager : MonoBehaviour
 
     private void OnDestroy()
     {
+        if (_instance != this) return;
         _instance = null;
         faceDataTables.Clear();
         faceReadTables.Clear();
