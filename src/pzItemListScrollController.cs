@@ -74,7 +74,7 @@ public class pzItemListScrollController : MonoBehaviour
 		PointerScrollState = PointerScrollStates.None;
 		
 		// ScrollRectを有効化
-		ScrollRectComponent.movementType = ScrollRect.MovementType.Unrestricted;
+		ScrollRectComponent.movementType = ScrollRect.MovementType.Elastic;
 		
 		// 移動を終わらせる
 		ExecuteScroll(false);
