@@ -130,6 +130,7 @@ public class pzLongTapAxisControl : LongPressButton, IDragHandler, IBeginDragHan
     public void OnPointerDown()
     {
         OnPointer = true;
+        BeginTouchAngle = Input.mousePosition;
         // Forwards the press to the shared list scroller so the list scroll and part drag share
         // one touch.
         PuzzleMenuComponent.ItemListScrollController.OnTapDown();
