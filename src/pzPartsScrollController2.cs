@@ -148,6 +148,8 @@ public class pzPartsScrollController2 : MonoBehaviour {
 				DestroyImmediate (t.gameObject);
 			}
 		}
+		dvNodeList.Clear ();
+		dvNode6List.Clear ();
 		bCreateList = false;
 	}
 	public bool isCreateList()
