@@ -65,8 +65,8 @@ public class pzPlateScrollMove : MonoBehaviour
 				this.transform.GetComponent<uTweenPosition> ().to = this.orgPos;
 			} else {
 
-				this.transform.GetComponent<uTweenPosition> ().from = new Vector3(0,this.orgPos.y,0);
-				this.transform.GetComponent<uTweenPosition> ().to = this.orgPos;
+				this.transform.GetComponent<uTweenPosition> ().from = this.orgPos;
+				this.transform.GetComponent<uTweenPosition> ().to = new Vector3(0,this.orgPos.y,0);
 			}
 
 			this.transform.GetComponent<uTweenPosition> ().Reset ();
