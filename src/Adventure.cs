@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.UI;
@@ -2142,13 +2143,13 @@ public class Adventure : MonoBehaviour {
 				if (tag [0] == "left_rotate") {
 					// Sums the rotation requested for each slot in this scene. SkipRotate uses the
 					// total to jump to the final angle.
-					_charaRotates [0] += float.Parse (rs [0]);
+					_charaRotates [0] += float.Parse (rs [0], CultureInfo.InvariantCulture);
 				}
 				else if (tag [0] == "center_rotate") {
-					_charaRotates [1] += float.Parse (rs [0]);
+					_charaRotates [1] += float.Parse (rs [0], CultureInfo.InvariantCulture);
 				}
 				else if (tag [0] == "right_rotate") {
-					_charaRotates [2] += float.Parse (rs [0]);
+					_charaRotates [2] += float.Parse (rs [0], CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -2319,7 +2320,7 @@ public class Adventure : MonoBehaviour {
 			// can then start the typing timer already scaled, instead of restarting it once the
 			// first character is shown.
 			if(tag[0] == "text_speed_start" && count == 0) {
-				start_text_speed = float.Parse (tag[1]);
+				start_text_speed = float.Parse (tag[1], CultureInfo.InvariantCulture);
 			}
 
 			if (!ProcessList.ContainsKey (count)) {
@@ -2412,7 +2413,7 @@ public class Adventure : MonoBehaviour {
 				DoRotate (Defs.AdvCharaDir.RIGHT, tag[1]);
 				break;
 			case "wait":
-				StartCoroutine (DoWait (float.Parse (tag [1])));
+				StartCoroutine (DoWait (float.Parse (tag [1], CultureInfo.InvariantCulture)));
 				break;
 			case "left_anim":
 				PlayAnim (Defs.AdvCharaDir.LEFT, tag [1]);
@@ -2439,8 +2440,8 @@ public class Adventure : MonoBehaviour {
 				else {
 					// Multiplies the current timing, so nested speed tags compound. Two tags of
 					// 0.5 give a repeat time of 0.06 × 0.5 × 0.5 = 0.015 s.
-					delay_time *= float.Parse (tag [1]);
-					repeat_time *= float.Parse (tag [1]);
+					delay_time *= float.Parse (tag [1], CultureInfo.InvariantCulture);
+					repeat_time *= float.Parse (tag [1], CultureInfo.InvariantCulture);
 
 					is_speed_change = true;
 
@@ -3043,7 +3044,7 @@ public class Adventure : MonoBehaviour {
 		string[] rs = param.Split ('^');
 
 		// Every camera tag needs a number after '^', which is used as the field of view.
-		float z = float.Parse(rs[1]);
+		float z = float.Parse(rs[1], CultureInfo.InvariantCulture);
 
 		if (rs[0] == "left_camera" || rs[0] == "preleft_camera")
 		{
@@ -3118,8 +3119,8 @@ public class Adventure : MonoBehaviour {
 		string[] rs = rotate_param.Split ('^');
         // Turns toward the angle already turned plus rs[0], over rs[1] seconds, and keeps track of
         // the total in _charaRotateds.
-        iTween.RotateTo(_charaDirects[(int)direct].transform.GetChild(0).gameObject, iTween.Hash("y", _charaRotateds[(int)direct] + float.Parse(rs [0]), "time", float.Parse(rs [1]), "islocal", true));
-		_charaRotateds [(int)direct] += float.Parse (rs [0]);
+        iTween.RotateTo(_charaDirects[(int)direct].transform.GetChild(0).gameObject, iTween.Hash("y", _charaRotateds[(int)direct] + float.Parse(rs [0], CultureInfo.InvariantCulture), "time", float.Parse(rs [1], CultureInfo.InvariantCulture), "islocal", true));
+		_charaRotateds [(int)direct] += float.Parse (rs [0], CultureInfo.InvariantCulture);
 	}
 
     /// <summary>
@@ -3361,11 +3362,11 @@ public class Adventure : MonoBehaviour {
 		string[] rs = param.Split ('^');
 		if (rs [0] == "shake") {
 			// X軸、Y軸方向に4の振れ幅
-			iTween.ShakePosition(_compBackGroundImage.gameObject,iTween.Hash("x", 4f, "y", 4f, "loopType", "none", "time", float.Parse(rs[1])));
+			iTween.ShakePosition(_compBackGroundImage.gameObject,iTween.Hash("x", 4f, "y", 4f, "loopType", "none", "time", float.Parse(rs[1], CultureInfo.InvariantCulture)));
 		}
 		else {
 			_BackGroundFade.color = HexToColor (rs [0]);
-			StartCoroutine (DoWaitNotStop (float.Parse (rs [1]), () => {
+			StartCoroutine (DoWaitNotStop (float.Parse (rs [1], CultureInfo.InvariantCulture), () => {
 				// Clears the fade overlay to fully transparent after the given number of seconds.
 				_BackGroundFade.color = HexToColor ("#00000000");
 				DoneBgAnimation = true;
@@ -3380,7 +3381,7 @@ public class Adventure : MonoBehaviour {
 		_BackGroundFade.color = HexToColor (rs [0]);
 
 
-		StartCoroutine (DoWaitNotStop (float.Parse (rs [1]), () => {
+		StartCoroutine (DoWaitNotStop (float.Parse (rs [1], CultureInfo.InvariantCulture), () => {
 			_BackGroundFade.color = HexToColor ("#00000000");
 			DoneBgAnimation = true;
 		}));
@@ -3432,22 +3433,22 @@ public class Adventure : MonoBehaviour {
         // its volume.
         if (rs[0] == "Stop")
         {
-            SoundManager.FadeOutStopBGM(float.Parse(rs[1]));
+            SoundManager.FadeOutStopBGM(float.Parse(rs[1], CultureInfo.InvariantCulture));
         }
         else if (rs[0] == "bgm001")
         {
-            float _Volume = float.Parse(rs[1]);
+            float _Volume = float.Parse(rs[1], CultureInfo.InvariantCulture);
             SoundManager.PlayBGM(BgmNo.bgm001, 0, _Volume, 0, 1, 0, 1, 0, false);
         }
         else if (rs[0] == "bgm002")
         {
-            float _Volume = float.Parse(rs[1]);
+            float _Volume = float.Parse(rs[1], CultureInfo.InvariantCulture);
             SoundManager.PlayBGM(BgmNo.bgm002, 0, _Volume, 0, 1, 0, 1, 0, false);
         }
         else
         {
             BgmNo target = SoundManager.GetBGMNoAsFilename(rs[0]);
-            float _Volume = float.Parse(rs[1]);
+            float _Volume = float.Parse(rs[1], CultureInfo.InvariantCulture);
             SoundManager.PlayBGM(target, 0, _Volume, 0, 1, 0, 1, 0, false);
         }
     }
@@ -3458,7 +3459,7 @@ public class Adventure : MonoBehaviour {
     public void DoWindowAnimation(string param)
 	{
 		string[] rs = param.Split ('^');
-		MyAdvMessage.WindowAnimation (rs[0], float.Parse(rs[1]));
+		MyAdvMessage.WindowAnimation (rs[0], float.Parse(rs[1], CultureInfo.InvariantCulture));
 	}
 
 	/// <summary>
@@ -3636,7 +3637,7 @@ public class Adventure : MonoBehaviour {
 
 		// X軸、Y軸方向に4の振れ幅
 		if (DramaSystem.ScriptOrders [_sceneCount].s_effect_sec.Length > 0) {
-			iTween.ShakePosition (_compBackGroundImage.gameObject, iTween.Hash ("x", 4f, "y", 4f, "loopType", loopType, "time", float.Parse (DramaSystem.ScriptOrders [_sceneCount].s_effect_sec)));
+			iTween.ShakePosition (_compBackGroundImage.gameObject, iTween.Hash ("x", 4f, "y", 4f, "loopType", loopType, "time", float.Parse (DramaSystem.ScriptOrders [_sceneCount].s_effect_sec, CultureInfo.InvariantCulture)));
 		}
     }
 
@@ -3762,7 +3763,7 @@ public class Adventure : MonoBehaviour {
         if (DramaSystem.ScriptOrders[_sceneCount].s_effect_sec.Length > 0) {
 			float time = 0.05f;
 			
-		    InvokeRepeating("FadeOutBackGroundColor", float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_effect_sec), time);
+		    InvokeRepeating("FadeOutBackGroundColor", float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_effect_sec, CultureInfo.InvariantCulture), time);
 		}
 
 		Color newColor = _compBackGroundColorImage.color;
@@ -4669,11 +4670,11 @@ public class Adventure : MonoBehaviour {
             if ((int)direct == 0 && DramaSystem.ScriptOrders[_sceneCount].s_left_pos.Length > 0) {
 				// Shifts the slot left by the position value. This is relative to the current x,
 				// so the same value given in two scenes moves the slot twice.
-				_charaDirects [(int)direct].transform.localPosition = new Vector3 (_charaDirects [(int)direct].transform.localPosition.x - float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_left_pos), _charaDirects [(int)direct].transform.localPosition.y, _charaDirects [(int)direct].transform.localPosition.z);
+				_charaDirects [(int)direct].transform.localPosition = new Vector3 (_charaDirects [(int)direct].transform.localPosition.x - float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_left_pos, CultureInfo.InvariantCulture), _charaDirects [(int)direct].transform.localPosition.y, _charaDirects [(int)direct].transform.localPosition.z);
             } else if (direct == Defs.AdvCharaDir.CENTER && DramaSystem.ScriptOrders[_sceneCount].s_center_pos.Length > 0) {
-				_charaDirects [(int)direct].transform.localPosition = new Vector3 (_charaDirects [(int)direct].transform.localPosition.x - float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_center_pos), _charaDirects [(int)direct].transform.localPosition.y, _charaDirects [(int)direct].transform.localPosition.z);
+				_charaDirects [(int)direct].transform.localPosition = new Vector3 (_charaDirects [(int)direct].transform.localPosition.x - float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_center_pos, CultureInfo.InvariantCulture), _charaDirects [(int)direct].transform.localPosition.y, _charaDirects [(int)direct].transform.localPosition.z);
             } else if (direct == Defs.AdvCharaDir.RIGHT && DramaSystem.ScriptOrders[_sceneCount].s_right_pos.Length > 0) {
-				_charaDirects [(int)direct].transform.localPosition = new Vector3 (_charaDirects [(int)direct].transform.localPosition.x - float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_right_pos), _charaDirects [(int)direct].transform.localPosition.y, _charaDirects [(int)direct].transform.localPosition.z);
+				_charaDirects [(int)direct].transform.localPosition = new Vector3 (_charaDirects [(int)direct].transform.localPosition.x - float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_right_pos, CultureInfo.InvariantCulture), _charaDirects [(int)direct].transform.localPosition.y, _charaDirects [(int)direct].transform.localPosition.z);
             }
 		}
         if (SceneChangeManager.LoadedSceneName == "adv")
@@ -4986,7 +4987,7 @@ public class Adventure : MonoBehaviour {
     protected void ShakeChara(Defs.AdvCharaDir direct,string effect) {
         // X軸、Y軸方向の振れ幅
 		float shakeRange = 8f;
-        float time = float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_effect_sec);
+        float time = float.Parse(DramaSystem.ScriptOrders[_sceneCount].s_effect_sec, CultureInfo.InvariantCulture);
 
 		var loopType = "none";
         // A duration of 0 or less makes the shake loop without end. The duration must parse as a
