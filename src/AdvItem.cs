@@ -175,8 +175,8 @@ public class AdvItem : MonoBehaviour {
 		item_params = param.Split ('^');
 		show_params = item_params[1].Split ('.');
 
-		// Delete on a "_direct" slot sets alpha to 0 at once without a tween, so neither a Finish
-		// handler nor finish_action runs for it.
+		// Delete on a "_direct" slot sets alpha to 0 at once without a tween, so no Finish handler
+		// runs and finish_action is called here instead.
 		if(item_params[1] == "delete") {
 			ItemDeleteStatus[GetImageTarget(item_params[0])] = true;
 			if(item_params[0].IndexOf("_direct") == -1) {
@@ -185,6 +185,9 @@ public class AdvItem : MonoBehaviour {
 				_targetColor = GetImageTarget(item_params[0]).color;
 				_targetColor.a = 0;
 				GetImageTarget(item_params[0]).color = _targetColor;
+				if (finish_action != null) {
+					finish_action ();
+				}
 			}
 		} else { 
 			// The delete flag must be cleared before the tween starts, because the Finish handler
