@@ -209,8 +209,9 @@ public class IngameInputManager : IngameSingletonBase<IngameInputManager>
         }
 
 
-        // Drag length that maps to the full vector: 0.15 inch in pixels at the current dpi.
-        PuniConDistance = PuniconDistanceInch * Screen.dpi;
+        // Drag length that maps to the full vector: 0.15 inch in pixels at the current dpi, or at
+        // 100 dpi where the density is unknown and Screen.dpi is 0.
+        PuniConDistance = PuniconDistanceInch * (Screen.dpi > 0 ? Screen.dpi : 100f);
     }
 
     void Update()
