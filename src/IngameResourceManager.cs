@@ -621,8 +621,11 @@ public class IngameResourceManager : IngameSingletonBase<IngameResourceManager>
     void UnloadStagePartsInternal()
     {
         // Only clears the entries. The prefabs come from the bundles and are not copied, so
-        // nothing is destroyed. Throws if no stage part was ever loaded.
-        stageResources.Clear();
+        // nothing is destroyed. Nothing is there if no stage part was ever loaded.
+        if (stageResources != null)
+        {
+            stageResources.Clear();
+        }
         if(StageCommonData != null)
         {
             Destroy(StageCommonData);
