@@ -553,10 +553,7 @@ public class PartsAssembly :MonoBehaviour {
                     continue;
                 }
 
-                int checkNo =
-                Checklist.Find(f => f == info.PartsStInfo.setMBID);
-                
-                if (checkNo != 0) {
+                if (Checklist.Contains(info.PartsStInfo.setMBID)) {
                     continue;
                 }
                 Checklist.Add(info.PartsStInfo.setMBID);
