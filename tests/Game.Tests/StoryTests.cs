@@ -506,6 +506,33 @@ namespace Game.Tests
 			AssertStoryCodeThrewNothing();
 		}
 
+		[Fact]
+		public void SkippingAStoryWhileItsFirstLineStillRefusesTapsEndsItAndGoesOnToItsResult()
+		{
+			AtHome();
+			var adv = PlayStory(Story((1, 1, "ナビ", "少しお待ちください。", null), (2, 1, "ナビ", "おしまい。", null))
+				.Replace("<f_exclusive_sec>0</f_exclusive_sec>", "<f_exclusive_sec>30</f_exclusive_sec>"));
+			var skip = Part<AdvSkipDialog>("AdvSkipDialog");
+
+			Thread.Sleep(600);
+			adv._AdvOption.ClickSkipButton();
+			RunUntil(() => skip.show_skip_dialog);
+			Part<Button>("AdvSkipDialog/SkipDialog/RootDialog/Dialog/ButtonBox/YesNo/ButtonYes").onClick.Invoke();
+			RunUntil(() => SceneManager.GetActiveScene().name == "StageResult");
+			AssertStoryCodeThrewNothing();
+		}
+
+		[Fact]
+		public void TheDefaultBackgroundEffectLetsTheLineTypeOnToItsEnd()
+		{
+			AtHome();
+			PlayStory(Story((1, 1, "ナビ", "暗いですね。{effect=defaultbg}明るくなりました。", null)));
+			var message = Part<Text>("AdvMessage/FieldText/TextMessage");
+			TypeOut(message, Part<Transform>("AdvMessage/FieldText/NextCursor/CursorImage").gameObject);
+			Assert.Equal("暗いですね。明るくなりました。", message.text);
+			AssertStoryCodeThrewNothing();
+		}
+
 		/// <summary>A story opened as its callers open one (the story, its event's locale data when it has one, the event cached), played and tapped to its end.</summary>
 		void PlayCachedStoryToItsEnd(UserDataModel.StoryData storyData, UserDataModel.EventLocaleData locale, string lastLine)
 		{
