@@ -181,7 +181,7 @@ public class OldQuestGeneralDialog : GeneralDialog
 					int quest_number = count +1 + (start_level * list_max);//クエストレベルナンバー
 
 					instance.SetQuestText ("クエストLv " + quest_number);
-					UserDataModel.EventLocaleData LocalQuest = FreeQuestBase;
+					UserDataModel.EventLocaleData LocalQuest = (UserDataModel.EventLocaleData)DeepCopyUtils.DeepCopy(FreeQuestBase);
 					LocalQuest.event_data[0] = val;
 					instance.quest_button.onClick.AddListener(_town.GetQuestEvent(LocalQuest,null));
 
