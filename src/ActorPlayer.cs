@@ -508,11 +508,11 @@ public class ActorPlayer : MonoBehaviour
 
     public void UpdateColliderPos()
     {
-        // The collider centre follows the spine bone, as an offset from the actor origin.
-        BodyCollider.center = SpineTrans.position - transform.position;
-        // Collider position expressed in the parent's space, with the centre offset rotated by the
-        // local rotation.
-        ColliderPos = transform.localPosition + (transform.localRotation * BodyCollider.center);
+        // The collider centre follows the spine bone, in the actor's local space.
+        BodyCollider.center = transform.InverseTransformPoint(SpineTrans.position);
+        // Collider position expressed in the parent's space, with the centre offset scaled and
+        // rotated by the local scale and rotation.
+        ColliderPos = transform.localPosition + (transform.localRotation * Vector3.Scale(transform.localScale, BodyCollider.center));
     }
 
     //----------------------------------------
