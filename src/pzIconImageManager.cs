@@ -43,6 +43,9 @@ public class pzIconImageManager : MonoBehaviour
 	//オブジェクト終了時に静的変数のインスタンスを削除する。
 	void OnDestroy()
 	{
+		if( _instance != this){
+			return;
+		}
 		_instance = null;
 	}
 
