@@ -246,6 +246,22 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void TheEncyclopediaOpensWithASingleGachaItsBannerCurrent()
+		{
+			// The stand-in server offering the first shipped gacha alone: one banner, the current one.
+			string shipped = System.IO.File.ReadAllText(System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(StandInServer.GameServer).Assembly.Location), "data", "gacha.json"));
+			OwnServer(null, "gacha.json", "[" + System.Text.Json.Nodes.JsonNode.Parse(shipped)[0].ToJsonString() + "]");
+			GoHome();
+			SceneChangeManager.Instance.startChangeScene("Encyclopedia", SceneChangeManager.LoadingType.Image);
+			Encyclopedia book = null;
+			RunUntil(() => (book = UnityEngine.Object.FindObjectOfType<Encyclopedia>()) != null && book.CurrentState == Encyclopedia.DisplayStates.Main);
+			var main = UnityEngine.Object.FindObjectOfType<EncyclopediaMain>();
+			Assert.Equal(1, main.eventIndexMax);
+			Assert.Equal(0, main.eventIndex);
+			AssertNoFaultsHere();
+		}
+
+		[Fact]
 		public void ADollOfTheEncyclopediaOpensItsRelationMapWithItsProfileDimmedWhenNeverOwned()
 		{
 			// A first run, as the host's example starts, to home with its assistant's talk (the map reads the talk lists as it is built); then the footer's way in.
