@@ -69,13 +69,14 @@ public class SEChannel : MonoBehaviour
 
 	public IEnumerator SEFadeOut(int _channelNo, float _fadeTime)
 	{
+		float scale = SoundManager.MasterSEVolume * this.SEVolumeLimit;
 		if (_channelNo == -1)
 		{
 			// All fades start before any wait, so they run together, and the whole fade-out lasts
 			// about one fade time.
 			for (int i = 0; i < this.sources.Length; i++)
 			{
-				this.coroutines[i] = SoundManager.SetCoroutine(this.SEFadeCoroutine(this.sources[i], _fadeTime, this.sources[i].volume, 0f));
+				this.coroutines[i] = SoundManager.SetCoroutine(this.SEFadeCoroutine(this.sources[i], _fadeTime, (scale > 0f) ? (this.sources[i].volume / scale) : 0f, 0f));
 			}
 			for (int j = 0; j < this.sources.Length; j++)
 			{
@@ -96,7 +97,7 @@ public class SEChannel : MonoBehaviour
 			{
 				yield break;
 			}
-			yield return SoundManager.SetCoroutine(this.SEFadeCoroutine(source, _fadeTime, source.volume, 0f));
+			yield return SoundManager.SetCoroutine(this.SEFadeCoroutine(source, _fadeTime, (scale > 0f) ? (source.volume / scale) : 0f, 0f));
 			source.Stop();
 			source.clip = null;
 			if (this.clips[_channelNo] != null)
