@@ -54,6 +54,7 @@ public class NoticeInfoListItem : InfiniteItemBase
 				}
 			}
 			if (_dateText != null) {
+				_dateText.gameObject.SetActive(true);
 				DateTime created = DateTime.MinValue;
 				if (DateTime.TryParse(data.created_at, out created)) {
 					// The date is not zero-padded: month 3, day 7 show as 3 and 7.
@@ -64,6 +65,7 @@ public class NoticeInfoListItem : InfiniteItemBase
 				}
 			}
 			if (_titleText != null) {
+				_titleText.gameObject.SetActive(true);
 				_titleText.text = data.title;
 			}
 			if (_unreadIcon != null) {

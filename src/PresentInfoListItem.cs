@@ -96,6 +96,7 @@ public class PresentInfoListItem : InfiniteItemBase
 		}
 		if (this._dateText != null)
 		{
+			this._dateText.gameObject.SetActive(true);
 			DateTime dateTime;
 			if (DateTime.TryParse(data.created_at, out dateTime))
 			{
@@ -108,6 +109,7 @@ public class PresentInfoListItem : InfiniteItemBase
 		}
 		if (this._titleText != null)
 		{
+			this._titleText.gameObject.SetActive(true);
 			this._titleText.text = data.title;
 		}
 	}
