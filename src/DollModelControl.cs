@@ -157,9 +157,10 @@ public class DollModelControl : MonoBehaviour {
         
         var offset = _pos - PreviousTapPosition;
         
-        // A one-inch drag moves the doll 0.5 units up or down and rotates it 60 degrees.
-        SetYScroll( offset.y / Screen.dpi * 0.5f );
-        SetXRotation( offset.x / Screen.dpi );
+        // A one-inch drag moves the doll 0.5 units up or down and rotates it 60 degrees; 100 dpi
+        // is assumed where the density is unknown and Screen.dpi is 0.
+        SetYScroll( offset.y / (Screen.dpi > 0 ? Screen.dpi : 100f) * 0.5f );
+        SetXRotation( offset.x / (Screen.dpi > 0 ? Screen.dpi : 100f) );
         
         
         
@@ -214,7 +215,7 @@ public class DollModelControl : MonoBehaviour {
         var currentDistance = (touchA.position - touchB.position).magnitude;
         // The stretch is measured in inches. For example, spreading the fingers one more inch
         // apart adds 1.0 to the scale.
-        var stretch = (currentDistance - prevDistance) / Screen.dpi;
+        var stretch = (currentDistance - prevDistance) / (Screen.dpi > 0 ? Screen.dpi : 100f);
         
         
         
