@@ -46,6 +46,8 @@ public class AdvItem : MonoBehaviour {
 		if (finish != null) {
 			this.finish_action = finish;
 			this.action_arg = finish_arg;
+		} else {
+			this.finish_action = null;
 		}
 
 		// '^' joins the two parts, so neither part may contain '^' or the split in
@@ -173,8 +175,8 @@ public class AdvItem : MonoBehaviour {
 		item_params = param.Split ('^');
 		show_params = item_params[1].Split ('.');
 
-		// Delete on a "_direct" slot sets alpha to 0 at once without a tween, so neither a Finish
-		// handler nor finish_action runs for it.
+		// Delete on a "_direct" slot sets alpha to 0 at once without a tween, so no Finish handler
+		// runs and finish_action is called here instead.
 		if(item_params[1] == "delete") {
 			ItemDeleteStatus[GetImageTarget(item_params[0])] = true;
 			if(item_params[0].IndexOf("_direct") == -1) {
@@ -183,6 +185,9 @@ public class AdvItem : MonoBehaviour {
 				_targetColor = GetImageTarget(item_params[0]).color;
 				_targetColor.a = 0;
 				GetImageTarget(item_params[0]).color = _targetColor;
+				if (finish_action != null) {
+					finish_action ();
+				}
 			}
 		} else { 
 			// The delete flag must be cleared before the tween starts, because the Finish handler
@@ -238,8 +243,8 @@ public class AdvItem : MonoBehaviour {
 
 	/// <summary>
 	/// Forces alpha to exactly 0 or 1, as the delete flag says, in case the tween ended short of
-	/// its target. The finish callback is shared by all six slots and is not cleared, so it can
-	/// fire again on a later tween.
+	/// its target. The finish callback is shared by all six slots and is replaced, or cleared,
+	/// by each call to ShowItem.
 	/// </summary>
 	public void FinishLeft() {
 		if(ItemDeleteStatus[ItemLeft]) {
