@@ -24,27 +24,24 @@ public class DollCompositionListData : InfiniteItemMultiBase
 		int num = 0;
 		foreach (GameObject item in itemList)
 		{
-			// currentObjNumber is 1-based, so num3 is the list index and num2 greater than the
-			// list count means no data for this row.
-			int num2 = currentObjNumber(count, num);
-			int num3 = num2 - 1;
-			if (num2 > _nodeListView.SortedNodeList.Count)
+			// currentObjNumber is 1-based, so index is the list index and objNumber greater than
+			// the list count means no data for this row.
+			int objNumber = currentObjNumber(count, num);
+			int index = objNumber - 1;
+			if (objNumber > _nodeListView.SortedNodeList.Count)
 			{
 				item.SetActive(false);
 				continue;
 			}
 			item.SetActive(true);
-			UserDataModel.DollParam item2 = (UserDataModel.DollParam)(object)_nodeListView.SortedNodeList[num3];
+			UserDataModel.DollParam dollData = (UserDataModel.DollParam)_nodeListView.SortedNodeList[index];
 			ScrollNodeDoll component = item.GetComponent<ScrollNodeDoll>();
-			ScrollNodeDoll obj = component;
-			int? index = num3;
-			UserDataModel.DollParam dollData = item2;
-			Sprite nodeIcon = _nodeListView.GetNodeIcon(item2.doll_id);
+			Sprite nodeIcon = _nodeListView.GetNodeIcon(dollData.doll_id);
 			Defs.NodeListSortType sortType = _nodeListView.SortType;
-			obj.SetDollData(index, dollData, nodeIcon, true, true, sortType);
+			component.SetDollData(index, dollData, nodeIcon, true, true, sortType);
 			// Already chosen materials stay checked and clickable so they can be deselected even
 			// when the selection is full.
-			if (_dollComposition.CompositionDollIds.Contains(item2.id))
+			if (_dollComposition.CompositionDollIds.Contains(dollData.id))
 			{
 				component.SetCheck(true);
 			}
@@ -64,8 +61,7 @@ public class DollCompositionListData : InfiniteItemMultiBase
 			INodeClickAction[] components = component.GetComponents<INodeClickAction>();
 			if (components != null)
 			{
-				INodeClickAction[] array = components;
-				foreach (INodeClickAction nodeClickAction in array)
+				foreach (INodeClickAction nodeClickAction in components)
 				{
 					nodeClickAction.SetButtonAction();
 				}
