@@ -112,10 +112,10 @@ public class DollList : MonoBehaviour
 		});
 		_composition.onClick.AddListener(delegate
 		{
-			DollListView component2 = _dollList.GetComponent<DollListView>();
-			if (component2 != null)
+			DollListView dollListView = _dollList.GetComponent<DollListView>();
+			if (dollListView != null)
 			{
-				UserDataModel.DollParam dollParam = (UserDataModel.DollParam)component2.GetSelectedNodeData();
+				UserDataModel.DollParam dollParam = (UserDataModel.DollParam)dollListView.GetSelectedNodeData();
 				if (dollParam != null)
 				{
 					// The selected doll is passed to the merge scene through the cache; nothing

@@ -30,19 +30,19 @@ public class DollListClickActionComposition : MonoBehaviour, INodeClickAction
 		// Skips binding until the row has its composition screen, node and doll data.
 		if (!(_dollComposition == null) && !(_scrollNode == null) && _scrollNode.DollData != null)
 		{
-			Button component = GetComponent<Button>();
-			if (component != null)
+			Button button = GetComponent<Button>();
+			if (button != null)
 			{
 				// Cleared first so repeated calls never stack duplicate click handlers.
-				component.onClick.RemoveAllListeners();
-				component.onClick.AddListener(delegate
+				button.onClick.RemoveAllListeners();
+				button.onClick.AddListener(delegate
 				{
 					_dollComposition.CheckComposition(_scrollNode);
 				});
-				OnClickSound component2 = GetComponent<OnClickSound>();
-				if (component2 != null)
+				OnClickSound clickSound = GetComponent<OnClickSound>();
+				if (clickSound != null)
 				{
-					component2.SetSound();
+					clickSound.SetSound();
 				}
 			}
 		}

@@ -15,25 +15,25 @@ public class DollListClickActionList : MonoBehaviour, INodeClickAction
 
 	public void SetButtonAction()
 	{
-		ScrollNodeDoll component = base.transform.GetComponent<ScrollNodeDoll>();
+		ScrollNodeDoll scrollNode = base.transform.GetComponent<ScrollNodeDoll>();
 		// Captured now, so OpenAction shows the doll held when bound, not a later one.
-		UserDataModel.DollParam myDollData = component.DollData;
-		Button component2 = base.transform.GetComponent<Button>();
+		UserDataModel.DollParam myDollData = scrollNode.DollData;
+		Button button = base.transform.GetComponent<Button>();
 		// Click handlers are not bound when the next scene is DollSell.
-		if (component2 != null && SingletonMonoBehaviour<SceneChangeManager>.Instance.m_next_scene_name != "DollSell")
+		if (button != null && SingletonMonoBehaviour<SceneChangeManager>.Instance.m_next_scene_name != "DollSell")
 		{
-			component2.onClick.RemoveAllListeners();
-			component2.onClick.AddListener(delegate
+			button.onClick.RemoveAllListeners();
+			button.onClick.AddListener(delegate
 			{
-				OnClickedDollButton(component);
+				OnClickedDollButton(scrollNode);
 			});
-			OnClickSound component3 = GetComponent<OnClickSound>();
-			if (component3 != null)
+			OnClickSound clickSound = GetComponent<OnClickSound>();
+			if (clickSound != null)
 			{
-				component3.SetSound();
+				clickSound.SetSound();
 			}
 		}
-		component.OpenAction = delegate
+		scrollNode.OpenAction = delegate
 		{
 			if (modParamWindow != null)
 			{

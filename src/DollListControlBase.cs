@@ -36,10 +36,10 @@ public class DollListControlBase : UIBase
 			RectTransform rectTransform = UnityEngine.Object.Instantiate<RectTransform>(this.ListItem);
 			rectTransform.SetParent(base.transform, false);
 			GameObject gameObject = rectTransform.gameObject;
-			Image component = gameObject.GetComponent<Image>();
-			component.sprite = this.debug_getDollSprite(GlobalGameData.gData.m_gmdata.l_DollList[num].i_dollTypeID);
-			DollNodeData component2 = gameObject.GetComponent<DollNodeData>();
-			component2.setTeamIndex(0, num, base.gameObject);
+			Image image = gameObject.GetComponent<Image>();
+			image.sprite = this.debug_getDollSprite(GlobalGameData.gData.m_gmdata.l_DollList[num].i_dollTypeID);
+			DollNodeData nodeData = gameObject.GetComponent<DollNodeData>();
+			nodeData.setTeamIndex(0, num, base.gameObject);
 		}
 	}
 
