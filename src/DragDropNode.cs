@@ -114,14 +114,14 @@ public class DragDropNode : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
 			Vector3 vector = this.pzObj.setFixedPosition(this.trCreated);
 			this.trCreated.localPosition = new Vector3(vector.x, vector.y, vector.z);
 			Debug.Log("セットしました");
-			MotherBoardInfo2 component = this.pzObj.getMotherBoard().GetComponent<MotherBoardInfo2>();
-			int nearPosition = component.getNearPosition(this.trCreated.localPosition);
+			MotherBoardInfo2 motherBoard = this.pzObj.getMotherBoard().GetComponent<MotherBoardInfo2>();
+			int nearPosition = motherBoard.getNearPosition(this.trCreated.localPosition);
 			this.pzObj.setFixArea(this.trCreated);
-			PartsStatusInfo component2 = this.trCreated.gameObject.GetComponent<PartsStatusInfo>();
-			component2.setPartsStatus(PartsStatusInfo.ptState.setting);
-			component2.setPartsIdx(nearPosition);
-			component.setEcBoxInfo();
-			component2.changePartsStatusDisp();
+			PartsStatusInfo partsStatus = this.trCreated.gameObject.GetComponent<PartsStatusInfo>();
+			partsStatus.setPartsStatus(PartsStatusInfo.ptState.setting);
+			partsStatus.setPartsIdx(nearPosition);
+			motherBoard.setEcBoxInfo();
+			partsStatus.changePartsStatusDisp();
 			this.pzObj.setNowSelect(this.trCreated.gameObject);
 			// Clearing trCreated ends the drag after a successful placement. The NG branch keeps
 			// it.
@@ -129,9 +129,9 @@ public class DragDropNode : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
 		}
 		if (areaState == PuzzleMenu.AreaState.setNG)
 		{
-			Vector3 vector2 = this.pzObj.setFixedPosition(this.trCreated);
-			this.trCreated.localPosition = new Vector3(vector2.x, vector2.y, vector2.z);
-			MotherBoardInfo2 component3 = this.pzObj.getMotherBoard().GetComponent<MotherBoardInfo2>();
+			Vector3 vector = this.pzObj.setFixedPosition(this.trCreated);
+			this.trCreated.localPosition = new Vector3(vector.x, vector.y, vector.z);
+			MotherBoardInfo2 motherBoard = this.pzObj.getMotherBoard().GetComponent<MotherBoardInfo2>();
 			if (this.pzObj.isDB)
 			{
 				// Logs the 5×5 board: row i covers cells i*5 to i*5+4.
@@ -142,23 +142,23 @@ public class DragDropNode : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
 						"MB[",
 						i * 5,
 						"]:",
-						component3.getLayoutInfo(i * 5),
+						motherBoard.getLayoutInfo(i * 5),
 						" MB[",
 						i * 5 + 1,
 						"]:",
-						component3.getLayoutInfo(i * 5 + 1),
+						motherBoard.getLayoutInfo(i * 5 + 1),
 						" MB[",
 						i * 5 + 2,
 						"]:",
-						component3.getLayoutInfo(i * 5 + 2),
+						motherBoard.getLayoutInfo(i * 5 + 2),
 						" MB[",
 						i * 5 + 3,
 						"]:",
-						component3.getLayoutInfo(i * 5 + 3),
+						motherBoard.getLayoutInfo(i * 5 + 3),
 						" MB[",
 						i * 5 + 4,
 						"]:",
-						component3.getLayoutInfo(i * 5 + 4)
+						motherBoard.getLayoutInfo(i * 5 + 4)
 					}));
 				}
 			}
@@ -172,10 +172,10 @@ public class DragDropNode : MonoBehaviour, IDragHandler, IEventSystemHandler, IB
 			GameObject nodeCtrl = this.pzObj.getNowSelect().GetComponent<PartsStatusInfo>().nodeCtrl;
 			if (nodeCtrl != null)
 			{
-				NodeController component4 = nodeCtrl.GetComponent<NodeController>();
-				if (component4 != null)
+				NodeController nodeController = nodeCtrl.GetComponent<NodeController>();
+				if (nodeController != null)
 				{
-					component4.isCreate = false;
+					nodeController.isCreate = false;
 					UnityEngine.Object.Destroy(this.pzObj.getNowSelect());
 					this.pzObj.setNowSelect(null);
 				}
