@@ -185,21 +185,21 @@ public class DollCompositionPreview : MonoBehaviour
 	{
 		// Rounded to four places so float drift in the line does not keep the loop running
 		// forever.
-		float num = (float)System.Math.Round(_moveAfterGauge - _limitOverGaugeLine, 4);
+		float remaining = (float)System.Math.Round(_moveAfterGauge - _limitOverGaugeLine, 4);
 		// Done when the line matches the target and the bar shows the fractional part, or the line
 		// is at the maximum with a full bar.
-		if (num == 0f && (_limitOverAfterGauge.fillAmount == _moveAfterGauge % 1f || (_limitOverGaugeLine == (float)_limitOverMaxCount && _limitOverAfterGauge.fillAmount == 1f)))
+		if (remaining == 0f && (_limitOverAfterGauge.fillAmount == _moveAfterGauge % 1f || (_limitOverGaugeLine == (float)_limitOverMaxCount && _limitOverAfterGauge.fillAmount == 1f)))
 		{
 			_timer = 0f;
 			_isLoopGaugeFinished = true;
 			return;
 		}
-		bool flag = false;
+		bool crossesBar = false;
 		// True when at least one whole bar boundary lies between line and target, so the bar must
 		// wrap before settling.
-		flag = ((!(num > 0f)) ? (Mathf.Abs(Mathf.Ceil(_moveAfterGauge) - Mathf.Ceil(_limitOverGaugeLine)) >= 1f) : (Mathf.Abs(Mathf.Floor(_moveAfterGauge) - Mathf.Floor(_limitOverGaugeLine)) >= 1f));
-		bool flag2 = false;
-		if (num > 0f)
+		crossesBar = ((!(remaining > 0f)) ? (Mathf.Abs(Mathf.Ceil(_moveAfterGauge) - Mathf.Ceil(_limitOverGaugeLine)) >= 1f) : (Mathf.Abs(Mathf.Floor(_moveAfterGauge) - Mathf.Floor(_limitOverGaugeLine)) >= 1f));
+		bool showBaseGauge = false;
+		if (remaining > 0f)
 		{
 			// Targets on an exact boundary, such as 3.0, have fraction 0, so the bar is filled to
 			// 1 instead of animating toward 0.
@@ -227,11 +227,11 @@ public class DollCompositionPreview : MonoBehaviour
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, 1f, _animationTimer);
 					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, 1000f, _animationTimer));
 				}
-				// flag2 keeps the base bar shown only while the animation has not passed the base
+				// showBaseGauge keeps the base bar shown only while the animation has not passed the base
 				// doll's whole break.
-				flag2 = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine) || _limitOverGaugeLine - _limitOverBeforeGaugeLine < 1f;
+				showBaseGauge = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine) || _limitOverGaugeLine - _limitOverBeforeGaugeLine < 1f;
 			}
-			else if (flag)
+			else if (crossesBar)
 			{
 				if (_limitOverAfterGauge.fillAmount < 1f)
 				{
@@ -252,7 +252,7 @@ public class DollCompositionPreview : MonoBehaviour
 						_isLoopGaugeFinished = true;
 					}
 				}
-				flag2 = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
+				showBaseGauge = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
 			else
 			{
@@ -272,7 +272,7 @@ public class DollCompositionPreview : MonoBehaviour
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, _moveAfterGauge % 1f, _animationTimer);
 					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, _limitOverMovingValue % 1000, _animationTimer));
 				}
-				flag2 = Mathf.Floor(_moveAfterGauge) <= Mathf.Floor(_limitOverBeforeGaugeLine);
+				showBaseGauge = Mathf.Floor(_moveAfterGauge) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
 		}
 		else
@@ -308,9 +308,9 @@ public class DollCompositionPreview : MonoBehaviour
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, 0f, _animationTimer);
 					_limitOverGaugeCurrentValue = Mathf.CeilToInt(Mathf.Lerp(_prevValue, 0f, _animationTimer));
 				}
-				flag2 = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
+				showBaseGauge = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
-			else if (flag)
+			else if (crossesBar)
 			{
 				if (_limitOverAfterGauge.fillAmount > 0f)
 				{
@@ -327,7 +327,7 @@ public class DollCompositionPreview : MonoBehaviour
 					_prevValue = 1000;
 					SetAfterDollParameter(_afterDoll);
 				}
-				flag2 = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
+				showBaseGauge = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
 			else
 			{
@@ -345,7 +345,7 @@ public class DollCompositionPreview : MonoBehaviour
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, _moveAfterGauge % 1f, _animationTimer);
 					_limitOverGaugeCurrentValue = Mathf.CeilToInt(Mathf.Lerp(_prevValue, _limitOverMovingValue % 1000, _animationTimer));
 				}
-				flag2 = Mathf.Floor(_moveAfterGauge) <= Mathf.Floor(_limitOverBeforeGaugeLine);
+				showBaseGauge = Mathf.Floor(_moveAfterGauge) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
 		}
 		// MAX only when the counter sits on a bar boundary and the target equals the rarity's cap,
@@ -360,7 +360,7 @@ public class DollCompositionPreview : MonoBehaviour
 			_limitOverNextPoint.color = Color.white;
 			_limitOverNextPoint.text = "あと" + (1000 - _limitOverGaugeCurrentValue % 1000);
 		}
-		_limitOverGauge.gameObject.SetActive(flag2);
+		_limitOverGauge.gameObject.SetActive(showBaseGauge);
 		// Advanced after drawing so the first frame of a segment uses the time set on wrapping.
 		_timer += Time.deltaTime;
 	}
@@ -449,9 +449,9 @@ public class DollCompositionPreview : MonoBehaviour
 				_limitOverNextPoint.text = "MAX";
 				return;
 			}
-			float num = Mathf.Floor((float)afterDoll.limit_over_gauge / 1000f);
-			float num2 = Mathf.Floor(_limitOverBeforeGaugeLine);
-			_limitOverGauge.gameObject.SetActive(num <= num2);
+			float afterLine = Mathf.Floor((float)afterDoll.limit_over_gauge / 1000f);
+			float beforeLine = Mathf.Floor(_limitOverBeforeGaugeLine);
+			_limitOverGauge.gameObject.SetActive(afterLine <= beforeLine);
 			_limitOverAfterGauge.fillAmount = (float)afterDoll.limit_over_gauge / 1000f % 1f;
 			_limitOverNextPoint.color = Color.white;
 			_limitOverNextPoint.text = "あと" + (1000 - afterDoll.limit_over_gauge % 1000);
