@@ -17,23 +17,23 @@ public class Info_Parts_Controller : MonoBehaviour
 	public void setParameters(SO_PartsBaseParam so_parts)
 	{
 		Transform transform = base.transform;
-		Transform transform2 = transform.Find("Img_Icon");
+		Transform child = transform.Find("Img_Icon");
 		// i_type indexes the icon list directly, so a value out of range throws.
-		transform2.gameObject.GetComponent<Image>().sprite = this.m_PartsImageColorIconList[so_parts.i_type];
-		transform2 = transform.Find("Img_Lock");
+		child.gameObject.GetComponent<Image>().sprite = this.m_PartsImageColorIconList[so_parts.i_type];
+		child = transform.Find("Img_Lock");
 		if (so_parts.lockStatus)
 		{
-			transform2.gameObject.SetActive(true);
+			child.gameObject.SetActive(true);
 		}
 		else
 		{
-			transform2.gameObject.SetActive(false);
+			child.gameObject.SetActive(false);
 		}
-		transform2 = transform.Find("Text_PartsName");
-		transform2.gameObject.GetComponent<Text>().text = "パーツ名：" + so_parts.s_PartsName;
-		transform2 = transform.Find("Text_Level");
+		child = transform.Find("Text_PartsName");
+		child.gameObject.GetComponent<Text>().text = "パーツ名：" + so_parts.s_PartsName;
+		child = transform.Find("Text_Level");
 		// D2 pads to two digits, so level 5 of 20 shows as 05/20.
-		transform2.gameObject.GetComponent<Text>().text = string.Concat(new string[]
+		child.gameObject.GetComponent<Text>().text = string.Concat(new string[]
 		{
 			"レベル：",
 			string.Format("{0:D2}", so_parts.i_nowLevel),

@@ -109,10 +109,10 @@ public class OldQuestGeneralDialog : GeneralDialog
 
 			// The index is copied so each listener keeps its own page instead of the loop's final
 			// value.
-			int i2 = i;
+			int page = i;
 			instance.quest_button.onClick.AddListener(
 				() => {
-				this.ShowQuestLevelDetail(i2);
+				this.ShowQuestLevelDetail(page);
 				return;
 			}
 			);

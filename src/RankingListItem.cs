@@ -61,16 +61,16 @@ public class RankingListItem : InfiniteItemBase
 
 		// Two-digit display: rank 47 gives tens 4 and ones 7. For rank 100 and up the tens sprite
 		// is left unchanged, and rank 105 shows the ones digit 5.
-		var num1 = _rankingData.rank / 10;
-		if(num1 >= 0 && num1 < 10)
+		var tens = _rankingData.rank / 10;
+		if(tens >= 0 && tens < 10)
 		{
-			_rankingNum1.sprite = _rankingNum[num1];
+			_rankingNum1.sprite = _rankingNum[tens];
 		}
 
-		var num2 = _rankingData.rank % 10;
-		if(num2 >= 0 && num2 < 10)
+		var ones = _rankingData.rank % 10;
+		if(ones >= 0 && ones < 10)
 		{
-			_rankingNum2.sprite = _rankingNum[num2];
+			_rankingNum2.sprite = _rankingNum[ones];
 		}
 
 

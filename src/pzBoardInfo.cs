@@ -231,30 +231,30 @@ public class pzBoardInfo : MonoBehaviour
 			return text;
 		}
 
-		RijndaelManaged managed1 = new RijndaelManaged();
-		managed1.BlockSize = 0x80;
-		managed1.KeySize = 0x80;
-		managed1.GenerateIV();
-		managed1.Key = Encoding.UTF8.GetBytes(key);
+		RijndaelManaged aes = new RijndaelManaged();
+		aes.BlockSize = 0x80;
+		aes.KeySize = 0x80;
+		aes.GenerateIV();
+		aes.Key = Encoding.UTF8.GetBytes(key);
 		if( useIv ){
-			managed1.Mode = CipherMode.CBC;
+			aes.Mode = CipherMode.CBC;
 		}else{
-			managed1.Mode = CipherMode.ECB;
+			aes.Mode = CipherMode.ECB;
 		}
-		managed1.Padding = PaddingMode.PKCS7;
-		byte[] buffer1 = Encoding.UTF8.GetBytes(text);
-		using (ICryptoTransform transform1 = managed1.CreateEncryptor())
+		aes.Padding = PaddingMode.PKCS7;
+		byte[] encoded = Encoding.UTF8.GetBytes(text);
+		using (ICryptoTransform encryptor = aes.CreateEncryptor())
 		{
-			byte[] buffer2 = transform1.TransformFinalBlock(buffer1, 0, buffer1.Length);
+			byte[] encrypted = encryptor.TransformFinalBlock(encoded, 0, encoded.Length);
 			if( useIv ){
 				Dictionary< string, object > dictionary = new Dictionary< string, object >();
-				dictionary[ "value" ] = Convert.ToBase64String(buffer2);
-				dictionary[ "iv" ] = Convert.ToBase64String(managed1.IV);
+				dictionary[ "value" ] = Convert.ToBase64String(encrypted);
+				dictionary[ "iv" ] = Convert.ToBase64String(aes.IV);
 				string s = Json.Serialize(dictionary);
 
 				return Convert.ToBase64String(Encoding.UTF8.GetBytes(s));
 			}else{
-				return Convert.ToBase64String(buffer2);
+				return Convert.ToBase64String(encrypted);
 			}
 		}
 	}
@@ -276,25 +276,25 @@ public class pzBoardInfo : MonoBehaviour
 			useIv = false;
 		}
 
-		RijndaelManaged managed1 = new RijndaelManaged();
-		managed1.BlockSize = 0x80;
-		managed1.KeySize = 0x80;
-		managed1.Key = Encoding.UTF8.GetBytes(key);
+		RijndaelManaged aes = new RijndaelManaged();
+		aes.BlockSize = 0x80;
+		aes.KeySize = 0x80;
+		aes.Key = Encoding.UTF8.GetBytes(key);
 		if( useIv ){
-			managed1.Mode = CipherMode.CBC;
-			managed1.IV = Convert.FromBase64String(iv);
+			aes.Mode = CipherMode.CBC;
+			aes.IV = Convert.FromBase64String(iv);
 		}else{
-			managed1.Mode = CipherMode.ECB;
-			managed1.IV = Encoding.UTF8.GetBytes(iv);
+			aes.Mode = CipherMode.ECB;
+			aes.IV = Encoding.UTF8.GetBytes(iv);
 		}
-		managed1.Padding = PaddingMode.PKCS7;
+		aes.Padding = PaddingMode.PKCS7;
 		try
 		{
-			byte[] buffer1 = Convert.FromBase64String(text);
-			using (ICryptoTransform transform1 = managed1.CreateDecryptor())
+			byte[] encrypted = Convert.FromBase64String(text);
+			using (ICryptoTransform decryptor = aes.CreateDecryptor())
 			{
-				byte[] buffer2 = transform1.TransformFinalBlock(buffer1, 0, buffer1.Length);
-				return Encoding.UTF8.GetString(buffer2);
+				byte[] decrypted = decryptor.TransformFinalBlock(encrypted, 0, encrypted.Length);
+				return Encoding.UTF8.GetString(decrypted);
 			}
 		}
 		catch
