@@ -205,18 +205,18 @@ public class EncyclopediaMap : MonoBehaviour
 			}
 			MapRelation mapRelation = Relations[relationIndex];
 			_relations.Add(relationIndex);
-			int num;
+			int relatedBasicId;
 			// The relation list can name the center on either end, so the other end is taken as
 			// the related doll.
 			if (mapRelation.Define.BasicID_A == _centerDollBasicID)
 			{
-				num = mapRelation.Define.BasicID_B;
+				relatedBasicId = mapRelation.Define.BasicID_B;
 			}
 			else
 			{
-				num = mapRelation.Define.BasicID_A;
+				relatedBasicId = mapRelation.Define.BasicID_A;
 			}
-			_dolls.Add(num);
+			_dolls.Add(relatedBasicId);
 		}
 	}
 
@@ -354,12 +354,12 @@ public class EncyclopediaMap : MonoBehaviour
 		DollDefine dollDefine = null;
 		foreach (KeyValuePair<int, int> relationPage in relationPageList)
 		{
-			int num = -1;
+			int dollId = -1;
 			bool isHave = false;
-			bool flag = false;
-			int num2 = 0;
+			bool anyInList = false;
+			int topRarity = 0;
 			// Picks the highest-rarity owned variation of each basic number as the doll to open on
-			// tap; flag becomes true when any variation is in DollIdList.
+			// tap; anyInList becomes true when any variation is in DollIdList.
 			foreach (MstDoll value in dollsMaster.Values)
 			{
 				MstDoll masterData = ModelManager.MasterDataModel.GetDoll(value.doll_id);
@@ -369,7 +369,7 @@ public class EncyclopediaMap : MonoBehaviour
 				}
 				if (relationPage.Key == masterData.basic_num)
 				{
-					if (num2 < masterData.rarity)
+					if (topRarity < masterData.rarity)
 					{
 						// Only a strictly higher rarity can take the slot, so among equal rarities
 						// the first one met is kept.
@@ -377,15 +377,15 @@ public class EncyclopediaMap : MonoBehaviour
 						{	//解放していない絆をチェックしていたらコンティニュー
 							continue;
 						}
-						num = masterData.doll_id;
-						num2 = masterData.rarity;
+						dollId = masterData.doll_id;
+						topRarity = masterData.rarity;
 						isHave = Encyclopedia.DollIdList.Contains(masterData.doll_id);
 					}
-					flag = (flag || Encyclopedia.DollIdList.Contains(masterData.doll_id));
+					anyInList = (anyInList || Encyclopedia.DollIdList.Contains(masterData.doll_id));
 				}
 			}
 			// A basic number with no owned variation gets no icon.
-			if (num < 0)
+			if (dollId < 0)
 			{
 				continue;
 			}
@@ -399,13 +399,13 @@ public class EncyclopediaMap : MonoBehaviour
 			component.transform.localScale = Vector3.one;
 			component.gameObject.name = relationPage.Key.ToString();
 			dollDefine = _define.GetDollDefineByBasicID(relationPage.Key);
-			component.SetDollData(dollDefine, relationPage.Value, relationPosList[relationPage.Key], flag);
+			component.SetDollData(dollDefine, relationPage.Value, relationPosList[relationPage.Key], anyInList);
 			component.BasicId = relationPage.Key;
 			// Icons for other dolls open that doll, jumping to the page the current center appears
 			// on in its map; the center icon instead fills in the profile.
 			if (relationPage.Key != _DollData.basic_num)
 			{
-				MstDoll dollBasicData = ModelManager.MasterDataModel.GetDoll(num);
+				MstDoll dollBasicData = ModelManager.MasterDataModel.GetDoll(dollId);
 				if (dollBasicData == null)
 				{	//生情報取れずスルー
 					continue;
@@ -439,7 +439,7 @@ public class EncyclopediaMap : MonoBehaviour
 			}
 			else
 			{
-				Encyclopedia.NowFocusingBasicHaveFlag = flag;
+				Encyclopedia.NowFocusingBasicHaveFlag = anyInList;
 				dollDefine = _define.GetDollDefineByBasicID(relationPage.Key);
 				// When no variation is owned, only the voice actor line and a placeholder are
 				// shown, and scrolling is turned off.
