@@ -227,9 +227,9 @@ public class DollComposition : MonoBehaviour
                     limitOverGauge += targetOverGauge.gauge * (targetDoll.limit_over_count + 1);
                     // Clamped to the cap. For example, with a cap of 4 the gauge stops at 4000.
                     // Later materials are skipped because they cannot add anything.
-                    if (limitOverGauge >= this._limitOverMaxCount * 1000)
+                    if (limitOverGauge >= this._limitOverMaxCount * Defs.LIMIT_OVER_GAUGE)
                     {
-                        limitOverGauge = this._limitOverMaxCount * 1000;
+                        limitOverGauge = this._limitOverMaxCount * Defs.LIMIT_OVER_GAUGE;
                         break;
                     }
                 }
@@ -237,7 +237,7 @@ public class DollComposition : MonoBehaviour
         }
 
         this._afterDoll.limit_over_gauge = limitOverGauge;
-        var afterLimitOverCount = this._afterDoll.limit_over_gauge / 1000;
+        var afterLimitOverCount = this._afterDoll.limit_over_gauge / Defs.LIMIT_OVER_GAUGE;
         // Recomputed from _afterDoll, not _baseDoll. Stats are only added for the change since the
         // last preview, so the running totals stay consistent when dolls are added or removed.
         if (afterLimitOverCount != this._afterDoll.limit_over_count)

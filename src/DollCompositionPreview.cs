@@ -165,7 +165,7 @@ public class DollCompositionPreview : MonoBehaviour
 	private void Awake()
 	{
 		_limitOverAfterGauge.fillAmount = 0f;
-		_limitOverNextPoint.text = "あと" + 1000;
+		_limitOverNextPoint.text = "あと" + Defs.LIMIT_OVER_GAUGE;
 	}
 
 	private void Update()
@@ -225,7 +225,7 @@ public class DollCompositionPreview : MonoBehaviour
 				else
 				{
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, 1f, _animationTimer);
-					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, 1000f, _animationTimer));
+					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, Defs.LIMIT_OVER_GAUGE, _animationTimer));
 				}
 				// showBaseGauge keeps the base bar shown only while the animation has not passed the base
 				// doll's whole break.
@@ -236,7 +236,7 @@ public class DollCompositionPreview : MonoBehaviour
 				if (_limitOverAfterGauge.fillAmount < 1f)
 				{
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, 1f, _animationTimer);
-					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, 1000f, _animationTimer));
+					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, Defs.LIMIT_OVER_GAUGE, _animationTimer));
 				}
 				else
 				{
@@ -260,7 +260,7 @@ public class DollCompositionPreview : MonoBehaviour
 				{
 					_limitOverAfterGauge.fillAmount = _moveAfterGauge % 1f;
 					// Counter lands on the remainder within the bar, so 2350 points shows 350.
-					_limitOverGaugeCurrentValue = _limitOverMovingValue % 1000;
+					_limitOverGaugeCurrentValue = _limitOverMovingValue % Defs.LIMIT_OVER_GAUGE;
 					_limitOverGaugeLine = _moveAfterGauge;
 					_prevFillAmout = _limitOverAfterGauge.fillAmount;
 					_prevValue = _limitOverGaugeCurrentValue;
@@ -270,7 +270,7 @@ public class DollCompositionPreview : MonoBehaviour
 				else
 				{
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, _moveAfterGauge % 1f, _animationTimer);
-					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, _limitOverMovingValue % 1000, _animationTimer));
+					_limitOverGaugeCurrentValue = Mathf.FloorToInt(Mathf.Lerp(_prevValue, _limitOverMovingValue % Defs.LIMIT_OVER_GAUGE, _animationTimer));
 				}
 				showBaseGauge = Mathf.Floor(_moveAfterGauge) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
@@ -284,7 +284,7 @@ public class DollCompositionPreview : MonoBehaviour
 				_timer = Time.deltaTime;
 				_limitOverAfterGauge.fillAmount = 1f;
 				_prevFillAmout = 1f;
-				_prevValue = 1000;
+				_prevValue = Defs.LIMIT_OVER_GAUGE;
 				SetAfterDollParameter(_afterDoll);
 			}
 			if (_prevFillAmout == 1f && _limitOverAfterGauge.fillAmount == 1f && _limitOverGaugeLine == (float)_limitOverMaxCount)
@@ -324,7 +324,7 @@ public class DollCompositionPreview : MonoBehaviour
 					_timer = Time.deltaTime;
 					_limitOverAfterGauge.fillAmount = 1f;
 					_prevFillAmout = _limitOverAfterGauge.fillAmount;
-					_prevValue = 1000;
+					_prevValue = Defs.LIMIT_OVER_GAUGE;
 					SetAfterDollParameter(_afterDoll);
 				}
 				showBaseGauge = Mathf.Floor(_limitOverGaugeLine) <= Mathf.Floor(_limitOverBeforeGaugeLine);
@@ -335,22 +335,22 @@ public class DollCompositionPreview : MonoBehaviour
 				{
 					_limitOverAfterGauge.fillAmount = _moveAfterGauge % 1f;
 					_prevFillAmout = _limitOverAfterGauge.fillAmount;
-					_prevValue = _limitOverMovingValue % 1000;
+					_prevValue = _limitOverMovingValue % Defs.LIMIT_OVER_GAUGE;
 					_limitOverGaugeLine = _moveAfterGauge;
-					_limitOverGaugeCurrentValue = _limitOverMovingValue % 1000;
+					_limitOverGaugeCurrentValue = _limitOverMovingValue % Defs.LIMIT_OVER_GAUGE;
 					_isLoopGaugeFinished = true;
 				}
 				else
 				{
 					_limitOverAfterGauge.fillAmount = Mathf.Lerp(_prevFillAmout, _moveAfterGauge % 1f, _animationTimer);
-					_limitOverGaugeCurrentValue = Mathf.CeilToInt(Mathf.Lerp(_prevValue, _limitOverMovingValue % 1000, _animationTimer));
+					_limitOverGaugeCurrentValue = Mathf.CeilToInt(Mathf.Lerp(_prevValue, _limitOverMovingValue % Defs.LIMIT_OVER_GAUGE, _animationTimer));
 				}
 				showBaseGauge = Mathf.Floor(_moveAfterGauge) <= Mathf.Floor(_limitOverBeforeGaugeLine);
 			}
 		}
 		// MAX only when the counter sits on a bar boundary and the target equals the rarity's cap,
 		// 1000 per limit break.
-		if (_limitOverGaugeCurrentValue % 1000 == 0 && _limitOverGaugeAfterValue == 1000 * _limitOverMaxCount)
+		if (_limitOverGaugeCurrentValue % Defs.LIMIT_OVER_GAUGE == 0 && _limitOverGaugeAfterValue == Defs.LIMIT_OVER_GAUGE * _limitOverMaxCount)
 		{
 			_limitOverNextPoint.color = _afterColor;
 			_limitOverNextPoint.text = "MAX";
@@ -358,7 +358,7 @@ public class DollCompositionPreview : MonoBehaviour
 		else
 		{
 			_limitOverNextPoint.color = Color.white;
-			_limitOverNextPoint.text = "あと" + (1000 - _limitOverGaugeCurrentValue % 1000);
+			_limitOverNextPoint.text = "あと" + (Defs.LIMIT_OVER_GAUGE - _limitOverGaugeCurrentValue % Defs.LIMIT_OVER_GAUGE);
 		}
 		_limitOverGauge.gameObject.SetActive(showBaseGauge);
 		// Advanced after drawing so the first frame of a segment uses the time set on wrapping.
@@ -379,7 +379,7 @@ public class DollCompositionPreview : MonoBehaviour
 		}
 		LimitOverCount = doll.limit_over_count;
 		_limitOverMaxCount = ModelManager.MasterDataModel.GetLimitOverLimit(doll.rarity);
-		_limitOverGaugeLine = (float)doll.limit_over_gauge / 1000f;
+		_limitOverGaugeLine = (float)doll.limit_over_gauge / Defs.LIMIT_OVER_GAUGE;
 		_limitOverBeforeGaugeLine = _limitOverGaugeLine;
 		_limitOverGauge.fillAmount = _limitOverGaugeLine % 1f;
 		_sp.Param = doll.speed + "/" + doll.max_speed;
@@ -412,14 +412,14 @@ public class DollCompositionPreview : MonoBehaviour
 		_timer = 0f;
 		_isLoopGaugeFinished = false;
 		_afterDoll = afterDoll;
-		_moveAfterGauge = (float)afterDoll.limit_over_gauge / 1000f;
+		_moveAfterGauge = (float)afterDoll.limit_over_gauge / Defs.LIMIT_OVER_GAUGE;
 		_limitOverGaugeAfterValue = afterDoll.limit_over_gauge;
 		// Any value of at least 1000 keeps 1000 plus the remainder, so 2350 gives 1350; % 1000
 		// then yields 350 for the counter.
-		_limitOverMovingValue = _limitOverGaugeAfterValue % 1000;
-		if (_limitOverGaugeAfterValue / 1000 >= 1)
+		_limitOverMovingValue = _limitOverGaugeAfterValue % Defs.LIMIT_OVER_GAUGE;
+		if (_limitOverGaugeAfterValue / Defs.LIMIT_OVER_GAUGE >= 1)
 		{
-			_limitOverMovingValue += 1000;
+			_limitOverMovingValue += Defs.LIMIT_OVER_GAUGE;
 		}
 	}
 
@@ -435,7 +435,7 @@ public class DollCompositionPreview : MonoBehaviour
 		{
 			// At the cap, the base bar is filled if the doll is already at its maximum count,
 			// otherwise the after-gauge.
-			if (afterDoll.limit_over_gauge == 1000 * _limitOverMaxCount)
+			if (afterDoll.limit_over_gauge == Defs.LIMIT_OVER_GAUGE * _limitOverMaxCount)
 			{
 				if (LimitOverCount == _limitOverMaxCount)
 				{
@@ -449,12 +449,12 @@ public class DollCompositionPreview : MonoBehaviour
 				_limitOverNextPoint.text = "MAX";
 				return;
 			}
-			float afterLine = Mathf.Floor((float)afterDoll.limit_over_gauge / 1000f);
+			float afterLine = Mathf.Floor((float)afterDoll.limit_over_gauge / Defs.LIMIT_OVER_GAUGE);
 			float beforeLine = Mathf.Floor(_limitOverBeforeGaugeLine);
 			_limitOverGauge.gameObject.SetActive(afterLine <= beforeLine);
-			_limitOverAfterGauge.fillAmount = (float)afterDoll.limit_over_gauge / 1000f % 1f;
+			_limitOverAfterGauge.fillAmount = (float)afterDoll.limit_over_gauge / Defs.LIMIT_OVER_GAUGE % 1f;
 			_limitOverNextPoint.color = Color.white;
-			_limitOverNextPoint.text = "あと" + (1000 - afterDoll.limit_over_gauge % 1000);
+			_limitOverNextPoint.text = "あと" + (Defs.LIMIT_OVER_GAUGE - afterDoll.limit_over_gauge % Defs.LIMIT_OVER_GAUGE);
 		}
 	}
 }
