@@ -57,7 +57,7 @@ public class DollComposition : MonoBehaviour
     /// Cap of 10 selected materials. The same literal is used in CheckComposition and in the "n/10"
     /// counter.
     /// </summary>
-    public Boolean IsSelectedMax { get { return this._compositionDollIds.Count >= 10; } }
+    public Boolean IsSelectedMax { get { return this._compositionDollIds.Count >= Defs.LIMIT_OVER_SELECTED_MAX; } }
 
     /// <summary>
     /// Set when the base doll is already at the rarity's limit-over cap, or when the preview

@@ -8,8 +8,8 @@ public class SEChannel : MonoBehaviour
 	{
 		// Keeps the pool alive across scene loads, so channel numbers stay valid between scenes.
 		UnityEngine.Object.DontDestroyOnLoad(base.gameObject);
-		this.sources = new AudioSource[10];
-		for (int i = 0; i < 10; i++)
+		this.sources = new AudioSource[Defs.SEChannelMax];
+		for (int i = 0; i < Defs.SEChannelMax; i++)
 		{
 			this.sources[i] = base.gameObject.AddComponent<AudioSource>();
 		}

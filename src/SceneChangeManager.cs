@@ -137,10 +137,10 @@ public class SceneChangeManager : SingletonMonoBehaviour<SceneChangeManager>
 
         // inGame runs at 60 fps and every other scene at 30.
         if( m_next_scene_name == "inGame" ) {
-            Application.targetFrameRate = 60;
+            Application.targetFrameRate = Defs.INGAME_FRAME_RATE;
         }
         else {
-            Application.targetFrameRate = 30;
+            Application.targetFrameRate = Defs.OUTGAME_FRAME_RATE;
         }
         
         if (loadingType == LoadingType.Image)
