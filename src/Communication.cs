@@ -302,7 +302,7 @@ public class Communication : Adventure
             _CommonHeader.Show(UIManager.Instance.headerShowTime);
             _CommonFooter.Show(UIManager.Instance.headerShowTime);
 			if (_eventTransition != null) {
-				_eventTransition.transform.localPosition = (Vector2)new Vector2 (_eventTransitionPos.x, _eventTransitionPos.y);
+				_eventTransition.transform.localPosition = new Vector2 (_eventTransitionPos.x, _eventTransitionPos.y);
 			}
 			if (Application.loadedLevelName != "CommunicationTest") {
 				_OptionManager.Show (UIManager.Instance.headerShowTime);
@@ -318,7 +318,7 @@ public class Communication : Adventure
 			if (_eventTransition != null) {
 				// Slides the event transition 500 units left while headers are hidden. Showing the
 				// headers restores the saved position.
-				_eventTransition.transform.localPosition = (Vector2)new Vector2 (_eventTransitionPos.x - 500, _eventTransitionPos.y);
+				_eventTransition.transform.localPosition = new Vector2 (_eventTransitionPos.x - 500, _eventTransitionPos.y);
 			}
 			if (Application.loadedLevelName != "CommunicationTest") {
 				_OptionManager.Hide (UIManager.Instance.headerShowTime);

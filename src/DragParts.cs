@@ -85,7 +85,7 @@ public class DragParts : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
             m_DraggingPlane = canvas.transform as RectTransform;
 
         Vector3 globalMousePos;
-        RectTransformUtility.ScreenPointToWorldPointInRectangle((RectTransform)m_DraggingPlane, eventData.position, eventData.pressEventCamera, out globalMousePos);
+        RectTransformUtility.ScreenPointToWorldPointInRectangle(m_DraggingPlane, eventData.position, eventData.pressEventCamera, out globalMousePos);
 
         // Start positions of the part and of the pointer. Moves apply the pointer's offset to
         // stPos, so the part keeps its grab offset instead of jumping to the finger.
@@ -239,7 +239,7 @@ public class DragParts : MonoBehaviour, IDragHandler, IBeginDragHandler, IEndDra
         var rt = m_DraggingIcon.GetComponent<RectTransform>();
         Vector3 globalMousePos;
         // If the pointer does not project onto the plane, the part stays where it is this frame.
-        if (RectTransformUtility.ScreenPointToWorldPointInRectangle((RectTransform)m_DraggingPlane, data.position, data.pressEventCamera, out globalMousePos))
+        if (RectTransformUtility.ScreenPointToWorldPointInRectangle(m_DraggingPlane, data.position, data.pressEventCamera, out globalMousePos))
         {
             // Example: part at (110,190) grabbed with the pointer at (100,200). The pointer moves
             // to (130,250), an offset of (30,50), so the part goes to (140,240). z is kept.

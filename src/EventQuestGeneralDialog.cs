@@ -131,7 +131,7 @@ public class EventQuestGeneralDialog : GeneralDialog
                   CacheManager.Instance.SetGroupCache("StoryData", _StoryData);
                   SceneChangeManager.Instance.startChangeScene("adv", SceneChangeManager.LoadingType.Image, true);
                 }
-                , (int)dic2.Value._EventLocaleData.event_script
+                , dic2.Value._EventLocaleData.event_script
               ));
             }
             else {
@@ -152,7 +152,7 @@ public class EventQuestGeneralDialog : GeneralDialog
                 CacheManager.Instance.SetGroupCache("StoryData", _StoryData);
                 SceneChangeManager.Instance.startChangeScene("adv", SceneChangeManager.LoadingType.Image, true);
               }
-              , (int)dic2.Value._EventLocaleData.event_script
+              , dic2.Value._EventLocaleData.event_script
             ));
           });
         }

@@ -203,7 +203,7 @@ public class NewTown : MonoBehaviour {
 				_LimitedTitleObject.gameObject.SetActive (false);
 			} else {
 				_LimitedTitleObject.gameObject.SetActive (true);
-				Text _LimitedTitleText = (Text)_LimitedTitleObject.gameObject.transform.FindChild ("LimitedTitleText").GetComponent<Text> ();
+				Text _LimitedTitleText = _LimitedTitleObject.gameObject.transform.FindChild ("LimitedTitleText").GetComponent<Text> ();
 				_LimitedTitleText.text = ModelManager.UserDataModel.campaign_title;
 			}
 		}
@@ -234,7 +234,7 @@ public class NewTown : MonoBehaviour {
 				_LimitedTitleObject.gameObject.SetActive (false);
 			} else {
 				_LimitedTitleObject.gameObject.SetActive (true);
-				Text _LimitedTitleText = (Text)_LimitedTitleObject.gameObject.transform.FindChild ("LimitedTitleText").GetComponent<Text> ();
+				Text _LimitedTitleText = _LimitedTitleObject.gameObject.transform.FindChild ("LimitedTitleText").GetComponent<Text> ();
 				_LimitedTitleText.text = ModelManager.UserDataModel.campaign_title;
 			}
 		}

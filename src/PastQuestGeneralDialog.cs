@@ -60,7 +60,7 @@ public class PastQuestGeneralDialog : GeneralDialog
             count_free_quest_progress = free_quest_max;
 
         //クエストボタンを作る
-        list_max = (int)(count_free_quest_progress / this.list_max);
+        list_max = count_free_quest_progress / this.list_max;
 		if ((count_free_quest_progress % this.list_max) != 0)
 			list_max++;
 
@@ -133,7 +133,7 @@ public class PastQuestGeneralDialog : GeneralDialog
 		if (count_free_quest_progress > free_quest_max0)
 			count_free_quest_progress = free_quest_max0;
 
-		int list_max = (int)(count_free_quest_progress / this.list_max);
+		int list_max = count_free_quest_progress / this.list_max;
 		int free_quest_cap_max = list_max * this.list_max;
         MasterDataModel.MstGameConfigs data = ModelManager.MasterDataModel.GetGameConfig(Defs.GameConfigsId.FREE_QUEST_NUM_MAX);
         if (data != null)
@@ -273,11 +273,11 @@ public class PastQuestGeneralDialog : GeneralDialog
 						{
 							event_type = (int) BattleInfo.Type.EVENT_1,
 							sub_type = (int) Defs.NormalStageType.NORMAL,
-							locale = (int) 1,
-							difficulty = (int) 1,
+							locale = 1,
+							difficulty = 1,
 							doll_prefab = "ch0000_00",
-							rarity = (int) 1,
-							type = (int) 1,
+							rarity = 1,
+							type = 1,
 							new_flag = false,
 							lock_flag = false,
 							event_page = string.Empty,
@@ -350,11 +350,11 @@ public class PastQuestGeneralDialog : GeneralDialog
 		{
 			event_type = (int) BattleInfo.Type.FREE,
 			sub_type = (int) Defs.NormalStageType.NORMAL,
-			locale = (int) 1,
-			difficulty = (int) 1,
+			locale = 1,
+			difficulty = 1,
 			doll_prefab = "ch0000_00",
-			rarity = (int) 1,
-			type = (int) 1,
+			rarity = 1,
+			type = 1,
 			new_flag = false,
 			lock_flag = false,
 			event_page = string.Empty,

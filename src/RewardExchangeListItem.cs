@@ -66,7 +66,7 @@ public class RewardExchangeListItem : InfiniteItemBase
 
     private void setData(UserDataModel.EventPointChangeData data)
     {
-        this._changeData = (UserDataModel.EventPointChangeData)data;
+        this._changeData = data;
         // A null entry hides every icon and the point text; the button keeps whatever listener it
         // had before.
         if (data == null)

@@ -39,7 +39,7 @@ public class RewardListItem : InfiniteItemBase
 
     private void setData(UserDataModel.EventPointRewardData data)
     {
-        this._rewardData = (UserDataModel.EventPointRewardData)data;
+        this._rewardData = data;
         // A null entry hides only the point text; icons keep the previous row's content.
         if (data == null)
         {

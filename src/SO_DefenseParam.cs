@@ -130,7 +130,7 @@ public class SO_DefenseParam : SO_ActionParamBase
         param._ForAura = this._ForAura;
         param._FlickAvoidFlag = this._FlickAvoidFlag;
 
-        return param as SO_ActionParamBase;
+        return param;
     }
 
     #endregion

@@ -50,7 +50,7 @@ public class SkillEffectController : MonoBehaviour {
 		if(m_isMove) return;
 
 		if(movestate == (int)state_staitus.IN_MOVE) {
-			((Image)transform.Find("NameImage").gameObject.GetComponent<Image>()).sprite = skillspr;
+			transform.Find("NameImage").gameObject.GetComponent<Image>().sprite = skillspr;
 			Vector3 vFromPos = vOrgPos;
 			Vector3 vEndPos  = vToPos;
 			((uTweenPosition)GetComponent(typeof(uTweenPosition))).enabled = true;

@@ -280,9 +280,9 @@ public class UserDataModel : APIBase
 			
 			// Hours are not wrapped at 24. Example: 3725 s gives "01", "02", "05", and 90000 s
 			// gives "25", "00", "00".
-			_recoveryAp.hour      = ( (int)recoveryTimeAp / 3600 ).ToString("D2");
-			_recoveryAp.minute    = ( (int)(recoveryTimeAp % 3600) / 60 ).ToString("D2");
-			_recoveryAp.second    = ( (int)(recoveryTimeAp % 3600) % 60 ).ToString("D2");
+			_recoveryAp.hour      = ( recoveryTimeAp / 3600 ).ToString("D2");
+			_recoveryAp.minute    = ( (recoveryTimeAp % 3600) / 60 ).ToString("D2");
+			_recoveryAp.second    = ( (recoveryTimeAp % 3600) % 60 ).ToString("D2");
 			_recoveryAp.nextTime  = nextTime;
 			
 			return _recoveryAp;
