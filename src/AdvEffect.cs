@@ -71,10 +71,8 @@ public class AdvEffect : MonoBehaviour
 
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 0, "to", 1, "time", _time, "onupdate", "UpdateHandler", "oncomplete", "FadeOutFinish"));
 
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 	}
 
 	public void FadeInBackGroundColor (Image image, string time, System.Action finish = null, string finish_arg = "")
@@ -84,10 +82,8 @@ public class AdvEffect : MonoBehaviour
 		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 1, "to", 0, "time", _time, "onupdate", "UpdateHandler", "oncomplete", "Finish"));
 
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 	}
 
 	public void FadeOutBackGroundColor (Image image, string time, System.Action finish = null, string finish_arg = "")
@@ -97,10 +93,8 @@ public class AdvEffect : MonoBehaviour
 		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 0, "to", 1, "time", _time, "onupdate", "UpdateHandler", "oncomplete", "Finish"));
 
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 	}
 
 
@@ -112,10 +106,8 @@ public class AdvEffect : MonoBehaviour
 	{
 		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		ChangeWipe (param);
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 		// "bt_" and any unknown command fall through to the last branch and move vertically by
 		// -1980.
 		if (param == "rl_wipein" || param == "tb_wipein" || param == "jaggy_rl_wipein" || param == "jaggy_tb_wipein") {
@@ -135,10 +127,8 @@ public class AdvEffect : MonoBehaviour
 	{
 		_time = float.Parse (time, CultureInfo.InvariantCulture);
 		ChangeWipe (param);
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 		if (param == "rl_wipeout" || param == "tb_wipeout" || param == "jaggy_rl_wipeout" || param == "jaggy_tb_wipeout") {
 			if (param == "rl_wipeout" || param == "jaggy_rl_wipeout") {
 				iTween.ValueTo (gameObject, iTween.Hash ("from", 0, "to", -1980, "time", _time, "onupdate", "UpdateHandlerPositionHorizontal", "oncomplete", "FinishPosition"));
@@ -155,20 +145,16 @@ public class AdvEffect : MonoBehaviour
 	public void CameraIn (string param, string time, System.Action finish = null, string finish_arg = "")
 	{
 		_time = float.Parse (time, CultureInfo.InvariantCulture);
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 		iTween.ValueTo (gameObject, iTween.Hash ("from", 1, "to", 0, "time", _time, "onupdate", "UpdateHandlerCameraIn", "oncomplete", "CameraInFinish"));
 	}
 
 	public void CameraOut (string param, string time, System.Action finish = null, string finish_arg = "")
 	{
 		_time = float.Parse (time, CultureInfo.InvariantCulture);
-		if (finish != null) {
-			finish_action = finish;
-			action_arg = finish_arg;
-		}
+		finish_action = finish;
+		action_arg = finish_arg;
 		// Any other parameter starts no tween, so the finish callback never runs.
 		if (param == "leftcameraout") {
 			// The duration is passed on so the fade after the pan lasts as long as the pan; only
