@@ -91,10 +91,7 @@ public class AdvTitle : MonoBehaviour
 		}
 		this.title_button.gameObject.SetActive(true);
 
-		// A null callback keeps whatever callback an earlier show stored.
-		if (finish != null) {
-			this.finish_action = finish;
-		}
+		this.finish_action = finish;
 	}
 
 	public void UpdateHandler(float newValue)
@@ -151,12 +148,10 @@ public class AdvTitle : MonoBehaviour
 		this.main_title_rect.localPosition = this.org_main_title_pos;
 		this.sub_title_rect.localPosition = this.org_sub_title_pos;
 		this.place_title_rect.localPosition = this.org_place_title_pos;
-		// The showing flags are cleared only when a callback exists; without one the title stays
-		// marked as showing and later clicks do nothing.
 		if (finish_action != null) {
 			finish_action();
-			Showing = false;
-			TitleShowing = false;
 		}
+		Showing = false;
+		TitleShowing = false;
 	}
 }
