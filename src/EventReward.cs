@@ -132,13 +132,11 @@ public class EventReward : Town
 
 	void Awake()
 	{
-		// The back scene is set only when UIManager exists, yet the next line uses it regardless.
 		if (UIManager.Instance != null)
 		{
 			UIManager.Instance.commonHeader.SetBackScene("town_map");
+			UIManager.Instance.commonHeader.BackButton.SetAction(this.OnPressedBackButton);
 		}
-
-		UIManager.Instance.commonHeader.BackButton.SetAction(this.OnPressedBackButton);
 
 		_textEventTelopRectTransform = _textEventTelop.GetComponent<RectTransform>();
 		// Start the telop off the right edge at x = 800.
