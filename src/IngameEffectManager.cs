@@ -40,8 +40,7 @@ public class IngameEffectManager : IngameSingletonBase<IngameEffectManager>
         obj.transform.localScale = Vector3.one;
         effectRoot = obj.transform;
 
-        // Slots for effects with no setting stay null; creating one of those types later will
-        // throw on the null entry.
+        // Slots for effects with no setting stay null; creating one of those types gives null.
         effectPrefabs = new AttributeEffect[(int)IngameDefs.IngameEffectNo.Num];
         for (int i = 0; i < (int)IngameDefs.IngameEffectNo.Num; i++) {
             var param = effectSettings.Get((IngameDefs.IngameEffectNo)i);
@@ -86,7 +85,7 @@ public class IngameEffectManager : IngameSingletonBase<IngameEffectManager>
 
     private ParticleEffect CreateEffectBase(IngameDefs.IngameEffectNo no, Defs.Attribute atr, Transform parent, Vector3 pos, Quaternion rot, float delay)
     {
-        if (no == IngameDefs.IngameEffectNo.None) {
+        if (no == IngameDefs.IngameEffectNo.None || effectPrefabs[(int)no] == null) {
             return null;
         }
         var p = effectPrefabs[(int)no].GetInstance(atr, delay);
