@@ -281,6 +281,11 @@ public class ScrollNodeDoll : MonoBehaviour,
 		
 		_newIcon.SetActive(DollData.new_flag == 1);
 		
+		// The in-use badge covers both current team membership and the assistant flag.
+		var useIds = ModelManager.UserDataModel.GetTeamMembers();
+		bool useIcon = useIds.Contains(DollData.id) || DollData.assistant_flag == 1;
+		_usedIcon.SetActive(useIcon);
+		
 		// A locked doll is greyed out and made non-interactable only when this cell controls its
 		// button; the lock badge is shown either way.
 		if(DollData.lock_flag == 1) {
@@ -292,22 +297,15 @@ public class ScrollNodeDoll : MonoBehaviour,
 			
 			_lockIcon.SetActive(true);
 		} else {
+			_lockIcon.SetActive(false);
+
 			if(isButtonControll) {
-				// checkUseOrLock reads the used icon's state from the previous refresh, because
-				// _usedIcon is only updated further down.
 				if(!checkUseOrLock()) {
 					ButtonInteractable(true);
 					_selectedIcon.SetActive(false);
 				}
 			}
-			
-			_lockIcon.SetActive(false);
 		}
-		
-		// The in-use badge covers both current team membership and the assistant flag.
-		var useIds = ModelManager.UserDataModel.GetTeamMembers();
-		bool useIcon = useIds.Contains(DollData.id) || DollData.assistant_flag == 1;
-		_usedIcon.SetActive(useIcon);
 	
 	}
 
