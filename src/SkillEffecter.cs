@@ -63,6 +63,10 @@ public class SkillEffecter : MonoBehaviour {
 		// is placed.
 		skilleffect.transform.localPosition = new Vector3(325f,-92f,0); //基本値
 		skilleffect.transform.localScale = new Vector3(1f,1f,1f);
+		if(qInfo.infoType == SkillEffecter.type_BonusArea) {
+			skilleffect.GetComponent<SkillEffectController>().startMoveEffect((int)state_staitus.IN_MOVE, getAreaBonusString(qInfo.infoID));
+			return;
+		}
 		//効果テキストのみイメージで上書き
 		skilleffect.GetComponent<SkillEffectController>().startMoveEffect((int)state_staitus.IN_MOVE
 		 	,rootMenu.GetComponent<PartsDataLists>().getComboMessageResource(qInfo.infoID));
