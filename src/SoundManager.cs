@@ -578,12 +578,13 @@ public class SoundManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Clears _BGMName right away, before the fade ends, so the same clip can be started again
-    /// during the fade-out.
+    /// Clears _BGMName and the number right away, before the fade ends, so the same clip can be
+    /// started again during the fade-out.
     /// </summary>
     public static void FadeOutStopBGM(float _fadeTime)
     {
         _BGMName = null;
+        lastbgmNo = BgmNo.None;
         SetCoroutine(_instance._BGMChannelPrimary.FadeOutBGMVolumeAndStop(_fadeTime));
     }
 
