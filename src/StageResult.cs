@@ -457,7 +457,7 @@ public partial class StageResult : MonoBehaviour
 
         // Fills one slot per returned item, up to the number of slots; extra items beyond
         // currentRewardItem.Length are not shown.
-        var rewardCount = apiResponse.item_list.Length;
+        var rewardCount = apiResponse.item_list != null ? apiResponse.item_list.Length : 0;
 
         for (var i = 0; i < currentRewardItem.Length; ++i)
         {
@@ -785,7 +785,7 @@ public partial class StageResult : MonoBehaviour
     private IEnumerator ShowStageRewards(Action finish = null)
     {
 
-        var rewardCount = apiResponse.item_list.Length;
+        var rewardCount = apiResponse.item_list != null ? apiResponse.item_list.Length : 0;
 
         for (var i = 0; i < currentRewardItem.Length; ++i)
         {
