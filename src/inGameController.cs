@@ -366,6 +366,13 @@ public class inGameController : IngameSingletonBase<inGameController>
         if (ModelManager.UserDataModel.team_params != null)
         {
             teammembers = new int[] { ModelManager.UserDataModel.team_params[teamindex].doll_id01, ModelManager.UserDataModel.team_params[teamindex].doll_id02, ModelManager.UserDataModel.team_params[teamindex].doll_id03 };
+            if (!StartThisScene && !IsTutorial)
+            {
+                // As in SetUpGameSetting, empty slots and non-entry dolls are left out, so the ids
+                // line up with the members.
+                List<int> NonEntryDollIds = (List<int>)CacheManager.Instance.GetGroupCache("NonEntryDollIds", false);
+                teammembers = Array.FindAll(teammembers, id => id > 0 && !NonEntryDollIds.Contains(id));
+            }
         }
 
         //自チーム
@@ -382,8 +389,7 @@ public class inGameController : IngameSingletonBase<inGameController>
             ActorPlayer pl = IngameSingletonBase<ActorManager>.Instance.CreatePlayer(0, member, IngameStageManager.RoutePointList[0].Position + isF_to_S, IngameStageManager.RoutePointList[0].DirNext);
             if (teammembers != null)
             {
-                // teammembers has three entries, indexed by member position. That only lines up
-                // when no doll was left out while building the team in SetUpGameSetting.
+                // teammembers holds the same dolls in the same order as the members.
                 ApplyPartsToMod(teammembers[i], member, pl);
             }
             pl.Move.MoveTargetOffset = startOffset;

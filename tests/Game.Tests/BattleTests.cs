@@ -24,7 +24,7 @@ namespace Game.Tests
 		/// A returning player at the menu picks stage 10000102 (race 1: course01, one enemy doll) with team 1, as PrepareBattle does:
 		/// the stage cached, start-game sent (for a tutorial inGame sends it), then the "inGame" scene loaded.
 		/// </summary>
-		void EnterBattle(int timeLimit, bool tutorial = false, Action beforeRestart = null)
+		void EnterBattle(int timeLimit, bool tutorial = false, Action beforeRestart = null, List<int> nonEntryDollIds = null)
 		{
 			Registered("バトル", beforeRestart);
 			StartUntilScene("RootMenu");
@@ -41,7 +41,7 @@ namespace Game.Tests
 			CacheManager.Instance.SetGroupCache("EventData", stage);
 			CacheManager.Instance.SetGroupCache("EventLocaleData", new EventLocaleData { event_type = tutorial ? 7 : 1, sub_type = 1, event_data = new[] { stage } });
 			CacheManager.Instance.SetGroupCache("SelectedTeamIndex", 0);
-			CacheManager.Instance.SetGroupCache("NonEntryDollIds", new List<int>());
+			CacheManager.Instance.SetGroupCache("NonEntryDollIds", nonEntryDollIds ?? new List<int>());
 			served = Server.Served.Count;
 			if (!tutorial)
 			{
@@ -152,6 +152,23 @@ namespace Game.Tests
 			RunBattle(() => ActorManager.Instance.GetActivePlayerIndex(0) == 1);
 			Assert.True(me.Status.IsDead);
 			Assert.True(ActorManager.Instance.GetActivePlayer(0).Status.IsAlive);
+		}
+
+		[Fact]
+		public void WithTheFirstMemberLeftOutTheNewLeaderRacesWithThePartsOnItsOwnBoard()
+		{
+			// doll 1 cached as one that may not enter, as PrepareBattle does; the blade and the rifle saved on doll 2's board
+			EnterBattle(180, nonEntryDollIds: new List<int> { 1 }, beforeRestart: () =>
+			{
+				bool saved = false;
+				ModelManager.SetCoroutine(APIManager.Instance.SetBoardInfo(2, "{\"partsList\":[{\"i_PartsID\":4},{\"i_PartsID\":5}]}", () => saved = true));
+				RunUntil(() => saved);
+			});
+			RunBattle(() => State == "Game");
+			Assert.Equal(2, ActorManager.Instance.GetTeam(0).MemberCount);
+			var me = ActorManager.Instance.GetActivePlayer(0);
+			Assert.Equal(175f, me.AI.WrestleParam.Single().WrestleParam.HitParameters.Single().Attack, 3);
+			Assert.Equal(96f, me.AI.ShootingParam.Single().ShootingParam._attack, 3);
 		}
 
 		[Fact]
