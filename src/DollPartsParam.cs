@@ -88,8 +88,8 @@ public class DollPartsParam : MonoBehaviour {
 		DollPartsParamWindow.GetComponent<Image> ().enabled = false;
 	}
 	/// <summary>
-	/// Fills the window from a master/shop part. Unlike the owned-part overload, rarity is only
-	/// capped at 4, so a rarity of 0 or less indexes Rares out of range.
+	/// Fills the window from a master/shop part. Rarity is kept between 1 and 4, as in the
+	/// owned-part overload.
 	/// </summary>
 	public void SetDollPartsParam (SO_PartsBaseParam parts_params) {
 		int s_type = parts_params.mod_type;
@@ -126,9 +126,12 @@ public class DollPartsParam : MonoBehaviour {
 		SkillValue.text = parts_params.mod_description;
 
 		int rare = parts_params.i_Rare;
-		// Only four rarity markers exist; rarity 5 and above share the top one.
+		// Only four rarity markers exist; rarity 5 and above share the top one, 0 and below the
+		// first.
 		if (rare > 4)
 			rare = 4;
+		if (rare < 1)
+			rare = 1;
 		Rares [0].SetActive (false);
 		Rares [1].SetActive (false);
 		Rares [2].SetActive (false);
