@@ -251,12 +251,10 @@ public class MenuTextInfo : MonoBehaviour
     {
         string str;
         SO_DollBoardParams nDoll = GlobalGameData.getNowSelectDoll();
-        // The original value is read from PuzzleParamControl on pzRoot. The current total is read
-        // from pzBoardInfo on the first argument.
+        // The original value is read from PuzzleParamControl on pzRoot, the current total from
+        // pzBoardInfo on pzRoot and the parts in objComp.
         int dollParam = pzRoot.GetComponent<PuzzleParamControl>().getOriginParam(paramType);
-        // objComp is passed as both the board root and the parts container, so it must carry
-        // pzBoardInfo as well.
-        int partsParam = getNowTotalParam(objComp, objComp, nDoll, paramType);
+        int partsParam = getNowTotalParam(pzRoot, objComp, nDoll, paramType);
 
         string s_dif;
 
