@@ -396,8 +396,8 @@ public abstract class APIBase
 
 		if(query_callback != null) {
 			query_callback(ret_data.data);
-            IsCommunicationErrorWaiting = false;
 		}
+        IsCommunicationErrorWaiting = false;
         
         SystemDialog.Instance.OnRetryFinish();
 
@@ -484,6 +484,7 @@ public abstract class APIBase
 		var status = getResponseStatus();
 
 		if(failedCall != null) {
+			IsCommunicationErrorWaiting = false;
 			failedCall(statusDic);
 		}
 		else if(dialog) {
